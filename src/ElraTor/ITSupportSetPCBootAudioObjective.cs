@@ -1,0 +1,53 @@
+using System;
+
+namespace ElraTor
+{
+	[Serializable]
+	public class ITSupportSetPCBootAudioObjective : Objective
+	{
+		private SoundPlayer m_soundPlayer;
+		private string m_targetStartupSoundName;
+		private string m_currentStartupSoundName;
+
+		public ITSupportSetPCBootAudioObjective(ObjectiveDesc desc, Job forJob) : base(desc)
+		{
+			m_soundPlayer = SoundPlayer.Get();
+			if (m_soundPlayer == null)
+			{
+				UnityEngine.Debug.LogError("ITSupportSetPCBootAudioObjective: No SoundPlayer object available");
+				return;
+			}
+			
+			// The current startup clip name is captured once, at construction, so a later sound
+			// change is not seen by TestSatisifiedBy.
+			UnityEngine.AudioSource startupSource = m_soundPlayer.m_osStartSound.GetComponentInChildren<UnityEngine.AudioSource>();
+			m_currentStartupSoundName = startupSource.clip.name;
+			m_targetStartupSoundName = desc.GetSingleParam(forJob, ref m_invalid);
+		}
+
+		public override void ConditionRandomComputer(Job job, ComputerSave start, ComputerSave finish)
+		{
+
+		}
+
+		public override string GetTagContents(Job job)
+		{
+			return m_targetStartupSoundName;
+		}
+
+		public override bool TestSatisifiedBy(Job job, ComputerSave save)
+		{
+#pragma warning disable RECS0018
+			// Both names stay null if the constructor returned early because no SoundPlayer
+			// existed.
+			if (m_targetStartupSoundName == null || m_currentStartupSoundName == null)
+			{
+				UnityEngine.Debug.LogError("ITSupportSetPCBootAudioObjective: Source or target sounds are not intialised");
+				return false;
+			}
+#pragma warning restore RECS0018
+
+			return m_currentStartupSoundName == m_targetStartupSoundName;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Empty component with no fields or methods.
+/// </summary>
+public class InventoryPopup : MonoBehaviour {
+
+}
