@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using ElraTor;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Debug panel drawn with Unity IMGUI; DoCareer and DoRandomText are meant to be called every OnGUI

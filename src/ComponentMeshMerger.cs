@@ -1,7 +1,6 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Rendering;
-using UnityEngine.Profiling;
 using System.Collections.Generic;
 
 // Helper for merging meshes within a component

@@ -5,7 +5,6 @@ using System.Collections;
 using System.IO;
 using PCBS;
 using System.Linq;
-using GameplayIngredients.Actions;
 using I2.Loc;
 
 /// <summary>

@@ -1,8 +1,6 @@
 using Crosstales.Radio;
 using Crosstales.Radio.Model;
 using Crosstales.Radio.Model.Enum;
-using Crosstales.Radio.Provider;
-using Crosstales.Radio.Util;
 using I2.Loc;
 using System;
 using System.Collections.Generic;

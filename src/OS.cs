@@ -1,7 +1,5 @@
-using DG.Tweening;
 using ElraTor;
 using PCBS;
-using PCBS.ComponentSettings;
 using System;
 using System.Collections;
 using System.Collections.Generic;

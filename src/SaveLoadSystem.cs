@@ -7,7 +7,6 @@ using System.Linq;
 using I2.Loc;
 using ElraTor;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.SceneManagement;
 using System.Runtime.Serialization.Formatters.Binary;
 

@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using AmplifyOcclusion;
 using cakeslice;
-using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Serialization;
 

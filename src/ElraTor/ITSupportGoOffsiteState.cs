@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using PCBS;
 
-using InControl;
 namespace ElraTor
 {
     /// <summary>

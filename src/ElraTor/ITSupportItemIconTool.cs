@@ -1,4 +1,3 @@
-using Mothership;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,6 @@ using System;
 using System.Text.RegularExpressions;
 using Rewired;
 using System.Linq;
-using TabletUtilities;
 
 namespace ElraTor
 {

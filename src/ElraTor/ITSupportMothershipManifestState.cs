@@ -1,7 +1,6 @@
 using UnityEngine;
 using PCBS;
 
-using InControl;
 namespace ElraTor
 {
     /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using PCBS;
 using System.Collections.Generic;
 using System.Linq;
-using InControl;
 
 namespace ElraTor
 {

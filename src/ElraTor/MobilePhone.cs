@@ -1,5 +1,4 @@
 using Rewired;
-using Rewired.Data.Mapping;
 using UnityEngine;
 using UnityEngine.UI;
 using JetBrains.Annotations;

@@ -1,9 +1,7 @@
 using hg.ApiWebKit;
-using hg.ApiWebKit.core;
 using hg.ApiWebKit.core.attributes;
 using hg.ApiWebKit.core.http;
 using hg.ApiWebKit.providers;
-using hg.ApiWebKit.mappers;
 
 using UnityEngine;
 

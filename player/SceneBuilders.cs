@@ -1,0 +1,12 @@
+// The scenes the game loads, each built as its scene file would hold it (no scene files exist).
+namespace Player
+{
+    public static class SceneBuilders
+    {
+        public const string MainMenu = "MainMenu";
+
+        public static void RegisterAll()
+        {
+        }
+    }
+}
