@@ -9,7 +9,11 @@ public static class StringExt
     // _keyIfMissing is set, and an empty string otherwise (callers probe for terms that way).
     public static string Localized(this string _term, bool _keyIfMissing = true)
     {
-        string text = string.IsNullOrEmpty(_term) ? string.Empty : ScriptLocalization.Get(_term);
+        string text;
+        if (string.IsNullOrEmpty(_term) || !LocalizationManager.TryGetTermTranslation(_term, out text) || text == null)
+        {
+            text = string.Empty;
+        }
         return text.Length == 0 && _keyIfMissing ? _term ?? string.Empty : text;
     }
 

@@ -5,8 +5,7 @@ namespace I2.Loc
 		// A term with no text in the current language gives an empty string.
 		public static string Get(string _term)
 		{
-			string translation;
-			return LocalizationManager.TryGetTermTranslation(_term, out translation) && translation != null ? translation : string.Empty;
+			return LocalizationManager.GetTranslation(_term);
 		}
 
 		public static class AddPrograms
