@@ -1,0 +1,7 @@
+public enum BargainBasementFilterButtonType
+{
+    All,
+    New,
+    LastChance,
+    TermsAndConditions
+}

@@ -1,0 +1,8 @@
+public enum BargainBasementFlawType
+{
+    Flawless,
+    Broken,
+    Late,
+    Incorrect,
+    BadData
+}

@@ -1,0 +1,7 @@
+public enum DoorState
+{
+    OPEN,
+    OPENING,
+    CLOSED,
+    CLOSING
+}

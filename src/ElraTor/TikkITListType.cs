@@ -1,0 +1,11 @@
+namespace ElraTor
+{
+    public enum TikkITListType
+    {
+        Backlog,
+        InProgress,
+        Blocked,
+        Completed,
+        Nightshift
+    }
+}

@@ -1,0 +1,12 @@
+public enum ITSupportCollectibleType
+{
+    Plants,
+    PosterFrame,
+    Aquarium,
+    Lamp,
+    WaterDispenser,
+    VendingMachine,
+    SectionUnlock,
+    CerealJar,
+    MothershipItem
+}

@@ -1,0 +1,5 @@
+public enum LiftState
+{
+    CHANGING,
+    CHANGED
+}

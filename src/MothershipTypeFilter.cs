@@ -1,0 +1,12 @@
+public enum MothershipTypeFilter
+{
+    Any,
+    Counter,
+    Floor,
+    Hanging,
+    Large,
+    Shelf,
+    FreeStanding,
+    Wall,
+    BadData
+}

@@ -1,0 +1,9 @@
+namespace PCBS
+{
+    // The DLC careers; cast to int for CareerModeManager.CareerModeToLoad (-1 is none).
+    public enum CareerID
+    {
+        Esports,
+        IT
+    }
+}

@@ -1,0 +1,7 @@
+namespace PCBS
+{
+    public enum DecorationID
+    {
+        None
+    }
+}

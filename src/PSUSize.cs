@@ -1,0 +1,6 @@
+// Smallest first: objectives compare sizes with >=.
+public enum PSUSize
+{
+    SFX,
+    ATX
+}

@@ -1,0 +1,6 @@
+[System.Flags]
+public enum SaveGameFlags
+{
+    WelcomeNoteCreated = 1,
+    EverInteractedWithInventoryPanelSwitcher = 2
+}

@@ -1,0 +1,6 @@
+public enum TabletShopDeliveryOption
+{
+    ThreeToFiveDays,
+    NextDay,
+    SameDay
+}

@@ -1,0 +1,8 @@
+public enum TabletShopStockAvailability
+{
+    Unavailable,
+    New,
+    InStore,
+    LastChance,
+    OutOfStock
+}

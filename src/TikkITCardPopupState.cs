@@ -1,0 +1,6 @@
+public enum TikkITCardPopupState
+{
+    Hidden,
+    CardPopup,
+    DiscardConfirmationPopup
+}
