@@ -1,0 +1,51 @@
+// Scene helpers that the built files offer: a sliding door that opens for whoever stands in it, with its sounds.
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class WorkshopHelpersTests
+    {
+        // A sound group as the scene holds it: a holder with one AudioSource child a variant.
+        private static Transform SoundGroup(string _name, Transform _parent)
+        {
+            GameObject group = new GameObject(_name);
+            group.transform.SetParent(_parent);
+            GameObject variant = new GameObject(_name + "1");
+            variant.transform.SetParent(group.transform);
+            variant.AddComponent<AudioSource>().clip = new AudioClip();
+            return group.transform;
+        }
+
+        [Fact]
+        public void SlidingDoorOpensForAVisitorAndCloses()
+        {
+            using Game game = new Game(false);
+            GameObject sounds = new GameObject("Sounds");
+            sounds.SetActive(false);
+            SoundPlayer player = sounds.AddComponent<SoundPlayer>();
+            player.m_slidingDoorOpenSound = SoundGroup("Open", sounds.transform);
+            player.m_slidingDoorCloseSound = SoundGroup("Close", sounds.transform);
+            player.m_slidingDoorHitSound = SoundGroup("Hit", sounds.transform);
+            sounds.SetActive(true);
+            GameObject doorObject = new GameObject("Door");
+            AutomaticDoor door = doorObject.AddComponent<AutomaticDoor>();
+            door.m_animator = doorObject.AddComponent<Animator>();
+            int opened = 0, closed = 0;
+            door.m_onOpened.AddListener(() => opened++);
+            door.m_onClosed.AddListener(() => closed++);
+            Collider visitor = new GameObject("Visitor").AddComponent<BoxCollider>();
+            game.Do("wait 2");
+
+            door.OnTriggerEnter(visitor);
+            game.Do("wait 1s");
+            Assert.Equal(1, opened);
+            Assert.True(doorObject.GetComponentInChildren<AudioSource>().isPlaying);
+            door.OnTriggerExit(visitor);
+            game.Do("wait 2s");
+
+            Assert.Equal(1, closed);
+            Assert.Contains(doorObject.GetComponentsInChildren<AudioSource>(), s => s.name.StartsWith("Hit1") && s.isPlaying);
+        }
+    }
+}
