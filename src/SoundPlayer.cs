@@ -136,7 +136,7 @@ public class SoundPlayer : MonoBehaviour
 	{
 		// The picked child is an asset, so setting volume here changes it for every later play
 		// from this group; the clone keeps it as its base volume.
-		var newSound = sound.GetChild(UnityEngine.Random.Range(0, sound.childCount - 1)).GetComponent<AudioSource>();
+		var newSound = sound.GetChild(UnityEngine.Random.Range(0, sound.childCount)).GetComponent<AudioSource>();
 		newSound.volume = volume;
 
 		AudioSource result = PlaySoundAtSource(newSound, this.transform);
@@ -150,7 +150,7 @@ public class SoundPlayer : MonoBehaviour
 
 	public AudioSource PlaySoundAtSource(Transform sound, Transform source)
 	{
-		return PlaySoundAtSource(sound.GetChild(UnityEngine.Random.Range(0, sound.childCount - 1)).GetComponent<AudioSource>(), source);
+		return PlaySoundAtSource(sound.GetChild(UnityEngine.Random.Range(0, sound.childCount)).GetComponent<AudioSource>(), source);
 	}
 
 	/// <summary>
