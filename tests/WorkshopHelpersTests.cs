@@ -1,4 +1,4 @@
-// Scene helpers that the built files offer: a sliding door that opens for whoever stands in it, with its sounds.
+// Scene helpers that the built files offer: a sliding door that opens for whoever walks into it, with its sounds.
 using UnityEngine;
 using Xunit;
 
@@ -18,7 +18,7 @@ namespace Tests
         }
 
         [Fact]
-        public void SlidingDoorOpensForAVisitorAndCloses()
+        public void SlidingDoorOpensForAWalkerAndCloses()
         {
             using Game game = new Game(false);
             GameObject sounds = new GameObject("Sounds");
@@ -34,14 +34,19 @@ namespace Tests
             int opened = 0, closed = 0;
             door.m_onOpened.AddListener(() => opened++);
             door.m_onClosed.AddListener(() => closed++);
-            Collider visitor = new GameObject("Visitor").AddComponent<BoxCollider>();
+            BoxCollider doorway = doorObject.AddComponent<BoxCollider>();
+            doorway.isTrigger = true;
+            doorway.size = new Vector3(2f, 3f, 2f);
+            GameObject visitor = new GameObject("Visitor");
+            visitor.AddComponent<CharacterController>();
+            visitor.transform.position = new Vector3(10f, 0f, 0f);
             game.Do("wait 2");
 
-            door.OnTriggerEnter(visitor);
+            visitor.transform.position = new Vector3(0.5f, 0f, 0f);
             game.Do("wait 1s");
             Assert.Equal(1, opened);
             Assert.True(doorObject.GetComponentInChildren<AudioSource>().isPlaying);
-            door.OnTriggerExit(visitor);
+            visitor.transform.position = new Vector3(0f, 0f, 10f);
             game.Do("wait 2s");
 
             Assert.Equal(1, closed);

@@ -143,6 +143,34 @@ namespace UnityStandIn
             }
         }
 
+        // Calls a one-argument message (e.g. OnTriggerEnter) on the object's enabled game scripts.
+        internal static void SendMessage(GameObject _go, string _name, object _arg)
+        {
+            foreach (Component c in _go.m_components.ToArray())
+            {
+                if (!(c is MonoBehaviour mb) || !mb.isActiveAndEnabled || c.GetType().Assembly == s_standInAssembly)
+                {
+                    continue;
+                }
+                for (Type t = c.GetType(); t != null && t.Assembly != s_standInAssembly; t = t.BaseType)
+                {
+                    MethodInfo m = t.GetMethods(c_instance).FirstOrDefault(x => x.Name == _name && x.GetParameters().Length == 1);
+                    if (m != null)
+                    {
+                        try
+                        {
+                            m.Invoke(c, new[] { _arg });
+                        }
+                        catch (TargetInvocationException e)
+                        {
+                            Debug.LogException(e.InnerException);
+                        }
+                        break;
+                    }
+                }
+            }
+        }
+
         internal static void OnComponentAdded(Component _c)
         {
             if (!(_c is Transform) && _c.GetType().Assembly != s_standInAssembly)
@@ -734,6 +762,7 @@ namespace UnityStandIn
                 }
             }
             Phase("FixedUpdate");
+            Physics.StepTriggers();
             Phase("Update");
             FrameUpdate?.Invoke();
             RunCoroutines(false);

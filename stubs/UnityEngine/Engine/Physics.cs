@@ -15,6 +15,7 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
 
         // The collider's box in its own space; rotations are kept when it is turned into world bounds.
         internal virtual Bounds LocalBox() { return new Bounds(Vector3.zero, Vector3.one); }
@@ -60,6 +61,59 @@ namespace UnityEngine
         public static bool autoSimulation { get; set; } = true;
 
         public static void Simulate(float _step) { }
+
+        private static HashSet<(Collider, Collider)> s_touching = new HashSet<(Collider, Collider)>();
+
+        // Trigger volumes: a character controller whose box enters or leaves a trigger collider's box
+        // sends OnTriggerEnter/OnTriggerExit to the scripts of both objects, once a frame.
+        internal static void StepTriggers()
+        {
+            List<Collider> colliders = new List<Collider>(Object.FindObjectsOfType<Collider>());
+            List<Collider> triggers = colliders.FindAll(c => c.enabled && c.isTrigger);
+            HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+            foreach (Collider mover in colliders)
+            {
+                if (mover is CharacterController && mover.enabled)
+                {
+                    foreach (Collider trigger in triggers)
+                    {
+                        if (Overlap(trigger.bounds, mover.bounds))
+                        {
+                            now.Add((trigger, mover));
+                        }
+                    }
+                }
+            }
+            foreach ((Collider, Collider) pair in now)
+            {
+                if (!s_touching.Contains(pair))
+                {
+                    Engine.SendMessage(pair.Item1.gameObject, "OnTriggerEnter", pair.Item2);
+                    Engine.SendMessage(pair.Item2.gameObject, "OnTriggerEnter", pair.Item1);
+                }
+            }
+            foreach ((Collider, Collider) pair in s_touching)
+            {
+                if (!now.Contains(pair) && pair.Item1 && pair.Item2)
+                {
+                    Engine.SendMessage(pair.Item1.gameObject, "OnTriggerExit", pair.Item2);
+                    Engine.SendMessage(pair.Item2.gameObject, "OnTriggerExit", pair.Item1);
+                }
+            }
+            s_touching = now;
+        }
+
+        private static bool Overlap(Bounds _a, Bounds _b)
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                if (_a.min[i] > _b.max[i] || _b.min[i] > _a.max[i])
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
 
         // Rays made by a camera are the player's eye; only they can hit what the player looks at.
         internal static void AddCameraRay(Ray _ray)
