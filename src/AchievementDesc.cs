@@ -276,7 +276,7 @@ public class AchievementDesc : HTMLTableReadable
                 case "HOARDER":
                     {
                         var personalInv = inv.ToList();
-                        foreach (PartDesc part in PartsDatabase.GetAllParts().Values)
+                        foreach (PartDesc part in PartsDatabase.GetAllParts())
                         {
                             if (part.IsOneTimePurchase())
                                 continue;

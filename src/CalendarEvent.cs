@@ -148,7 +148,7 @@ public class CalendarEvent
 		}
 		// Cases are spawned into the workshop and can fail for lack of room; other parts always go
 		// to the delivery inventory.
-		if (PartsDatabase.GetDesc(_id, null).m_type == PartDesc.PartType.Case)
+		if (PartsDatabase.GetDesc(_id, null).m_type == PartDesc.Type.CASE)
 		{
 			if (!WorkshopController.Get().SpawnCase(partInstance))
 			{

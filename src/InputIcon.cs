@@ -75,7 +75,7 @@ public class InputIcon : MonoBehaviour
     {
         // The input mode picks the device; either path returns null when the action has no
         // binding.
-        var icon = PCBSInput.m_inputMode == PCBSInput.InputMode.KM
+        var icon = PCBSInput.m_inputMode == PCBSInput.Mode.KM
             ? CreateForKM(mapping, parent)
             : CreateForJoy(mapping, parent);
         if (icon)

@@ -36,7 +36,7 @@ public class InventoryState : State
 		InputModule.SetCursorVisible(true);
 		if (m_forCase != null && UnityExt.GameHasFocus())
 		{
-			if (PCBSInput.m_inputMode == PCBSInput.InputMode.MouseKeyboard)
+			if (PCBSInput.m_inputMode == PCBSInput.Mode.KM)
 			{
 				if (PCBSInput.m_disassemblyMode.IsDown() || PCBSInput.m_cablingMode.IsDown())
 				{

@@ -9,7 +9,7 @@ public class TooltipText : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 	public void			OnPointerEnter(PointerEventData eventData)
 	{
 		// only show tooltips when not in controller mode
-		if (PCBSInput.m_guiMode == PCBSInput.InputMode.MouseKeyboard || PCBSInput.m_inputMode == PCBSInput.InputMode.MouseKeyboard)
+		if (PCBSInput.m_guiMode == PCBSInput.GuiControllerMode.KM || PCBSInput.m_inputMode == PCBSInput.Mode.KM)
 			ToolTips.Set(m_tooltip, this);
 	}
 	public void			OnPointerExit(PointerEventData eventData)

@@ -16,8 +16,8 @@ namespace ElraTor
         {
             // Both fields read GetSingleParam with the same arguments, and m_invalid reflects only
             // the second call.
-            m_partId = desc.GetSingleParam(forJob, out m_invalid);
-            m_partType = (PartDesc.Type)HTMLTableReader.GetEnumFromString(() => string.Empty, PartDesc.s_typeNames, desc.GetSingleParam(forJob, out m_invalid));
+            m_partId = desc.GetSingleParam(forJob, ref m_invalid);
+            m_partType = (PartDesc.Type)HTMLTableReader.GetEnumFromString(() => string.Empty, PartDesc.s_typeNames, desc.GetSingleParam(forJob, ref m_invalid));
         }
 
         public override string EliminateDupeParam()

@@ -16,7 +16,7 @@ namespace ElraTor
 
         public ITSupportInstallRandomPartOfType(ObjectiveDesc desc, Job forJob) : base(desc)
         {
-            m_partType = (PartDesc.Type)HTMLTableReader.GetEnumFromString(() => string.Empty, PartDesc.s_typeNames, m_desc.GetSingleParam(forJob, out m_invalid));
+            m_partType = (PartDesc.Type)HTMLTableReader.GetEnumFromString(() => string.Empty, PartDesc.s_typeNames, m_desc.GetSingleParam(forJob, ref m_invalid));
         }
 
         public override void ConditionComputer(ComputerSave save)
