@@ -103,7 +103,7 @@ public class AddProgramApp : MonoBehaviour
         if (!maintenance_slot)
         {
             WorkStation workStation = GetComponentInParent<WorkStation>();
-            if (workStation && workStation.m_slot && workStation.m_slot.m_type == SlotType.Maintenance)
+            if (workStation && workStation.m_slot && workStation.m_slot.m_type == BenchSlot.Type.SHOP_COMPUTER)
                 maintenance_slot = true;
         }
 

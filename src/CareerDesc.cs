@@ -107,7 +107,7 @@ public class CareerDesc : MonoBehaviour
 	{
 		// In load mode, or with no GameController, waits an extra frame before checking the save
 		// state.
-		if (GameController.Get() == null || GameController.Get().m_gameMode == GameMode.LOAD)
+		if (GameController.Get() == null || GameController.Get().m_gameMode == GameMode.NOT_SET)
 		{
 			yield return new WaitForEndOfFrame();
 		}
@@ -147,7 +147,7 @@ public class CareerDesc : MonoBehaviour
 			}
 			foreach (BenchSlot sd in slsys.benchSlots)
 			{
-				if (sd.m_type == BenchSlot.Type.SHOP)
+				if (sd.m_type == BenchSlot.Type.SHOP_COMPUTER)
 				{
 					// Every SHOP bench slot gets an "office" prebuild and is switched on one frame
 					// later.

@@ -199,6 +199,7 @@ public class ComputerSave
 
     public ComputerSave Clone()
     {
+        OnAfterDeserialize();
         ComputerSave c = (ComputerSave)MemberwiseClone();
         c.pciSlots = (PartInstance[])pciSlots.Clone();
         c.ramSlots = (PartInstance[])ramSlots.Clone();
@@ -234,8 +235,6 @@ public class ComputerSave
         m_biosConfig.Update(this);
         return m_biosConfig;
     }
-
-    // ---- Contents ----
 
     public PartInstance GetGPU()
     {
@@ -334,8 +333,6 @@ public class ComputerSave
         return caseID == null ? string.Empty : caseID.GetPart().m_uiName;
     }
 
-    // ---- Cooling ----
-
     public PartInstance GetActiveAIOWaterCooler()
     {
         return radiatorSlots.FirstOrDefault(x => Works(x) && x.GetPart().m_type == PartDesc.Type.LIQUID_COOLER);
@@ -383,14 +380,14 @@ public class ComputerSave
         return _value != 0f ? _value : _default;
     }
 
-    // Degrees per watt from the CPU to the case air: an air cooler s_cpuWattToCelsius (0.45), an
+    // Degrees per watt from the CPU to the case air: an air cooler s_cpuWattToCelsius (0.35), an
     // all-in-one that over s_waterCoolingBonus (1) times sqrt(its fans), a loop block over
     // s_customWaterCoolingBonus (1.5) times sqrt(the loop's radiator fans); dust (0-1) scales it
     // up, and no paste multiplies it by s_noThermalPasteFactor (1.9).
     private float GetCPUThermalResistance()
     {
         PartInstance cooler = GetActiveCPUCooler();
-        float air = Heat(HeatConstants.s_cpuWattToCelsius, 0.45f);
+        float air = Heat(HeatConstants.s_cpuWattToCelsius, 0.35f);
         float r = k_noCooler;
         if (cooler != null)
         {
@@ -405,11 +402,11 @@ public class ComputerSave
         return thermalPasteApplied ? r : r * Heat(HeatConstants.s_noThermalPasteFactor, 1.9f);
     }
 
-    // A GPU's own cooler: s_gpuWattToCelsius (0.2) degrees per watt, a water-cooled GPU that over
+    // A GPU's own cooler: s_gpuWattToCelsius (0.15) degrees per watt, a water-cooled GPU that over
     // the custom loop bonus and sqrt(the loop's radiator fans).
     private float GetGPUThermalResistance(PartInstance _gpu)
     {
-        float r = Heat(HeatConstants.s_gpuWattToCelsius, 0.2f);
+        float r = Heat(HeatConstants.s_gpuWattToCelsius, 0.15f);
         if (_gpu.GetPart().m_type == PartDesc.Type.WATER_COOLED_GPU)
         {
             r = LoopWorks(_gpu) ? r / Heat(HeatConstants.s_customWaterCoolingBonus, 1.5f) / Mathf.Sqrt(Mathf.Max(1, LoopRadiatorFans(_gpu))) : k_noCooler;
@@ -423,20 +420,24 @@ public class ComputerSave
         return type == PartDesc.Type.WATER_COOLED_GPU || type == PartDesc.Type.LIQUID_COOLER || type == PartDesc.Type.CPU_BLOCK;
     }
 
-    // ---- Power ----
+    // A part's rated watts at stock (the Wattage column); a CPU or GPU without one takes 0.02 or
+    // 0.1 W per MHz of its stock clock.
+    private static float RatedWatts(PartDesc _desc, float _stockMhz, float _perMhz)
+    {
+        return _desc.m_wattage > 0 ? _desc.m_wattage : _perMhz * _stockMhz;
+    }
 
-    // Dynamic power grows with clock and the square of voltage: 0.02 W per MHz for CPUs and
-    // 0.1 W per MHz for GPUs at stock voltage.
+    // Dynamic power grows with the clock and the square of the voltage.
     private float GetCPUPower()
     {
         PartDescCPU cpu = Works(cpuID) ? cpuID.GetPart() as PartDescCPU : null;
-        if (cpu == null || motherboardID == null)
+        if (cpu == null || motherboardID == null || cpu.m_freqMhz <= 0)
         {
             return 0f;
         }
         BiosConfig bios = GetBiosConfig();
         float v = cpu.m_voltage > 0f ? bios.m_cpuVoltage / cpu.m_voltage : 1f;
-        return 0.02f * bios.GetCPUSpeed() * v * v;
+        return RatedWatts(cpu, cpu.m_freqMhz, 0.02f) * bios.GetCPUSpeed() / cpu.m_freqMhz * v * v;
     }
 
     private float GetGPUClockRatio(bool _memory)
@@ -454,14 +455,20 @@ public class ComputerSave
 
     private float GetGPUPower(PartInstance _gpu)
     {
+        PartDescGPU desc = (PartDescGPU)_gpu.GetPart();
         float v = GetBiosConfig().m_gpuVoltagePercent / 100f;
-        return 0.1f * ((PartDescGPU)_gpu.GetPart()).m_coreClockFreq * GetGPUClockRatio(false) * v * v;
+        return RatedWatts(desc, desc.m_coreClockFreq, 0.1f) * GetGPUClockRatio(false) * v * v;
+    }
+
+    // Everything but the CPU, GPUs and PSU at their rated watts, plus s_systemWattage.
+    private float GetOtherPower()
+    {
+        return HeatConstants.s_systemWattage + GetAllParts().Where(x => Works(x) && !(x.GetPart() is PartDescCPU) && !(x.GetPart() is PartDescGPU) && x.GetPart().m_type != PartDesc.Type.PSU).Sum(x => x.GetPart().m_wattage);
     }
 
     private float GetSystemPower()
     {
-        int smallParts = GetAllParts().Count(x => x.GetPart().m_type == PartDesc.Type.RAM || x.GetPart().m_type == PartDesc.Type.CASE_FAN || PartDesc.s_storageTypes.Contains(x.GetPart().m_type));
-        return Heat(HeatConstants.s_systemWattage, 50f) + 5f * smallParts + GetCPUPower() + WorkingGPUs().Sum(GetGPUPower);
+        return GetOtherPower() + GetCPUPower() + WorkingGPUs().Sum(GetGPUPower);
     }
 
     private bool HasEnoughPower()
@@ -470,18 +477,16 @@ public class ComputerSave
         return psu != null && psu.m_wattage >= GetSystemPower();
     }
 
-    // ---- Temperatures under full load ----
-
-    // Case air: room temperature (22) plus the heat of air-cooled parts and 30 W of the rest (water
-    // carries its heat out through the radiators) at s_componentHeatToCaseHeat (0.15) degrees per
+    // Case air: room temperature (22) plus the heat of the air-cooled parts and the rest (water
+    // carries its heat out through the radiators) at s_componentHeatToCaseHeat (0.1) degrees per
     // watt, over 1 + s_fanAirFlowToCaseCoolingFactor (0.5) per fan (a 140 mm fan counts 140/120).
     public float GetCaseLoadTemp()
     {
         PartInstance cooler = GetActiveCPUCooler();
-        float heat = 30f + (cooler != null && IsWaterCooled(cooler) ? 0f : GetCPUPower());
+        float heat = GetOtherPower() + (cooler != null && IsWaterCooled(cooler) ? 0f : GetCPUPower());
         heat += WorkingGPUs().Where(x => !IsWaterCooled(x)).Sum(GetGPUPower);
         float fans = caseFanSlots.Where(Works).Sum(x => FanSize(x) / 120f) + radiatorSlots.Where(Works).Sum(RadiatorFans);
-        return Heat(HeatConstants.s_roomTemperature, 22f) + heat * Heat(HeatConstants.s_componentHeatToCaseHeat, 0.15f) / (1f + Heat(HeatConstants.s_fanAirFlowToCaseCoolingFactor, 0.5f) * fans);
+        return Heat(HeatConstants.s_roomTemperature, 22f) + heat * Heat(HeatConstants.s_componentHeatToCaseHeat, 0.1f) / (1f + Heat(HeatConstants.s_fanAirFlowToCaseCoolingFactor, 0.5f) * fans);
     }
 
     private static float FanSize(PartInstance _fan)
@@ -511,8 +516,6 @@ public class ComputerSave
         float caseTemp = GetCaseLoadTemp();
         return _temp <= _shutdown ? 1f : Mathf.Clamp01((_shutdown - caseTemp) / (_temp - caseTemp));
     }
-
-    // ---- Voltages ----
 
     private static float Lottery(PartInstance _part)
     {
@@ -561,10 +564,8 @@ public class ComputerSave
         }
         float core = (desc.m_coreClockFreq * GetGPUClockRatio(false) - desc.m_coreClockFreq) / Mathf.Max(1f, desc.m_maxCoreClockFreq - desc.m_coreClockFreq);
         float mem = (desc.m_memClockFreq * GetGPUClockRatio(true) - desc.m_memClockFreq) / Mathf.Max(1f, desc.m_maxMemClockFreq - desc.m_memClockFreq);
-        return 100f + Mathf.Max(0f, Mathf.Max(core, mem)) * (1f - 0.3f * Lottery(_gpu)) * desc.m_maxVoltageIncrease;
+        return (float)Math.Round(10000f + Mathf.Max(0f, Mathf.Max(core, mem)) * (1f - 0.3f * Lottery(_gpu)) * desc.m_maxVoltageIncrease * 100f) / 100f;
     }
-
-    // ---- Failure under load: seconds until the PC shuts down, infinity when it runs on ----
 
     public float GetTimeToFailureUnderCPULoad(out EmergencyShutdownReason _reason)
     {
@@ -628,8 +629,6 @@ public class ComputerSave
         return 120f * (_shutdown - caseTemp) / Mathf.Max(1f, _temp - caseTemp);
     }
 
-    // ---- Checks ----
-
     public bool HasAllParts(List<string> _missing)
     {
         List<string> missing = _missing ?? new List<string>();
@@ -671,13 +670,18 @@ public class ComputerSave
         if (motherboardID != null)
         {
             BiosConfig bios = GetBiosConfig();
-            if ((cpuID != null && bios.m_cpuVoltage > cpuID.GetMaxVoltage()) || ramSlots.Any(x => x != null && bios.m_RAMVoltage > x.GetMaxVoltage())
+            if (OverVoltage(cpuID, bios.m_cpuVoltage) || ramSlots.Any(x => OverVoltage(x, bios.m_RAMVoltage))
                 || WorkingGPUs().Any(x => bios.m_gpuVoltagePercent > 100 + ((PartDescGPU)x.GetPart()).m_maxVoltageIncrease))
             {
                 problems.Add("PCStatus/OVER_VOLTAGE".Localized());
             }
         }
         return problems.Count == before;
+    }
+
+    private static bool OverVoltage(PartInstance _part, float _voltage)
+    {
+        return _part != null && _part.GetMaxVoltage() > 0f && _voltage > _part.GetMaxVoltage();
     }
 
     // A job's stored PC is checked without its cables, which only exist once it is built on a bench.
@@ -741,8 +745,6 @@ public class ComputerSave
         return ctrl && ctrl.slsys && ctrl.slsys.PhysicComputerHasCollisions(this, _desc == null || _desc.m_isStory);
     }
 
-    // ---- Scores ----
-
     // CPU test: the CPU's own test figure scaled by clock, by RAM speed against the board's default
     // (within 0.9 to 1.15) and 5% less on a single stick; throttled when too hot.
     public int Get3dMarkCPUScore()
@@ -779,8 +781,6 @@ public class ComputerSave
         return cpu <= 0f || gpu <= 0f ? 0 : (int)(1f / (0.85f / gpu + 0.15f / cpu));
     }
 
-    // ---- Values ----
-
     public int GetRetailValue()
     {
         return GetAllParts().Sum(x => x.GetNewValue());
@@ -800,8 +800,6 @@ public class ComputerSave
     {
         return m_status.jobID != 0 || GetAllParts().Any(x => x.GetJobId() != 0);
     }
-
-    // ---- Building (random and prebuilt PCs) ----
 
     public void InitForCase(Case _case)
     {
@@ -978,8 +976,6 @@ public class ComputerSave
             .OrderBy(x => UnityEngine.Random.Range(0f, 1f)).Take(UnityEngine.Random.Range(0, 3)).Select(x => x.m_id));
         software.m_programs = programs.ToArray();
     }
-
-    // ---- Loading ----
 
     public void OnAfterDeserialize()
     {

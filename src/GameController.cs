@@ -8,12 +8,12 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// One a scene: the stack of game states (the top one ticks), the mode being played, the active
+/// One per scene: the stack of game states (the top one ticks), the mode being played, the active
 /// camera, pause, tutorials, long presses and the pause-menu actions.
 /// </summary>
 public class GameController : MonoBehaviour
 {
-    public static string s_AppVersionKey = "AppVersion";
+    public static readonly string s_AppVersionKey = "AppVersion";
     // In the order of the Language enum.
     private static readonly string[] s_languages = { "English (United Kingdom)", "French", "Russian", "German", "Portuguese", "Japanese", "Chinese (Simplified)", "Spanish", "Korean", "Polish" };
     private static GameController s_instance;
@@ -293,7 +293,7 @@ public class GameController : MonoBehaviour
         {
             ITSupportLegacyTutorial.Show(_tutorial);
         }
-        else if (m_gameMode == GameMode.CAREER && CareerStatus.Get().WantsTutorial(_tutorial) && !m_waitingTutorials.Contains(_tutorial))
+        else if (m_gameMode == GameMode.CAREER && CareerStatus.Get() && CareerStatus.Get().WantsTutorial(_tutorial) && !m_waitingTutorials.Contains(_tutorial))
         {
             m_waitingTutorials.Add(_tutorial);
         }
@@ -368,7 +368,7 @@ public class GameController : MonoBehaviour
 
     public PartDesc GetCableType()
     {
-        return m_cableType ?? (m_cableType = FirstPart(PartDesc.Type.CABLE));
+        return m_cableType ?? (m_cableType = PartsDatabase.GetDefaultCables());
     }
 
     public void SetCableType(PartDesc _part)
@@ -396,9 +396,10 @@ public class GameController : MonoBehaviour
         m_pipeConnectorType = _part;
     }
 
+    // The cheapest part of the type, as the default cables are.
     private static PartDesc FirstPart(PartDesc.Type _type)
     {
-        return PartsDatabase.GetAllParts().FirstOrDefault(p => p.m_type == _type);
+        return PartsDatabase.GetAllParts().Where(p => p.m_type == _type).OrderBy(p => p.m_price).FirstOrDefault();
     }
 
     public void ToggleOptions()

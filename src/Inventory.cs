@@ -145,7 +145,7 @@ public class Inventory : MonoBehaviour
         StartCoroutine(CoCreateItems());
         if (GameController.Get().m_gameMode == GameMode.FREEBUILD)
         {
-            m_tabs.SetAllTabsVisible(enabled: true);
+            m_tabs.SetAllTabsVisible(visibility: true);
         }
         else
         {
@@ -168,7 +168,7 @@ public class Inventory : MonoBehaviour
         var activatedTab = false;
         if (CareerStatus.IsInventoryTabUnlocked(tab))
         {
-            m_tabs.SetTabVisible(tab, enabled: true);
+            m_tabs.SetTabVisible(tab, visibility: true);
             activatedTab = true;
         }
         return activatedTab;
@@ -265,8 +265,7 @@ public class Inventory : MonoBehaviour
                 bClear = true;
                 break;
 
-            case GameMode.TUTORIAL:
-            case GameMode.UNKNOWN:
+            case GameMode.NOT_SET:
             default:
                 bClear = false;
                 break;

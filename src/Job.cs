@@ -509,7 +509,7 @@ public class Job : IEmail, IReview, IDeserializationCallback
 				// that cash cannot be spent.
 				if (retailValue > m_initialValue)
 				{
-					MessageBox.Show(I2.Loc.ScriptLocalization.Email.QUIT_JOB_TITLE, string.Format(I2.Loc.ScriptLocalization.Email.QUIT_JOB_OVER, m_initialValue.ToCash(), retailValue.ToCash()), DoQuit, positiveMayBeNull: true);
+					MessageBox.Show(I2.Loc.ScriptLocalization.Email.QUIT_JOB_TITLE, string.Format(I2.Loc.ScriptLocalization.Email.QUIT_JOB_OVER, m_initialValue.ToCash(), retailValue.ToCash()), DoQuit);
 				}
 				else if (retailValue < m_initialValue)
 				{
@@ -521,9 +521,9 @@ public class Job : IEmail, IReview, IDeserializationCallback
 						}
 						else
 						{
-							MessageBox.Show(I2.Loc.ScriptLocalization.Email.QUIT_JOB_TITLE, string.Format(I2.Loc.ScriptLocalization.Email.QUIT_JOB_REFUSED, (m_initialValue - retailValue).ToCash()), null, positiveMayBeNull: true);
+							MessageBox.Show(I2.Loc.ScriptLocalization.Email.QUIT_JOB_TITLE, string.Format(I2.Loc.ScriptLocalization.Email.QUIT_JOB_REFUSED, (m_initialValue - retailValue).ToCash()), null);
 						}
-					}, positiveMayBeNull: true);
+					});
 				}
 				else
 				{
@@ -1476,7 +1476,7 @@ public class Job : IEmail, IReview, IDeserializationCallback
 		JobDesc jobDesc = CareerDesc.GetJobDesc(match.Groups[1].Value);
 		if (jobDesc != null)
 		{
-			return jobDesc.Generate().DoTag(match.Groups[2].Value);
+			return jobDesc.Generate(0).DoTag(match.Groups[2].Value);
 		}
 		return match.Value;
 	}

@@ -185,7 +185,7 @@ public class JobStatus : AlphaTransition {
 			m_pcStatus.SetStatus(statusString, working);
 		}
 		else {
-			m_pcStatus.SetStatus(I2.Loc.ScriptLocalization.PCStatus.ADD_CASE);
+			m_pcStatus.SetStatus(I2.Loc.ScriptLocalization.PCStatus.ADD_CASE, false);
 		}
 
 	}

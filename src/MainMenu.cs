@@ -177,7 +177,7 @@ public class MainMenu : MonoBehaviour
     public void ShowLoadMenu(GameMode gameMode)
     {
         GameController.Get().SetCurrentState(new UIState(loadMenu.gameObject, null));
-        loadMenu.Open(gameMode);
+        loadMenu.Open(gameMode, false);
     }
 
     public void ContinueCareer(GameMode gameMode)
@@ -210,7 +210,7 @@ public class MainMenu : MonoBehaviour
     {
         Singleton<CareerModeManager>.Instance.CareerModeToLoad = -1;
 
-        string autoSave = SaveLoadSystem.s_saveDir + "/" + SaveLoadSystem.GetAutoSaveFileName(GameMode.FREEBUILD);
+        string autoSave = SaveLoadSystem.s_saveDir + "/" + SaveLoadSystem.GetAutoSaveFileName(GameMode.FREEBUILD, false);
 
         workshopSelectionMenu.Init(WorkshopSelectionMenu.Mode.FreeBuild);
 

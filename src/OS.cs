@@ -522,7 +522,7 @@ public class OS : MonoBehaviour
         // treated as a Resources path.
         if (!string.IsNullOrEmpty(wallpaper))
         {
-            if (FileExplorer.Tools.FileExists(wallpaper))
+            if (PCBS.FileExplorer.Tools.FileExists(wallpaper))
             {
                 return GetFileWallpaper(wallpaper);
             }

@@ -78,10 +78,11 @@ public static class PartsDatabase
         if (slash > 0 && Parts.TryGetValue(_id.Substring(0, slash), out PartDesc caseDesc))
         {
             string sub = _id.Substring(slash + 1);
+            string subName = ("CaseParts/" + sub).Localized(false);
             desc = new PartDesc
             {
                 m_id = caseDesc.m_id, m_subPart = sub, m_type = PartDesc.Type.CASE_PART, m_shopCategory = PartDesc.ShopCategory.CaseParts,
-                m_uiName = caseDesc.m_uiName + " " + ("CaseParts/" + sub).Localized(), m_manufacturer = caseDesc.m_manufacturer,
+                m_uiName = caseDesc.m_uiName + " " + (subName.Length > 0 ? subName : sub), m_manufacturer = caseDesc.m_manufacturer,
                 m_inShop = false, m_excludeFromRandomJobs = true, m_isScaleV2 = caseDesc.m_isScaleV2, m_prefab = caseDesc.m_prefab
             };
             desc.m_levelUpName = desc.m_uiName;

@@ -1,4 +1,3 @@
-using Assets._CODE;
 using System;
 using System.Collections.Generic;
 using System.Linq;

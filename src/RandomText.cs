@@ -31,9 +31,9 @@ public class RandomText
         return GetTerm("Email");
     }
 
-    public string GetTerm(string t, int _repeatedTermIndex = 0)
+    public string GetTerm(string t, int _repeatedTermIndex = 0, string _isoTerm = null)
     {
-        string result = DoSubstitutions(GetTermInternal(t, _repeatedTermIndex));
+        string result = DoSubstitutions(GetTermInternal(_isoTerm ?? t, _repeatedTermIndex));
         return result;
     }
 

@@ -1529,6 +1529,19 @@ public partial class SaveLoadSystem : MonoBehaviour
         return GetPartInstance(slot.GetComponent());
     }
 
+    // The saved instance of a live part, marked with whether the player left it connected and on its water loop.
+    private PartInstance GetPartInstance<T>(T _part) where T : Component
+    {
+        ComponentPC component = _part.GetComponent<ComponentPC>();
+        PartInstance instance = component != null ? component.GetPartInstance() : null;
+        if (instance != null)
+        {
+            instance.m_connected = component.IsConnected();
+            instance.m_onLoop = component.m_loop != null;
+        }
+        return instance;
+    }
+
     IEnumerator ToggleSavingText()
     {
         yield return new WaitForSecondsRealtime(1f);

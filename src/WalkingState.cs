@@ -35,6 +35,7 @@ public class WalkingState : State
             player.LockCameraAndMovement(false);
         }
         InputModule.SetCursorVisible(false);
+        CommonUI.EnableCrosshair();
         m_walkTime = 0f;
         if (ctrl.m_gameMode == GameMode.CAREER)
         {
@@ -45,6 +46,7 @@ public class WalkingState : State
     public override void OnStateExit()
     {
         SetInteractable(null);
+        CommonUI.DisableCrosshair();
         PlayerController player = WorkshopController.Get() ? WorkshopController.Get().PlayerController : null;
         if (player)
         {
@@ -55,6 +57,10 @@ public class WalkingState : State
     public override void Tick()
     {
         ctrl.ShowWaitingTutorial();
+        if (ctrl.GetCurrentStateForOneSpecificInstanceWhereINeedItDontUseThisGenerically() != this)
+        {
+            return;
+        }
         m_walkTime += Time.deltaTime;
         if (m_walkTime >= c_longWalkTime && m_walkTime - Time.deltaTime < c_longWalkTime && ctrl.m_gameMode == GameMode.CAREER)
         {

@@ -1487,12 +1487,12 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 		}
 		if (m_interactable != null)
 		{
-			m_interactable.SetSelected(state: false);
+			m_interactable.SetSelected(selected: false);
 		}
 		m_interactable = interactable;
 		if (m_interactable != null)
 		{
-			m_interactable.SetSelected(state: true);
+			m_interactable.SetSelected(selected: true);
 			m_interactions = m_interactable.GetInteractionsForWOCState();
 			CommonUI.ShowWorldInteractionInfo(m_interactions);
 		}

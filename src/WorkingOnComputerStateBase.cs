@@ -50,7 +50,6 @@ public abstract class WorkingOnComputerStateBase : State
         if (m_orbit)
         {
             m_orbit.enabled = true;
-            m_orbit.stationaryRotation = false;
         }
         InputModule.SetCursorVisible(true);
     }
@@ -68,16 +67,21 @@ public abstract class WorkingOnComputerStateBase : State
     // The previous selection is let go first; the new one is outlined (unless the mode hides highlights) and given its tooltip.
     protected virtual void SetSelected(ISelectable selectable)
     {
-        if (m_selected == selectable && selectable != null)
+        if (m_selected == selectable)
         {
             return;
         }
-        if (m_selected != null && (m_selected as Object) != null)
+        if (m_selected != null)
         {
-            m_selected.SetSelected(false, false);
-            ToolTips.Clear(m_selected as MonoBehaviour);
+            MonoBehaviour old = m_selected as MonoBehaviour;
+            if (old)
+            {
+                m_selected.SetSelected(false, false);
+                ToolTips.Clear(old);
+                ToolTips.Clear(old.GetComponentInParent<PartInstanceContainer>());
+            }
+            ToolTips.Clear(m_case);
         }
-        ToolTips.Clear(m_case);
         m_selected = selectable;
         if (selectable != null)
         {
@@ -87,6 +91,22 @@ public abstract class WorkingOnComputerStateBase : State
             }
             SetToolTip(selectable);
         }
+    }
+
+    // The nearest hit under the cursor (within reach) that carries a T accepted by the filter.
+    protected T PickUnderCursor<T>(System.Predicate<T> _accept) where T : Component
+    {
+        RaycastHit[] hits = Physics.RaycastAll(Camera.main.ScreenPointToRay(InputModule.GetLocalCursorPos()), 2f);
+        System.Array.Sort(hits, GameController.CompareRayHits);
+        foreach (RaycastHit hit in hits)
+        {
+            T found = hit.collider ? hit.collider.GetComponentInParent<T>() : null;
+            if (found && _accept(found))
+            {
+                return found;
+            }
+        }
+        return null;
     }
 
     protected virtual void SetToolTip(ISelectable selectable)

@@ -70,19 +70,19 @@ namespace UnityEngine
             }
         }
 
-        public void SetActive(bool _value)
+        public void SetActive(bool value)
         {
-            if (_value == m_activeSelf)
+            if (value == m_activeSelf)
             {
                 return;
             }
             bool parentActive = m_transform.m_parent == null || m_transform.m_parent.m_gameObject.activeInHierarchy;
-            if (!_value && parentActive)
+            if (!value && parentActive)
             {
                 Engine.OnHierarchyActiveChanged(this, false);
             }
-            m_activeSelf = _value;
-            if (_value && parentActive)
+            m_activeSelf = value;
+            if (value && parentActive)
             {
                 Engine.OnHierarchyActiveChanged(this, true);
             }
