@@ -53,6 +53,10 @@ public class CableMesh : MonoBehaviour
 
     public void Build()
     {
+        if (!m_mesh)
+        {
+            return;
+        }
         m_lastPositions = new Vector3[m_points.Length];
         List<Vector3> curve = new List<Vector3>();
         for (int i = 0; i + 1 < m_points.Length; i++)

@@ -347,7 +347,7 @@ public class WorkshopController : MonoBehaviour
             return false;
         }
         var checkResult = ITSupportSelling.CheckAllowedToSellPC(pc);
-        if (ITSupportSelling.CheckResult.ALLOWED != checkResult)
+        if (ITSupportSelling.PenaltyType.NONE != checkResult)
         {
             _noSellReasonLookUp = "InWorldActions/SELL_SLOT_FORBIDDEN_INCOMPLETE";
             return false;

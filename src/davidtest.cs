@@ -95,7 +95,7 @@ public class EmailPane : UnityEngine.MonoBehaviour {
 		{
 			m_contents = UnityEngine.Object.Instantiate(m_itSupportSellEmailPrefab, m_pane.content);
 		}
-		else if (usingITSupport && m_email is ElraTor.ITSupportShopEmailMessage && (m_email as ElraTor.ITSupportShopEmailMessage).GetMessageType() == ElraTor.ITSupportShopEmailMessage.ShopMessageType.NewStock)
+		else if (usingITSupport && m_email is ElraTor.ITSupportShopEmailMessage && (m_email as ElraTor.ITSupportShopEmailMessage).GetMessageType() == ElraTor.ITSupportShopEmailMessage.MessageType.NEW_ITEMS)
 		{
 			m_contents = UnityEngine.Object.Instantiate(m_itSupportNewStockEmailPrefab, m_pane.content);
 		}

@@ -59,7 +59,7 @@ namespace ElraTor
             int percentage = 0;
             switch (ITSupportSelling.CheckPCPenalty(_save))
             {
-                case ITSupportSelling.PenaltyType.NO_PENALTY:
+                case ITSupportSelling.PenaltyType.NONE:
                     _reasonLookUp = null;
                     percentage = 0;
                     break;

@@ -32,7 +32,7 @@ namespace ElraTor
         public void SetCleanliness(float _fraction)
         {
             // The station clears the mess at 0.5, so 0.5..1 maps onto faint..full.
-            float t = Mathf.InverseLerp(0.5f, 1f, _fraction);
+            float t = Mathf.Clamp01((_fraction - 0.5f) * 2f);
             transform.localScale = m_fullScale * Mathf.Lerp(0.5f, 1f, t);
             if (m_renderer != null)
             {

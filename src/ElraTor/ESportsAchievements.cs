@@ -11,7 +11,7 @@ namespace ElraTor
         /// </summary>
         static public void INTERNAL_TriggerOneShotAchievement(Achievements.Trigger _id)
         {
-            List<AchievementDesc> achievements = Achievements.GetAchievements(_id);
+            IEnumerable<AchievementDesc> achievements = Achievements.GetAchievements(_id);
 
             foreach (AchievementDesc ach in achievements)
             {
@@ -25,7 +25,7 @@ namespace ElraTor
         /// </summary>
         static public void INTERNAL_UpdateCountAchievement(Achievements.Trigger _id, int _newCount)
         {
-            List<AchievementDesc> achievements = Achievements.GetAchievements(_id);
+            IEnumerable<AchievementDesc> achievements = Achievements.GetAchievements(_id);
 
             foreach (AchievementDesc ach in achievements)
             {
@@ -40,7 +40,7 @@ namespace ElraTor
         /// </summary>
         static public void INTERNAL_TriggerUnderLimitAchievement(Achievements.Trigger _trigger, float _checkVal)
         {
-            List<AchievementDesc> achievements = Achievements.GetAchievements(_trigger);
+            IEnumerable<AchievementDesc> achievements = Achievements.GetAchievements(_trigger);
 
             foreach (AchievementDesc ach in achievements)
             {
@@ -57,7 +57,7 @@ namespace ElraTor
         /// </summary>
         static public void INTERNAL_TriggerOverLimitAchievement(Achievements.Trigger _trigger, float _checkVal)
         {
-            List<AchievementDesc> achievements = Achievements.GetAchievements(_trigger);
+            IEnumerable<AchievementDesc> achievements = Achievements.GetAchievements(_trigger);
 
             foreach (AchievementDesc ach in achievements)
             {
@@ -210,9 +210,9 @@ namespace ElraTor
                 {
                     // Overwritten for each team key, so only the last team read in dictionary
                     // order decides the watch flags.
-                    bronzeWatch = (pair.Value >= EsportsGift.GiftLevel.BRONZE);
-                    silverWatch = (pair.Value >= EsportsGift.GiftLevel.SILVER);
-                    goldWatch = (pair.Value >= EsportsGift.GiftLevel.GOLD);
+                    bronzeWatch = (pair.Value >= EsportsGift.GiftLevel.Low);
+                    silverWatch = (pair.Value >= EsportsGift.GiftLevel.Medium);
+                    goldWatch = (pair.Value >= EsportsGift.GiftLevel.High);
                 }
             }
 
@@ -246,7 +246,7 @@ namespace ElraTor
         {
             //Setup Achievement Progress.
             EsportsStoryDLC.EsportsProgression progression = SceneOnlySingleton<EsportsStoryDLC>.Instance.Progression;
-            EsportsEventResults results = EsportsEvents.GetResults(progression.CurrentEvent);
+            EsportsEventResults results = SceneOnlySingleton<EsportsStoryDLC>.Instance.Events.GetResults(progression.CurrentEvent);
             System.Collections.Generic.List<EsportsEventResults.EsportsEventRoundLeagueTableEntry> table = results.GetLeagueTable();
 
             if(!_didWeWin)

@@ -8,6 +8,7 @@ namespace ElraTor
         public Transform m_phoneSelect;
         public Transform m_phoneCancel;
         public Transform m_newLike;
+        public Transform m_newPhoneMessage;
 
         [Header("Arena")]
         public Transform m_arenaNextWeek;

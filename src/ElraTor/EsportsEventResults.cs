@@ -7,7 +7,7 @@ namespace ElraTor
     [Serializable]
     public class EsportsEventResults
     {
-        public const int c_pointsPerWin = 3;
+        private const int c_pointsPerWin = 3;
 
         public class EsportsEventRoundLeagueTableEntry
         {
@@ -39,26 +39,38 @@ namespace ElraTor
         public EsportsEventDesc EventDesc { get { return SceneOnlySingleton<EsportsStoryDLC>.Instance.Events.GetEvent(m_eventID); } }
         public EsportsTeamDesc PlayerTeam { get { return m_playerTeamID == null ? null : SceneOnlySingleton<EsportsStoryDLC>.Instance.Teams.GetTeam(m_playerTeamID); } }
 
+        private static bool Involves(MatchResult _match, string _teamID)
+        {
+            return _match.m_winnerID == _teamID || _match.m_loserID == _teamID;
+        }
+
         private bool HasPlayed(int _round, string _teamID)
         {
-            return m_matches.Any(x => x.m_round == _round && (x.m_winnerID == _teamID || x.m_loserID == _teamID));
+            return m_matches.Any(x => x.m_round == _round && Involves(x, _teamID));
         }
 
         // Replaces any earlier result of either team in the same round, so a replayed match is counted once.
         public void RecordMatch(int _round, EsportsTeamDesc _winner, EsportsTeamDesc _loser)
         {
-            m_matches.RemoveAll(x => x.m_round == _round && (x.m_winnerID == _winner.ID || x.m_loserID == _winner.ID || x.m_winnerID == _loser.ID || x.m_loserID == _loser.ID));
+            m_matches.RemoveAll(x => x.m_round == _round && (Involves(x, _winner.ID) || Involves(x, _loser.ID)));
             m_matches.Add(new MatchResult { m_round = _round, m_winnerID = _winner.ID, m_loserID = _loser.ID });
         }
 
-        // Pairs up the teams without a result this round at random; the winner is drawn weighted by Ability.
+        private int TimesMet(EsportsTeamDesc _a, EsportsTeamDesc _b)
+        {
+            return m_matches.Count(x => Involves(x, _a.ID) && Involves(x, _b.ID));
+        }
+
+        // Pairs up the teams without a result this round, each with a team it has met least; the winner is drawn weighted by Ability.
         public void SimulateRound(int _round)
         {
             List<EsportsTeamDesc> waiting = EventDesc.Teams.Where(x => x != null && !HasPlayed(_round, x.ID)).ToList();
             while (waiting.Count >= 2)
             {
                 EsportsTeamDesc a = waiting.RemoveRandom();
-                EsportsTeamDesc b = waiting.RemoveRandom();
+                int fewest = waiting.Min(x => TimesMet(a, x));
+                EsportsTeamDesc b = waiting.Where(x => TimesMet(a, x) == fewest).ChooseRandom();
+                waiting.Remove(b);
                 float total = a.Ability + b.Ability;
                 bool aWins = UnityEngine.Random.Range(0f, 1f) < (total > 0f ? a.Ability / total : 0.5f);
                 RecordMatch(_round, aWins ? a : b, aWins ? b : a);
@@ -73,7 +85,7 @@ namespace ElraTor
             {
                 foreach (var entry in entries)
                 {
-                    if (entry.Team.ID == match.m_winnerID || entry.Team.ID == match.m_loserID)
+                    if (Involves(match, entry.Team.ID))
                     {
                         entry.Played++;
                         if (entry.Team.ID == match.m_winnerID)

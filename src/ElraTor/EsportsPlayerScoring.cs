@@ -10,14 +10,33 @@ namespace ElraTor
             HAPPY
         }
 
-        // Every objective met is HAPPY, at least half NEUTRAL, fewer UNHAPPY; a job with no objectives counts as met.
-        public static HappinessLevel GetHappinessLevel(int _numCompleted, int _numAvailable)
+        // Tallies the job's objectives set by one giver (MANAGER, COMPETITOR or SPONSOR); its hidden ones count too.
+        public static EsportsStoryDLC.EsportsProgression.ObjectiveScoreInfo ScoreObjectives(Job _job, EsportsObjective.EsportsObjectiveType _giver)
         {
-            if (_numCompleted >= _numAvailable)
+            var score = new EsportsStoryDLC.EsportsProgression.ObjectiveScoreInfo();
+            foreach (Objective objective in _job.GetObjectives())
+            {
+                EsportsObjective.EsportsObjectiveType type = objective.GetEsportsObjective().m_objectiveType;
+                if (type == _giver || type.ToString() == _giver + "_HIDDEN")
+                {
+                    score.m_numObjectivesAvailable++;
+                    if (objective.IsSatisified())
+                    {
+                        score.m_numObjectivesCompleted++;
+                    }
+                }
+            }
+            return score;
+        }
+
+        // Every objective met is HAPPY, at least half NEUTRAL, fewer UNHAPPY; with none to meet, HAPPY.
+        public static HappinessLevel GetHappinessLevel(EsportsStoryDLC.EsportsProgression.ObjectiveScoreInfo _score)
+        {
+            if (_score.m_numObjectivesCompleted >= _score.m_numObjectivesAvailable)
             {
                 return HappinessLevel.HAPPY;
             }
-            return _numCompleted * 2 >= _numAvailable ? HappinessLevel.NEUTRAL : HappinessLevel.UNHAPPY;
+            return _score.m_numObjectivesCompleted * 2 >= _score.m_numObjectivesAvailable ? HappinessLevel.NEUTRAL : HappinessLevel.UNHAPPY;
         }
 
         // Goes between the team ID and the round in the manager's message keys: "Team/TEAM_A_1_HAPPY_2".

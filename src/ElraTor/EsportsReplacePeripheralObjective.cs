@@ -103,7 +103,7 @@ namespace ElraTor {
                 m_monitorSwapped = m_monitorSlot.GetMonitorChangedFlag();
                 // The display is turned on only on the tick the flag first becomes true.
                 if (m_monitorSwapped && m_monitorSwapped != monitorSwapped && extendedWorkStationBase != null) {
-                    extendedWorkStationBase.ShowDisplayOnMonitor();
+                    extendedWorkStationBase.ShowDisplayOnMonitor(true);
                 }
             }
         }

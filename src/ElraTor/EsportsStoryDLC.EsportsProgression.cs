@@ -17,8 +17,10 @@ namespace ElraTor
             [SerializeField] private EasyModeSettings m_easyModeSettings = new EasyModeSettings();
             [SerializeField] private float m_phaseTimer = -1f;
             [SerializeField] private int m_leagueLikes;
+            [SerializeField] private bool m_weekBudgetWasEasy;
             [SerializeField] private List<EsportsEventResults> m_eventResults = new List<EsportsEventResults>();
             [SerializeField] private string m_currentEventID;
+            [SerializeField] private int m_eventStartDay;
             [SerializeField] private string m_currentTeamID;
             [SerializeField] private int m_ourArenaScore;
             [SerializeField] private int m_rivalArenaScore;
@@ -90,6 +92,7 @@ namespace ElraTor
             public EasyModeSettings EasyModeData { get { return m_easyModeSettings; } }
             public float PhaseTimer { get { return m_phaseTimer; } set { m_phaseTimer = value; } }
             public int LeagueLikes { get { return m_leagueLikes; } set { m_leagueLikes = value; } }
+            public bool WeekBudgetWasEasy { get { return m_weekBudgetWasEasy; } set { m_weekBudgetWasEasy = value; } }
             public List<EsportsEventResults> EventResults { get { return m_eventResults; } }
             public int OurArenaScore { get { return m_ourArenaScore; } }
             public int RivalArenaScore { get { return m_rivalArenaScore; } }
@@ -103,41 +106,33 @@ namespace ElraTor
                 set { m_currentEventID = value == null ? null : value.ID; }
             }
 
+            public int EventStartDay { get { return m_eventStartDay; } set { m_eventStartDay = value; } }
+
             public EsportsTeamDesc CurrentTeam
             {
                 get { return string.IsNullOrEmpty(m_currentTeamID) ? null : Instance.Teams.GetTeam(m_currentTeamID); }
             }
 
             // Rounds are played round-robin: in round n the rival is the n-th other team of the
-            // league table, wrapping round.
+            // league (by ID), wrapping round.
             public EsportsTeamDesc GetCurrentRival()
             {
                 EsportsTeamDesc ourTeam = CurrentTeam;
-                EsportsEventDesc currentEvent = CurrentEvent;
-                if (ourTeam == null || currentEvent == null)
-                {
-                    return null;
-                }
-                EsportsEventResults results = Instance.Events.GetResults(currentEvent);
-                if (results == null)
+                EsportsEventResults results = CurrentEvent == null ? null : Instance.Events.GetResults(CurrentEvent);
+                if (ourTeam == null || results == null)
                 {
                     return null;
                 }
                 List<EsportsTeamDesc> others = new List<EsportsTeamDesc>();
-                int played = 0;
                 foreach (EsportsEventResults.EsportsEventRoundLeagueTableEntry entry in results.GetLeagueTable())
                 {
-                    if (entry.Team == ourTeam)
-                    {
-                        played = entry.Played;
-                    }
-                    else
+                    if (entry.Team != ourTeam)
                     {
                         others.Add(entry.Team);
                     }
                 }
                 others.Sort((a, b) => string.CompareOrdinal(a.ID, b.ID));
-                return others.Count == 0 ? null : others[played % others.Count];
+                return others.Count == 0 ? null : others[Instance.GetCurrentRound() % others.Count];
             }
 
             public void JoinTeam(EsportsTeamDesc _team)

@@ -36,7 +36,7 @@ namespace ElraTor
 			UpdateCountAchievement(Achievements.Trigger.DLC_ITSUPPORT_COMPLETE_JOBS, data.m_numJobsCompleted);
 
 			// Specific jobs.
-			List<AchievementDesc> achievements = Achievements.GetAchievements(Achievements.Trigger.DLC_ITSUPPORT_SPECIFIC_STORY);
+			IEnumerable<AchievementDesc> achievements = Achievements.GetAchievements(Achievements.Trigger.DLC_ITSUPPORT_SPECIFIC_STORY);
 			foreach(AchievementDesc achievement in achievements)
 			{
 				// Job ids match achievement params case-insensitively, so "Job_A" and "job_a" both

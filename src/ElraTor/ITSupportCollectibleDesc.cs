@@ -15,6 +15,23 @@ namespace ElraTor
         private ITSupportCollectibleType m_type;
         private string m_content;
 
+        public bool ImportProp(string name, string value, GetString errorStack)
+        {
+            switch (name)
+            {
+                case "Id":
+                    m_id = value;
+                    return true;
+                case "Type":
+                    ParseType(value);
+                    return true;
+                case "Content":
+                    m_content = value;
+                    return true;
+            }
+            return false;
+        }
+
         //-------------------------------------------------------------------------
         private void ParseType(string _type)
         {

@@ -24,7 +24,7 @@ namespace ElraTor
 
     public void SetInfo(ITSupportFloorDesc _floor)
     {
-      RefreshContents();
+      m_floorName.text = _floor.GetNameLocalised();
     }
   }
 }

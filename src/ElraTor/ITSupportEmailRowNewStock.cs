@@ -64,7 +64,7 @@ namespace ElraTor
           {
             instanceStockItem.InitialiseMothership (item);
           }
-        else if (email.GetShopType() == ITSupportShopEmailMessage.ShopType.BARGAIN_BASEMENT)
+        else if (email.GetShopType() == ITSupportShopEmailMessage.ShopType.UNCLE_TIM)
           {
             instanceStockItem.InitialiseBargainBasement (item);
           }

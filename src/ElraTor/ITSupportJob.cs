@@ -918,7 +918,7 @@ namespace ElraTor
 			List<string> uninstalls = new List<string>();
 			foreach (Objective o in m_objectives)
 			{
-				if(o.GetITSupportObjective().m_objectiveType == ITSupportObjective.ITSupportObjectiveType.NONE)
+				if(o.GetITSupportObjective().m_objectiveType == ITSupportObjective.ITSupportObjectiveType.UNSET)
 				{
 					o.GetITSupportObjective().m_objectiveType = ITSupportObjective.ITSupportObjectiveType.PRIMARY;
 				}

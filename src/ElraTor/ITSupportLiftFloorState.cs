@@ -74,7 +74,7 @@ namespace ElraTor
             // Set each as selectable
             foreach (GameObject t in m_selectables)
             {
-                t.GetComponent<ITSupportLiftButton>().SetSelected(true);
+                t.GetComponent<ITSupportLiftButton>().SetSelected(true, false);
             }
         }
 
@@ -94,7 +94,7 @@ namespace ElraTor
 
             foreach (GameObject t in m_selectables)
             {
-                t.GetComponent<ITSupportLiftButton>().SetSelected(false);
+                t.GetComponent<ITSupportLiftButton>().SetSelected(false, false);
             }
 
             // Hands control back to the controller's raycast in Update.
@@ -158,7 +158,7 @@ namespace ElraTor
                             // the transform.
                             if (liftButton != null && liftButton.gameObject.name != rayhit.transform.name)
                             {
-                                liftButton.SetSelected(false);
+                                liftButton.SetSelected(false, false);
                                 liftButton.SetHighlighted(false);
                             }
 

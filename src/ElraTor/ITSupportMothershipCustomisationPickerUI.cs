@@ -194,7 +194,7 @@ namespace ElraTor
                 //-Show onboarding the first time you place an item:
                 if (!SceneOnlySingleton<ITSupportStoryDLC>.Instance.Progression.GetOnboardingData().CustomisationHasShownFirstRemove)
                 {
-                    SceneOnlySingleton<ITSupportStoryDLC>.Instance.Onboarding.TriggerMessage(global::OnboardingManager.OnboardingMessages.TUTORIAL_DLC2_POPUP_CUSTOMISATION_FIRST_REMOVE, false);
+                    SceneOnlySingleton<ITSupportStoryDLC>.Instance.Onboarding.TriggerMessage(OnboardingManager.OnboardingMessages.TUTORIAL_DLC2_POPUP_CUSTOMISATION_FIRST_REMOVE, false);
                     SceneOnlySingleton<ITSupportStoryDLC>.Instance.Progression.GetOnboardingData().CustomisationHasShownFirstRemove = true;
                 }
             }

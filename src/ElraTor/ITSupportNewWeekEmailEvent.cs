@@ -22,5 +22,11 @@ namespace ElraTor
                 Debug.LogErrorFormat("ITSupportBudgetEmailEvent:Budget looks wrong: [{0}] for event [{1}]", m_budget, m_storyEventDesc.m_id);
             }
         }
+
+        public override Email Trigger()
+        {
+            return new ITSupportNewWeekEmail("Email/" + m_storyEventDesc.m_id + "_BODY", "Email/" + m_storyEventDesc.m_id + "_SUBJECT",
+                m_storyEventDesc.m_eventFrom, m_storyEventDesc.m_parameters, CareerStatus.Get().GetToday(), m_budget);
+        }
     }
 }

@@ -149,12 +149,12 @@ namespace ElraTor
             // Only the shutdown reason matters; the time to failure is ignored.
             EmergencyShutdownReason why;
             cs.GetTimeToFailureUnderCPULoad(out why);
-            if (why != EmergencyShutdownReason.None)
+            if (why != EmergencyShutdownReason.NO_SHUTDOWN)
             {
                 return PenaltyType.CPU_OVERCLOCKED_TOO_FAR;
             }
             cs.GetTimeToFailureUnderGPULoad(out why);
-            if ( why != EmergencyShutdownReason.None )
+            if ( why != EmergencyShutdownReason.NO_SHUTDOWN )
             {
                 return PenaltyType.GPU_OVERCLOCKED_TOO_FAR;
             }

@@ -3,7 +3,6 @@ namespace ElraTor
     // One row of "DLC1 - Conversations.html": a line typed into the phone by one sender, in table order per conversation.
     public class MobilePhoneConversationLineDesc : HTMLTableReadable
     {
-        public string m_id;
         public string m_conversation;
         public string m_from;
         public string m_text;
@@ -15,7 +14,7 @@ namespace ElraTor
         {
             switch (_name)
             {
-                case "Id": m_id = _value; return true;
+                case "Id": return true;
                 case "Conversation": m_conversation = _value; return true;
                 case "From": m_from = _value; return true;
                 case "Text": m_text = _value; return true;

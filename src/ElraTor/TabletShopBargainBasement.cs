@@ -108,6 +108,14 @@ namespace ElraTor
 			tabletShopItemBargainBasement.SetRemainingDaysOnSale(_daysLeftOnSale);
 		}
 
+		public override void RemoveFromStock(TabletShopItemBase _item)
+		{
+			if (this.m_stock.Remove(_item))
+			{
+				UnityEngine.Object.Destroy(_item.gameObject);
+			}
+		}
+
 		public void SetItemLastChance(string _itemID)
 		{
 			// A missing id only logs a warning. The cast assumes every stock entry is a bargain

@@ -198,7 +198,7 @@ namespace ElraTor
         public virtual void OnAddToCart()
         {
             m_owner.AddToCart(this);
-            m_owner.ShowShoppingCartIcon();
+            m_owner.ShowShoppingCartIcon(true);
         }
 
         public virtual TabletShopStockItemData GetItemSaveData()

@@ -148,7 +148,7 @@ namespace ElraTor
             m_availableBalanceText.text = string.Format(m_balanceTextLocalization, CareerStatus.Get().GetCash().ToCash());
             m_totalPriceText.text = string.Format("{0}", m_checkoutTotal.ToCash());
 
-            m_owner.ShowShoppingCartIcon();
+            m_owner.ShowShoppingCartIcon(m_contents.Count > 0);
         }
 
         public virtual void OnBuy()
@@ -262,7 +262,7 @@ namespace ElraTor
                     if (arrivingLate)
                     {
                         // Only one late email is sent, however many items rolled late.
-                        Email ubuyConfirmationEmail = new ITSupportShopEmailMessage(ITSupportShopEmailMessage.ShopType.UNCLE_TIM, ITSupportShopEmailMessage.MessageType.LATE, CareerStatus.Get().GetCalendar().GetToday());
+                        Email ubuyConfirmationEmail = new ITSupportShopEmailMessage(ITSupportShopEmailMessage.ShopType.UNCLE_TIM, ITSupportShopEmailMessage.MessageType.LATE, CareerStatus.Get().GetCalendar().GetToday(), new List<string>());
                         CareerStatus.Get().AddEmailMessage(ubuyConfirmationEmail);
                     }
                 }
@@ -275,7 +275,7 @@ namespace ElraTor
             }
             else
             {
-                m_owner.InsufficientFundsPopUp.ShowPopUp();
+                m_owner.InsufficientFundsPopUp.ShowPopUp(true);
 
                 Debug.LogWarningFormat("{0}.ShoppingCart: Could not buy item. Account frozen or reached hard limit!", m_owner.GetType().Name);
             }

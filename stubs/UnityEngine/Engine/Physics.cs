@@ -182,6 +182,7 @@ namespace UnityEngine
                 float overlap = a.extents[i] + b.extents[i] - Mathf.Abs(a.center[i] - b.center[i]);
                 if (overlap <= 0f)
                 {
+                    _distance = 0f;
                     return false;
                 }
                 if (axis < 0 || overlap < _distance)
