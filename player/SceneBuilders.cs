@@ -1,4 +1,6 @@
 // The scenes the game loads, each built as its scene file would hold it (no scene files exist).
+using UnityStandIn;
+
 namespace Player
 {
     public static class SceneBuilders
@@ -7,6 +9,7 @@ namespace Player
 
         public static void RegisterAll()
         {
+            Engine.RegisterScene(MainMenu, MainMenuScene.Build);
         }
     }
 }

@@ -35,6 +35,7 @@ namespace I2.Loc
         {
             get
             {
+                Load();
                 int i = s_languages.IndexOf(CurrentLanguage);
                 string code = i < 0 ? "" : s_codes[i];
                 int dash = code.IndexOf('-');
