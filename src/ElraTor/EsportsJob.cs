@@ -16,7 +16,6 @@ namespace ElraTor
         [SerializeField] private string m_fromID;
         [SerializeField] private string m_targetID;
         [SerializeField] private JobDelivery m_delivery;
-        [SerializeField] private bool m_isPhoneJob;
 
         public JobDelivery DeliveryType { get { return m_delivery; } }
 
@@ -25,16 +24,14 @@ namespace ElraTor
             get { return string.IsNullOrEmpty(m_targetID) ? null : SceneOnlySingleton<EsportsStoryDLC>.Instance.Competitors.GetCompetitor(m_targetID, false); }
         }
 
-        // The sender and target are set before Init, which already asks whether the job is a side,
-        // phone or critical job.
-        public static EsportsJob Generate(int _id, JobDesc _desc, StoryScheduleEventDesc.StoryEventFrom _from, string _fromID, string _targetID, JobDelivery _delivery, bool _isPhoneJob)
+        // The sender and target are set before Init, which already asks what kind of job it is.
+        public static EsportsJob Generate(int _id, JobDesc _desc, StoryScheduleEventDesc.StoryEventFrom _from, string _fromID, string _targetID, JobDelivery _delivery)
         {
             EsportsJob job = new EsportsJob();
             job.m_from = _from;
             job.m_fromID = _fromID;
             job.m_targetID = _targetID;
             job.m_delivery = _delivery;
-            job.m_isPhoneJob = _isPhoneJob;
             job.Init(_desc, _id, CareerStatus.Get().GetToday(), null, EsportsStoryDLC.ShouldShowAllErrors());
             return job;
         }
@@ -46,7 +43,7 @@ namespace ElraTor
 
         public bool IsPhoneJob()
         {
-            return m_isPhoneJob;
+            return m_desc.m_id.IndexOf("PHONE", StringComparison.OrdinalIgnoreCase) >= 0;
         }
 
         // The manager's story jobs drive the league; side and phone jobs are extras.

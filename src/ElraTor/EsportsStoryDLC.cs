@@ -89,15 +89,17 @@ namespace ElraTor
             {
                 m_progression.EasyModeData.BudgetLocked = true;
             }
-            if (!m_standAloneTestScene && m_onboardingManager != null)
+            if (!m_standAloneTestScene)
             {
-                StartCoroutine(DelayedOnboarding());
+                StartCoroutine(DelayedStart());
             }
         }
 
-        private IEnumerator DelayedOnboarding()
+        // Lets the workshop settle (and a save load) before jobs and pop-ups arrive.
+        private IEnumerator DelayedStart()
         {
             yield return new WaitForSeconds(0.11f);
+            m_storyScheduler.IssueStoryJobs();
             m_onboardingManager.TriggerStartMessages();
         }
 
@@ -215,9 +217,14 @@ namespace ElraTor
             ESportsAchievements.CheckTeamJoinAchievements();
         }
 
-        // Ends the match day in the arena: the day advances, then the team's workshop is loaded.
+        // Ends the match day in the arena: the day advances, then the team's workshop is loaded. The
+        // last league's final (no team to choose) ends the story.
         public void EndArenaDay()
         {
+            if (ShouldShowPodium() && !NeedToChangeTeam() && !m_progression.EasyModeData.IsNoCheatsAchievementDisabled)
+            {
+                ESportsAchievements.TriggerNoCheatAchievement();
+            }
             StartCoroutine(EndArenaDayRoutine());
         }
 
@@ -296,6 +303,7 @@ namespace ElraTor
             if (StoryScheduler.IsMonday(_today))
             {
                 m_storyScheduler.StartNewWeek();
+                m_storyScheduler.IssueStoryJobs();
             }
             if (IsArenaDay(_today) && !IsCurrentSceneTheArena())
             {
@@ -322,11 +330,12 @@ namespace ElraTor
             m_onboardingManager.Tick();
 
             int today = CareerStatus.Get().GetToday();
-            if (m_lastDay >= 0 && today != m_lastDay)
+            int lastDay = m_lastDay;
+            m_lastDay = today;
+            if (lastDay >= 0 && today != lastDay)
             {
                 OnNewDay(today);
             }
-            m_lastDay = today;
 
             // Dialogues wait until the player is walking about.
             if (GameController.Get().GetCurrentGameState() == PCBS.GameState.WalkingState)

@@ -1,8 +1,10 @@
+using System;
 using UnityEngine;
 
 namespace ElraTor
 {
-    // The weekly side of the esports story: the team's budget and the likes lost each week.
+    // The weekly side of the esports story: the team's budget, the likes lost each week, and the
+    // story jobs.
     public class StoryScheduler : MonoBehaviour
     {
         // Day 0 (the start date) is a Monday.
@@ -55,6 +57,46 @@ namespace ElraTor
             else
             {
                 CareerStatus.Get().SpendCash(difference, true);
+            }
+        }
+    
+        // Sends each story job once: the stage set-up jobs in the arena, the others in the workshop.
+        // The ID names the sender and, where it names a competitor, the job's target
+        // (MANAGER_C_1A1: from the manager, for competitor C_1A1).
+        public void IssueStoryJobs()
+        {
+            EsportsStoryDLC story = SceneOnlySingleton<EsportsStoryDLC>.Instance;
+            EsportsTeamDesc team = story.Progression.CurrentTeam;
+            if (CareerDesc.Get() == null || team == null)
+            {
+                return;
+            }
+            bool arena = story.IsCurrentSceneTheArena();
+            CareerStatus career = CareerStatus.Get();
+            foreach (JobDesc desc in CareerDesc.GetStoryJobs())
+            {
+                if ((desc.m_type == JobDesc.Type.DLC1_SETUP) != arena || CareerStatus.GetState().m_generatedJobs.Contains(desc.m_id))
+                {
+                    continue;
+                }
+                int split = desc.m_id.IndexOf('_');
+                StoryScheduleEventDesc.StoryEventFrom from;
+                if (split < 0 || !Enum.TryParse(desc.m_id.Substring(0, split), out from))
+                {
+                    from = StoryScheduleEventDesc.StoryEventFrom.MANAGER;
+                }
+                EsportsCompetitorDesc target = split < 0 ? null : story.Competitors.GetCompetitor(desc.m_id.Substring(split + 1), false);
+                string fromID = team.ID;
+                if (from == StoryScheduleEventDesc.StoryEventFrom.COMPETITOR && target != null)
+                {
+                    fromID = target.ID;
+                }
+                else if (from == StoryScheduleEventDesc.StoryEventFrom.SPONSOR && team.InitialSponsor != null)
+                {
+                    fromID = team.InitialSponsor.ID;
+                }
+                CareerStatus.GetState().m_generatedJobs.Add(desc.m_id);
+                career.AddJob(EsportsJob.Generate(career.GetNextJobId(), desc, from, fromID, target == null ? null : target.ID, arena ? EsportsJob.JobDelivery.Instant : EsportsJob.JobDelivery.Default));
             }
         }
     }
