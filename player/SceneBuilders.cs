@@ -10,6 +10,7 @@ namespace Player
         public static void RegisterAll()
         {
             Engine.RegisterScene(MainMenu, MainMenuScene.Build);
+            Engine.RegisterScene(HowToBuildScene.Name, HowToBuildScene.Build);
         }
     }
 }

@@ -76,13 +76,13 @@ public class AchievementDesc : HTMLTableReadable
                     // columns come before it in the row.
                     case 3:
                         m_inEsportsDLC = HTMLTableReader.GetBoolFromString(errorStack, value);
-                        m_inFreebuild = false;
-                        m_inCareer = false;
+                        m_inFreebuild &= !m_inEsportsDLC;
+                        m_inCareer &= !m_inEsportsDLC;
                         return true;
                     case 4:
                         m_inITSupportDLC = HTMLTableReader.GetBoolFromString(errorStack, value);
-                        m_inFreebuild = false;
-                        m_inCareer = false;
+                        m_inFreebuild &= !m_inITSupportDLC;
+                        m_inCareer &= !m_inITSupportDLC;
                         return true;
                     case 5:
                         m_incompletePC = HTMLTableReader.GetBoolFromString(errorStack, value);

@@ -21,7 +21,7 @@ public class GameController : MonoBehaviour
 
     public GameMode m_gameMode;
     public string m_applicationVersion;
-    public PartInstance selectedItem;
+    [NonSerialized] public PartInstance selectedItem;
     public bool paused;
     public bool isUIShowing = true;
     public OptionsMenu m_options;

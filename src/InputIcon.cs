@@ -162,7 +162,7 @@ public class InputIcon : MonoBehaviour
         // Fallback for keyboard keys, unmatched joystick elements and unhandled mouse elements: a
         // key glyph labelled with the element name.
         var key = Instantiate(m_key, parent).gameObject;
-        key.GetComponentInChildren<Text>().text = aem.elementIdentifierName;
+        key.GetComponentInChildren<Text>(true).text = aem.elementIdentifierName;
         return key;
     }
 

@@ -251,6 +251,7 @@ public class KeyBindingMenu : MonoBehaviour
             // cancel the prompt and leave the menu.
             if(!PCBSInput.m_exit.IsDown())
             {
+                m_inputMapper.Stop();
                 m_redefinePrompt.SetActive(false);
                 m_redefineControl = null;
             }

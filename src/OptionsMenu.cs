@@ -148,7 +148,7 @@ public class OptionsMenu : MonoBehaviour
 
         // Setting these values fires onValueChanged; m_hasAnyValueChanged is cleared below so that
         // loading is not counted as an edit.
-        lookSens.value = GetPrefFloat(MouseLook.Pref, 2.0f);
+        lookSens.value = GetPrefFloat(MouseLook.Pref, 15.0f);
         cursorSens.value = PCBSInput.m_cursorSensitivity;
         zoomSens.value = PCBSInput.m_zoomSensitivity;
 

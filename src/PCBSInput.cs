@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Rewired;
 using UnityEngine;
 
@@ -27,6 +28,8 @@ public static class PCBSInput
     private const string c_cursorSensitivityPref = "CursorSensitivity";
     private const string c_zoomSensitivityPref = "ZoomSensitivity";
     private const string c_pushScrollPref = "PushScroll";
+    private const string c_mapPref = "InputMap";
+    private static readonly ControllerType[] s_mapTypes = { ControllerType.Keyboard, ControllerType.Mouse };
 
     // Filled as the controls below are made, in the order the bindings menu lists them.
     public static List<InputBase> m_inputs = new List<InputBase>();
@@ -89,6 +92,25 @@ public static class PCBSInput
         m_cursorSensitivity = PlayerPrefs.GetFloat(c_cursorSensitivityPref, 1f);
         m_zoomSensitivity = PlayerPrefs.GetFloat(c_zoomSensitivityPref, 1f);
         m_pushScrollEnabled = PlayerPrefs.GetInt(c_pushScrollPref, 1) != 0;
+        // The bindings kept by the last WritePrefs, over the defaults.
+        Player.ControllerHelper.MapHelper maps = ReInput.players.GetPlayer(0).controllers.maps;
+        foreach (ControllerType type in s_mapTypes)
+        {
+            maps.LoadDefaultMaps(type);
+            foreach (ControllerMap map in maps.GetAllMaps(type).ToList())
+            {
+                string xml = PlayerPrefs.GetString(MapPref(type, map.categoryId));
+                if (xml.Length > 0)
+                {
+                    maps.AddMapFromXml(type, 0, xml);
+                }
+            }
+        }
+    }
+
+    private static string MapPref(ControllerType _type, int _category)
+    {
+        return c_mapPref + _type + _category;
     }
 
     public static void WritePrefs()
@@ -97,6 +119,13 @@ public static class PCBSInput
         PlayerPrefs.SetFloat(c_cursorSensitivityPref, m_cursorSensitivity);
         PlayerPrefs.SetFloat(c_zoomSensitivityPref, m_zoomSensitivity);
         PlayerPrefs.SetInt(c_pushScrollPref, m_pushScrollEnabled ? 1 : 0);
+        foreach (ControllerType type in s_mapTypes)
+        {
+            foreach (ControllerMap map in ReInput.players.GetPlayer(0).controllers.maps.GetAllMaps(type))
+            {
+                PlayerPrefs.SetString(MapPref(type, map.categoryId), map.ToXmlString());
+            }
+        }
     }
 
     // Back to the defaults; they are kept once WritePrefs runs (Apply).
@@ -106,6 +135,10 @@ public static class PCBSInput
         m_cursorSensitivity = 1f;
         m_zoomSensitivity = 1f;
         m_pushScrollEnabled = true;
+        foreach (ControllerType type in s_mapTypes)
+        {
+            ReInput.players.GetPlayer(0).controllers.maps.LoadDefaultMaps(type);
+        }
     }
 
     public static void TriggerControlRedefineEvent()

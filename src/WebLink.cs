@@ -17,6 +17,6 @@ public class WebLink : MonoBehaviour
     private void VisitURL()
     {
         // The URL is handed to the operating system to open with its default handler.
-        Process.Start(m_url);
+        Application.OpenURL(m_url);
     }
 }

@@ -1,58 +1,16 @@
-// Jobs of the start and the menus that the built files offer: the what's-new pop-up, links, the file explorer, the sky.
+// Jobs whose pieces no scene builder holds yet, with objects built by hand: the file explorer, the sky.
 using System;
 using System.IO;
 using System.Linq;
-using I2.Loc;
 using PCBS.FileExplorer;
-using Steamworks;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityStandIn;
 using Xunit;
 
 namespace Tests
 {
     public class MenuJobsTests
     {
-        [Fact]
-        public void WhatsNewShowsOncePerText()
-        {
-            using Game game = new Game(false);
-            PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
-            GameObject popup = new GameObject("WhatsNew", typeof(RectTransform));
-            popup.SetActive(false);
-            GameObject body = new GameObject("Body", typeof(RectTransform));
-            body.transform.SetParent(popup.transform);
-            TMP_Text text = body.AddComponent<TextMeshProUGUI>();
-            body.AddComponent<Localize>().Term = "Menu/WhatsNew";
-            WhatsNewPopUp whatsNew = popup.AddComponent<WhatsNewPopUp>();
-            Game.Set(whatsNew, "m_body", text);
-
-            whatsNew.ShowWhatsNewIfRequired();
-            Assert.True(popup.activeSelf);
-            whatsNew.Close();
-            whatsNew.ShowWhatsNewIfRequired();
-            Assert.False(popup.activeSelf);
-        }
-
-        [Fact]
-        public void LinksOpenTheirPages()
-        {
-            using Game game = new Game(false);
-            GameObject steam = new GameObject("SteamLink", typeof(RectTransform));
-            steam.AddComponent<Button>();
-            steam.AddComponent<SteamWebLink>().m_url = "https://example.org/news";
-            GameObject text = new GameObject("Credits", typeof(RectTransform));
-            text.AddComponent<OpenTMPLinks>();
-            text.GetComponent<TextMeshProUGUI>().text = "see <link=\"https://example.org/credits\">us</link>";
-
-            game.Do("click SteamLink", "click Credits");
-
-            Assert.Equal("https://example.org/news", SteamFriends.LastWebPage);
-            Assert.Contains("https://example.org/credits", HostScreen.OpenedUrls);
-        }
-
         [Fact]
         public void FileExplorerWalksFoldersAndPicksAFile()
         {

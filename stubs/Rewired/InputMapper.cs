@@ -132,7 +132,7 @@ namespace Rewired
             InputMappedEvent?.Invoke(new InputMappedEventData { actionElementMap = element });
         }
 
-        private void Stop()
+        public void Stop()
         {
             Engine.FrameUpdate -= Poll;
             StoppedEvent?.Invoke(new StoppedEventData());

@@ -1,6 +1,8 @@
 // Stand-in for Rewired's Player, controllers and maps: actions read from the host's input by name and by mapped key.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
 using UnityEngine;
 using UnityStandIn;
 
@@ -27,11 +29,23 @@ namespace Rewired
         internal string HostName { get { return controllerMap is MouseMap ? "mouse:" + elementIndex : "key:" + elementIdentifierName; } }
     }
 
+    public enum ControllerType { Keyboard, Mouse, Joystick }
+
     public class ControllerMap
     {
         internal Controller m_controller;
         internal int m_categoryId;
         internal readonly List<ActionElementMap> m_elements = new List<ActionElementMap>();
+
+        public int categoryId { get { return m_categoryId; } }
+
+        // The map as XML, which AddMapFromXml reads back.
+        public string ToXmlString()
+        {
+            return new XElement("ControllerMap", new XElement("categoryId", m_categoryId), m_elements.Select(e => new XElement("ActionElementMap",
+                new XElement("actionId", e.actionId), new XElement("elementType", e.elementType), new XElement("elementIndex", e.elementIndex),
+                new XElement("elementIdentifierName", e.elementIdentifierName), new XElement("axisContribution", e.axisContribution)))).ToString();
+        }
 
         public IEnumerable<ActionElementMap> ElementMapsWithAction(int _actionId) { return m_elements.FindAll(e => e.actionId == _actionId); }
         public ActionElementMap GetElementMap(int _id) { return m_elements.Find(e => e.id == _id); }
@@ -131,6 +145,48 @@ namespace Rewired
                 public ControllerMap GetFirstMapInCategory(Controller _controller, int _categoryId)
                 {
                     return m_maps.Find(m => m.m_controller == _controller && m.m_categoryId == _categoryId);
+                }
+
+                public IEnumerable<ControllerMap> GetAllMaps(ControllerType _type)
+                {
+                    return m_maps.FindAll(m => TypeOf(m.m_controller) == _type);
+                }
+
+                // The map replaces the controller's map of the same category.
+                public bool AddMapFromXml(ControllerType _type, int _controllerId, string _xml)
+                {
+                    Controller controller = ControllerOf(_type, _controllerId);
+                    XElement root = controller == null ? null : XElement.Parse(_xml);
+                    if (root == null || root.Name != "ControllerMap")
+                    {
+                        return false;
+                    }
+                    int category = (int)root.Element("categoryId");
+                    m_maps.RemoveAll(m => m.m_controller == controller && m.m_categoryId == category);
+                    ControllerMap map = GetOrAddMap(controller, category);
+                    foreach (XElement e in root.Elements("ActionElementMap"))
+                    {
+                        map.Add((int)e.Element("actionId"), Enum.Parse<ControllerElementType>((string)e.Element("elementType")), (int)e.Element("elementIndex"),
+                            (string)e.Element("elementIdentifierName"), Enum.Parse<Pole>((string)e.Element("axisContribution")));
+                    }
+                    return true;
+                }
+
+                public void LoadDefaultMaps(ControllerType _type)
+                {
+                    m_maps.RemoveAll(m => TypeOf(m.m_controller) == _type);
+                    ReInput.AddDefaultMaps(this, _type);
+                }
+
+                internal Controller ControllerOf(ControllerType _type, int _id)
+                {
+                    ControllerHelper helper = ReInput.players.GetPlayer(0).controllers;
+                    return _type == ControllerType.Keyboard ? helper.Keyboard : _type == ControllerType.Mouse ? helper.Mouse : _id < helper.Joysticks.Count ? helper.Joysticks[_id] : null;
+                }
+
+                private static ControllerType TypeOf(Controller _controller)
+                {
+                    return _controller is Keyboard ? ControllerType.Keyboard : _controller is Mouse ? ControllerType.Mouse : ControllerType.Joystick;
                 }
 
                 internal ControllerMap GetOrAddMap(Controller _controller, int _categoryId)

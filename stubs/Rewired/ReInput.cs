@@ -26,6 +26,7 @@ namespace Rewired
     {
         private static PlayerHelper s_players;
         private static MappingHelper s_mapping;
+        private static readonly List<string[]> s_defaults = new List<string[]>();
 
         public static event Action<ControllerStatusChangedEventArgs> ControllerConnectedEvent;
         public static event Action<ControllerStatusChangedEventArgs> ControllerDisconnectedEvent;
@@ -65,7 +66,6 @@ namespace Rewired
                 Debug.LogWarning("Can't find " + path);
                 return;
             }
-            Player.ControllerHelper controllers = s_players.m_player.controllers;
             foreach (string raw in File.ReadAllLines(path))
             {
                 string line = raw.Trim();
@@ -75,27 +75,41 @@ namespace Rewired
                 }
                 string[] f = line.Split(';');
                 string[] names = f[3].Split('|');
-                InputAction action = new InputAction
+                s_mapping.m_actions.Add(new InputAction
                 {
                     id = int.Parse(f[0]),
                     name = f[1],
                     type = f[2] == "Axis" ? InputActionType.Axis : InputActionType.Button,
                     positiveDescriptiveName = names[0],
                     negativeDescriptiveName = names.Length > 1 ? names[1] : names[0]
-                };
-                s_mapping.m_actions.Add(action);
+                });
+                s_defaults.Add(f);
+            }
+            AddDefaultMaps(s_players.m_player.controllers.maps, ControllerType.Keyboard);
+            AddDefaultMaps(s_players.m_player.controllers.maps, ControllerType.Mouse);
+        }
+
+        // The keyboard and mouse maps as the action table defines them.
+        internal static void AddDefaultMaps(Player.ControllerHelper.MapHelper _maps, ControllerType _type)
+        {
+            foreach (string[] f in s_defaults)
+            {
+                int id = int.Parse(f[0]);
                 int category = f.Length > 6 && f[6].Length > 0 ? int.Parse(f[6]) : 0;
-                string[] keys = f[4].Split('|', StringSplitOptions.RemoveEmptyEntries);
-                for (int i = 0; i < keys.Length; i++)
+                if (_type == ControllerType.Keyboard)
                 {
-                    controllers.maps.GetOrAddMap(controllers.Keyboard, category).Add(action.id, ControllerElementType.Button, 0, keys[i], i == 0 ? Pole.Positive : Pole.Negative);
+                    string[] keys = f[4].Split('|', StringSplitOptions.RemoveEmptyEntries);
+                    for (int i = 0; i < keys.Length; i++)
+                    {
+                        _maps.GetOrAddMap(_maps.ControllerOf(_type, 0), category).Add(id, ControllerElementType.Button, 0, keys[i], i == 0 ? Pole.Positive : Pole.Negative);
+                    }
                 }
                 string mouse = f.Length > 5 ? f[5] : "";
-                if (mouse.Length > 0)
+                if (_type == ControllerType.Mouse && mouse.Length > 0)
                 {
                     bool axis = mouse.StartsWith("Axis");
                     int index = int.Parse(mouse.Substring(axis ? 4 : 6));
-                    controllers.maps.GetOrAddMap(controllers.Mouse, category).Add(action.id, axis ? ControllerElementType.Axis : ControllerElementType.Button, index, mouse, Pole.Positive);
+                    _maps.GetOrAddMap(_maps.ControllerOf(_type, 0), category).Add(id, axis ? ControllerElementType.Axis : ControllerElementType.Button, index, mouse, Pole.Positive);
                 }
             }
         }

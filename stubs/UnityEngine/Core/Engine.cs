@@ -602,7 +602,8 @@ namespace UnityStandIn
                 }
                 return typeof(Transform).IsAssignableFrom(ct) ? child.transform : child.AddComponent(ct);
             }
-            if (!_t.IsAbstract && _t.Assembly == s_standInAssembly)
+            // A text asset is a data file: a scene leaves one it has not been given unset.
+            if (!_t.IsAbstract && _t.Assembly == s_standInAssembly && _t != typeof(TextAsset))
             {
                 Object asset = (Object)Activator.CreateInstance(_t, true);
                 asset.name = _fieldName;
