@@ -148,7 +148,9 @@ namespace Player
         // The message box, key bindings and input glyphs that every scene shares.
         public static void SharedUI(Transform _canvas, Transform _prefabs)
         {
-            _canvas.gameObject.AddComponent<CommonUI>();
+            CommonUI common = _canvas.gameObject.AddComponent<CommonUI>();
+            Set(common, "m_pipeNodePreview", Ui<PipeNodePreview>("PipeNodePreview", _canvas, false).gameObject);
+            Set(common, "m_pipeDepthHint", Ui<PipeDepthHint>("PipeDepthHint", _canvas, false));
             MessageBox box = Ui<MessageBox>("MessageBox", _canvas, false);
             box.m_apply = Button("Yes", box.transform, box.OnYes);
             box.m_no = Button("No", box.transform, box.OnNo);

@@ -10,7 +10,11 @@ namespace Player
         public static void RegisterAll()
         {
             Engine.RegisterScene(MainMenu, MainMenuScene.Build);
+            Engine.RegisterScene("Workshop", WorkshopScene.BuildV1);
+            Engine.RegisterScene("Workshop_V2", WorkshopScene.BuildV2);
+            EsportsScenes.Register();
             Engine.RegisterScene(HowToBuildScene.Name, HowToBuildScene.Build);
+            ITSupportScenes.Register();
         }
     }
 }

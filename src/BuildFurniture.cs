@@ -17,9 +17,8 @@ public class BuildFurniture : MonoInteractable
     void Awake()
     {
         // The target stays hidden until it is built, and its workbench slot is marked unbuilt.
-        m_target.SetActive(false);
-
         BenchSlot bench = m_target.GetComponentInChildren<BenchSlot>();
+        m_target.SetActive(false);
         if (bench && bench.m_type == BenchSlot.Type.WORKBENCH)
         {
             m_benchslot = bench;

@@ -155,9 +155,9 @@ public class CareerStatus : MonoBehaviour
 
     private void OnDestroy()
     {
+        // Get() keeps the destroyed instance (false as a bool), so what the unload destroys after it can still unsubscribe.
         if (s_instance == this)
         {
-            s_instance = null;
             s_state = null;
         }
     }
@@ -216,6 +216,8 @@ public class CareerStatus : MonoBehaviour
             yield return ITSupportStoryDLC.Instance.SetupNewDayDelayed(today);
         }
         m_state.m_calendar.SetDirty();
+        // Each new day is kept in the mode's autosave.
+        WorkshopController.Get().slsys.AutoSave();
     }
 
     // A few new offers a day, story jobs included, while the inbox has room.
@@ -591,9 +593,15 @@ public class CareerStatus : MonoBehaviour
 
     // Inventory
 
+    // Free build has every shop part without end (a new one each time), besides what the player put there.
     public IEnumerable<PartInstance> GetInventory()
     {
-        return m_state.m_inventory.Where(x => !PartDesc.s_peripheralTypes.Contains(x.GetPart().m_type)).ToList();
+        IEnumerable<PartInstance> parts = m_state.m_inventory;
+        if (GameController.Get().m_gameMode == GameMode.FREEBUILD)
+        {
+            parts = parts.Concat(PartsDatabase.GetAllParts().Where(x => x.m_inShop && x.m_type != PartDesc.Type.TOOL_UPGRADE).Select(x => new PartInstance(x.m_id)));
+        }
+        return parts.Where(x => !PartDesc.s_peripheralTypes.Contains(x.GetPart().m_type)).ToList();
     }
 
     public IEnumerable<PartInstance> GetPeripheralInventory()

@@ -187,9 +187,13 @@ public class GameController : MonoBehaviour
         GoBack(false);
     }
 
+    // The bottom state (walking) stays: the difficulty menu closes its pop-up and itself with two of these.
     public void ForceGoBackExternal()
     {
-        GoToPreviousState();
+        if (m_states.Count > 1)
+        {
+            GoToPreviousState();
+        }
     }
 
     // The exit key on the bottom state (walking) opens the pause menu.

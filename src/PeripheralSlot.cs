@@ -42,7 +42,7 @@ public class PeripheralSlot : MonoInteractable
     public virtual void SwapPerif(PartInstance part)
     {
         CareerStatus career = CareerStatus.Get();
-        bool fromInventory = career && career.GetInventory().Contains(part);
+        bool fromInventory = career && career.GetPeripheralInventory().Contains(part);
         Peripheral old = GetPeripheral();
         if (old)
         {

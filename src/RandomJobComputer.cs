@@ -690,6 +690,7 @@ public static class RandomJobComputer
             rig.ramSlots[0] = GetBestPart(rig, PartDesc.Type.RAM);
 
             rig.thermalPasteApplied = true;
+            return rig;
         }
 
         return null;

@@ -1533,8 +1533,8 @@ public partial class SaveLoadSystem : MonoBehaviour
     private PartInstance GetPartInstance<T>(T _part) where T : Component
     {
         ComponentPC component = _part.GetComponent<ComponentPC>();
-        PartInstance instance = component != null ? component.GetPartInstance() : null;
-        if (instance != null)
+        PartInstance instance = component != null ? component.GetPartInstance() : _part.GetComponent<PartInstanceContainer>()?.GetInstance();
+        if (instance != null && component != null)
         {
             instance.m_connected = component.IsConnected();
             instance.m_onLoop = component.m_loop != null;

@@ -48,7 +48,7 @@ public class SearchFiltersPanel : MonoBehaviour
         {
             Button header = Instantiate(m_categoryPrefab, m_content);
             header.name = category;
-            header.GetComponentInChildren<Text>().text = category;
+            header.GetComponentInChildren<Text>(true).text = category;
             header.onClick.AddListener(() =>
             {
                 if (!m_expanded.Remove(category))
@@ -65,7 +65,7 @@ public class SearchFiltersPanel : MonoBehaviour
             {
                 Toggle toggle = Instantiate(m_filterPrefab, m_content);
                 toggle.name = category + "/" + value;
-                toggle.GetComponentInChildren<Text>().text = string.Format("{0} ({1})", value, m_parts.Count(x => SearchFilters.GetValue(x, category) == value));
+                toggle.GetComponentInChildren<Text>(true).text = string.Format("{0} ({1})", value, m_parts.Count(x => SearchFilters.GetValue(x, category) == value));
                 toggle.isOn = SearchFilters.IsActive(category, value);
                 toggle.onValueChanged.AddListener(on =>
                 {

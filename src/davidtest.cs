@@ -157,8 +157,8 @@ public class EmailPane : UnityEngine.MonoBehaviour {
 		m_positiveButton.gameObject.SetActive( positiveAction != string.Empty );
 		m_negativeButton.gameObject.SetActive( negativeAction != string.Empty );
 
-		m_positiveButton.GetComponentInChildren<UnityEngine.UI.Text>().text =  positiveAction;
-		m_negativeButton.GetComponentInChildren<UnityEngine.UI.Text>().text =  negativeAction;
+		m_positiveButton.GetComponentInChildren<UnityEngine.UI.Text>(true).text =  positiveAction;
+		m_negativeButton.GetComponentInChildren<UnityEngine.UI.Text>(true).text =  negativeAction;
 
 		if (m_esportsAdditionalInfo != null)
 		{

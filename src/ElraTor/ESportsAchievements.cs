@@ -35,8 +35,7 @@ namespace ElraTor
         }
 
         /// <summary>
-        /// m_intParam is the threshold. With several achievements under the limit, the trigger
-        /// fires once for each, and each time it sets progress on all of them.
+        /// m_intParam is the threshold; each achievement whose threshold is met is set.
         /// </summary>
         static public void INTERNAL_TriggerUnderLimitAchievement(Achievements.Trigger _trigger, float _checkVal)
         {
@@ -46,14 +45,13 @@ namespace ElraTor
             {
                 if(_checkVal <= ach.m_intParam)
                 {
-                    INTERNAL_TriggerOneShotAchievement(_trigger);
+                    Achievements.DLCSetProgress(ach, 1);
                 }
             }
         }
 
         /// <summary>
-        /// Fires when the value reaches m_intParam or more. It fires again for each matching
-        /// threshold.
+        /// Sets each achievement whose m_intParam the value reaches.
         /// </summary>
         static public void INTERNAL_TriggerOverLimitAchievement(Achievements.Trigger _trigger, float _checkVal)
         {
@@ -63,7 +61,7 @@ namespace ElraTor
             {
                 if (_checkVal >= ach.m_intParam)
                 {
-                    INTERNAL_TriggerOneShotAchievement(_trigger);
+                    Achievements.DLCSetProgress(ach, 1);
                 }
             }
         }
@@ -208,11 +206,10 @@ namespace ElraTor
                 } 
                 else
                 {
-                    // Overwritten for each team key, so only the last team read in dictionary
-                    // order decides the watch flags.
-                    bronzeWatch = (pair.Value >= EsportsGift.GiftLevel.Low);
-                    silverWatch = (pair.Value >= EsportsGift.GiftLevel.Medium);
-                    goldWatch = (pair.Value >= EsportsGift.GiftLevel.High);
+                    // Any team's watch level counts.
+                    bronzeWatch |= (pair.Value >= EsportsGift.GiftLevel.Low);
+                    silverWatch |= (pair.Value >= EsportsGift.GiftLevel.Medium);
+                    goldWatch |= (pair.Value >= EsportsGift.GiftLevel.High);
                 }
             }
 

@@ -30,9 +30,10 @@ namespace ElraTor
             return desc;
         }
 
-        public EsportsEventDesc GetEventFromTeam(EsportsTeamDesc _team)
+        // The first event with the team after _after (from the start without one): a team joined at a league's end plays the next.
+        public EsportsEventDesc GetEventFromTeam(EsportsTeamDesc _team, EsportsEventDesc _after = null)
         {
-            return m_events.FirstOrDefault(x => x.Teams.Contains(_team));
+            return m_events.Skip(System.Array.IndexOf(m_events, _after) + 1).FirstOrDefault(x => x.Teams.Contains(_team));
         }
 
         public EsportsEventDesc GetSecondLastEvent()

@@ -41,6 +41,16 @@ namespace ElraTor
             return m_desc.m_id.IndexOf("SIDE_JOB", StringComparison.OrdinalIgnoreCase) >= 0;
         }
 
+        // A CEO's side job done well counts for its achievement.
+        public override void OnCollected()
+        {
+            base.OnCollected();
+            if (IsASideJob())
+            {
+                ESportsAchievements.CheckSideJob(this);
+            }
+        }
+
         public bool IsPhoneJob()
         {
             return m_desc.m_id.IndexOf("PHONE", StringComparison.OrdinalIgnoreCase) >= 0;

@@ -71,6 +71,12 @@ namespace ElraTor
             m_teams.Initialise();
             m_games.Initialise();
             m_events.Initialise();
+            // The stage stations get their save slots before their own Awake stores their peripherals.
+            m_stageWorkStations = FindObjectsOfType<ExtendedWorkStation>().OrderBy(x => (int)x.m_benchID).ToList();
+            for (int i = 0; i < m_stageWorkStations.Count; i++)
+            {
+                m_stageWorkStations[i].SetIndex(i);
+            }
             if (m_jobTimer != null)
             {
                 m_jobTimer.Initialise(this);
@@ -119,7 +125,7 @@ namespace ElraTor
         // The team's league starts on the first Friday after today, one round a week.
         private void StartWithTeam(EsportsTeamDesc _team)
         {
-            EsportsEventDesc league = _team == null ? null : m_events.GetEventFromTeam(_team);
+            EsportsEventDesc league = _team == null ? null : m_events.GetEventFromTeam(_team, m_progression.CurrentEvent);
             if (league == null)
             {
                 Debug.LogError("EsportsStoryDLC:StartWithTeam:No team, or no league for it: " + (_team == null ? "null" : _team.ID));
@@ -136,13 +142,11 @@ namespace ElraTor
             CareerStatus.Get().GetCalendar().ScheduleEsportsEvent(league, firstRound);
         }
 
-        // Orders the scene's stations by bench so each keeps its save-data slot.
+        // Brings back each station's spill and peripherals from its save-data slot.
         private void RegisterStageWorkStations()
         {
-            m_stageWorkStations = FindObjectsOfType<ExtendedWorkStation>().OrderBy(x => (int)x.m_benchID).ToList();
             for (int i = 0; i < m_stageWorkStations.Count; i++)
             {
-                m_stageWorkStations[i].SetIndex(i);
                 m_stageWorkStations[i].RefreshData();
                 m_stageWorkStations[i].SetUpPeripherals();
             }
@@ -152,6 +156,10 @@ namespace ElraTor
         {
             m_progression = _progression;
             m_loadedFromSave = true;
+            if (IsCurrentSceneTheArena())
+            {
+                m_progression.EasyModeData.BudgetLocked = true;
+            }
             if (m_started)
             {
                 RegisterStageWorkStations();

@@ -3,9 +3,8 @@ using UnityEngine;
 namespace ElraTor{
 	public class EsportsTeamsPerformance : MonoBehaviour {
 		public void EvaluateTeamPerformance () {
-			// Only the team with the ID "ELRATOR" is evaluated. If it is missing, GetTeam returns
-			// null and EvaluatePCs throws.
-			var team = SceneOnlySingleton<EsportsStoryDLC>.Instance.Teams.GetTeam ("ELRATOR");
+			// The player's current team is evaluated.
+			var team = SceneOnlySingleton<EsportsStoryDLC>.Instance.Progression.CurrentTeam;
 			EvaluatePCs (team);
 		}
 

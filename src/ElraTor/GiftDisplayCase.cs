@@ -12,9 +12,17 @@ namespace ElraTor
         [SerializeField] EsportsGift[] m_gifts = new EsportsGift[0];
         [SerializeField] EsportsGiftWatch[] m_watches = new EsportsGiftWatch[0];
 
-        void Start()
+        EsportsStoryDLC.EsportsProgression m_shownFor;
+
+        // Shown again when a loaded save replaces the progression.
+        void Update()
         {
             var dlc = SceneOnlySingleton<EsportsStoryDLC>.Instance;
+            if (m_shownFor == dlc.Progression)
+            {
+                return;
+            }
+            m_shownFor = dlc.Progression;
             var gifts = dlc.Progression.GetGiftData().Dictionary;
             foreach (var gift in m_gifts)
             {

@@ -98,8 +98,6 @@ namespace ElraTor
             // The button comes back as the close button once the run is done.
             m_buttonText.text = m_finishButtonTextLookUp.Localized();
             m_button.interactable = true;
-            // LateUpdate keeps calling this every frame while the animator stays in "Finished", so
-            // subclasses run their job update again each frame.
             m_appState = AppState.FINISHED;
         }
 
@@ -174,7 +172,7 @@ namespace ElraTor
         public void LateUpdate()
         {
             // Wait for animation to finish before finishing the progress.
-            if (!m_animator.IsInTransition(0))
+            if (m_appState == AppState.RUNNING && !m_animator.IsInTransition(0))
             {
                 if (m_animator.GetCurrentAnimatorStateInfo(0).IsName("Finished"))
                 {

@@ -56,7 +56,7 @@ namespace ElraTor
           m_cost = DataError.invalidCost;
         }
 
-      return false;
+      return true;
     }
 
     private bool ParsePercentageFlaw (string _value)
@@ -68,7 +68,7 @@ namespace ElraTor
         m_percentageFlaw = DataError.invalidPercentageFlaw;
       }
 
-      return false;
+      return true;
     }
 
     /// <summary>

@@ -325,6 +325,9 @@ namespace ElraTor
 
             // Duration of the fade
             yield return new WaitForSeconds(0.9f);
+            Data.m_currentLiftState = LiftState.CHANGED;
+            SetEnabledLiftButtons();
+            PCBS.Singleton<ITSupportLiftLoadingManager>.Instance.LoadFloor("Workshop_DLC2_" + ((int)retrievedFloor.associatedFloor + 1));
         }
 
         /// <summary>
@@ -335,9 +338,8 @@ namespace ElraTor
             // Pause for the lift to move between floors
             try
             {
-                // StartCoroutine runs the coroutine only up to its first yield before returning,
-                // so the floor change and UI disable happen now; the rest of this method then runs
-                // at once, without waiting the 0.9 seconds.
+                // The floor change and UI disable happen now; after the fade the lift settles and
+                // the floor's workshop loads.
                 StartCoroutine(PauseForFloorChange(buttonName));
             }
 
@@ -350,14 +352,6 @@ namespace ElraTor
             {
                 throw new LiftCriticalException("ITSupportLiftController: " + e.Message);
             }
-            // Set lift state back to idle
-            Data.m_currentLiftState = LiftState.CHANGED;
-
-            // Update the lift buttons
-            SetEnabledLiftButtons();
-
-            // Open the lift door on the new floor
-            OpenLiftDoor();
         }
 
         /// <summary>
@@ -383,6 +377,7 @@ namespace ElraTor
 
         private void Start()
         {
+            ResetLift();
         }
 
         /// <summary>
@@ -392,11 +387,13 @@ namespace ElraTor
         private void OnEnable()
         {
             m_closeDoorEvent += CloseLiftDoor;
+            ITSupportStoryDLC.TriggerProgressionLoadedEvent += LoadLiftProgression;
         }
 
         private void OnDisable()
         {
             m_closeDoorEvent -= CloseLiftDoor;
+            ITSupportStoryDLC.TriggerProgressionLoadedEvent -= LoadLiftProgression;
         }
 
         /// <summary>
@@ -470,16 +467,14 @@ namespace ElraTor
                     case DoorState.CLOSING:
                         AnimatorStateInfo stateInfo = m_liftAnimator.GetCurrentAnimatorStateInfo(0);
 
-                        // The check is modulo 1, so for a looping clip it reads progress within
-                        // the current loop; below 0.99 counts as finished.
-                        if (stateInfo.normalizedTime % 1f < .99f)
+                        if (stateInfo.normalizedTime >= .99f)
                         {
                             Data.m_doorState = DoorState.CLOSED;
                             m_liftDoorAnimationPlaying = false;
                         }
                         break;
                     case DoorState.OPENING:
-                        if (m_liftAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime % 1f < .99f)
+                        if (m_liftAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime >= .99f)
                         {
                             Data.m_doorState = DoorState.OPEN;
                             m_liftDoorAnimationPlaying = false;
@@ -567,6 +562,8 @@ namespace ElraTor
 
                                     if (PCBSInput.m_action.IsDown())
                                     {
+                                        SetMode(LiftControllerMode.ENABLED);
+                                        GameController.Get().SetCurrentState(new ITSupportLiftFloorState(m_setFloorCamera, this));
                                     }
                                 }
                                 else

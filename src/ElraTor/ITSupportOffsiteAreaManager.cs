@@ -17,7 +17,7 @@ namespace ElraTor
             m_offsiteAreas = FindObjectsOfType<ITSupportOffsiteArea>();
             foreach (ITSupportOffsiteArea area in m_offsiteAreas)
             {
-                m_offsiteAreas.Initialize();
+                area.Initalise();
             }
         }
 
@@ -121,7 +121,7 @@ namespace ElraTor
         public ExtendedWorkStationBase FindOffsiteWorkStationForJob(ITSupportJob _job)
         {
             int idx = _job.GetDesc().GetDLC2OffsiteIndex();
-            if (idx < 0)
+            if (idx <= 0)
             {
                 Debug.LogWarning("ITSupportOffsiteAreaManager:FindOffsiteWorkStationForJob:Job is not offsite.");
                 return null;

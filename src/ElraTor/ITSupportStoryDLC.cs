@@ -1459,6 +1459,7 @@ namespace ElraTor
         private void ResetUnderAmount()
         {
             m_endDayNightshiftJobsTotalCost = 0;
+            ShowNightshiftJobsWithChangedValues();
         }
 
         private void ContinueWithEndDay()

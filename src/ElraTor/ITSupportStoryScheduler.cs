@@ -253,10 +253,9 @@ namespace ElraTor
 		}
 
 		/// <summary>
-		/// Builds events from the schedule table. Only STAFF_EMAIL, NEWSLETTER and UNLOCK rows
-		/// produce an event. The first row that produces none logs an error and stops the loop, so
-		/// every later row is skipped. A duplicate key makes Add throw, which the outer catch logs,
-		/// and that also ends loading.
+		/// Builds events from the schedule table. A row whose type has no event class logs an
+		/// error and is skipped. A duplicate key makes Add throw, which the outer catch logs, and
+		/// that ends loading.
 		/// </summary>
 		public void Initialise()
 		{
@@ -276,16 +275,25 @@ namespace ElraTor
 					switch (value.m_eventType)
 					{
 					case ITSupportStoryScheduleEventDesc.ITEventType.IT_TICKET:
-					case ITSupportStoryScheduleEventDesc.ITEventType.MOTHERSHIP:
+						storyEvent = new ITSupportITTicketEvent(key, value);
+						break;
 					case ITSupportStoryScheduleEventDesc.ITEventType.BOSS_NEWWEEK:
+						storyEvent = new ITSupportNewWeekEmailEvent(key, value);
+						break;
 					case ITSupportStoryScheduleEventDesc.ITEventType.BOSS_BUDGET:
+						storyEvent = new ITSupportBudgetSummaryEmailEvent(key, value);
+						break;
 					case ITSupportStoryScheduleEventDesc.ITEventType.BOSS_APPRAISAL:
-					case ITSupportStoryScheduleEventDesc.ITEventType.BOSS_GENERAL:
-					case ITSupportStoryScheduleEventDesc.ITEventType.UNCLE_TIM:
-					case ITSupportStoryScheduleEventDesc.ITEventType.UNCLE_TIM_NEWSTOCK:
-					case ITSupportStoryScheduleEventDesc.ITEventType.UNCLE_TIM_LASTCHANCE:
-					case ITSupportStoryScheduleEventDesc.ITEventType.CONVENTION:
+						storyEvent = new ITSupportAppraisalEmailEvent(key, value);
+						break;
 					case ITSupportStoryScheduleEventDesc.ITEventType.IT_TICKET_RANDOM:
+						storyEvent = new ITSupportRandomEvent(key, value);
+						break;
+					case ITSupportStoryScheduleEventDesc.ITEventType.UNCLE_TIM_NEWSTOCK:
+						storyEvent = new ITSupportTabletShopNewStockEvent(key, value);
+						break;
+					case ITSupportStoryScheduleEventDesc.ITEventType.UNCLE_TIM_LASTCHANCE:
+						storyEvent = new ITSupportBargainBasementLastChanceEvent(key, value);
 						break;
 					case ITSupportStoryScheduleEventDesc.ITEventType.STAFF_EMAIL:
 						storyEvent = new ITSupportGeneralEmailEvent(key, value);
@@ -300,7 +308,7 @@ namespace ElraTor
 					if (storyEvent == null)
 					{
 						Debug.LogError("Failed to initialise Story Scheduler event: " + item.Key);
-						break;
+						continue;
 					}
 					this.m_storyScheduleEvents.Add(item.Key, storyEvent);
 				}
@@ -326,8 +334,15 @@ namespace ElraTor
 				{
 					break;
 				}
-				bool generated = false;
-				if (!generated)
+				List<string> triggered = SceneOnlySingleton<ITSupportStoryDLC>.Instance.Progression.GetStoryScheduleData().m_triggeredStoryScheduleEvents;
+				ITSupportITTicketEvent ticket = this.m_storyScheduleEvents.Values.OfType<ITSupportITTicketEvent>().FirstOrDefault((ITSupportITTicketEvent x) => x.m_storyEventDesc.m_day == CareerStatus.Get().GetToday() && !triggered.Contains(x.m_id));
+				bool generated = ticket != null;
+				if (generated)
+				{
+					ticket.Trigger();
+					triggered.Add(ticket.m_id);
+				}
+				else
 				{
 					if (!this.GenerateJob())
 					{
@@ -538,6 +553,7 @@ namespace ElraTor
 				}
 				if (!triggeredStoryScheduleEvents.Contains(storyEvent.m_id))
 				{
+					(storyEvent as ITSupportBargainBasementLastChanceEvent)?.TrySetItemsLastChance(_day);
 					Email email = storyEvent.Trigger();
 					if (email != null)
 					{
@@ -588,6 +604,7 @@ namespace ElraTor
 				break;
 			}
 			}
+			TabletNotificationWidget widget = SceneOnlySingleton<ITSupportStoryDLC>.Instance.TabletNotificationWidget;
 			int numUnlocked = 0;
 			List<ITSupportShopItemDescBase> newItems = new List<ITSupportShopItemDescBase>();
 			// At most maxUnlockPerDay items are unlocked per call, taken in description order.
@@ -617,6 +634,10 @@ namespace ElraTor
 					newItemIds.Add(newItem.id);
 				}
 				this.m_nonJobEmailsForToday.Add(new ITSupportShopEmailMessage(_shop, ITSupportShopEmailMessage.MessageType.NEW_ITEMS, _today, newItemIds));
+				foreach (ITSupportShopItemDescBase newItem in _shop == ITSupportShopEmailMessage.ShopType.MOTHERSHIP ? newItems : newItems.Take(1))
+				{
+					widget.CreateNewNotification(_shop == ITSupportShopEmailMessage.ShopType.MOTHERSHIP ? TabletNotificationType.Mothership_NewItems : TabletNotificationType.BargainBasement_NewItems, (newItem as ITSupportMothershipItemDesc)?.GetNameLocalised());
+				}
 			}
 			// Expiry runs after today's new stock has been added, so new items take part in this
 			// same update.
@@ -624,6 +645,10 @@ namespace ElraTor
 			if (expiringItems.Count > 0)
 			{
 				this.m_nonJobEmailsForToday.Add(new ITSupportShopEmailMessage(_shop, ITSupportShopEmailMessage.MessageType.LAST_CHANCE, _today, null));
+				foreach (ITSupportShopItemDescBase item in itemDescs.Where((ITSupportShopItemDescBase x) => _shop == ITSupportShopEmailMessage.ShopType.UNCLE_TIM && expiringItems.Contains(x.id)))
+				{
+					widget.CreateNewNotification(TabletNotificationType.BargainBasement_LastChance, ((ITSupportBargainBasementItemDesc)item).GetNameLocalised());
+				}
 			}
 		}
 

@@ -32,9 +32,8 @@ namespace ElraTor
 			
 			if (m_objective == "err") { Debug.LogError("ITSupportWallpaperObjective : Invalid objective ID provided"); };
 
-			// The accepted wallpaper names come from the objective id, split on commas, not from
-			// the parameter; the parameter only selects the localised tag text.
-			wallpaperSet = m_objective.Split(',').ToList();
+			// The parameter is the comma-separated set of accepted wallpapers.
+			wallpaperSet = m_wallpaperSetKey.Split(',').ToList();
 
 			// Build jobs are tested as soon as the PC is created, before any software exists; this
 			// flag silences the missing-software error for them.

@@ -110,7 +110,9 @@ namespace ElraTor
         /// </summary>
         public void StartShowing()
         {
-            SetResultsIndex(SceneOnlySingleton<EsportsStoryDLC>.Instance.Progression.EventResults.Count - 1);
+            EsportsStoryDLC story = SceneOnlySingleton<EsportsStoryDLC>.Instance;
+            story.Events.GetResults(story.Progression.CurrentEvent);
+            SetResultsIndex(story.Progression.EventResults.Count - 1);
         }
 
         /// <summary>

@@ -1,0 +1,374 @@
+// The career and free-build workshops ("Workshop", "Workshop_V2"): the player, the workshop's hub with its save system,
+// career and calendar, the benches, the whiteboard, cupboard, doors, lights, the office PC, the workshop UI and the pause menu.
+using System.Collections.Generic;
+using PCBS;
+using UnityEngine;
+using UnityEngine.UI;
+using static Player.SceneKit;
+
+namespace Player
+{
+    public static class WorkshopScene
+    {
+        public static void BuildV1()
+        {
+            Build(false);
+        }
+
+        public static void BuildV2()
+        {
+            Build(true);
+        }
+
+        private static void Build(bool _v2)
+        {
+            MainMenuScene.Persistent();
+            if (LevelProgression.s_levelKudosThreshold == null)
+            {
+                LevelProgression.Load(Data("Levels.html"));
+            }
+            Transform prefabs = Prefabs(null);
+            Obj("GameController").AddComponent<GameController>();
+            Sounds();
+            // The shared UI first: its Start draws the back button's glyph before the walk state hides the button.
+            Transform canvas = Canvas("WorkshopCanvas");
+            MainMenuScene.SharedUI(canvas, prefabs);
+            Transform scene = Obj(_v2 ? "Workshop_V2" : "Workshop").transform;
+
+            GameObject hub = Obj("WorkshopController", scene);
+            hub.AddComponent<SaveLoadSystem>();
+            WorkshopController ctrl = hub.AddComponent<WorkshopController>();
+            hub.AddComponent<CareerStatus>();
+            CareerDesc desc = hub.AddComponent<CareerDesc>();
+            desc.m_storyJobData = Data("StoryJobs.html");
+            desc.m_randomJobData = Data("RandomJobs.html");
+            desc.m_objectiveData = Data("Objectives.html");
+            desc.m_randomObjectiveData = Data("RandomObjectives.html");
+            desc.m_preBuildData = Data("Prebuilds.html");
+            desc.m_programRequirementsData = Data("ProgramRequirements.html");
+            desc.m_furnitureData = Data("Furniture.html");
+            desc.m_jobIcons = new Sprite[13];
+            hub.AddComponent<NotesAppCloud>();
+            hub.AddComponent<FreebuildConfig>();
+            hub.AddComponent<DebugMenu>();
+            GameObject postIt = Obj("PostIt", prefabs);
+            ctrl.m_postItPrefab = postIt.AddComponent<PostIt>();
+            ctrl.m_postItPrefab.m_text = Label("Text", postIt.transform);
+
+            PlayerRig(scene);
+            Benches(scene, _v2 ? 3 : 2);
+            Rooms(scene, ctrl);
+            if (_v2)
+            {
+                GameObject lift = Obj("Elevator", scene);
+                lift.AddComponent<BoxCollider>();
+                lift.AddComponent<WorkshopElevatorDoor>();
+            }
+            Programs();
+            Panels(canvas, prefabs);
+            Hud(canvas, prefabs, ctrl);
+        }
+
+        // The scene's sound groups, a variant each (a blank clip).
+        private static void Sounds()
+        {
+            GameObject sounds = Obj("Sounds", null, false);
+            SoundPlayer player = sounds.AddComponent<SoundPlayer>();
+            foreach (System.Reflection.FieldInfo f in typeof(SoundPlayer).GetFields())
+            {
+                if (f.FieldType == typeof(Transform))
+                {
+                    Transform group = Obj(f.Name, sounds.transform).transform;
+                    Obj(f.Name + "1", group).AddComponent<AudioSource>().clip = new AudioClip { name = f.Name };
+                    f.SetValue(player, group);
+                }
+            }
+            sounds.SetActive(true);
+        }
+
+        private static void PlayerRig(Transform _scene)
+        {
+            GameObject player = Obj("Player", _scene);
+            player.tag = "Player";
+            player.transform.position = new Vector3(0f, 1f, 0f);
+            player.AddComponent<CharacterController>();
+            Walk walk = player.AddComponent<Walk>();
+            walk.walkSpeed = 2f;
+            walk.stepFrequency = 0.5f;
+            PlayerController controller = player.AddComponent<PlayerController>();
+            GameObject eyes = Obj("MainCamera", player.transform);
+            eyes.tag = "MainCamera";
+            eyes.transform.localPosition = new Vector3(0f, 0.7f, 0f);
+            Camera camera = eyes.AddComponent<Camera>();
+            eyes.AddComponent<MouseLook>();
+            eyes.AddComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>();
+            eyes.AddComponent<CheckWorkshopLights>();
+            walk.cam = eyes.transform;
+            Set(controller, "m_camera", camera);
+        }
+
+        // Slot types the workshop holds: delivery pads, the office PC on its desk, storage, and the workbenches bought as furniture.
+        private static void Benches(Transform _scene, int _workbenches)
+        {
+            for (int i = 1; i <= 2; i++)
+            {
+                WorkstationKit.Bench(_scene, "Delivery " + i, BenchSlot.Type.DELIVERY).transform.localPosition = new Vector3(-3f, 1f, i);
+            }
+            // The office PC sits on a desk like a workbench's.
+            BenchSlot office = WorkstationKit.Bench(_scene, "OfficePC", BenchSlot.Type.WORKBENCH, (PerifBenchID)20);
+            office.m_type = BenchSlot.Type.SHOP_COMPUTER;
+            Transform desk = office.transform.parent;
+            GameObject screen = desk.Find("MonitorsSlot/Screen").gameObject;
+            screen.AddComponent<BoxCollider>();
+            screen.AddComponent<InteractableComputer>().m_camera = desk.Find("ComputerCamera").gameObject;
+            WorkstationKit.Bench(_scene, "Storage", BenchSlot.Type.STORAGE);
+            for (int i = 1; i <= _workbenches; i++)
+            {
+                Furniture("Workbench " + i, _scene, "WORKBENCH", t => WorkstationKit.Bench(t, "Workbench", BenchSlot.Type.WORKBENCH, (PerifBenchID)(20 + i)));
+            }
+        }
+
+        private static void Furniture(string _name, Transform _parent, string _id, System.Action<Transform> _fill)
+        {
+            GameObject go = Obj(_name, _parent);
+            go.AddComponent<BoxCollider>();
+            BuildFurniture furniture = go.AddComponent<BuildFurniture>();
+            furniture.m_furnitureId = _id;
+            furniture.m_target = Obj(_name + " Built", _parent);
+            _fill(furniture.m_target.transform);
+        }
+
+        // The whiteboard with its post-it slots, the calendar, the cupboard, the door out, the light switch.
+        private static void Rooms(Transform _scene, WorkshopController _ctrl)
+        {
+            GameObject board = Obj("Whiteboard", _scene);
+            for (int i = 1; i <= 4; i++)
+            {
+                GameObject slot = Obj("PostIt " + i, board.transform);
+                slot.AddComponent<BoxCollider>();
+                slot.AddComponent<PostItSlot>();
+            }
+            GameObject pcBay = Obj("PCBayPad", _scene);
+            pcBay.AddComponent<BoxCollider>();
+            pcBay.AddComponent<PostItSlot>().m_isAuctionSlot = true;
+            _ctrl.m_pcBayPostIts = pcBay;
+            GameObject calendar = Obj("Calendar", _scene);
+            calendar.AddComponent<BoxCollider>();
+            calendar.AddComponent<CalendarInteraction>().m_camera = Obj("CalendarCamera", calendar.transform, false);
+            calendar.GetComponent<CalendarInteraction>().m_camera.AddComponent<Camera>();
+            Furniture("Cupboard", _scene, "CUPBOARD", t => { });
+            GameObject door = Obj("Door", _scene);
+            door.AddComponent<BoxCollider>();
+            door.AddComponent<WorkshopDoor>();
+            GameObject lights = Obj("LightSwitch", _scene);
+            lights.AddComponent<BoxCollider>();
+            lights.AddComponent<LightSwitch>().m_lights = new[] { Obj("Ceiling Light", _scene).AddComponent<Light>() };
+        }
+
+        private static void Panels(Transform _canvas, Transform _prefabs)
+        {
+            _canvas.gameObject.AddComponent<WorkshopUI>();
+            // The inventory's widgets wake before it, as it hides itself on waking.
+            GameObject panel = Ui("Inventory", _canvas);
+            ScrollRect items = Ui<ScrollRect>("Items", panel.transform);
+            items.content.gameObject.AddComponent<GridLayoutGroup>();
+            TabContainer tabs = Ui<TabContainer>("Tabs", panel.transform);
+            tabs.m_tabs = new[] { Tab(tabs, PartDesc.ShopID.PartsShop), Tab(tabs, PartDesc.ShopID.WaterShop), Tab(tabs, PartDesc.ShopID.PeripheralShop) };
+            GameObject info = Ui("ItemInfo", panel.transform, false);
+            SearchFiltersPanel filters = Ui<SearchFiltersPanel>("SearchFilters", panel.transform, false);
+            filters.m_categoryPrefab = Labelled("FilterCategory", _prefabs);
+            filters.m_filterPrefab = Ui<Toggle>("Filter", _prefabs);
+            Label("Text", filters.m_filterPrefab.transform);
+            SearchFiltersButton filterButton = Ui<Button>("SearchFiltersButton", panel.transform).gameObject.AddComponent<SearchFiltersButton>();
+            InventoryPanelSwitcher switcher = Ui<InventoryPanelSwitcher>("PanelSwitcher", panel.transform);
+            switcher.gameObject.AddComponent<ToggleGroup>();
+            switcher.m_inventoryPanelData = Switch("InventoryTab", switcher, (RectTransform)items.transform, switcher.OnInventoryPanelToggleChanged);
+            switcher.m_notesPanelData = Switch("NotesTab", switcher, (RectTransform)Ui("Notes", panel.transform, false).transform, switcher.OnNotesPanelToggleChanged);
+            Inventory inventory = panel.AddComponent<Inventory>();
+            inventory.inventory = panel;
+            inventory.m_itemList = items;
+            inventory.m_tabs = tabs;
+            inventory.m_itemInfo = info;
+            inventory.m_searchFiltersPanel = filters;
+            inventory.m_searchFiltersButton = filterButton;
+            inventory.m_panelSwitcher = switcher;
+            inventory.m_infoSell = Button("SellItem", info.transform, inventory.SellItem);
+            Button("LeaveItemInfo", info.transform, inventory.LeaveItemInfo);
+            inventory.categories = Ui("Categories", panel.transform).transform;
+            inventory.categoryButtonPrefab = Labelled("Category", _prefabs);
+            inventory.caseSpecificOnly = Ui<Toggle>("caseSpecificOnly", panel.transform);
+            inventory.searchBar = Ui<InputField>("searchBar", panel.transform);
+            GameObject item = Ui("Item", _prefabs);
+            ItemDisplay display = item.AddComponent<ItemDisplay>();
+            display.m_auctionStatusPrefab = AuctionPrefab(_prefabs);
+            display.m_shopCategoryIcon = Ui<ShopCategoryIcon>("Category", item.transform);
+            display.installBtn = Labelled("installBtn", item.transform);
+            display.m_sellButton = Labelled("m_sellButton", item.transform);
+            display.m_pcBayButton = Labelled("m_pcBayButton", item.transform);
+            inventory.itemDisplayPrefab = item;
+
+            JobStatus status = Ui<JobStatus>("JobStatus", _canvas);
+            status.gameObject.AddComponent<CanvasGroup>();
+            status.gameObject.AddComponent<AlphaTransition>();
+            status.m_objectiveTabText = Label("Text", Button("ObjectivesTab", status.transform, status.ShowObjectives).transform);
+            status.m_partsTabText = Label("Text", Button("PartsTab", status.transform, status.ShowParts).transform);
+            JobStatusObjective objective = Ui<JobStatusObjective>("Objective", _prefabs);
+            status.m_objectiveContainer = Objectives("Objectives", status.transform, objective);
+            status.m_partsContainer = Parts("Parts", status.transform, _prefabs);
+            status.m_nonJobPartsContainer = Parts("NonJobParts", status.transform, _prefabs);
+            status.m_pcStatus = Ui<JobStatusObjective>("PCStatus", status.transform);
+            status.m_jobHeader = Ui<JobStatusHeader>("Header", status.transform);
+            JobResult result = Ui<JobResult>("JobResult", _canvas, false);
+            result.m_objectivePane = Objectives("Objectives", result.transform, objective);
+            result.m_hiddenObjectivePane = Objectives("Hidden", result.transform, objective);
+            result.m_jobHeader = Ui<JobStatusHeader>("Header", result.transform);
+            result.m_rating = Ui<StarRating>("Rating", result.transform);
+            Button("OnOK", result.transform, result.OnOK);
+            DaySummary summary = Ui<DaySummary>("DaySummary", _canvas, false);
+            Button("OnNextDay", summary.transform, summary.OnNextDay);
+            WorkingOnPC wop = Ui<WorkingOnPC>("WorkingOnPC", _canvas, false);
+            wop.assemblyModeButton = Ui<WorkingOnPCButton>("AssemblyMode", wop.transform);
+            wop.disassemblyModeButton = Ui<WorkingOnPCButton>("DisassemblyMode", wop.transform);
+            wop.cablingModeButton = Ui<WorkingOnPCButton>("CablingMode", wop.transform);
+            wop.pipingModeButton = Ui<WorkingOnPCButton>("PipingMode", wop.transform);
+            wop.powerOnButton = Ui<WorkingOnPCButton>("PowerOn", wop.transform);
+            wop.currentItemButton = Button("CurrentItem", wop.transform);
+            wop.secondaryItemButton = Button("SecondaryItem", wop.transform);
+            PipeRoutingUI routing = Ui<PipeRoutingUI>("PipeRouting", _canvas, false);
+            routing.m_bend = Ui<WorkingOnPCButton>("Bend", routing.transform);
+            routing.m_removeCorner = Ui<WorkingOnPCButton>("RemoveCorner", routing.transform);
+            Ui<Manifest>("Manifest", _canvas, false);
+            FreebuildOptions options = Ui<FreebuildOptions>("FreebuildOptions", _canvas, false);
+            options.m_toolPrefab = Ui<ToggleToolUpgrade>("Tool", _prefabs);
+            options.m_toolPrefab.gameObject.AddComponent<Toggle>();
+            options.m_resetPrefab = Button("ResetFreebuild", _prefabs);
+        }
+
+        private static InventoryPanelSwitcher.PanelData Switch(string _name, InventoryPanelSwitcher _switcher, RectTransform _root, UnityEngine.Events.UnityAction _changed)
+        {
+            Toggle toggle = Ui<Toggle>(_name, _switcher.transform);
+            toggle.onValueChanged.AddListener(x => _changed());
+            return new InventoryPanelSwitcher.PanelData { toggle = toggle, panelRoot = _root };
+        }
+
+        private static InventoryTab Tab(TabContainer _tabs, PartDesc.ShopID _id)
+        {
+            InventoryTab tab = Ui<InventoryTab>(_id.ToString(), _tabs.transform);
+            tab.gameObject.AddComponent<Button>();
+            tab.m_shopID = _id;
+            return tab;
+        }
+
+        private static JobStatusObjectivePane Objectives(string _name, Transform _parent, JobStatusObjective _prefab)
+        {
+            JobStatusObjectivePane pane = Ui<JobStatusObjectivePane>(_name, _parent);
+            pane.m_objectivePrefab = _prefab;
+            return pane;
+        }
+
+        private static JobStatusPartsPane Parts(string _name, Transform _parent, Transform _prefabs)
+        {
+            JobStatusPartsPane pane = Ui<JobStatusPartsPane>(_name, _parent);
+            pane.m_partPrefab = Ui<JobStatusPart>("Part", _prefabs);
+            return pane;
+        }
+
+        private static AuctionStatus AuctionPrefab(Transform _prefabs)
+        {
+            return Ui<AuctionStatus>("AuctionStatus", _prefabs);
+        }
+
+        private static Button Labelled(string _name, Transform _parent)
+        {
+            Button button = Button(_name, _parent);
+            Label("Text", button.transform);
+            return button;
+        }
+
+        // The office PC's apps, as the OS opens them by Resources path "Programs/<id>".
+        private static Transform s_programs;
+
+        public static void Programs()
+        {
+            if (s_programs)
+            {
+                return;
+            }
+            s_programs = Obj("WorkshopPrograms", null, false).transform;
+            Object.DontDestroyOnLoad(s_programs.gameObject);
+            Transform _prefabs = s_programs;
+            EmailApp email = Ui<EmailApp>("EMAIL", _prefabs);
+            email.m_inbox = Ui<ScrollRect>("Inbox", email.transform);
+            email.m_rowPrefab = Ui<EmailRow>("EmailRow", _prefabs);
+            email.m_rowPrefab.m_title = Label("m_title", email.m_rowPrefab.transform);
+            BenchButton.Add(email.m_rowPrefab.gameObject, "EmailRow", "OnClick").m_nameFrom = email.m_rowPrefab.m_title;
+            EmailPane pane = Ui<EmailPane>("Pane", email.transform);
+            email.m_pane = pane;
+            pane.m_panePrefab = Ui<EmailRow>("EmailBody", _prefabs);
+            pane.m_jobDetailsPrefab = Ui<EmailJobDetails>("JobDetails", _prefabs);
+            pane.m_positiveButton = Ui<Button>("OnClickPositive", pane.transform);
+            Call(pane.m_positiveButton, pane, "OnClickPositive");
+            Label("Text", pane.m_positiveButton.transform);
+            pane.m_negativeButton = Ui<Button>("OnClickNegative", pane.transform);
+            Call(pane.m_negativeButton, pane, "OnClickNegative");
+            Label("Text", pane.m_negativeButton.transform);
+            Resources.Register("Programs/EMAIL", email.gameObject);
+
+            Shop shop = Ui<Shop>("SHOP", _prefabs);
+            shop.m_itemPrefab = Button("ShopItem", _prefabs);
+            Label("Text", shop.m_itemPrefab.transform);
+            shop.m_deliveryRowPrefab = Ui<DeliveryOptionRow>("Delivery", _prefabs);
+            Call(shop.m_deliveryRowPrefab.gameObject.AddComponent<Button>(), shop.m_deliveryRowPrefab, "OnClick");
+            Call(Ui<Button>("Checkout", shop.transform), shop, "Checkout");
+            Call(Ui<Button>("ClearBasket", shop.transform), shop, "ClearBasket");
+            Resources.Register("Programs/SHOP", shop.gameObject);
+
+            PCBayApp bay = Ui<PCBayApp>("PCBAY", _prefabs);
+            bay.m_statusPrefab = AuctionPrefab(_prefabs);
+            bay.m_actionPrefab = Labelled("Auction", _prefabs);
+            Resources.Register("Programs/PCBAY", bay.gameObject);
+            foreach (string id in new[] { "EMAIL", "SHOP", "PCBAY" })
+            {
+                Resources.Register("Icons/" + id, PartPrefabs.Icon(id));
+            }
+        }
+
+        // A prefab button's call, kept in its copies.
+        private static void Call(Button _button, Component _target, string _method)
+        {
+            SceneCall call = _button.gameObject.AddComponent<SceneCall>();
+            call.m_target = _target;
+            call.m_method = _method;
+        }
+
+        private static void Hud(Transform _canvas, Transform _prefabs, WorkshopController _ctrl)
+        {
+            GameObject hud = Ui("HUD", _canvas);
+            PlayerStatus status = Ui<PlayerStatus>("PlayerStatus", hud.transform);
+            status.m_cash = Label("Cash", status.transform);
+            status.m_level = Label("Level", status.transform);
+            _ctrl.m_hideInFreebuild = new[] { status.gameObject };
+            OptionsMenu options = Ui<OptionsMenu>("Options", hud.transform, false);
+            options.m_language = Ui<Dropdown>("m_language", options.transform);
+            options.m_language.AddOptions(new List<string> { "English", "Français", "Русский", "Deutsch", "Português", "日本語", "简体中文", "Español", "한국어", "Polski" });
+            options.quality = Ui<Dropdown>("quality", options.transform);
+            options.quality.AddOptions(new List<string> { "Low", "Medium", "High", "Ultra" });
+            SaveLoadMenu save = Ui<SaveLoadMenu>("SaveMenu", hud.transform, false);
+            GameObject row = Ui("SaveGame", _prefabs);
+            SaveGameDisplay display = row.AddComponent<SaveGameDisplay>();
+            display.selectButton = row.AddComponent<Button>();
+            display.m_deleteButton = Button("Delete", row.transform);
+            display.workbenches = new[] { Ui<Image>("PC1", row.transform), Ui<Image>("PC2", row.transform), Ui<Image>("PC3", row.transform) };
+            save.saveGameDisplayPrefab = display;
+            save.newSaveGameDisplayPrefab = Button("NewSave", _prefabs);
+            save.overwritePrompt = Ui("OverwritePrompt", save.transform, false);
+            save.acceptOverwrite = Button("AcceptOverwrite", save.overwritePrompt.transform);
+            save.cancelOverwrite = Button("CancelOverwrite", save.overwritePrompt.transform);
+            Ui<WorkshopSelectionMenu>("WorkshopSelection", hud.transform, false);
+            InGameMenu menu = Ui<InGameMenu>("InGameMenu", hud.transform, false);
+            menu.context = Ui<MenuContext>("Context", menu.transform);
+            menu.context.options = Button("Options", menu.context.transform);
+            menu.context.exit = Button("Exit", menu.context.transform);
+        }
+    }
+}

@@ -1,0 +1,225 @@
+// A bench as the workshop scenes hold it: the slot, and for a workbench its desk (peripherals, monitor, the in-game PC and its camera); and the in-game PC's program windows.
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static class WorkstationKit
+    {
+        private static Transform s_prefabs;
+        private static WindowFrame s_frame;
+        private static ProgramIcon s_icon;
+        private static StartMenu s_startMenu;
+        private static OSProgramDesc s_userApp;
+        private static Button s_taskButton;
+
+        // A bench slot named _name under _parent; a workbench also gets its workstation (desk, peripherals, monitor, PC).
+        public static BenchSlot Bench(Transform _parent, string _name, BenchSlot.Type _type, PerifBenchID _id = PerifBenchID.NONE)
+        {
+            PartPrefabs.RegisterAll();
+            GameObject root = SceneKit.Obj(_name, _parent, false);
+            Transform slotParent = root.transform;
+            WorkStation station = null;
+            if (_type == BenchSlot.Type.WORKBENCH)
+            {
+                station = Desk(root, _id);
+                slotParent = station.transform;
+            }
+            // The slot holds nothing but the PC that sits in it (loading a PC replaces its first child).
+            GameObject slotObj = SceneKit.Obj(_name + " Slot", slotParent);
+            slotObj.layer = PartPrefabs.PartLayer;
+            BenchUnfilled.Keep(slotObj, typeof(BenchSlot), "m_packedObject", "m_postItLocator", "m_ghostVisuals");
+            BoxCollider col = slotObj.AddComponent<BoxCollider>();
+            col.size = new Vector3(0.6f, 0.6f, 0.6f);
+            BenchSlot slot = slotObj.AddComponent<BenchSlot>();
+            slot.m_type = _type;
+            slot.col = col;
+            slot.orbitCamera = SceneKit.Obj("OrbitCamera", slotParent).AddComponent<Camera>();
+            slot.orbitCamera.enabled = false;
+            slot.orbitCamera.gameObject.AddComponent<CameraOrbit>().m_target = slotObj.transform;
+            slot.PlayerResetPosition = SceneKit.Obj("PlayerReset", slotParent);
+            slot.PlayerResetPosition.transform.localPosition = new Vector3(0f, 0f, -1f);
+            if (station)
+            {
+                station.m_slot = slot;
+            }
+            root.SetActive(true);
+            return slot;
+        }
+
+        private static WorkStation Desk(GameObject _root, PerifBenchID _id)
+        {
+            WorkStation station = _root.AddComponent<WorkStation>();
+            station.m_benchID = _id;
+            Transform t = _root.transform;
+            PartPrefabs.Connector(t, "KEYBOARD", true);
+            PartPrefabs.Connector(t, "MOUSE", true);
+            PartPrefabs.Connector(t, "HDMI", true);
+            PartPrefabs.Connector(t, "POWER", true);
+            PartPrefabs.Route(t, Cable.GenericId.None, Cable.GenericId.PCMains, "POWER");
+            PartPrefabs.Route(t, Cable.GenericId.None, Cable.GenericId.GpuHDMI, "HDMI");
+            PartPrefabs.Route(t, Cable.GenericId.None, Cable.GenericId.MotherboardUsb, "KEYBOARD", "MOUSE");
+            PeripheralSlot keyboard = Peripheral<PeripheralSlot>(t, PartDesc.Type.Keyboards, "KEYBOARD_1");
+            PeripheralSlot mouse = Peripheral<PeripheralSlot>(t, PartDesc.Type.Mice, "MOUSE_1");
+            PeripheralSlot pad = Peripheral<PeripheralSlot>(t, PartDesc.Type.MousePads, "MOUSEPAD_1");
+            MonitorPerifSlot monitor = Peripheral<MonitorPerifSlot>(t, PartDesc.Type.Monitors, "MONITOR_1");
+            station.m_peripheralSlots = new PeripheralSlot[] { keyboard, mouse, pad, monitor };
+            Transform screen = SceneKit.Ui("Screen", monitor.transform).transform;
+            // A screen in the world: the player's screen cursor meets it only through the monitor's camera.
+            screen.gameObject.AddComponent<Canvas>();
+            screen.gameObject.AddComponent<GraphicRaycaster>().enabled = false;
+            monitor.m_monitorDisplay = screen.gameObject;
+            Computer(screen);
+            GameObject camera = SceneKit.Obj("ComputerCamera", t);
+            camera.AddComponent<Camera>().enabled = false;
+            screen.gameObject.AddComponent<BoxCollider>();
+            screen.gameObject.AddComponent<InteractableComputer>().m_camera = camera;
+            return station;
+        }
+
+        private static T Peripheral<T>(Transform _desk, PartDesc.Type _type, string _default) where T : PeripheralSlot
+        {
+            GameObject go = SceneKit.Obj(_type + "Slot", _desk);
+            go.AddComponent<BoxCollider>();
+            T slot = go.AddComponent<T>();
+            slot.m_type = _type;
+            slot.m_defaultPeripheralId = _default;
+            return slot;
+        }
+
+        // The monitor's picture: off screen, boot screen, and the OS desktop with its task bar.
+        private static void Computer(Transform _screen)
+        {
+            VirtualComputer pc = SceneKit.Ui<VirtualComputer>("VirtualComputer", _screen);
+            Transform t = pc.transform;
+            pc.m_offScreen = SceneKit.Ui("OffScreen", t);
+            pc.m_bootScreen = SceneKit.Ui("BootScreen", t);
+            pc.m_bootText = SceneKit.Label("BootText", pc.m_bootScreen.transform);
+            RectTransform desk = (RectTransform)SceneKit.Ui("Desktop", t).transform;
+            desk.sizeDelta = new Vector2(1280f, 720f);
+            OS os = desk.gameObject.AddComponent<OS>();
+            pc.m_os = os;
+            os.m_background = SceneKit.Ui<Image>("Background", desk);
+            os.m_desktop = SceneKit.Ui<Image>("Wallpaper", desk);
+            os.m_desktop.sprite = PartPrefabs.Icon("DefaultWallpaper");
+            os.m_framePrefab = s_frame;
+            os.m_programIconPrefab = s_icon;
+            os.m_startMenuPrefab = s_startMenu;
+            os.m_userAppDesc = s_userApp;
+            os.m_exeIcon = PartPrefabs.Icon("exe");
+            os.m_imageIcon = PartPrefabs.Icon("image");
+            os.m_docIcon = PartPrefabs.Icon("doc");
+            TaskBar bar = SceneKit.Ui<TaskBar>("TaskBar", desk);
+            os.m_taskBar = bar;
+            bar.m_buttons = SceneKit.Ui("Buttons", bar.transform).transform;
+            bar.m_buttonPrefab = s_taskButton;
+            SceneKit.Button("StartButton", bar.transform, os.OnOpenStartMenu);
+        }
+
+        // Window, icon and start-menu templates, and the program windows "Programs/<id>" (built before the programs table is first read).
+        public static void RegisterPrograms(Transform _holder)
+        {
+            s_prefabs = SceneKit.Ui("OSPrefabs", _holder).transform;
+            s_frame = Window("WindowFrame").GetComponent<WindowFrame>();
+            s_icon = SceneKit.Ui<ProgramIcon>("ProgramIcon", s_prefabs);
+            s_icon.m_text = SceneKit.Label("Name", s_icon.transform);
+            s_icon.m_image = SceneKit.Ui<Image>("Image", s_icon.transform);
+            s_icon.m_highlight = SceneKit.Ui("Highlight", s_icon.transform);
+            s_icon.m_badge = SceneKit.Ui<Image>("Badge", s_icon.transform).gameObject.AddComponent<ProgramBadge>();
+            BenchButton.Add(s_icon.gameObject, "ProgramIcon", "OnClick").m_nameFrom = s_icon.m_text;
+            s_startMenu = SceneKit.Ui<StartMenu>("StartMenu", s_prefabs);
+            BenchButton.Add(SceneKit.Ui("Shutdown", s_startMenu.transform), "StartMenu", "OnShutdown");
+            BenchButton.Add(SceneKit.Ui("Restart", s_startMenu.transform), "StartMenu", "OnRestart");
+            StartMenuItem item = SceneKit.Ui<StartMenuItem>("StartMenuItem", s_prefabs);
+            item.m_name = SceneKit.Label("Name", item.transform);
+            item.m_icon = SceneKit.Ui<Image>("Icon", item.transform);
+            BenchButton.Add(item.gameObject, "StartMenuItem", "OnClick").m_nameFrom = item.m_name;
+            s_startMenu.m_itemPrefab = item;
+            s_userApp = SceneKit.Ui<OSProgramDesc>("UserFile", s_prefabs);
+            s_userApp.m_panel = SceneKit.Ui("UserFilePanel", s_prefabs);
+            s_userApp.m_canBeInstalled = false;
+            s_taskButton = SceneKit.Ui<Button>("TaskBarButton", s_prefabs);
+            SceneKit.Label("Label", s_taskButton.transform);
+            Resources.Register("Programs/ADDPROGRAM", AddProgram());
+            Resources.Register("Programs/BENCHMARK", Benchmark());
+            Resources.Register("Programs/GPU_TUNER", Tuner());
+            foreach (string id in new[] { "ERROR_APP", "STRESS_TEST", "VIRUS_SCAN" })
+            {
+                Resources.Register("Programs/" + id, Window(id));
+            }
+            foreach (string id in new[] { "ADDPROGRAM", "ERROR_APP", "BENCHMARK", "STRESS_TEST", "VIRUS_SCAN", "GPU_TUNER" })
+            {
+                Resources.Register("Icons/" + id, PartPrefabs.Icon(id));
+            }
+        }
+
+        // A window with its own frame (title, icon, close button).
+        private static GameObject Window(string _name)
+        {
+            WindowFrame frame = SceneKit.Ui<WindowFrame>(_name, s_prefabs);
+            frame.m_title = SceneKit.Label("Title", frame.transform);
+            frame.m_icon = SceneKit.Ui<Image>("Icon", frame.transform);
+            BenchButton.Add(SceneKit.Ui("Close", frame.transform), "WindowFrame", "OnClose");
+            return frame.gameObject;
+        }
+
+        private static void Click(string _name, Transform _parent, string _type, string _method, string _arg = null)
+        {
+            BenchButton.Add(SceneKit.Ui(_name, _parent), _type, _method, _arg);
+        }
+
+        private static GameObject AddProgram()
+        {
+            GameObject w = Window("ADDPROGRAM");
+            Transform t = w.transform;
+            AddProgramApp app = SceneKit.Ui<AddProgramApp>("AddProgramApp", t);
+            app.m_message = SceneKit.Label("Message", app.transform);
+            app.m_addButton = SceneKit.Ui<Button>("AddMode", app.transform);
+            app.m_removeButton = SceneKit.Ui<Button>("RemoveMode", app.transform);
+            BenchButton.Add(app.m_addButton.gameObject, "AddProgramApp", "SetMode", "true");
+            BenchButton.Add(app.m_removeButton.gameObject, "AddProgramApp", "SetMode", "false");
+            app.m_programList = SceneKit.Ui<ScrollRect>("ProgramList", app.transform);
+            app.m_programList.content = (RectTransform)SceneKit.Ui("Content", app.m_programList.transform).transform;
+            app.programIconPrefab = s_icon;
+            app.m_installPopup = SceneKit.Ui("InstallPopup", app.transform, false);
+            app.m_actionName = SceneKit.Label("ActionName", app.m_installPopup.transform);
+            app.m_installProgramName = SceneKit.Label("ProgramName", app.m_installPopup.transform);
+            app.m_installProgress = SceneKit.Ui<Image>("Progress", app.m_installPopup.transform);
+            app.m_restartPopup = SceneKit.Ui("RestartPopup", app.transform, false);
+            Click("RestartYes", app.m_restartPopup.transform, "AddProgramApp", "OnRestartYes");
+            Click("RestartNo", app.m_restartPopup.transform, "AddProgramApp", "OnRestartNo");
+            return w;
+        }
+
+        private static GameObject Benchmark()
+        {
+            GameObject w = Window("BENCHMARK");
+            ThreedMarkApp app = SceneKit.Ui<ThreedMarkApp>("ThreedMarkApp", w.transform);
+            app.m_runButton = SceneKit.Ui<Button>("RunBenchmark", app.transform);
+            BenchButton.Add(app.m_runButton.gameObject, "ThreedMarkApp", "OnRun");
+            app.m_progress = SceneKit.Ui<Image>("Progress", app.transform);
+            app.m_result = SceneKit.Label("Result", app.transform);
+            return w;
+        }
+
+        private static GameObject Tuner()
+        {
+            GameObject w = Window("GPU_TUNER");
+            GPUTuner app = SceneKit.Ui<GPUTuner>("GPUTuner", w.transform);
+            app.m_sliderWindow = SceneKit.Ui("Sliders", app.transform).transform;
+            app.m_clockSpeedText = SceneKit.Label("ClockSpeed", app.transform);
+            app.m_memSpeedText = SceneKit.Label("MemSpeed", app.transform);
+            app.m_voltageText = SceneKit.Label("Voltage", app.transform);
+            Click("Apply", app.transform, "GPUTuner", "OnApply");
+            Click("Reset", app.transform, "GPUTuner", "OnReset");
+            GPUTunerParam param = SceneKit.Ui<GPUTunerParam>("TunerParam", s_prefabs);
+            param.m_name = SceneKit.Label("Name", param.transform);
+            param.m_value = SceneKit.Label("Value", param.transform);
+            param.m_slider = SceneKit.Ui<Slider>("Slider", param.transform);
+            BenchButton.Add(SceneKit.Ui("Up", param.transform), "GPUTunerParam", "Change", "1").m_nameFrom = param.m_name;
+            Click("Down", param.transform, "GPUTunerParam", "Change", "-1");
+            app.m_tunerParamPrefab = param;
+            return w;
+        }
+    }
+}

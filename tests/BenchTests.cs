@@ -1,0 +1,326 @@
+// The bench jobs: a customer's PC on a workbench, handled, built, cabled, water-cooled, cleaned, powered, tuned, and its in-game PC.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+namespace Tests
+{
+    public class BenchTests
+    {
+        // The workshop with its workbenches bought and a prebuilt PC on the first, the mouse over the bench.
+        private static BenchSlot Workbench(Game _game, string _prebuild, bool _cabled = false)
+        {
+            PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+            _game.Do("load Workshop", "wait 2");
+            foreach (BuildFurniture workbench in UnityEngine.Object.FindObjectsOfType<BuildFurniture>().Where(x => x.m_furnitureId == "WORKBENCH"))
+            {
+                workbench.DoBuild();
+            }
+            BenchSlot bench = UnityEngine.Object.FindObjectsOfType<BenchSlot>().First(x => x.m_type == BenchSlot.Type.WORKBENCH && x.gameObject.activeInHierarchy);
+            WorkshopController.Get().slsys.LoadComputerToSlot(CareerDesc.GetPreBuild(_prebuild, true).GenerateComputer(), bench, true);
+            if (_cabled)
+            {
+                bench.GetCaseInSlot().ConnectCables(GameController.Get().GetCableType(), bench.GetComponentInParent<WorkStation>().m_connectors, true);
+            }
+            _game.Do("wait 1");
+            HostInput.MousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+            return bench;
+        }
+
+        // Working on the PC with its side panel off.
+        private static void OpenUp(Game _game, BenchSlot _bench)
+        {
+            _game.Do("look " + _bench.name, "press Action", "wait 1", "look SidePanel", "press Action", "wait 1s");
+        }
+
+        // The assembly button opens the inventory; its item button chooses the part (or tool) and the bench state comes back.
+        private static void Choose(Game _game, string _part)
+        {
+            PartInstance item = new PartInstance(_part);
+            CareerStatus.Get().AddItemToInventory(item);
+            _game.Do("press AssemblyMode", "wait 1");
+            GameController.Get().selectedItem = item;
+            GameController.Get().GoToPreviousState();
+            _game.Do("wait 1");
+        }
+
+        // Switched on at the bench, then used through its monitor.
+        private static VirtualComputer Booted(Game _game, BenchSlot _bench)
+        {
+            _game.Do("look " + _bench.name, "press Power", "wait 5s", "look " + _bench.transform.parent.name + "/MonitorsSlot/Screen", "press Action", "wait 1");
+            return _bench.GetComponentInParent<WorkStation>().GetComponentInChildren<VirtualComputer>();
+        }
+
+        [Fact]
+        public void WaterLoopIsPipedFilledAndDrained()
+        {
+            using Game game = new Game();
+            BenchSlot bench = Workbench(game, "clientGamer");
+            ComputerSave save = bench.GetComputer();
+            save.cpuCoolerID = new PartInstance("CPUBLOCK_1");
+            save.radiatorSlots[0] = new PartInstance("RAD_1");
+            save.reservoirSlots[0] = new PartInstance("RES_1");
+            WorkshopController.Get().slsys.LoadComputerToSlot(save, bench, true);
+            Case pc = bench.GetCaseInSlot();
+            pc.ConnectCables(GameController.Get().GetCableType(), bench.GetComponentInParent<WorkStation>().m_connectors, true);
+            game.Do("wait 1");
+            OpenUp(game, bench);
+            Choose(game, "WC_PIPE_FLEXIBLE_CLEAR");
+            foreach (string[] ends in new[] { new[] { "RES_1", "0", "RAD_1", "0" }, new[] { "RAD_1", "1", "CPUBLOCK_1", "0" }, new[] { "CPUBLOCK_1", "1", "RES_1", "1" } })
+            {
+                game.Do($"look {ends[0]}(Clone)/WaterConnector{ends[1]}", "hold Action", "wait 1s", "release Action", "wait 1", $"look {ends[2]}(Clone)/WaterConnector{ends[3]}", "press Action", "wait 2");
+            }
+            Assert.Equal(3, pc.GetComponentsInChildren<WaterPipe>().Length);
+            ComponentPC res = pc.reservoirSlots[0].GetComponent();
+            Choose(game, "WC_COOLANT_RED");
+            game.Do("look RES_1(Clone)", "press Action", "wait 3s");
+            Assert.True(res.m_loop.IsFull());
+            game.Do("press DisassemblyMode", "wait 1", "press Action", "wait 1");
+            Assert.False(res.m_loop.IsFull());
+        }
+
+        [Fact]
+        public void RandomJobBringsItsPCAndBudget()
+        {
+            using Game game = new Game();
+            Workbench(game, "empty");
+            Job job = null;
+            for (int i = 0; job == null && i < 20; i++)
+            {
+                job = UnityEngine.Object.FindObjectOfType<CareerDesc>().GenerateJob(0, 100000, 1f, 5f, false, new List<string>(), new JobDesc[0], new List<string>(), true);
+            }
+            Assert.Equal(job.GetId(), job.GetStartComputer().m_status.jobID);
+            Assert.Equal(job.GetId(), job.GetStartComputer().caseID.GetJobId());
+            Assert.True(job.GetBudget() >= 0);
+
+            ComputerSave rig = RandomJobComputer.BuildBestPossibleRig();
+            Assert.Equal("CPU_2", rig.cpuID.GetPartId());
+            ComputerSave pc = CareerDesc.GetPreBuild("clientGamer", true).GenerateComputer();
+            pc.cpuID = null;
+            Assert.True(RandomJobComputer.UpgradeToRun(ref pc, CareerDesc.GetProgramRequirements().Values.First()));
+            Assert.Equal("CPU_2", pc.cpuID.GetPartId());
+        }
+
+        [Fact]
+        public void PCIsPickedUpStoredPlacedAndSwitched()
+        {
+            using Game game = new Game();
+            BenchSlot bench = Workbench(game, "office", true);
+            Case pc = bench.GetCaseInSlot();
+            WorkshopController ctrl = WorkshopController.Get();
+            game.Do("look " + bench.name, "press SecondaryAction", "wait 1");
+            Assert.Equal(pc, ctrl.GetCarriedCase());
+            Assert.Null(bench.GetCaseInSlot());
+
+            ctrl.StoreCarriedCase();
+            ComputerSave stored = ctrl.slsys.localSaveGame.computersInStorage.Single();
+            Assert.Equal("MB_1", stored.motherboardID.GetPartId());
+            ctrl.slsys.PickupComputerFromStorage(stored);
+            game.Do("wait 1", "press Action", "wait 1");
+            pc = bench.GetCaseInSlot();
+            Assert.Equal("CASE_1", pc.m_computer.caseID.GetPartId());
+            Assert.Empty(ctrl.slsys.localSaveGame.computersInStorage);
+
+            pc.ConnectCables(GameController.Get().GetCableType(), bench.GetComponentInParent<WorkStation>().m_connectors, true);
+            game.Do("press Power", "wait 1");
+            Assert.True(pc.IsRunning());
+            game.Do("press Power", "wait 1");
+            Assert.False(pc.IsRunning());
+        }
+
+        [Fact]
+        public void PartsComeOutAndGoInPastTheirBlockers()
+        {
+            using Game game = new Game();
+            BenchSlot bench = Workbench(game, "clientGamer");
+            Case pc = bench.GetCaseInSlot();
+            Motherboard mb = pc.GetMotherboard();
+            game.Do("look " + bench.name, "press Action", "wait 1", "press DisassemblyMode", "look GPU_1(Clone)", "hold Action", "wait 1s", "release Action", "wait 1");
+            Assert.NotNull(mb.gpuSlots[0].GetComponent());
+
+            game.Do("look SidePanel", "press Action", "wait 1s", "look CPU_2(Clone)", "hold Action", "wait 1s", "release Action", "wait 1");
+            Assert.NotNull(mb.cpuSlot.GetComponent());
+            game.Do("look GPU_1(Clone)", "hold Action", "wait 1s", "release Action", "wait 1");
+            Assert.Null(mb.gpuSlots[0].GetComponent());
+            Assert.Contains(CareerStatus.Get().GetInventory(), x => x.GetPartId() == "GPU_1");
+
+            string reason = null;
+            Assert.NotEqual(Compatibility.COMPATIBLE, pc.GetCompatiblity(PartsDatabase.GetDesc("MB_3"), ref reason));
+            Choose(game, "GPU_2");
+            game.Do("wait 10", "look GPU_2(Clone)", "hold Action", "wait 1s", "release Action", "wait 1");
+            Assert.Equal("GPU_2", mb.gpuSlots.Select(x => x.GetComponent()).First(x => x && !x.m_isPlaceholder).GetPartDesc().m_id);
+        }
+
+        [Fact]
+        public void CablesPlugInWhereRoutesLeadAndUnplug()
+        {
+            using Game game = new Game();
+            BenchSlot bench = Workbench(game, "clientHome");
+            Case pc = bench.GetCaseInSlot();
+            OpenUp(game, bench);
+            Choose(game, "CABLE_SLEEVED_RED");
+            game.Do("look Connector 115", "hold Action", "wait 1s", "release Action", "wait 1", "look Connector 007", "press Action", "wait 1");
+            CableInstance cable = pc.currentCables.Single();
+            Assert.Equal("007", cable.m_end.id);
+            Assert.Equal("CABLE_SLEEVED_RED", cable.m_desc.m_id);
+            Assert.True(cable.m_start.IsConnected());
+
+            game.Do("press DisassemblyMode", "look Plug(Clone)", "hold Action", "wait 1s", "release Action", "wait 1");
+            Assert.Empty(pc.currentCables.Where(x => x));
+        }
+
+        [Fact]
+        public void CPUGetsPasteAndTheDustIsVacuumed()
+        {
+            using Game game = new Game();
+            BenchSlot bench = Workbench(game, "clientHome");
+            Case pc = bench.GetCaseInSlot();
+            CPU cpu = pc.GetComponentInChildren<CPU>();
+            cpu.SetThermalPasteState(false);
+            OpenUp(game, bench);
+            Choose(game, "ThermalPaste");
+            game.Do("look CPU_1(Clone)", "press Action", "wait 1");
+            Assert.False(cpu.IsThermalPasteApplied());
+            game.Do("press DisassemblyMode", "look COOLER_1(Clone)", "hold Action", "wait 1s", "release Action", "wait 1");
+            Choose(game, "ThermalPaste");
+            game.Do("look CPU_1(Clone)", "press Action", "wait 1");
+            Assert.True(cpu.IsThermalPasteApplied());
+
+            foreach (ComponentPC part in pc.GetComponentsInChildren<ComponentPC>())
+            {
+                part.GetPartInstance().SetFilth(0.5f);
+            }
+            Choose(game, "Vacuum");
+            game.Do("look " + pc.name, "hold Action", "wait 11s", "release Action");
+            Assert.All(bench.GetComputer().GetAllParts(), x => Assert.Equal(0f, x.GetFilth()));
+        }
+
+        [Fact]
+        public void CabledPCBootsRunsTheBenchmarkAndShutsDown()
+        {
+            using Game game = new Game();
+            BenchSlot bench = Workbench(game, "clientGamer");
+            Case pc = bench.GetCaseInSlot();
+            game.Do("look " + bench.name, "press Power", "wait 1");
+            Assert.False(pc.IsRunning());
+
+            pc.ConnectCables(GameController.Get().GetCableType(), bench.GetComponentInParent<WorkStation>().m_connectors, true);
+            VirtualComputer vc = Booted(game, bench);
+            Assert.True(pc.IsRunning());
+            Assert.True(vc.InOS());
+            Assert.True(bench.GetComputer().m_status.bootedToOS);
+
+            game.Do("click Benchmark", "click Benchmark", "wait 1", "click RunBenchmark", "wait 6s");
+            ComputerSave save = bench.GetComputer();
+            Assert.True(save.m_status.ranBenchMark);
+            Assert.Equal(save.Get3dMarkScore(), save.m_status.lastBenchMark);
+            Assert.True(save.m_status.lastBenchMark > 0);
+
+            game.Do("click StartButton", "click Shutdown", "wait 1");
+            Assert.False(vc.InOS());
+            Assert.False(pc.IsRunning());
+        }
+
+        [Fact]
+        public void BiosOverclocksCPUAndRAMOnlyOnAnOverclockingBoard()
+        {
+            using Game game = new Game();
+            ComputerSave gamer = Workbench(game, "clientGamer", true).GetComputer();
+            BiosConfig bios = gamer.GetBiosConfig();
+            int speed = bios.GetCPUSpeed(), score = gamer.Get3dMarkScore();
+            Assert.True(bios.ChangeCPUMultiplier(1));
+            Assert.True(bios.GetCPUSpeed() > speed);
+            Assert.True(gamer.Get3dMarkScore() > score);
+            int ram = bios.GetRAMSpeed();
+            Assert.True(bios.ChangeRAMClock(1));
+            Assert.True(bios.GetRAMSpeed() > ram);
+
+            ComputerSave office = CareerDesc.GetPreBuild("office", true).GenerateComputer();
+            Assert.False(office.GetBiosConfig().AllowOverclock());
+            Assert.False(office.GetBiosConfig().ChangeCPUMultiplier(1));
+        }
+
+        [Fact]
+        public void GPUTunerAppliesItsClocks()
+        {
+            using Game game = new Game();
+            BenchSlot bench = Workbench(game, "clientGamer", true);
+            Booted(game, bench);
+            game.Do("click GPU Tuner", "click GPU Tuner", "wait 2");
+            BiosConfig bios = bench.GetComputer().GetBiosConfig();
+            int clock = bios.m_gpuClock;
+            game.Do("click CORE CLOCK", "click Apply");
+            Assert.True(bios.m_gpuClock > clock);
+            game.Do("click Reset");
+            Assert.Equal(((PartDescGPU)PartsDatabase.GetDesc("GPU_1")).m_coreClockFreq, bios.m_gpuClock);
+        }
+
+        [Fact]
+        public void DesktopShowsWallpaperAndProgramsOpensClosesAndRestarts()
+        {
+            using Game game = new Game();
+            BenchSlot bench = Workbench(game, "clientGamer", true);
+            string wallpaper = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+            File.WriteAllBytes(wallpaper, new Texture2D(6, 3).EncodeToPNG());
+            bench.GetComputer().m_software.m_wallpaper = wallpaper;
+            VirtualComputer vc = Booted(game, bench);
+            File.Delete(wallpaper);
+            OS os = vc.m_os;
+            Assert.Equal(6, os.m_desktop.sprite.texture.width);
+            string desktop = string.Join("\n", game.Do("show Desktop"));
+            Assert.Contains("Benchmark", desktop);
+            Assert.Contains("GPU Tuner", desktop);
+
+            game.Do("click StartButton", "wait 1", "click StartMenu(Clone)/GPU Tuner", "wait 1");
+            Assert.True(os.IsRunning("GPU_TUNER"));
+            game.Do("click Close", "wait 1");
+            Assert.False(os.IsRunning("GPU_TUNER"));
+            game.Do("click StartButton", "click Restart", "wait 1");
+            Assert.False(vc.InOS());
+            game.Do("wait 4s");
+            Assert.True(vc.InOS());
+        }
+
+        [Fact]
+        public void ProgramsInstallFromAUSBDriveAndUninstall()
+        {
+            using Game game = new Game();
+            BenchSlot bench = Workbench(game, "clientGamer", true);
+            Case pc = bench.GetCaseInSlot();
+            VirtualComputer vc = Booted(game, bench);
+            game.Do("click Add Programs", "click Add Programs", "wait 1");
+            Assert.Contains("Insert a USB drive", string.Join("\n", game.Do("show Message")));
+
+            pc.GetMotherboard().usbSlots[0].InstantiatePart(new PartInstance("USB_1"));
+            pc.UpdateGameStatus();
+            game.Do("click RemoveMode", "click AddMode", "wait 1", "click Virus Scan", "click Virus Scan", "wait 62s");
+            Assert.Contains("VIRUS_SCAN", bench.GetComputer().m_software.m_programs);
+            game.Do("click RestartYes", "wait 4s");
+            Assert.True(vc.InOS());
+            Assert.NotNull(GameObject.Find("Virus Scan"));
+
+            game.Do("click Add Programs", "click Add Programs", "wait 1", "click RemoveMode", "wait 1", "click Content/Virus Scan", "click Content/Virus Scan", "wait 32s");
+            Assert.DoesNotContain("VIRUS_SCAN", bench.GetComputer().m_software.m_programs);
+        }
+
+        [Fact]
+        public void PeripheralIsSwappedFromTheInventory()
+        {
+            using Game game = new Game();
+            BenchSlot bench = Workbench(game, "clientHome");
+            PeripheralSlot slot = bench.GetComponentInParent<WorkStation>().GetPeripheralSlot(PartDesc.Type.Keyboards);
+            Assert.Equal("KEYBOARD_1", slot.GetPeripheral().m_partId);
+            PartInstance keyboard = new PartInstance("KEYBOARD_1");
+            CareerStatus.Get().AddItemToInventory(keyboard);
+            GameController.Get().SetCurrentState(new SwapPeripheralState(slot));
+            GameController.Get().selectedItem = keyboard;
+            GameController.Get().GoToPreviousState();
+            Assert.Equal(keyboard, slot.GetPeripheral().GetPartInstance());
+            Assert.NotEqual(keyboard, CareerStatus.Get().GetPeripheralInventory().Single());
+        }
+    }
+}

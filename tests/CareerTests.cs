@@ -1,0 +1,250 @@
+// Career jobs in the workshop, from a new career: offers by e-mail, accept, reject and quit, delivery, objectives, collection,
+// the inventory, the shop, the PC bay, levels, furniture and the day's end.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static Tests.WorkshopTests;
+
+namespace Tests
+{
+    // A story job due comes before the random offers, so each test knows its first job.
+    public class CareerTests : IDisposable
+    {
+        public CareerTests()
+        {
+            CareerConstants.s_chanceStoryJob = 100f;
+        }
+
+        public void Dispose()
+        {
+            CareerConstants.s_chanceStoryJob = 25f;
+            DeleteSaves();
+        }
+
+        private static Job FindJob(string _id)
+        {
+            return CareerStatus.Get().GetJobs().FirstOrDefault(x => x.GetDesc().m_id == _id);
+        }
+
+        // A new career whose welcome mail was read and deleted on the office PC; the next day brings the first job's offer.
+        private static Game SecondDay()
+        {
+            Game game = Start();
+            PowerOfficePC(game);
+            Mail(game, "click Welcome to your workshop", "wait 1", "click OnClickNegative");
+            EndDay(game);
+            return game;
+        }
+
+        // Opens the e-mail on the office PC, runs the commands there (their output is returned) and leaves.
+        private static List<string> Mail(Game _game, params string[] _commands)
+        {
+            ReadHints(_game);
+            _game.Do("look Screen", "wait 1", "press Action", "wait 1", "click E-mail", "click E-mail", "wait 3");
+            List<string> shown = _game.Do(_commands);
+            ReadHints(_game);
+            _game.Do("press Exit", "wait 1");
+            return shown;
+        }
+
+        [Fact]
+        public void OffersArriveByEmailEachDay()
+        {
+            using Game game = SecondDay();
+            Assert.NotNull(FindJob("FirstClean"));
+            Assert.Null(FindJob("FirstUpgrade"));
+        }
+
+        // The first job accepted by e-mail, and delivered the next morning to a delivery pad.
+        private static Game Delivered()
+        {
+            Game game = SecondDay();
+            Mail(game, "click My PC is filthy", "wait 1", "click OnClickPositive");
+            EndDay(game);
+            ReadHints(game);
+            return game;
+        }
+
+        [Fact]
+        public void JobIsReadAcceptedRejectedAndQuit()
+        {
+            using Game game = SecondDay();
+            Mail(game, "click My PC is filthy", "wait 1", "click OnClickPositive");
+            Assert.Equal(Job.Status.IN_TRANSIT, FindJob("FirstClean").GetStatus());
+            Assert.DoesNotContain(CareerStatus.Get().GetJobs(), j => j.GetDesc().m_id == "Welcome");
+            EndDay(game);
+            Mail(game, "click My PC is filthy", "wait 1", "click OnClickNegative");
+            Assert.Null(FindJob("FirstClean"));
+        }
+
+        [Fact]
+        public void DeliveredPCSitsOnAPadAndGoToJobTakesThePlayerThere()
+        {
+            using Game game = Delivered();
+            BenchSlot pad = GameObject.Find("Delivery 1 Slot").GetComponent<BenchSlot>();
+            Assert.Equal(FindJob("FirstClean").GetId(), pad.m_status.jobID);
+            Assert.Equal(Job.Status.ACCEPTED, FindJob("FirstClean").GetStatus());
+            Mail(game, "click My PC is filthy", "wait 1", "click OnClickPositive");
+            Assert.Equal(pad.PlayerResetPosition.transform.position.x, GameObject.FindWithTag("Player").transform.position.x, 3);
+        }
+
+        // The delivered PC carried to the workbench, wired, switched on into its OS and cleaned, then put back on its pad.
+        private static Job Finished(Game _game)
+        {
+            _game.Do("look Delivery 1 Slot", "wait 1", "press SecondaryAction", "look Workbench Slot", "wait 1", "press Action", "wait 1");
+            BenchSlot bench = GameObject.Find("Workbench Slot").GetComponent<BenchSlot>();
+            Case pc = bench.GetCaseInSlot();
+            pc.ConnectCables(PartsDatabase.GetDefaultCables(), bench.GetComponentInParent<WorkStation>().m_connectors, true);
+            _game.Do("press Power", "wait 5s");
+            foreach (PartInstance part in pc.m_computer.GetAllParts())
+            {
+                part.SetFilth(0f);
+            }
+            _game.Do("press SecondaryAction", "wait 1", "look Delivery 1 Slot", "wait 1", "press Action", "wait 1", "look");
+            return FindJob("FirstClean");
+        }
+
+        [Fact]
+        public void ObjectivesMetFinishTheJob()
+        {
+            using Game game = Delivered();
+            Job job = Finished(game);
+            Assert.Equal(Job.Status.FINISHED, job.GetStatus());
+            Assert.Contains("Collect", Mail(game, "click My PC is filthy", "wait 1", "show Pane"));
+            Assert.Contains(job.GetObjectives(), x => x.GetType() == Objective.Type.RETURN_PC && x.IsSatisified());
+        }
+
+        [Fact]
+        public void CollectedPCIsInvoicedPaidAndGivesKudos()
+        {
+            using Game game = Delivered();
+            Job job = Finished(game);
+            List<string> invoice = Mail(game, "click My PC is filthy", "wait 1", "click OnClickPositive", "wait 1", "show JobResult", "click OnOK");
+            Assert.Equal(new[] { "$80", "$0", "$0", "$80" }, invoice.Where(x => x.StartsWith("$")));
+            Assert.Equal(Job.Status.COLLECTED, job.GetStatus());
+            Assert.Equal(1080, CareerStatus.Get().GetCash());
+            Assert.Equal(20, CareerStatus.Get().GetKudos());
+        }
+
+        // Parts bought on the office PC's shop, with the delivery option named.
+        private static void Buy(Game _game, string _delivery, params string[] _parts)
+        {
+            ReadHints(_game);
+            _game.Do("look Screen", "wait 1", "press Action", "wait 1", "click Shop", "click Shop", "wait 1", "click " + _delivery);
+            _game.Do(_parts.Select(x => "click " + x).Append("click Checkout").ToArray());
+            ReadHints(_game);
+            _game.Do("press Exit", "wait 1");
+        }
+
+        [Fact]
+        public void ShopBuysWithADeliveryOptionAndThePartsArrive()
+        {
+            using Game game = Start();
+            PowerOfficePC(game);
+            Buy(game, "Next Day", "CPU_1", "RAM_1");
+            Assert.Equal(1000 - 110 - 40 - 25, CareerStatus.Get().GetCash());
+            Assert.Empty(CareerStatus.Get().GetInventory());
+            EndDay(game);
+            Assert.Equal(new[] { "CPU_1", "RAM_1" }, CareerStatus.Get().GetInventory().Select(x => x.GetPartId()));
+        }
+
+        [Fact]
+        public void InventoryListsFiltersSearchesAndSells()
+        {
+            using Game game = Start();
+            PowerOfficePC(game);
+            Buy(game, "Same Day", "CPU_1", "RAM_1", "RAM_2");
+            ReadHints(game);
+            game.Do("press Inventory", "wait 1");
+            WorkshopUI.m_inventory.SetCategory(PartDesc.ShopCategory.Memory);
+            game.Do("wait 2");
+            Assert.Equal(2, game.Do("show Items").Count(x => x.StartsWith("Value 8GB") || x.StartsWith("Vengeance")));
+            game.Do("type searchBar Kingston", "wait 2");
+            Assert.DoesNotContain("Vengeance 8GB DDR4-3000", game.Do("show Items"));
+            int cash = CareerStatus.Get().GetCash();
+            game.Do("click m_sellButton", "click Yes", "wait 2");
+            Assert.Equal(new[] { "CPU_1", "RAM_2" }, CareerStatus.Get().GetInventory().Select(x => x.GetPartId()));
+            Assert.True(CareerStatus.Get().GetCash() > cash);
+        }
+
+        [Fact]
+        public void KudosLevelUpWithALevelUpMail()
+        {
+            using Game game = Start();
+            game.Do("gui Career debug", "gui Gain 1000K", "wait 1", "gui Career debug");
+            Assert.Contains("6", game.Do("show PlayerStatus"));
+            Assert.True(CareerStatus.Get().UnlockedPCBay() && CareerStatus.Get().UnlockedReviews());
+            Assert.Contains(CareerStatus.GetState().m_emails, x => x is LevelUpMessage);
+        }
+
+        [Fact]
+        public void PCBayAuctionsAPartAndSharesAreBought()
+        {
+            using Game game = Start();
+            game.Do("gui Career debug", "gui Gain 1000K", "gui Gain $1000000", "wait 1", "gui Career debug");
+            PowerOfficePC(game);
+            Buy(game, "Same Day", "CPU_1");
+            ReadHints(game);
+            game.Do("press Inventory");
+            ReadHints(game);
+            WorkshopUI.m_inventory.SetCategory(PartDesc.ShopCategory.CPU);
+            game.Do("wait 2", "click m_pcBayButton");
+            ReadHints(game);
+            game.Do("press Exit", "wait 1");
+            Auction auction = CareerStatus.GetState().m_auctions.Single();
+            for (int day = 0; day < 3; day++)
+            {
+                EndDay(game);
+            }
+            Assert.Equal(0, auction.m_daysToGo);
+            int cash = CareerStatus.Get().GetCash();
+            ReadHints(game);
+            game.Do("look Screen", "wait 1", "press Action", "wait 1", "click PC Bay", "click PC Bay", "wait 1", "click Ryzen 3 1200", "wait 1");
+            Assert.Equal(cash + auction.m_bid, CareerStatus.Get().GetCash());
+            Assert.Empty(CareerStatus.Get().GetInventory());
+            game.Do("click E-mail", "click E-mail", "wait 3", "click A share in your business", "wait 1", "click OnClickPositive");
+            Assert.Equal(5, CareerStatus.GetState().m_shares);
+            Assert.Equal(cash + auction.m_bid - 10000, CareerStatus.Get().GetCash());
+        }
+
+        [Fact]
+        public void WorkshopStartsWithABenchAndTheOfficePCAndFurnitureIsBought()
+        {
+            using Game game = Start();
+            Assert.NotNull(GameObject.Find("Workbench 1 Built"));
+            Assert.Null(GameObject.Find("Workbench 2 Built"));
+            Assert.NotNull(UnityEngine.Object.FindObjectsOfType<BenchSlot>().Single(x => x.m_type == BenchSlot.Type.SHOP_COMPUTER).GetCaseInSlot());
+            game.Do("look Workbench 2", "wait 1", "hold Action", "wait 1s", "release Action", "wait 1");
+            Assert.NotNull(GameObject.Find("Workbench 2 Built"));
+            Assert.Equal(500, CareerStatus.Get().GetCash());
+        }
+
+        [Fact]
+        public void DayEndsWithItsSummaryAndTheNextDayBegins()
+        {
+            using Game game = Start();
+            game.Do("look Door", "wait 1", "press Action", "wait 1");
+            Assert.Contains("Monday, 01 March", game.Do("show DaySummary"));
+            game.Do("click OnNextDay", "wait 2s");
+            Assert.Equal(1, CareerStatus.Get().GetToday());
+            ReadHints(game);
+            Assert.Equal(PCBS.GameState.WalkingState, GameController.Get().GetCurrentGameState());
+            Assert.True(System.IO.File.Exists("Saves/auto.binary"));
+        }
+
+        [Fact]
+        public void CalendarChargesTheUtilitiesOnTheirDay()
+        {
+            using Game game = Start();
+            for (int day = 0; day < 8; day++)
+            {
+                EndDay(game);
+            }
+            Assert.Equal(1000, CareerStatus.Get().GetCash());
+            EndDay(game);
+            Assert.Equal(920, CareerStatus.Get().GetCash());
+        }
+    }
+}

@@ -1,0 +1,337 @@
+// The esports story's jobs, started from the main menu as the player does.
+using System;
+using System.IO;
+using System.Linq;
+using ElraTor;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandIn;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Tests
+{
+    public class EsportsTests : IDisposable
+    {
+        private static EsportsStoryDLC Story { get { return SceneOnlySingleton<EsportsStoryDLC>.Instance; } }
+
+        // A new story in the starter workshop, past the difficulty menu and its last pop-up.
+        private Game Start(params string[] _inMenu)
+        {
+            Dispose();
+            Game game = new Game();
+            PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+            game.Do("click PlayCareer Esports", "wait 3s");
+            game.Do(_inMenu);
+            game.Do("click OnContinuePressed", "click OK", "wait 2");
+            return game;
+        }
+
+        // Ends days at the workshop door until the match day takes the story to the arena.
+        private static void EndDays(Game _game, int _days)
+        {
+            for (int i = 0; i < _days; i++)
+            {
+                _game.Do("look Door", "press Action", "wait 2", "click OnNextDay", "wait 3s");
+            }
+        }
+
+        // The match day: the arena with its tutorial read.
+        private static void ToArena(Game _game)
+        {
+            EndDays(_game, 4);
+            _game.Do("wait 2s", "click Dismiss", "wait 1");
+        }
+
+        // Carries the stage job's PC from its delivery pad to a stage table.
+        private static void OnStage(string _jobID, int _table)
+        {
+            SaveLoadSystem slsys = WorkshopController.Get().slsys;
+            BenchSlot pad = Object.FindObjectsOfType<BenchSlot>().First(x => x.GetComputer() != null && x.GetComputer().m_status.jobID == StoryJob(_jobID).GetId());
+            ComputerSave pc = pad.GetComputer();
+            Object.DestroyImmediate(pad.GetCaseInSlot().gameObject);
+            slsys.LoadComputerToSlot(pc, GameObject.Find("StageTable" + _table + " Slot").GetComponent<BenchSlot>(), true);
+        }
+
+        private static bool Active(string _path)
+        {
+            return Player.CommandRunner.Find(_path) != null;
+        }
+
+        private static Job StoryJob(string _id)
+        {
+            return CareerStatus.Get().GetJobs().First(x => x.GetDesc().m_id == _id);
+        }
+
+        public void Dispose()
+        {
+            if (Directory.Exists("Saves"))
+            {
+                Directory.Delete("Saves", true);
+            }
+        }
+
+        [Fact]
+        public void E1_NewStoryStartsWithTheFirstTeamAndContinuesFromItsSave()
+        {
+            using Game game = Start();
+            Assert.Equal("Workshop_DLC1_Starter", Engine.ActiveScene);
+            Assert.Equal("TEAM_A_1", Story.Progression.CurrentTeam.ID);
+            Assert.Equal("LEAGUE_1", Story.Progression.CurrentEvent.ID);
+            EndDays(game, 4);
+            Assert.Equal("DLC1_Arena", Engine.ActiveScene);
+
+            game.Do("load MainMenu", "wait 2", "click ContinueCareer Esports", "wait 4s");
+            Assert.Equal("DLC1_Arena", Engine.ActiveScene);
+            Assert.False(Story.IsNewGame());
+            Assert.Equal(4, CareerStatus.Get().GetToday());
+            Assert.Equal("TEAM_A_1", Story.Progression.CurrentTeam.ID);
+        }
+
+        [Fact]
+        public void E2_TablesGiveTeamsCompetitorsSponsorsGamesAndEvents()
+        {
+            using Game game = Start();
+            EsportsTeamDesc team = Story.Teams.GetTeam("TEAM_B_2");
+            Assert.Equal(new[] { 800, 1100, 1100 }, new[] { team.GetBudget(0), team.GetBudget(3), team.GetBudget(9) });
+            Assert.Equal(0, Story.Teams.GetTeam("TEAM_C_3").GetPunishmentLikesForRound(1));
+            Assert.Equal("Workshop_DLC1_Office", team.WorkshopScene);
+            Assert.Equal("SPONSOR_2", team.InitialSponsor.ID);
+            Assert.Equal("COMPANY_B_Logo_Small", team.LogoSmall.name);
+            Assert.Same(team, Story.Teams.GetTeamFromCompetitor(Story.Competitors.GetCompetitor("C_2B1")));
+            Assert.Equal("C_2B1_Face", Story.Competitors.GetCompetitor("C_2B1").Face.name);
+            EsportsEventDesc league = Story.Events.GetEvent("LEAGUE_2");
+            Assert.Equal("GAME_1", league.GetGameForRound(2).ID);
+            Assert.Null(league.GetGameForRound(4));
+            Assert.Equal(new[] { "TEAM_B_2", "TEAM_C_3" }, Story.Events.GetEvent("LEAGUE_1").EndLeagueTeamChoice.Select(x => x.ID));
+        }
+
+        [Fact]
+        public void E3_StoryJobObjectivesAreCheckedAndHiddenOnesShowFromTheirDay()
+        {
+            using Game game = Start("toggle OnObjectivesToggle");
+            Job job = StoryJob("MANAGER_C_1A1");
+            job.UpdateCompletion();
+            Objective installGPU = job.GetObjectives().First(x => x.GetType() == Objective.Type.ESPORTS_DLC_INSTALL_SPECIFIC_PART);
+            Objective keyboard = job.GetObjectives().First(x => x.GetType() == Objective.Type.ESPORTS_DLC_HAS_SPECIFIC_PERIPHERAL);
+            Objective lights = job.GetObjectives().First(x => x.GetEsportsObjective().IsHiddenObjectiveType());
+            Assert.True(installGPU.IsSatisified());
+            Assert.False(keyboard.IsSatisified());
+            Assert.Equal(Objective.ObjectiveVisibilty.DoNotShow, lights.GetObjectUIVisibility(job));
+            EndDays(game, 2);
+            Assert.Equal(Objective.ObjectiveVisibilty.ShowAsVisibleButOptional, lights.GetObjectUIVisibility(job));
+        }
+
+        [Fact]
+        public void E4_StageTablesKeepTheirPeripheralsAndTheJobsSpillUntilWipedClean()
+        {
+            using Game game = Start();
+            ToArena(game);
+            OnStage("STAGE_SETUP_1", 2);
+            game.Do("wait 1");
+            ExtendedWorkStation table = GameObject.Find("StageTable2").GetComponent<ExtendedWorkStation>();
+            Assert.NotNull(table.GetComponentInChildren<ClickToCleanObject>());
+            table.UpdateCleanliness(0.25f);
+            table.GetPeripheralSlot(PartDesc.Type.Keyboards).SwapPerif(new PartInstance("KEYBOARD_1"));
+            WorkshopController.Get().slsys.SaveCurrentGameForDLC("DLC1_Arena");
+
+            game.Do("load MainMenu", "wait 2", "click ContinueCareer Esports", "wait 4s");
+            table = GameObject.Find("StageTable2").GetComponent<ExtendedWorkStation>();
+            Assert.Equal("KEYBOARD_1", Story.Progression.GetExtendedWorkStationData(1).m_keyboardPeripheralID);
+            Assert.False(table.IsObjectCleanedUp());
+            table.UpdateCleanliness(0.25f);
+            game.Do("wait 1");
+            Assert.True(table.IsObjectCleanedUp());
+            Assert.Null(table.GetComponentInChildren<ClickToCleanObject>());
+        }
+
+        [Fact]
+        public void E5_PhoneOpensItsAppsGoesHomeAndPutsAway()
+        {
+            using Game game = Start();
+            Animator phone = GameObject.Find("Phone").GetComponent<Animator>();
+            game.Do("press DLCUsePhone", "wait 1", "click Dismiss", "wait 1");
+            Assert.True(phone.GetCurrentAnimatorStateInfo(0).IsName("Maximised"));
+            Assert.Equal(PCBS.GameState.DLC_UsingPhoneState, GameController.Get().GetCurrentGameState());
+            game.Do("click OnAppIconPressed Settings", "wait 1");
+            Assert.True(Active("SettingsScreen"));
+            game.Do("click OnAppIconPressed Sports", "click OnBackButtonPressed", "wait 1");
+            Assert.False(Active("SportsScreen"));
+            game.Do("press DLCUsePhone", "wait 1");
+            Assert.True(phone.GetCurrentAnimatorStateInfo(0).IsName("Minimised"));
+            Assert.Equal(PCBS.GameState.WalkingState, GameController.Get().GetCurrentGameState());
+        }
+
+        [Fact]
+        public void E6_SportsAppShowsTheLeagueBeforeItsFirstRoundTheTeamsAndTheGames()
+        {
+            using Game game = Start();
+            game.Do("press DLCUsePhone", "wait 1", "click Dismiss", "click OnAppIconPressed Sports", "click OnLeaguesButtonPressed", "wait 1");
+            var league = game.Do("show Leagues");
+            Assert.Contains("League 1", league);
+            Assert.Contains("Alpha Gaming", league);
+            game.Do("click OnBackButtonPressed", "click OnTeamsButtonPressed", "wait 1");
+            Assert.Contains("A young team with big dreams.", game.Do("show SportsScreen"));
+            game.Do("click SportsScreen/Teams/OnNextButtonPress", "wait 1");
+            Assert.Contains("A steady mid-table team.", game.Do("show SportsScreen"));
+            game.Do("click OnBackButtonPressed", "click OnGamesButtonPressed", "click SportsScreen/Games/OnPrevButtonPress", "wait 1");
+            Assert.Contains("Star Racers", game.Do("show SportsScreen"));
+        }
+
+        [Fact]
+        public void E7_FirstLookAtTheMonitorStartsTheWelcomeChatAnsweredWithAnEmoji()
+        {
+            using Game game = Start();
+            game.Do("look Calendar", "press Action", "wait 1", "press Exit", "wait 5s");
+            Assert.True(GameObject.Find("Vibrate").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Vibrate"));
+            game.Do("press DLCUsePhone", "wait 1", "click Dismiss", "click OnAppIconPressed Messenger", "click Conversation(Clone)", "wait 1");
+            var chat = game.Do("show MessengerScreen");
+            Assert.Contains("Hi! Welcome to the team.", chat);
+            Assert.Contains("Message me if you need anything.", chat);
+            game.Do("click OnEmojiPressed 2", "wait 3s");
+            Assert.Equal(1, Story.Progression.NumEmojisSent);
+            Assert.Equal(4, Story.Conversations.GetConversation("TEAM_A_1").m_messages.Count(x => !(x is MobilePhoneConversationManager.TimeMarkerSinglePhoneMessage)));
+        }
+
+        [Fact]
+        public void E8_PhoneSettingsMuteAndStopTheVibrationOfNewMessages()
+        {
+            using Game game = Start();
+            game.Do("press DLCUsePhone", "wait 1", "click Dismiss", "click OnAppIconPressed Settings", "toggle OnMuteChange", "toggle OnVibrateChange");
+            Assert.True(Story.Progression.EasyModeData.m_phoneMuted);
+            Assert.True(Story.Progression.EasyModeData.m_phoneVibrateDisabled);
+            game.Do("toggle OnMuteChange", "press DLCUsePhone", "wait 1", "look Calendar", "press Action", "wait 1", "press Exit", "wait 5s");
+            Assert.False(Story.Progression.EasyModeData.m_phoneMuted);
+            Assert.NotEmpty(Story.Conversations.Conversations);
+            Assert.False(GameObject.Find("Vibrate").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Vibrate"));
+        }
+
+        [Fact]
+        public void E9_MatchDayPlaysHalvesHalfTimeFullTimeAndNextWeekThenGoesHome()
+        {
+            using Game game = Start();
+            ToArena(game);
+            OnStage("COMPETITOR_COMPETITOR_1", 1);
+            game.Do("press DLCEndPhase", "wait 1");
+            Assert.Equal(PCBS.GameState.DLC_ArenaState, GameController.Get().GetCurrentGameState());
+            game.Do("wait 121s");
+            Assert.True(Active("HalfTime/m_root"));
+            Assert.Equal(PCBS.GameState.WalkingState, GameController.Get().GetCurrentGameState());
+            game.Do("press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 1");
+            // One stage PC of two is set up as asked: the match is lost, but its competitor is happy.
+            var fullTime = game.Do("show FullTime");
+            Assert.Contains("0-2", fullTime);
+            Assert.Contains(Story.Progression.GetCurrentRival().GetLocalisedName(), fullTime);
+            EsportsEventResults results = Story.Events.GetResults(Story.Progression.CurrentEvent);
+            Assert.All(results.GetLeagueTable(), x => Assert.Equal(1, x.Played));
+            Assert.Equal(1, results.GetLeagueTable().First(x => x.Team == Story.Progression.CurrentTeam).Losses);
+            var thumbs = (MobilePhoneConversationManager.OtherThumbsUpSinglePhoneMessage)Story.Conversations.GetConversation("COMPETITOR_1").m_messages.Last();
+            Assert.Equal(1, thumbs.m_scoreInfo.m_numObjectivesCompleted);
+            Assert.Equal(EsportsGift.GiftLevel.Low, Story.Progression.GetGiftData().Dictionary["COMPETITOR_1"]);
+            game.Do("press DLCEndPhase", "wait 1");
+            Assert.Equal("GAME_2_LogoOnly", Player.CommandRunner.Find("FullTime/m_nextWeekGameLogo").GetComponent<RawImage>().texture.name);
+            game.Do("press DLCEndPhase", "wait 4s");
+            Assert.Equal("Workshop_DLC1_Starter", Engine.ActiveScene);
+            Assert.Equal(5, CareerStatus.Get().GetToday());
+        }
+
+        [Fact]
+        public void E10_HudShowsCashAndLikesWithNegativeLikesAsNoneAndTheEasyBudgetLook()
+        {
+            using Game game = Start("toggle OnBudgetToggle");
+            var hud = game.Do("show LikesAndMoney");
+            Assert.Contains("1,800", hud);
+            Assert.Equal(-5, Story.Progression.LeagueLikes);
+            Assert.Contains("0", hud);
+            Assert.True(Active("LikesAndMoney/m_easyRoot"));
+            Assert.False(Active("LikesAndMoney/m_normalRoot"));
+        }
+
+        [Fact]
+        public void E11_FrozenTimersHoldTheMatchClockAndTheBudgetLocksInTheArena()
+        {
+            using Game game = Start("toggle OnTimerToggle");
+            Assert.True(Story.Progression.EasyModeData.FreezeTimers);
+            Assert.True(Story.Progression.EasyModeData.IsNoCheatsAchievementDisabled);
+            ToArena(game);
+            game.Do("press Exit", "wait 1", "click dlcDifficultyButton", "wait 1");
+            Assert.False(Player.CommandRunner.Find("OnBudgetToggle").GetComponent<Toggle>().interactable);
+            game.Do("click OnContinuePressed", "press Exit", "wait 1", "press DLCEndPhase", "wait 5s");
+            Assert.Equal(120f, Story.Progression.PhaseTimer);
+            Assert.True(Active("JobTimer/m_frozenRoot"));
+        }
+
+        [Fact]
+        public void E12_GiftShelfShowsTheGiftsAndWatchesReceived()
+        {
+            using Game game = Start();
+            var gifts = Story.Progression.GetGiftData().Dictionary;
+            gifts["C_3B2"] = EsportsGift.GiftLevel.High;
+            gifts["TEAM_A_1"] = EsportsGift.GiftLevel.Medium;
+            WorkshopController.Get().slsys.SaveCurrentGameForDLC("Workshop_DLC1_Starter");
+            game.Do("load MainMenu", "wait 2", "click ContinueCareer Esports", "wait 4s");
+            Assert.True(Active("GiftDisplayCase/C_3B2"));
+            Assert.False(Active("GiftDisplayCase/C_1A1"));
+            Assert.True(Active("GiftDisplayCase/TEAM_A_1"));
+            Assert.False(Active("GiftDisplayCase/TEAM_B_2"));
+            Assert.Contains("Silver watch", game.Do("look TEAM_A_1", "wait 1", "show"));
+        }
+
+        [Fact]
+        public void E13_AchievementsCountEveryTeamsWatchAndOnlyTheSetUpTimesMet()
+        {
+            using Game game = Start();
+            var gifts = Story.Progression.GetGiftData().Dictionary;
+            gifts["TEAM_A_1"] = EsportsGift.GiftLevel.High;
+            gifts["TEAM_B_2"] = EsportsGift.GiftLevel.Low;
+            ToArena(game);
+            game.Do("wait 70s", "press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 1");
+            Assert.True(Achievements.IsCompleted("DLC_ESPORTS_SETUP_SLOW"));
+            Assert.False(Achievements.IsCompleted("DLC_ESPORTS_SETUP_FAST"));
+            Assert.True(Achievements.IsCompleted("DLC_ESPORTS_GOLD_WATCH"));
+        }
+
+        [Fact]
+        public void E14_OnboardingPopUpShowsOnceOnTheFirstPhoneUse()
+        {
+            using Game game = Start();
+            game.Do("press DLCUsePhone", "wait 1");
+            Assert.Contains("Messages from teams arrive on your phone.", game.Do("show OnboardingPopUp"));
+            game.Do("click Dismiss", "wait 1");
+            Assert.True(Story.Progression.HasOnboardingMessageBeenSeen(OnboardingManager.OnboardingMessages.TUTORIAL_POPUP_PHONE));
+            Story.Onboarding.TriggerMessage(OnboardingManager.OnboardingMessages.TUTORIAL_POPUP_PHONE);
+            game.Do("wait 1");
+            Assert.False(Active("OnboardingPopUp"));
+        }
+
+        [Fact]
+        public void E15_CalendarHoldsTheLeagueRoundsOnFridays()
+        {
+            using Game game = Start();
+            Calendar calendar = CareerStatus.Get().GetCalendar();
+            Assert.Equal(new[] { "League 1: round 1" }, calendar.GetEventsOnDay(4).Where(x => x.IsVisible()).Select(x => x.GetDescription()));
+            Assert.Equal(new[] { "League 1: round 3" }, calendar.GetEventsOnDay(18).Where(x => x.IsVisible()).Select(x => x.GetDescription()));
+            Assert.Empty(calendar.GetEventsOnDay(25).Where(x => x.IsVisible()));
+            Assert.Equal("Monday, 04 May", calendar.GetLongDateString(0));
+        }
+
+        [Fact]
+        public void E16_DebugMenuLoadsTheNextWorkshopAndTheArena()
+        {
+            using Game game = Start();
+            game.Do("click OnNextWorkshop", "wait 3s");
+            Assert.Equal("Workshop_DLC1_Office", Engine.ActiveScene);
+            game.Do("click OnUniqueWorkshop", "wait 3s");
+            Assert.Equal("DLC1_Arena", Engine.ActiveScene);
+        }
+
+        [Fact]
+        public void E17_MatchEvaluatesTheCurrentTeamsPCs()
+        {
+            using Game game = Start();
+            ToArena(game);
+            var log = game.Do("press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 1");
+            Assert.Equal(new[] { "EvaluatePC for: PC_C_1A1", "EvaluatePC for: PC_C_1A2", "EvaluatePC for: PC_COMPETITOR_1" }, log.Where(x => x.StartsWith("EvaluatePC")));
+        }
+    }
+}
