@@ -1375,6 +1375,11 @@ public partial class SaveLoadSystem : MonoBehaviour
             // let parts initialise before threading again
             yield return new WaitForEndOfFrame();
         }
+        // A generated PC (a prebuild or a customer's) has no cables saved yet: it comes wired with its default cable.
+        if (computerToLoad.cablesInstalled.Length == 0 && !string.IsNullOrEmpty(computerToLoad.defaultCableId))
+        {
+            caseToLoadIn.ConnectCables(PartsDatabase.GetDesc(computerToLoad.defaultCableId), ws ? connectors : null, _shouldShowWarnings);
+        }
         yield break;
     } // LoadCables
 

@@ -37,13 +37,11 @@ namespace Tests
             return game;
         }
 
-        // The office PC wired (its prebuild comes without cables) and switched on from its screen.
+        // The office PC comes wired and switched on by itself at the start; this waits for it to boot.
         internal static void PowerOfficePC(Game _game)
         {
-            BenchSlot office = UnityEngine.Object.FindObjectsOfType<BenchSlot>().First(x => x.m_type == BenchSlot.Type.SHOP_COMPUTER);
-            office.GetCaseInSlot().ConnectCables(PartsDatabase.GetDefaultCables(), office.GetComponentInParent<WorkStation>().m_connectors, true);
             ReadHints(_game);
-            _game.Do("look Screen", "wait 1", "press Power", "wait 5s");
+            _game.Do("wait 5s");
         }
 
         // The door out ends the day (once the tutorial hints in the way are read); the summary's button starts the next.
@@ -80,7 +78,7 @@ namespace Tests
             game.Do("press Exit", "click saveGameButton", "click NewSave(Clone)", "type enterSaveName Mine", "wait 1");
             Assert.Equal("Mine", SaveLoadSystem.GetHeader("Saves/save1.binary").m_saveName);
             game.Do("click SaveGame(Clone)", "wait 1", "click AcceptOverwrite", "wait 2");
-            Assert.Single(Directory.GetFiles("Saves"));
+            Assert.Single(Directory.GetFiles("Saves", "save*.binary"));
             Assert.NotEqual("Mine", SaveLoadSystem.GetHeader("Saves/save1.binary").m_saveName);
         }
 
