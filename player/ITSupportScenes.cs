@@ -1,7 +1,6 @@
 // The IT-support story's three workshops: the story root with its shops, schedule and tablet, the printer,
 // the lift, the selling slot, the offsite areas, the IT UI, and the workshop they sit in.
 using ElraTor;
-using PCBS;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandIn;
@@ -23,8 +22,12 @@ namespace Player
 
         public static void Build()
         {
+            MainMenuScene.Persistent();
+            if (LevelProgression.s_levelKudosThreshold == null)
+            {
+                LevelProgression.Load(Data("Levels.html"));
+            }
             Transform prefabs = Prefabs(null);
-            LevelProgression.Load(Data("Levels.html"));
             PartPrefabs.RegisterAll();
             GameController gc = Obj("GameController").AddComponent<GameController>();
             SoundGroups(Obj("Sounds").AddComponent<SoundPlayer>());
@@ -54,7 +57,7 @@ namespace Player
 
             Transform canvas = Canvas("WorkshopCanvas");
             MainMenuScene.SharedUI(canvas, prefabs);
-            WorkshopUI ui = canvas.gameObject.AddComponent<WorkshopUI>();
+            canvas.gameObject.AddComponent<WorkshopUI>();
             Ui<Inventory>("Inventory", canvas, false);
             JobStatus status = Ui<JobStatus>("JobStatus", canvas);
             status.gameObject.AddComponent<CanvasGroup>();

@@ -143,10 +143,9 @@ namespace Player
             Resources.Register("Programs/ADDPROGRAM", AddProgram());
             Resources.Register("Programs/BENCHMARK", Benchmark());
             Resources.Register("Programs/GPU_TUNER", Tuner());
-            foreach (string id in new[] { "ERROR_APP", "STRESS_TEST", "VIRUS_SCAN" })
-            {
-                Resources.Register("Programs/" + id, Window(id));
-            }
+            Resources.Register("Programs/ERROR_APP", Window("ERROR_APP"));
+            Resources.Register("Programs/STRESS_TEST", StressTest());
+            Resources.Register("Programs/VIRUS_SCAN", VirusScan());
             foreach (string id in new[] { "ADDPROGRAM", "ERROR_APP", "BENCHMARK", "STRESS_TEST", "VIRUS_SCAN", "GPU_TUNER" })
             {
                 Resources.Register("Icons/" + id, PartPrefabs.Icon(id));
@@ -199,6 +198,30 @@ namespace Player
             BenchButton.Add(app.m_runButton.gameObject, "ThreedMarkApp", "OnRun");
             app.m_progress = SceneKit.Ui<Image>("Progress", app.transform);
             app.m_result = SceneKit.Label("Result", app.transform);
+            return w;
+        }
+
+        private static GameObject StressTest()
+        {
+            GameObject w = Window("STRESS_TEST");
+            ThreedMarkApp app = SceneKit.Ui<ThreedMarkApp>("StressTestApp", w.transform);
+            app.m_stressTest = true;
+            app.m_runButton = SceneKit.Ui<Button>("RunStressTest", app.transform);
+            BenchButton.Add(app.m_runButton.gameObject, "ThreedMarkApp", "OnRun");
+            app.m_progress = SceneKit.Ui<Image>("Progress", app.transform);
+            app.m_result = SceneKit.Label("Result", app.transform);
+            return w;
+        }
+
+        private static GameObject VirusScan()
+        {
+            GameObject w = Window("VIRUS_SCAN");
+            VirusScanApp app = SceneKit.Ui<VirusScanApp>("VirusScanApp", w.transform);
+            app.m_title = SceneKit.Label("ScanTitle", app.transform);
+            app.m_body = SceneKit.Label("ScanBody", app.transform);
+            app.m_button = SceneKit.Ui<Button>("ScanButton", app.transform);
+            app.m_buttonText = SceneKit.Label("Label", app.m_button.transform);
+            BenchButton.Add(app.m_button.gameObject, "VirusScanApp", "OnButton");
             return w;
         }
 

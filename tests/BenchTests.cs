@@ -220,9 +220,29 @@ namespace Tests
             Assert.Equal(save.Get3dMarkScore(), save.m_status.lastBenchMark);
             Assert.True(save.m_status.lastBenchMark > 0);
 
+            game.Do("click Stress Test", "click Stress Test", "wait 1", "click RunStressTest", "wait 6s");
+            Assert.True(save.m_status.ranOCCT);
+            Assert.Contains(game.Do("show StressTestApp"), l => l.EndsWith("Stable under load"));
+
             game.Do("click StartButton", "click Shutdown", "wait 1");
             Assert.False(vc.InOS());
             Assert.False(pc.IsRunning());
+        }
+
+        [Fact]
+        public void VirusScanFindsAndRemovesTheViruses()
+        {
+            using Game game = new Game();
+            BenchSlot bench = Workbench(game, "clientGamer", true);
+            ComputerSoftware software = bench.GetComputer().m_software;
+            software.m_needsScan = true;
+            Booted(game, bench);
+            game.Do("click Virus Scan", "click Virus Scan", "wait 1", "click ScanButton", "wait 4s");
+            Assert.Contains("Viruses found.", game.Do("show VirusScanApp"));
+            Assert.True(software.m_needsScan);
+            game.Do("click ScanButton", "wait 1");
+            Assert.False(software.m_needsScan);
+            Assert.Contains("No viruses found.", game.Do("show VirusScanApp"));
         }
 
         [Fact]
