@@ -34,6 +34,7 @@ namespace Player
             GameObject workshop = Obj("Workshop");
             workshop.AddComponent<SaveLoadSystem>();
             workshop.AddComponent<NotesAppCloud>();
+            workshop.AddComponent<DebugMenu>();
             workshop.AddComponent<WorkshopController>();
             workshop.AddComponent<CareerStatus>();
             CareerDesc desc = workshop.AddComponent<CareerDesc>();
@@ -125,6 +126,18 @@ namespace Player
             Set(custom, "m_uniqueID", "SLOT_1");
             Set(custom, "m_slotType", ITSupportMothershipCustomisationSlot.CustomisationSlotType.Floor);
 
+            Obj("SceneInteractables", office).AddComponent<ITSupportSceneInteractablesController>();
+            GameObject cupboard = Obj("Cupboard", office);
+            cupboard.tag = "Scene Interactable";
+            cupboard.layer = 22;
+            cupboard.AddComponent<BoxCollider>();
+            ITSupportSceneInteractable interactable = cupboard.AddComponent<ITSupportSceneInteractable>();
+            interactable.m_meshRenderer = cupboard.AddComponent<MeshRenderer>();
+            interactable.m_animator = cupboard.AddComponent<Animator>();
+            interactable.m_animator.AddTransition("Trigger", 1f, "Opening");
+            interactable.m_animator.AddExitTransition("Opening", "Open");
+            interactable.m_animator.AddTransition("Trigger", 0f, "Closing");
+            interactable.m_animator.AddExitTransition("Closing", "Closed");
             Printer(office);
             Lift(office, _canvas);
             Offsite(office);
@@ -294,7 +307,7 @@ namespace Player
             root.AddComponent<OnboardingManager>();
             root.AddComponent<ITSupportOffsiteAreaManager>();
             Set(root.AddComponent<ESportsCheatBuy>(), "m_CheatBuyFile", Data("DLC1 - CheatBuys.html"));
-            root.AddComponent<GenericAssetWrangler>();
+            Assets(root.AddComponent<GenericAssetWrangler>(), _prefabs);
             ITSupportMothership mothership = root.AddComponent<ITSupportMothership>();
             Set(mothership, "m_mothershipItemsData", Data("ITSupportMothershipItems.html"));
             Set(root.AddComponent<ITSupportBargainBasement>(), "m_bargainBasementItemsData", Data("ITSupportBargainBasementItems.html"));
@@ -492,6 +505,25 @@ namespace Player
             return board;
         }
 
+        // The décor the Mothership sells, by asset id: a placeable prefab and a shop icon each.
+        private static void Assets(GenericAssetWrangler _wrangler, Transform _prefabs)
+        {
+            System.Collections.Generic.List<Object> items = new System.Collections.Generic.List<Object>();
+            System.Collections.Generic.List<Object> icons = new System.Collections.Generic.List<Object>();
+            foreach (ITSupportMothershipItemDesc item in HTMLTableReader.GetContents<ITSupportMothershipItemDesc>(Data("ITSupportMothershipItems.html")).Values)
+            {
+                GameObject visual = Obj(item.assetID, _prefabs);
+                visual.AddComponent<MeshRenderer>();
+                visual.AddComponent<ITSupportMothershipCustomisationItem>();
+                items.Add(visual);
+                icons.Add(new Texture2D(1, 1) { name = item.assetID });
+            }
+            Set(_wrangler, "m_assetDirectories", new[]
+            {
+                new GenericAssetWrangler.AssetDirectory { m_id = "MothershipItems", m_assets = items.ToArray() }, new GenericAssetWrangler.AssetDirectory { m_id = "MothershipIcons", m_assets = icons.ToArray() },
+            });
+        }
+
         // The IT UI: customisation picker and manifest, workshop switcher, fades, the car video, scoring HUD, difficulty menu, onboarding.
         private static void ItUi(Transform _canvas, Transform _prefabs)
         {
@@ -536,7 +568,16 @@ namespace Player
         {
             ITSupportMothershipCustomisationPickerUI picker = Ui<ITSupportMothershipCustomisationPickerUI>(_name, _parent);
             Set(picker, "m_isManifestView", _manifest);
-            Set(picker, "m_displayItemPrefab", Ui<ITSupportMothershipCustomisationPickerUIItem>("Item", picker.transform));
+            ITSupportMothershipCustomisationPickerUIItem item = Ui<ITSupportMothershipCustomisationPickerUIItem>("Item", picker.transform);
+            Text name = Label("m_name", item.transform);
+            Set(item, "m_name", name);
+            Set(item, "m_button", LabelledButton("OnPlaceButtonPressed", item.transform, null));
+            BenchButton.Add(item.gameObject, "ITSupportMothershipCustomisationPickerUIItem", "OnPlaceButtonPressed").m_nameFrom = name;
+            Set(picker, "m_displayItemPrefab", item);
+            if (_manifest)
+            {
+                Button("PlaceAllFromManifest", picker.transform, picker.PlaceAllFromManifest);
+            }
             return picker;
         }
 

@@ -146,7 +146,10 @@ namespace Player
             Resources.Register("Programs/ERROR_APP", Window("ERROR_APP"));
             Resources.Register("Programs/STRESS_TEST", StressTest());
             Resources.Register("Programs/VIRUS_SCAN", VirusScan());
-            foreach (string id in new[] { "ADDPROGRAM", "ERROR_APP", "BENCHMARK", "STRESS_TEST", "VIRUS_SCAN", "GPU_TUNER" })
+            Resources.Register("Programs/HWINFO", HWInfo());
+            Resources.Register("Programs/SELECTWALLPAPER", Wallpaper());
+            Resources.Register("Programs/MUSICPLAYER", MusicPlayer());
+            foreach (string id in new[] { "ADDPROGRAM", "ERROR_APP", "BENCHMARK", "STRESS_TEST", "VIRUS_SCAN", "GPU_TUNER", "HWINFO", "SELECTWALLPAPER", "MUSICPLAYER" })
             {
                 Resources.Register("Icons/" + id, PartPrefabs.Icon(id));
             }
@@ -242,6 +245,76 @@ namespace Player
             BenchButton.Add(SceneKit.Ui("Up", param.transform), "GPUTunerParam", "Change", "1").m_nameFrom = param.m_name;
             Click("Down", param.transform, "GPUTunerParam", "Change", "-1");
             app.m_tunerParamPrefab = param;
+            return w;
+        }
+
+        private static GameObject HWInfo()
+        {
+            GameObject w = Window("HWINFO");
+            HWInfoApp app = SceneKit.Ui<HWInfoApp>("HWInfoApp", w.transform);
+            app.m_content = SceneKit.Ui("Content", app.transform).transform;
+            HWInfoRow row = SceneKit.Ui<HWInfoRow>("HWInfoRow", s_prefabs);
+            row.m_key = SceneKit.Label("Key", row.transform);
+            row.m_value = SceneKit.Label("Value", row.transform);
+            row.m_expand = SceneKit.Ui<Button>("Expand", row.transform, false);
+            row.m_collapse = SceneKit.Ui<Button>("Collapse", row.transform, false);
+            BenchButton.Add(row.m_expand.gameObject, "HWInfoRow", "SetExpanded", "true").m_nameFrom = row.m_key;
+            BenchButton.Add(row.m_collapse.gameObject, "HWInfoRow", "SetExpanded", "false");
+            app.m_rowPrefab = row;
+            return w;
+        }
+
+        private static GameObject Wallpaper()
+        {
+            GameObject w = Window("SELECTWALLPAPER");
+            WallpaperApp app = SceneKit.Ui<WallpaperApp>("WallpaperApp", w.transform);
+            Transform t = app.transform;
+            app.m_title = SceneKit.Label("WallpaperTitle", t);
+            PCBS.FileExplorer.FileExplorer files = SceneKit.Ui<PCBS.FileExplorer.FileExplorer>("FileExplorer", t);
+            PCBS.FileExplorer.FileExplorerRow row = SceneKit.Ui<PCBS.FileExplorer.FileExplorerRow>("FileRow", s_prefabs);
+            SceneKit.Set(row, "m_button", SceneKit.Ui<Button>("Button", row.transform, false));
+            Text rowName = SceneKit.Label("Name", row.transform);
+            SceneKit.Set(row, "m_rowName", rowName);
+            BenchButton.Add(row.gameObject, "FileExplorerRow", "ClickOnItem").m_nameFrom = rowName;
+            SceneKit.Set(files, "m_rowPrefab", row);
+            SceneKit.Set(files, "m_container", SceneKit.Ui("Files", files.transform).transform);
+            SceneKit.Set(files, "m_currentPathLabel", SceneKit.Label("Path", files.transform));
+            SceneKit.Set(files, "m_goToParent", SceneKit.Ui<Button>("ParentFolder", files.transform));
+            SceneKit.Set(files, "m_fileFilters", new[] { "*.png", "*.jpg" });
+            app.m_explorer = files;
+            app.m_preview = SceneKit.Ui<Image>("Preview", t);
+            app.m_preserveAspect = SceneKit.Ui<Toggle>("PreserveAspect", t);
+            app.m_aspectText = SceneKit.Label("Label", app.m_preserveAspect.transform);
+            app.m_apply = SceneKit.Ui<Button>("ApplyWallpaper", t);
+            app.m_applyText = SceneKit.Label("Label", app.m_apply.transform);
+            GameObject cancel = SceneKit.Ui("CancelWallpaper", t);
+            app.m_cancelText = SceneKit.Label("Label", cancel.transform);
+            BenchButton.Add(cancel, "WallpaperApp", "OnCancel");
+            return w;
+        }
+
+        private static GameObject MusicPlayer()
+        {
+            GameObject w = Window("MUSICPLAYER");
+            MusicPlayerApp app = SceneKit.Ui<MusicPlayerApp>("MusicPlayerApp", w.transform);
+            Transform t = app.transform;
+            app.m_nowPlaying = SceneKit.Label("NowPlaying", t);
+            Click("PlayPause", t, "MusicPlayerApp", "OnPlayPause");
+            Click("NextTrack", t, "MusicPlayerApp", "OnNext");
+            Click("PrevTrack", t, "MusicPlayerApp", "OnPrev");
+            app.m_shuffle = SceneKit.Ui<Toggle>("Shuffle", t);
+            app.m_loop = SceneKit.Ui<Toggle>("Loop", t);
+            app.m_mute = SceneKit.Ui<Toggle>("Mute", t);
+            string[] sources = { "Soundtrack", "UserFolder", "Radio" };
+            for (int i = 0; i < sources.Length; i++)
+            {
+                Click(sources[i], t, "MusicPlayerApp", "OnSource", i.ToString());
+            }
+            app.m_userPath = SceneKit.Ui<InputField>("UserPath", t);
+            app.m_trackList = SceneKit.Ui("Tracks", t).transform;
+            app.m_trackPrefab = SceneKit.Ui<Button>("Track", s_prefabs);
+            SceneKit.Label("Name", app.m_trackPrefab.transform);
+            SceneKit.Ui<Toggle>("Enabled", app.m_trackPrefab.transform);
             return w;
         }
     }

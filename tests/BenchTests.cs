@@ -246,6 +246,58 @@ namespace Tests
         }
 
         [Fact]
+        public void HWInfoShowsThePartsAndExpandsToTheirFigures()
+        {
+            using Game game = new Game();
+            BenchSlot bench = Workbench(game, "clientGamer", true);
+            Booted(game, bench);
+            game.Do("click HW Info", "click HW Info", "wait 2");
+            List<string> info = game.Do("show HWInfoApp");
+            Assert.Contains(PartsDatabase.GetDesc("CPU_2").m_uiName, info);
+            Assert.DoesNotContain("Clock", info);
+            game.Do("click CPU", "wait 1");
+            info = game.Do("show HWInfoApp");
+            Assert.Contains(bench.GetComputer().GetBiosConfig().GetCPUSpeed() + " MHz", info);
+            Assert.Contains("Load temperature", info);
+        }
+
+        [Fact]
+        public void WallpaperAppSetsThePickedImage()
+        {
+            using Game game = new Game();
+            BenchSlot bench = Workbench(game, "clientGamer", true);
+            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            string image = Path.Combine(folder, "wall.png");
+            File.WriteAllBytes(image, new Texture2D(8, 2).EncodeToPNG());
+            OS os = Booted(game, bench).m_os;
+            game.Do("click Wallpaper", "click Wallpaper", "wait 2", "click ApplyWallpaper", "click /", "wait 2");
+            foreach (string dir in folder.Split('/', StringSplitOptions.RemoveEmptyEntries))
+            {
+                game.Do("click /" + dir, "wait 2");
+            }
+            game.Do("click wall.png", "toggle PreserveAspect", "click ApplyWallpaper", "wait 1");
+            Directory.Delete(folder, true);
+            Assert.Equal(8, os.m_desktop.sprite.texture.width);
+            Assert.Equal(image, bench.GetComputer().m_software.m_wallpaper);
+            Assert.True(bench.GetComputer().m_software.m_preserveWallpaperAspect);
+            Assert.False(os.IsRunning("SELECTWALLPAPER"));
+        }
+
+        [Fact]
+        public void MusicPlayerDrivesTheGameMusic()
+        {
+            using Game game = new Game();
+            Booted(game, Workbench(game, "clientGamer", true));
+            MusicManager music = MusicManager.Get();
+            game.Do("click Music Player", "click Music Player", "wait 1", "click Soundtrack", "click NextTrack", "click MusicPlayerApp/Shuffle", "click MusicPlayerApp/Mute", "click PlayPause");
+            Assert.Equal(1, music.GetPlayhead());
+            Assert.True(music.IsShuffle() && music.m_mute && !music.IsPlaying());
+            Assert.Contains(music.GetTrackName(MusicManager.MusicSource.SoundTrack, 1), game.Do("show NowPlaying"));
+            game.Do("click Radio", "wait 1");
+            Assert.Equal(MusicManager.MusicSource.Internet, music.m_musicSource);
+        }
+
+        [Fact]
         public void BiosOverclocksCPUAndRAMOnlyOnAnOverclockingBoard()
         {
             using Game game = new Game();

@@ -1,0 +1,378 @@
+// The IT-support story's jobs, started from the main menu as the player does.
+using System;
+using System.IO;
+using System.Linq;
+using ElraTor;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+namespace Tests
+{
+    public class ITSupportTests : IDisposable
+    {
+        public void Dispose()
+        {
+            if (Directory.Exists("Saves"))
+            {
+                Directory.Delete("Saves", true);
+            }
+        }
+
+        // A new IT career from the main menu, its welcome pop-ups answered and the tablet put away.
+        private static Game Start(bool _intro = true)
+        {
+            Game game = new Game();
+            PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+            game.Do("click PlayCareer ITSupport", "wait 4s");
+            if (_intro)
+            {
+                game.Do("click Yes", "wait 1s", "click OnContinuePressed", "wait 1s", "click Dismiss", "wait 1s");
+                Tablet(game, false);
+                Dismiss(game);
+            }
+            return game;
+        }
+
+        private static void EndDay(Game _game)
+        {
+            _game.Do("look FrontDoor", "press Action", "wait 5", "click OnNextDay", "wait 3s");
+        }
+
+        // Reads the story pop-ups that a step brings up.
+        private static void Dismiss(Game _game)
+        {
+            _game.Do("wait 1s");
+            for (int i = 0; i < 6 && GameObject.Find("Onboarding"); i++)
+            {
+                _game.Do("click Dismiss", "wait 1");
+            }
+            Tablet(_game, false);
+        }
+
+        // Opens a mail on the tablet and presses one of its buttons.
+        private static void Mail(Game _game, string _subject, string _button = null)
+        {
+            Tablet(_game, true);
+            _game.Do("click OpenApp Email", "wait 2", "click " + (_subject.StartsWith("IT_") ? "Job/" + _subject + "_SUBJECT" : _subject), _button == null ? "" : "click " + _button, "wait 1");
+        }
+
+        private static void Tablet(Game _game, bool _up)
+        {
+            if (Story.TabletController.IsInUse() != _up)
+            {
+                _game.Do("press DLC2UseTablet", "wait 1");
+            }
+        }
+
+        private static ITSupportStoryDLC Story => ITSupportStoryDLC.Instance;
+
+        private static ITSupportJob Job(string _id) => CareerStatus.Get().GetJobs().OfType<ITSupportJob>().First(x => x.GetDesc().m_id == _id);
+
+        [Fact]
+        public void I1_I20_NewCareerOpensTheFirstWorkshopWithStartingCashAndItsWelcomePopUps()
+        {
+            using Game game = Start(false);
+            Assert.Equal("Workshop_DLC2_1", Engine.ActiveScene);
+            Assert.Equal(ITSupportCareerConstants.s_startingCash, CareerStatus.Get().GetCash());
+            Assert.Contains("Welcome", game.Do("show"));
+            game.Do("click Yes", "wait 1s", "click OnContinuePressed", "wait 1s");
+            Assert.Equal(PCBS.GameState.DLC_UI_Onboarding, GameController.Get().GetCurrentGameState());
+        }
+
+        [Fact]
+        public void I2_DayEndsAtTheFrontDoorAndBringsTheNextTickets()
+        {
+            using Game game = Start();
+            Assert.Equal(new[] { "IT_DiscScan", "IT_Printer" }, CareerStatus.Get().GetJobs().Select(x => x.GetDesc().m_id));
+            EndDay(game);
+            Assert.Equal(1, CareerStatus.Get().GetToday());
+            Assert.Contains(CareerStatus.Get().GetJobs(), x => x.GetDesc().m_id == "IT_Offsite");
+            Assert.DoesNotContain(game.Do("show Notifications"), x => x.Contains("IT_DiscScan"));
+        }
+
+        [Fact]
+        public void I2_DecliningANightshiftValueDropStillEndsTheDay()
+        {
+            using Game game = Start();
+            Mail(game, "IT_DiscScan", "OnClickPositive");
+            Dismiss(game);
+            Tablet(game, false);
+            EndDay(game);
+            Dismiss(game);
+            Mail(game, "IT_DiscScan", "OnClickNegative");
+            Tablet(game, false);
+            ComputerSave pc = WorkshopController.Get().slsys.GetComputerForJob(Job("IT_DiscScan"));
+            pc.psuID = null;
+            int cash = CareerStatus.Get().GetCash();
+            EndDay(game);
+            Assert.Contains(game.Do("show MessageBox"), x => x.Contains("$"));
+            game.Do("click No", "wait 3s");
+            Assert.Equal(2, CareerStatus.Get().GetToday());
+            Assert.Equal(cash, CareerStatus.Get().GetCash());
+        }
+
+        [Fact]
+        public void I3_ScheduleSendsEachDaysEventsAndReadsRowsPastTheTicketRows()
+        {
+            using Game game = Start();
+            Assert.True(Story.Progression.GetUnlockData().TabletUnlocked);
+            game.Do("click SkipDay", "wait 3s");
+            Assert.True(Story.Progression.GetUnlockData().BargainBasementUnlocked);
+            game.Do("click SkipDay", "wait 3s", "click SkipDay", "wait 3s", "click SkipDay", "wait 3s");
+            Assert.Equal(4, CareerStatus.Get().GetToday());
+            Assert.Contains(CareerStatus.GetState().m_emails, x => x is ITSupportBudgetSummaryEmailMessage);
+            Assert.Contains(CareerStatus.GetState().m_emails, x => x is ITSupportAppraisalEmailMessage);
+        }
+
+        [Fact]
+        public void I5_TikkITCardTakesAPriorityAndIsDiscardedToNightshift()
+        {
+            using Game game = Start();
+            Mail(game, "IT_Printer", "OnClickAlternate");
+            game.Do("select Priority 2", "click OnDiscardButtonClicked", "click OnDiscardConfirmed", "wait 1");
+            Assert.Equal(2, Job("IT_Printer").Priority);
+            Assert.True(Story.TikkitBoard.IsJobInNightshiftList(Job("IT_Printer")));
+            Assert.False(Story.TikkitBoard.IsJobInNightshiftList(Job("IT_DiscScan")));
+        }
+
+        [Fact]
+        public void I6_ANotificationOpensItsApp()
+        {
+            using Game game = Start();
+            Tablet(game, true);
+            game.Do("click New job from Job/IT_Printer_FROM", "wait 1");
+            Assert.True(GameObject.Find("TikkIT").transform.Find("Screen").gameObject.activeSelf);
+            Assert.False(GameObject.Find("Email").transform.Find("Screen").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void I7_MothershipSameDayOrderIsPaidAndLandsInTheDeliveryBox()
+        {
+            using Game game = Start();
+            Tablet(game, true);
+            game.Do("click OpenApp Mothership", "wait 1", "click Plant", "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
+            Assert.Equal(ITSupportCareerConstants.s_startingCash - 40 - CareerConstants.s_delivery3.m_cost, CareerStatus.Get().GetCash());
+            Assert.Equal(new[] { "PLANT_1" }, Story.Mothership.DeliveryBoxItems);
+        }
+
+        [Fact]
+        public void I8_UncleTimSellsAfterItsTermsAreAccepted()
+        {
+            using Game game = Start();
+            Assert.DoesNotContain(game.Output, x => x.Contains("did not take column 'Cost'") || x.Contains("did not take column 'Percentage Flaw'"));
+            game.Do("click SkipDay", "wait 3s");
+            Tablet(game, true);
+            game.Do("click OpenApp BargainBasement", "wait 1");
+            Assert.DoesNotContain("$50", game.Do("show BargainBasement"));
+            game.Do("click AcceptTermsAndConditions", "wait 1");
+            Assert.Contains("$50", game.Do("show BargainBasement"));
+        }
+
+        [Fact]
+        public void I18_CashInjectionIsGivenAndTakenBack()
+        {
+            using Game game = Start(false);
+            game.Do("click Yes", "wait 1s", "toggle cashInjectionSetting", "wait 1");
+            Assert.Equal(ITSupportCareerConstants.s_startingCash + ITSupportCareerConstants.s_easyModeCashInjection, CareerStatus.Get().GetCash());
+            game.Do("toggle cashInjectionSetting", "click OnContinuePressed", "wait 1");
+            Assert.Equal(ITSupportCareerConstants.s_startingCash, CareerStatus.Get().GetCash());
+            Assert.True(Story.Progression.EasyModeData.HasShownIntroPopUp);
+        }
+
+        [Fact]
+        public void I13_I19_OffsiteJobTravelsOutEarnsItsAchievementAndTheOffsiteDoorLeadsBack()
+        {
+            using Game game = Start();
+            game.Do("click SkipDay", "wait 3s");
+            Mail(game, "IT_Offsite", "OnClickPositive");
+            Dismiss(game);
+            Tablet(game, false);
+            game.Do("click SkipDay", "wait 3s");
+            Dismiss(game);
+            Mail(game, "IT_Offsite", "OnClickPositive");
+            game.Do("wait 10s");
+            Assert.True(Story.Offsite.CurrentlyOffsite());
+            Assert.True(Achievements.IsCompleted("DLC_ITSUPPORT_FIRST_OFFSITE"));
+            Assert.Equal(GameObject.Find("Arrival").transform.position, WorkshopController.Get().PlayerController.transform.position);
+            game.Do("look OffsiteDoor", "press Action", "wait 10s");
+            Assert.False(Story.Offsite.CurrentlyOffsite());
+            Assert.Equal(GameObject.Find("EntryPoint").transform.position, WorkshopController.Get().PlayerController.transform.position);
+        }
+
+        [Fact]
+        public void I14_TheLiftRidesToAnotherFloorAndTheSwitcherOnlyOpensUnlockedWorkshops()
+        {
+            using Game game = Start();
+            game.Do("click SkipDay", "wait 3s", "look UP", "press Action", "wait 3");
+            Assert.Equal(DoorState.OPENING, Story.Progression.GetElevatorData().m_doorState);
+            game.Do("wait 1s", "look Elevator_Door", "press Action", "wait 1", "look 1", "wait 2", "press Action", "wait 10s");
+            Assert.Equal("Workshop_DLC2_2", Engine.ActiveScene);
+            Assert.Equal(CurrentFloor.FLOOR_1, Story.Progression.GetElevatorData().m_currentFloor);
+            Assert.True(PCBSInput.m_isInputEnabled);
+            Assert.Equal(1, CareerStatus.Get().GetToday());
+            game.Do("key Escape", "wait 1", "click changeWorkshopButton", "wait 1", "click OnWorkshopButtonPress 3", "wait 2s");
+            Assert.Equal("Workshop_DLC2_2", Engine.ActiveScene);
+            game.Do("click OnWorkshopButtonPress 1", "wait 4s");
+            Assert.Equal("Workshop_DLC2_1", Engine.ActiveScene);
+        }
+
+        [Fact]
+        public void I22_ContinuingFromTheMenuRestoresTheStory()
+        {
+            using Game game = Start();
+            Tablet(game, true);
+            game.Do("click OpenApp Mothership", "wait 1", "click Plant", "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
+            Tablet(game, false);
+            game.Do("click SkipDay", "wait 3s", "key Escape", "wait 1", "click saveGameButton", "wait 1", "click NewSave(Clone)", "wait 1", "key Escape", "wait 1", "click mainMenuButton", "wait 3s");
+            Assert.Equal("MainMenu", Engine.ActiveScene);
+            game.Do("click ContinueCareer ITSupport", "wait 5s");
+            Assert.Equal("Workshop_DLC2_1", Engine.ActiveScene);
+            Assert.Equal(1, CareerStatus.Get().GetToday());
+            Assert.Equal(ITSupportCareerConstants.s_startingCash - 100, CareerStatus.Get().GetCash());
+            Assert.True(Story.Progression.GetUnlockData().BargainBasementUnlocked);
+            Assert.Equal(new[] { "PLANT_1" }, Story.Mothership.DeliveryBoxItems);
+            Assert.Equal(CareerStatus.Get().GetJobs().Count(), Story.TikkitBoard.lists[0].GetComponentsInChildren<TabletTikkITCard>(true).Length);
+        }
+
+        [Fact]
+        public void I10_PrinterTicketBreaksThePrinterAndPowerAndTrayFixIt()
+        {
+            using Game game = Start();
+            ITSupportPrinterWorkstation printer = UnityEngine.Object.FindObjectOfType<ITSupportPrinterWorkstation>();
+            Assert.False(printer.IsPrinterFixed());
+            game.Do("look Printer", "press Action", "wait 1");
+            Dismiss(game);
+            game.Do("look PowerSwitch", "press Action", "wait 1s");
+            Assert.False(printer.IsPowerCycled());
+            game.Do("press Action", "wait 1s", "look Tray 1", "press Action", "wait 1s");
+            Assert.False(printer.IsPrinterTrayFixed(0));
+            game.Do("press Action", "wait 1s");
+            Assert.True(printer.IsPrinterOn());
+            Assert.True(printer.IsPowerCycled());
+            Assert.True(printer.IsPrinterTrayFixed(0));
+        }
+
+        // A PC left in the sell slot, three days on: Thursday, the buyer's offer in the inbox.
+        private static BenchSlot SellDay(Game _game)
+        {
+            CareerStatus.GetState().m_kudos = LevelProgression.s_levelKudosThreshold[0];
+            WorkshopController.Get().slsys.LoadComputerToSlot(CareerDesc.GetPreBuild("client_1", true).GenerateComputer(), SellSlot(), true);
+            _game.Do("click SkipDay", "wait 3s", "click SkipDay", "wait 3s", "click SkipDay", "wait 3s");
+            Dismiss(_game);
+            return SellSlot();
+        }
+
+        private static BenchSlot SellSlot() => UnityEngine.Object.FindObjectsOfType<BenchSlot>().First(x => x.m_type == BenchSlot.Type.DLC_IT_SELL);
+
+        [Fact]
+        public void I15_APCLeftInTheSellSlotIsSoldOnThursday()
+        {
+            using Game game = Start();
+            BenchSlot sell = SellDay(game);
+            Assert.True(Story.IsSellDay());
+            int price = ITSupportEmailRowSinglePC.GetFinalSellPrice(sell.GetComputerButDontDoAnythingElseWithIt());
+            int cash = CareerStatus.Get().GetCash();
+            Mail(game, "PCs sold", "OnClickPositive");
+            Assert.Equal(cash + price, CareerStatus.Get().GetCash());
+            Assert.Null(sell.GetComputerButDontDoAnythingElseWithIt());
+        }
+
+        [Fact]
+        public void I11_ReformatWipesTheBootDriveOnceAndMarksTheTicket()
+        {
+            using Game game = Start();
+            game.Do("click SkipDay", "wait 3s", "click SkipDay", "wait 3s");
+            Dismiss(game);
+            ITSupportJob job = Job("IT_Reformat");
+            BenchSlot bench = GameObject.Find("Workbench 1").GetComponentInChildren<BenchSlot>();
+            WorkshopController.Get().slsys.LoadComputerToSlot(job.GetStartComputer().Clone(), bench, true);
+            game.Do("wait 1");
+            GameObject window = new GameObject("Reformat", typeof(RectTransform));
+            window.SetActive(false);
+            window.transform.SetParent(bench.GetComponentInParent<WorkStation>().GetComponentInChildren<VirtualComputer>(true).transform);
+            Animator animator = window.AddComponent<Animator>();
+            animator.AddTransition("Play", 1f, "Running");
+            animator.AddExitTransition("Running", "Finished");
+            UnityEngine.UI.Button button = window.AddComponent<UnityEngine.UI.Button>();
+            ITSupportAppToolReformat tool = window.AddComponent<ITSupportAppToolReformat>();
+            Game.Set(tool, "m_animator", animator);
+            Game.Set(tool, "m_button", button);
+            Game.Set(tool, "m_buttonText", window.AddComponent<UnityEngine.UI.Text>());
+            button.onClick.AddListener(tool.OnStartButtonPressed);
+            window.SetActive(true);
+            BiosConfig bios = bench.GetComputerButDontDoAnythingElseWithIt().GetBiosConfig();
+            var os = bios.GetBootDrive().m_software;
+            Assert.NotNull(os);
+            game.Do("click Reformat", "wait 12s");
+            Assert.True(Story.Progression.GetAdditionalJobData().HasJobReformatted(job.GetId()));
+            Assert.Null(bios.GetBootDrive().m_software);
+            bios.GetBootDrive().m_software = os;
+            game.Do("wait 3");
+            Assert.NotNull(bios.GetBootDrive().m_software);
+        }
+
+        [Fact]
+        public void I12_WallpaperTicketTakesTheWallpaperItNames()
+        {
+            using Game game = Start();
+            game.Do("click SkipDay", "wait 3s", "click SkipDay", "wait 3s", "click SkipDay", "wait 3s");
+            Dismiss(game);
+            Mail(game, "IT_Wallpaper", "OnClickPositive");
+            Dismiss(game);
+            game.Do("click SkipDay", "wait 3s");
+            Dismiss(game);
+            ITSupportJob job = Job("IT_Wallpaper");
+            WorkshopController.Get().slsys.GetComputerForJob(job).m_software.m_wallpaper = "Wallpapers/WALLPAPER_1";
+            Mail(game, "IT_Wallpaper");
+            game.Do("wait 2");
+            Mail(game, "IT_Wallpaper");
+            Assert.True(job.GetObjectives().OfType<ITSupportWallpaperObjective>().Single().IsSatisified());
+            Assert.DoesNotContain(game.Output, x => x.Contains("IndexOutOfRange"));
+        }
+
+        [Fact]
+        public void I4_I17_TicketMailShowsSenderPayAndDeadline()
+        {
+            using Game game = Start();
+            Assert.Contains("boss@office.example", game.Do("press DLC2UseTablet", "click OpenApp Email", "wait 2", "click Welcome aboard", "wait 1", "show Pane"));
+            Tablet(game, false);
+            Mail(game, "IT_DiscScan");
+            Assert.Contains("Pay $100", game.Do("show Pane"));
+            Assert.Single(Job("IT_DiscScan").GetObjectives(), x => x.GetType() == Objective.Type.TIME_LIMIT);
+            Assert.False(Job("IT_DiscScan").HasDeadlineToday(0));
+            Assert.True(Job("IT_DiscScan").HasDeadlineToday(1));
+        }
+
+        [Fact]
+        public void I16_ScoringHudFollowsCashAndLevel()
+        {
+            using Game game = Start();
+            Assert.Contains("$1,000", game.Do("show Scoring"));
+            Tablet(game, true);
+            game.Do("click OpenApp Mothership", "wait 1", "click Plant", "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
+            Assert.Contains("$900", game.Do("show Scoring"));
+            CareerStatus.GetState().m_kudos = LevelProgression.s_levelKudosThreshold[0];
+            Assert.Contains("Level: 2", game.Do("wait 2", "show Scoring"));
+        }
+
+        [Fact]
+        public void I23_DebugMenuSpendsCash()
+        {
+            using Game game = Start();
+            game.Do("gui IT support debug", "wait 1", "gui Spend $500", "wait 1");
+            Assert.Equal(ITSupportCareerConstants.s_startingCash - 500, CareerStatus.Get().GetCash());
+        }
+
+        [Fact]
+        public void I21_ACupboardOpensAndClosesWhenUsed()
+        {
+            using Game game = Start();
+            Animator cupboard = GameObject.Find("Cupboard").GetComponent<Animator>();
+            game.Do("look Cupboard", "wait 1", "press Action", "wait 2s");
+            Assert.True(cupboard.GetCurrentAnimatorStateInfo(0).IsName("Open"));
+            game.Do("press Action", "wait 2s");
+            Assert.True(cupboard.GetCurrentAnimatorStateInfo(0).IsName("Closed"));
+        }
+    }
+}
