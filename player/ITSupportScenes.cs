@@ -29,13 +29,13 @@ namespace Player
             }
             Transform prefabs = Prefabs(null);
             PartPrefabs.RegisterAll();
-            GameController gc = Obj("GameController").AddComponent<GameController>();
-            SoundGroups(Obj("Sounds").AddComponent<SoundPlayer>());
+            Obj("GameController").AddComponent<GameController>();
+            WorkshopScene.Sounds();
             GameObject workshop = Obj("Workshop");
             workshop.AddComponent<SaveLoadSystem>();
             workshop.AddComponent<NotesAppCloud>();
             workshop.AddComponent<DebugMenu>();
-            workshop.AddComponent<WorkshopController>();
+            WorkshopController ctrl = workshop.AddComponent<WorkshopController>();
             workshop.AddComponent<CareerStatus>();
             CareerDesc desc = workshop.AddComponent<CareerDesc>();
             desc.m_storyJobData = Data("ITSupportStoryJobs.html");
@@ -46,46 +46,13 @@ namespace Player
             desc.m_programRequirementsData = Data("ProgramRequirements.html");
             desc.m_furnitureData = Data("Furniture.html");
             desc.m_jobIcons = Sprites(typeof(JobDesc.Type), 0);
-
-            GameObject player = Obj("Player");
-            player.tag = "Player";
-            player.AddComponent<CharacterController>();
-            player.AddComponent<PlayerController>();
-            player.AddComponent<Walk>();
-            GameObject camera = Obj("Camera", player.transform);
-            camera.AddComponent<Camera>().tag = "MainCamera";
-            camera.AddComponent<MouseLook>();
+            WorkshopScene.PlayerRig(null);
 
             Transform canvas = Canvas("WorkshopCanvas");
             MainMenuScene.SharedUI(canvas, prefabs);
-            canvas.gameObject.AddComponent<WorkshopUI>();
-            Ui<Inventory>("Inventory", canvas, false);
-            JobStatus status = Ui<JobStatus>("JobStatus", canvas);
-            status.gameObject.AddComponent<CanvasGroup>();
-            status.gameObject.AddComponent<AlphaTransition>();
-            status.m_objectiveTabText = Label("Text", Button("ObjectivesTab", status.transform, status.ShowObjectives).transform);
-            status.m_partsTabText = Label("Text", Button("PartsTab", status.transform, status.ShowParts).transform);
-            status.m_objectiveContainer = Ui<JobStatusObjectivePane>("Objectives", status.transform);
-            status.m_objectiveContainer.m_objectivePrefab = Ui<JobStatusObjective>("Objective", prefabs);
-            status.m_partsContainer = Ui<JobStatusPartsPane>("Parts", status.transform);
-            status.m_nonJobPartsContainer = Ui<JobStatusPartsPane>("NonJobParts", status.transform);
-            JobStatusPart part = Ui<JobStatusPart>("Part", prefabs);
-            part.m_icon = Ui<ShopCategoryIcon>("Category", part.transform);
-            status.m_partsContainer.m_partPrefab = status.m_nonJobPartsContainer.m_partPrefab = part;
-            status.m_pcStatus = Ui<JobStatusObjective>("PCStatus", status.transform);
-            DaySummary summary = Ui<DaySummary>("DaySummary", canvas, false);
-            Button("OnNextDay", summary.transform, summary.OnNextDay);
+            WorkshopScene.Panels(canvas, prefabs);
             Ui<EndPhaseButtonPrompt>("EndPhaseButtonPrompt", canvas);
-            gc.m_inGameMenu = InGameMenu(canvas);
-            gc.m_saveLoadMenu = Ui<SaveLoadMenu>("SaveMenu", canvas, false);
-            GameObject row = Ui("SaveGame", prefabs);
-            SaveGameDisplay display = row.AddComponent<SaveGameDisplay>();
-            display.selectButton = row.AddComponent<Button>();
-            gc.m_saveLoadMenu.saveGameDisplayPrefab = display;
-            gc.m_saveLoadMenu.newSaveGameDisplayPrefab = Button("NewSave", prefabs);
-            gc.m_saveLoadMenu.overwritePrompt = Ui("OverwritePrompt", gc.m_saveLoadMenu.transform, false);
-            gc.m_saveLoadMenu.acceptOverwrite = Button("acceptOverwrite", gc.m_saveLoadMenu.overwritePrompt.transform);
-            gc.m_saveLoadMenu.cancelOverwrite = Button("cancelOverwrite", gc.m_saveLoadMenu.overwritePrompt.transform);
+            WorkshopScene.Hud(canvas, prefabs, ctrl);
 
             Story(canvas, prefabs);
             Office(canvas);
@@ -125,6 +92,13 @@ namespace Player
             ITSupportMothershipCustomisationSlot custom = slot.AddComponent<ITSupportMothershipCustomisationSlot>();
             Set(custom, "m_uniqueID", "SLOT_1");
             Set(custom, "m_slotType", ITSupportMothershipCustomisationSlot.CustomisationSlotType.Floor);
+            Set(custom, "m_showDuringOnboarding", true);
+            Transform gifts = Obj("Collectibles", office).transform;
+            Set(Object.FindObjectOfType<ITSupportMothership>(), "m_collectiblesAndGifts", gifts);
+            GameObject hidden = Obj("HiddenCollectible", gifts);
+            ITSupportMothershipCollectible collectible = hidden.AddComponent<ITSupportMothershipCollectible>();
+            Set(collectible, "m_collider", hidden.AddComponent<BoxCollider>());
+            Set(collectible, "m_objectId", "HIDDEN_1");
 
             Obj("SceneInteractables", office).AddComponent<ITSupportSceneInteractablesController>();
             GameObject cupboard = Obj("Cupboard", office);
@@ -271,23 +245,6 @@ namespace Player
             GameObject door = Obj("OffsiteDoor", area.transform);
             door.AddComponent<BoxCollider>();
             door.AddComponent<ITSupportOffsiteDoor>();
-        }
-
-        // The pause menu, opened by the exit key while walking; its buttons are wired by the menu itself.
-        private static InGameMenu InGameMenu(Transform _canvas)
-        {
-            InGameMenu menu = Ui<InGameMenu>("InGameMenu", _canvas, false);
-            foreach (System.Reflection.FieldInfo f in typeof(InGameMenu).GetFields())
-            {
-                if (f.FieldType == typeof(Button))
-                {
-                    f.SetValue(menu, LabelledButton(f.Name, menu.transform, null));
-                }
-            }
-            menu.context = Ui<MenuContext>("Context", menu.transform);
-            menu.context.options = Button("Options", menu.context.transform);
-            menu.context.exit = Button("Exit", menu.context.transform);
-            return menu;
         }
 
         private static void Story(Transform _canvas, Transform _prefabs)

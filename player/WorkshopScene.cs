@@ -70,7 +70,7 @@ namespace Player
         }
 
         // The scene's sound groups, a variant each (a blank clip).
-        private static void Sounds()
+        internal static void Sounds()
         {
             GameObject sounds = Obj("Sounds", null, false);
             SoundPlayer player = sounds.AddComponent<SoundPlayer>();
@@ -86,7 +86,7 @@ namespace Player
             sounds.SetActive(true);
         }
 
-        private static void PlayerRig(Transform _scene)
+        internal static void PlayerRig(Transform _scene)
         {
             GameObject player = Obj("Player", _scene);
             player.tag = "Player";
@@ -165,7 +165,7 @@ namespace Player
             lights.AddComponent<LightSwitch>().m_lights = new[] { Obj("Ceiling Light", _scene).AddComponent<Light>() };
         }
 
-        private static void Panels(Transform _canvas, Transform _prefabs)
+        internal static void Panels(Transform _canvas, Transform _prefabs)
         {
             _canvas.gameObject.AddComponent<WorkshopUI>();
             // The inventory's widgets wake before it, as it hides itself on waking.
@@ -344,7 +344,7 @@ namespace Player
             call.m_method = _method;
         }
 
-        private static void Hud(Transform _canvas, Transform _prefabs, WorkshopController _ctrl)
+        internal static void Hud(Transform _canvas, Transform _prefabs, WorkshopController _ctrl)
         {
             GameObject hud = Ui("HUD", _canvas);
             PlayerStatus status = Ui<PlayerStatus>("PlayerStatus", hud.transform);

@@ -20,14 +20,14 @@ namespace Tests
         }
 
         // A new IT career from the main menu, its welcome pop-ups answered and the tablet put away.
-        private static Game Start(bool _intro = true)
+        private static Game Start(bool _intro = true, bool _legacyTutorials = false)
         {
             Game game = new Game();
             PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
             game.Do("click PlayCareer ITSupport", "wait 4s");
             if (_intro)
             {
-                game.Do("click Yes", "wait 1s", "click OnContinuePressed", "wait 1s", "click Dismiss", "wait 1s");
+                game.Do("click Yes", "wait 1s", _legacyTutorials ? "toggle tutorialSetting" : "", "click OnContinuePressed", "wait 1s", "click Dismiss", "wait 1s");
                 Tablet(game, false);
                 Dismiss(game);
             }
@@ -65,12 +65,25 @@ namespace Tests
             }
         }
 
+        private static void BuyPlant(Game _game)
+        {
+            Tablet(_game, true);
+            _game.Do("click OpenApp Mothership", "wait 1", "click Plant", "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
+        }
+
+        // The player stands over the named point (teleports keep the player's height).
+        private static void At(string _point)
+        {
+            Vector3 p = GameObject.Find(_point).transform.position, at = WorkshopController.Get().PlayerController.transform.position;
+            Assert.Equal((p.x, p.z), (at.x, at.z));
+        }
+
         private static ITSupportStoryDLC Story => ITSupportStoryDLC.Instance;
 
         private static ITSupportJob Job(string _id) => CareerStatus.Get().GetJobs().OfType<ITSupportJob>().First(x => x.GetDesc().m_id == _id);
 
         [Fact]
-        public void I1_I20_NewCareerOpensTheFirstWorkshopWithStartingCashAndItsWelcomePopUps()
+        public void I1_NewCareerOpensTheFirstWorkshopWithStartingCashAndItsWelcomePopUps()
         {
             using Game game = Start(false);
             Assert.Equal("Workshop_DLC2_1", Engine.ActiveScene);
@@ -150,10 +163,29 @@ namespace Tests
         public void I7_MothershipSameDayOrderIsPaidAndLandsInTheDeliveryBox()
         {
             using Game game = Start();
-            Tablet(game, true);
-            game.Do("click OpenApp Mothership", "wait 1", "click Plant", "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
+            BuyPlant(game);
             Assert.Equal(ITSupportCareerConstants.s_startingCash - 40 - CareerConstants.s_delivery3.m_cost, CareerStatus.Get().GetCash());
             Assert.Equal(new[] { "PLANT_1" }, Story.Mothership.DeliveryBoxItems);
+        }
+
+        [Fact]
+        public void I9_AHiddenItemIsCollectedAndADeliveredItemIsPlacedInAMatchingSlot()
+        {
+            using Game game = Start();
+            game.Do("look HiddenCollectible", "wait 1", "press Action", "wait 1");
+            Assert.Equal(new[] { "HIDDEN_1" }, Story.Progression.GetMothershipData().m_collectedObjects);
+            BuyPlant(game);
+            Tablet(game, false);
+            game.Do("look MothershipBox", "press Action", "wait 1", "click PlaceAllFromManifest", "wait 1");
+            Dismiss(game);
+            ITSupportMothershipCustomisationSlot slot = UnityEngine.Object.FindObjectOfType<ITSupportMothershipCustomisationSlot>();
+            Assert.True(slot.ShouldBeRenderedWithHighlight());
+            Assert.Contains("Place Plant", game.Do("look CustomisationSlot", "wait 1", "show"));
+            game.Do("press Action", "wait 1");
+            Assert.Equal("PLANT_1", slot.CurrItemID);
+            Assert.False(slot.ShouldBeRenderedWithHighlight());
+            Assert.Equal(1, Story.Progression.GetMothershipData().m_ownedItems.Dictionary["PLANT_1"].m_numPlacedInThisWorkshop);
+            Assert.Contains("Office items", game.Do("show"));
         }
 
         [Fact]
@@ -194,10 +226,10 @@ namespace Tests
             game.Do("wait 10s");
             Assert.True(Story.Offsite.CurrentlyOffsite());
             Assert.True(Achievements.IsCompleted("DLC_ITSUPPORT_FIRST_OFFSITE"));
-            Assert.Equal(GameObject.Find("Arrival").transform.position, WorkshopController.Get().PlayerController.transform.position);
+            At("Arrival");
             game.Do("look OffsiteDoor", "press Action", "wait 10s");
             Assert.False(Story.Offsite.CurrentlyOffsite());
-            Assert.Equal(GameObject.Find("EntryPoint").transform.position, WorkshopController.Get().PlayerController.transform.position);
+            At("EntryPoint");
         }
 
         [Fact]
@@ -221,8 +253,7 @@ namespace Tests
         public void I22_ContinuingFromTheMenuRestoresTheStory()
         {
             using Game game = Start();
-            Tablet(game, true);
-            game.Do("click OpenApp Mothership", "wait 1", "click Plant", "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
+            BuyPlant(game);
             Tablet(game, false);
             game.Do("click SkipDay", "wait 3s", "key Escape", "wait 1", "click saveGameButton", "wait 1", "click NewSave(Clone)", "wait 1", "key Escape", "wait 1", "click mainMenuButton", "wait 3s");
             Assert.Equal("MainMenu", Engine.ActiveScene);
@@ -279,6 +310,49 @@ namespace Tests
         }
 
         [Fact]
+        public void I20_LegacyTutorialsShowOnlyWhenChosenButAreMarkedSeenEitherWay()
+        {
+            foreach (bool legacy in new[] { false, true })
+            {
+                Dispose();
+                using Game game = Start(true, legacy);
+                Mail(game, "IT_DiscScan", "OnClickPositive");
+                Dismiss(game);
+                game.Do("click SkipDay", "wait 3s");
+                Dismiss(game);
+                game.Do("look CASE_1(Clone)", "wait 1", "press SecondaryAction", "wait 1s");
+                Assert.NotNull(WorkshopController.Get().GetCarriedComputerAndDoNothingElse());
+                Assert.Equal(legacy, GameObject.Find("Onboarding") != null);
+                Dismiss(game);
+                Assert.True(Story.Progression.GetOnboardingData().HasOnboardingMessageBeenSeen(OnboardingManager.OnboardingMessages.TUTORIAL_DLC2_TAKE_TO_WORKBENCH));
+            }
+        }
+
+        [Fact]
+        public void I19_MothershipAchievementCountsEachItemOnce()
+        {
+            using Game game = Start();
+            BuyPlant(game);
+            BuyPlant(game);
+            Assert.Equal(ITSupportCareerConstants.s_startingCash - 2 * (40 + CareerConstants.s_delivery3.m_cost), CareerStatus.Get().GetCash());
+            Assert.False(Achievements.IsCompleted("DLC_ITSUPPORT_MOTHERSHIP_PURCHASES"));
+            game.Do("click Poster", "click OnOpenShoppingCart", "click OnBuy", "wait 10");
+            Assert.True(Achievements.IsCompleted("DLC_ITSUPPORT_MOTHERSHIP_PURCHASES"));
+        }
+
+        [Fact]
+        public void I17_MailsShowTheirSendersAddressFromTheStaffTable()
+        {
+            using Game game = Start();
+            game.Do("click SkipDay", "wait 3s");
+            Dismiss(game);
+            Mail(game, "My shop is open");
+            Assert.Contains("tim@uncletims.example", game.Do("show Pane"));
+            Mail(game, "Welcome aboard");
+            Assert.Contains("boss@office.example", game.Do("show Pane"));
+        }
+
+        [Fact]
         public void I11_ReformatWipesTheBootDriveOnceAndMarksTheTicket()
         {
             using Game game = Start();
@@ -332,11 +406,9 @@ namespace Tests
         }
 
         [Fact]
-        public void I4_I17_TicketMailShowsSenderPayAndDeadline()
+        public void I4_TicketMailShowsPayAndDeadline()
         {
             using Game game = Start();
-            Assert.Contains("boss@office.example", game.Do("press DLC2UseTablet", "click OpenApp Email", "wait 2", "click Welcome aboard", "wait 1", "show Pane"));
-            Tablet(game, false);
             Mail(game, "IT_DiscScan");
             Assert.Contains("Pay $100", game.Do("show Pane"));
             Assert.Single(Job("IT_DiscScan").GetObjectives(), x => x.GetType() == Objective.Type.TIME_LIMIT);
@@ -349,19 +421,19 @@ namespace Tests
         {
             using Game game = Start();
             Assert.Contains("$1,000", game.Do("show Scoring"));
-            Tablet(game, true);
-            game.Do("click OpenApp Mothership", "wait 1", "click Plant", "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
+            BuyPlant(game);
             Assert.Contains("$900", game.Do("show Scoring"));
             CareerStatus.GetState().m_kudos = LevelProgression.s_levelKudosThreshold[0];
             Assert.Contains("Level: 2", game.Do("wait 2", "show Scoring"));
         }
 
         [Fact]
-        public void I23_DebugMenuSpendsCash()
+        public void I23_DebugMenuSpendsCashAndCheatBuysTheCurrentJobsPartsOnce()
         {
             using Game game = Start();
-            game.Do("gui IT support debug", "wait 1", "gui Spend $500", "wait 1");
+            game.Do("gui IT support debug", "wait 1", "gui Spend $500", "wait 1", "gui Cheat Buy Current Jobs", "wait 1", "gui Cheat Buy Current Jobs", "wait 1");
             Assert.Equal(ITSupportCareerConstants.s_startingCash - 500, CareerStatus.Get().GetCash());
+            Assert.Equal(new[] { "CPU_1", "GPU_1" }, CareerStatus.GetState().m_inventory.Select(x => x.GetPartId()));
         }
 
         [Fact]

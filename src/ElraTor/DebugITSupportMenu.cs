@@ -13,6 +13,14 @@ namespace ElraTor
 				CareerStatus.Get().SpendCash(500, true);
 			}
 
+			if (GUILayout.Button("Cheat Buy Current Jobs"))
+			{
+				foreach (ESportsCheatBuyDesc entry in SceneOnlySingleton<ITSupportStoryDLC>.Instance.CheatBuy.GetEntriesByCurrentJobsDLC2())
+				{
+					entry.m_parts.ForEach(x => CareerStatus.Get().AddItemToInventory(new PartInstance(x)));
+				}
+			}
+
 			if (GUILayout.Button("Give All Current To Nighshift"))
 			{
             }
