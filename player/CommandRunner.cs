@@ -157,9 +157,17 @@ namespace Player
                 return;
             }
             PointerEventData data = new PointerEventData(EventSystem.current);
+            // As Unity's event system: a handler that throws is logged, and the others still run.
             foreach (IPointerClickHandler h in handlers)
             {
-                h.OnPointerClick(data);
+                try
+                {
+                    h.OnPointerClick(data);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
         }
 

@@ -319,9 +319,12 @@ namespace Player
                 WorkstationKit.Bench(root, "Pad " + i, BenchSlot.Type.DELIVERY);
             }
             ClickToCleanObject spill = Obj("Spill", _prefabs).AddComponent<ClickToCleanObject>();
+            Transform stage = _arena ? Obj("Workshop_V2 Stage").transform : null;
             for (int i = 0; _arena && i < 5; i++)
             {
-                BenchSlot slot = WorkstationKit.Bench(root, "StageTable" + (i + 1), BenchSlot.Type.WORKBENCH, PerifBenchID.ESportsDLC_StageTable1 + i);
+                BenchSlot slot = WorkstationKit.Bench(stage, "StageTable" + (i + 1), BenchSlot.Type.WORKBENCH, PerifBenchID.ESportsDLC_StageTable1 + i);
+                // The stage is not bought furniture: its tables are built, so the save system lists them (after the pads).
+                slot.IsBuilt = true;
                 ExtendedWorkStation station = Extend(slot.GetComponentInParent<WorkStation>());
                 Set(station, "m_cleanPrefab", spill);
                 Set(station, "m_cleanUpSpawnTransform", Obj("SpillSpot", station.transform).transform);

@@ -58,6 +58,13 @@ namespace Player
             PlayerRig(scene);
             Benches(scene, _v2 ? 3 : 2);
             Rooms(scene, ctrl);
+            // The sign-in stand: its action opens the sign-in page (its camera and the OAuth link are filled by the scene).
+            GameObject razer = Obj("RazerLogIn", scene);
+            razer.AddComponent<BoxCollider>();
+            Razer.RazerOAuth oauth = razer.AddComponent<Razer.RazerOAuth>();
+            oauth.m_clientId = "pcbuilding";
+            oauth.m_redirectUri = "https://example.org/razer/welcome";
+            razer.AddComponent<RazerLogInInteraction>();
             if (_v2)
             {
                 GameObject lift = Obj("Elevator", scene);
@@ -250,6 +257,8 @@ namespace Player
         private static InventoryPanelSwitcher.PanelData Switch(string _name, InventoryPanelSwitcher _switcher, RectTransform _root, UnityEngine.Events.UnityAction _changed)
         {
             Toggle toggle = Ui<Toggle>(_name, _switcher.transform);
+            // As the scene file holds them: the inventory's tab starts on.
+            toggle.isOn = _name == "InventoryTab";
             toggle.onValueChanged.AddListener(x => _changed());
             return new InventoryPanelSwitcher.PanelData { toggle = toggle, panelRoot = _root };
         }

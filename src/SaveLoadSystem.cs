@@ -137,7 +137,8 @@ public partial class SaveLoadSystem : MonoBehaviour
         }
         else
         {
-            Array.Sort(benchSlots, (x, y) => GetSceneRootName(x).CompareTo(GetSceneRootName(y)));
+            // A stable sort: slots under one root keep their scene order, so a PC keeps its bench from scene to scene.
+            benchSlots = benchSlots.OrderBy(x => GetSceneRootName(x)).ToArray();
         }
         postItSlots = GameObject.FindObjectsOfType<PostItSlot>().Where(x => x.m_benchSlot == null && !x.m_isAuctionSlot).ToArray();
         Array.Sort(postItSlots, (x, y) => GetSceneRootName(x).CompareTo(GetSceneRootName(y)));

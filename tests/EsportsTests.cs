@@ -43,14 +43,12 @@ namespace Tests
             _game.Do("wait 2s", "click Dismiss", "wait 1");
         }
 
-        // Carries the stage job's PC from its delivery pad to a stage table.
-        private static void OnStage(string _jobID, int _table)
+        // Carries the stage job's PC from its delivery pad to a stage table, as the player does.
+        private static void OnStage(Game _game, string _jobID, int _table)
         {
-            SaveLoadSystem slsys = WorkshopController.Get().slsys;
             BenchSlot pad = Object.FindObjectsOfType<BenchSlot>().First(x => x.GetComputer() != null && x.GetComputer().m_status.jobID == StoryJob(_jobID).GetId());
-            ComputerSave pc = pad.GetComputer();
-            Object.DestroyImmediate(pad.GetCaseInSlot().gameObject);
-            slsys.LoadComputerToSlot(pc, GameObject.Find("StageTable" + _table + " Slot").GetComponent<BenchSlot>(), true);
+            _game.Do("look " + pad.name, "press SecondaryAction", "wait 1", "look StageTable" + _table + " Slot", "press Action", "wait 1");
+            Assert.Null(pad.GetCaseInSlot());
         }
 
         private static bool Active(string _path)
@@ -127,8 +125,7 @@ namespace Tests
         {
             using Game game = Start();
             ToArena(game);
-            OnStage("STAGE_SETUP_1", 2);
-            game.Do("wait 1");
+            OnStage(game, "STAGE_SETUP_1", 2);
             ExtendedWorkStation table = GameObject.Find("StageTable2").GetComponent<ExtendedWorkStation>();
             Assert.NotNull(table.GetComponentInChildren<ClickToCleanObject>());
             table.UpdateCleanliness(0.25f);
@@ -211,7 +208,7 @@ namespace Tests
         {
             using Game game = Start();
             ToArena(game);
-            OnStage("COMPETITOR_COMPETITOR_1", 1);
+            OnStage(game, "COMPETITOR_COMPETITOR_1", 1);
             game.Do("press DLCEndPhase", "wait 1");
             Assert.Equal(PCBS.GameState.DLC_ArenaState, GameController.Get().GetCurrentGameState());
             game.Do("wait 121s");
@@ -284,6 +281,12 @@ namespace Tests
             var gifts = Story.Progression.GetGiftData().Dictionary;
             gifts["TEAM_A_1"] = EsportsGift.GiftLevel.High;
             gifts["TEAM_B_2"] = EsportsGift.GiftLevel.Low;
+            // The CEO's side job is named from its sender, and done well it counts when collected.
+            EsportsJob side = (EsportsJob)StoryJob("CEO_SIDE_JOB_1");
+            Assert.Equal(StoryScheduleEventDesc.StoryEventFrom.CEO, side.GetFromType());
+            side.GetObjectives().ForEach(x => Game.Set(x, "m_satisfied", true));
+            side.OnCollected();
+            Assert.True(Achievements.IsCompleted("DLC_ESPORTS_CEO_SIDE_JOB"));
             ToArena(game);
             game.Do("wait 70s", "press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 1");
             Assert.True(Achievements.IsCompleted("DLC_ESPORTS_SETUP_SLOW"));

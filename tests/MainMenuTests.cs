@@ -319,25 +319,16 @@ namespace Tests
         [Fact]
         public void RazerSignInOpensThePageAndWelcomesTheSignedInUser()
         {
-            using Game game = new Game();
-            GameObject booth = new GameObject("RazerBooth");
-            booth.SetActive(false);
-            RazerOAuth oauth = booth.AddComponent<RazerOAuth>();
-            oauth.m_clientId = "pcbuilding";
-            oauth.m_redirectUri = "https://example.org/razer/welcome";
-            RazerLogInInteraction login = booth.AddComponent<RazerLogInInteraction>();
-            Game.Set(login, "m_camera", new GameObject("BrowserCamera").AddComponent<Camera>());
-            Game.Set(login, "m_razerOAuth", oauth);
-            booth.SetActive(true);
-            game.Do("wait 1");
-
-            login.GetInteractions()[0].m_action();
+            using Game game = WorkshopTests.Start();
+            WorkshopTests.ReadHints(game);
+            game.Do("look RazerLogIn", "press Action", "wait 1");
             Assert.Equal(GameState.WebBrowsingState, GameController.Get().GetCurrentGameState());
             Assert.StartsWith("https://oauth2.razer.com/authorize?", RazerSignInPage.OpenUrl);
             RazerSignInPage.User = "player@example.org";
-            game.Do("wait 1", "click Yes");
+            game.Do("wait 1");
             RazerSignInPage.User = null;
-
+            Assert.Contains("Log in to link your account.", string.Join("", game.Do("show MessageBox")));
+            game.Do("click Yes");
             Assert.Contains("https://example.org/razer/welcome", HostScreen.OpenedUrls);
             Assert.Null(RazerSignInPage.OpenUrl);
         }

@@ -716,11 +716,24 @@ namespace UnityStandIn
         {
             foreach (MonoBehaviour mb in Running())
             {
-                if (mb.m_started && mb.isActiveAndEnabled && Has(mb, _name))
+                if (mb.m_started && mb.isActiveAndEnabled && Has(mb, _name) && !Doomed(mb))
                 {
                     Call(mb, _name);
                 }
             }
+        }
+
+        // Unity calls no more of a behaviour's messages once it or its object was destroyed this frame.
+        private static bool Doomed(MonoBehaviour _mb)
+        {
+            for (Transform t = _mb.transform; s_toDestroy.Count > 0 && t; t = t.parent)
+            {
+                if (s_toDestroy.Contains(_mb) || s_toDestroy.Contains(t.gameObject))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private static void RunCoroutines(bool _endOfFrame)
@@ -756,7 +769,7 @@ namespace UnityStandIn
             Time.Advance();
             foreach (MonoBehaviour mb in Running())
             {
-                if (!mb.m_started && mb.isActiveAndEnabled)
+                if (!mb.m_started && mb.isActiveAndEnabled && !Doomed(mb))
                 {
                     mb.m_started = true;
                     Call(mb, "Start");
