@@ -30,7 +30,7 @@ namespace Player
             Transform prefabs = Prefabs(null);
             PartPrefabs.RegisterAll();
             Obj("GameController").AddComponent<GameController>();
-            WorkshopScene.Sounds();
+            MainMenuScene.Sounds();
             GameObject workshop = Obj("Workshop");
             workshop.AddComponent<SaveLoadSystem>();
             workshop.AddComponent<NotesAppCloud>();

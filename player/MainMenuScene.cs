@@ -128,7 +128,7 @@ namespace Player
         }
 
         // Each sound the game plays is a group holding its variants (one here, with a blank clip).
-        private static SoundPlayer Sounds()
+        internal static SoundPlayer Sounds()
         {
             GameObject sounds = Obj("Sounds", null, false);
             SoundPlayer player = sounds.AddComponent<SoundPlayer>();
@@ -189,7 +189,7 @@ namespace Player
             return button;
         }
 
-        private static OptionsMenu Options(Transform _hud)
+        internal static OptionsMenu Options(Transform _hud)
         {
             OptionsMenu options = Ui<OptionsMenu>("Options", _hud, false);
             Button("OnKeyBindings", options.transform, options.OnKeyBindings);

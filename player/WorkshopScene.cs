@@ -29,7 +29,7 @@ namespace Player
             }
             Transform prefabs = Prefabs(null);
             Obj("GameController").AddComponent<GameController>();
-            Sounds();
+            MainMenuScene.Sounds();
             // The shared UI first: its Start draws the back button's glyph before the walk state hides the button.
             Transform canvas = Canvas("WorkshopCanvas");
             MainMenuScene.SharedUI(canvas, prefabs);
@@ -74,23 +74,6 @@ namespace Player
             Programs();
             Panels(canvas, prefabs);
             Hud(canvas, prefabs, ctrl);
-        }
-
-        // The scene's sound groups, a variant each (a blank clip).
-        internal static void Sounds()
-        {
-            GameObject sounds = Obj("Sounds", null, false);
-            SoundPlayer player = sounds.AddComponent<SoundPlayer>();
-            foreach (System.Reflection.FieldInfo f in typeof(SoundPlayer).GetFields())
-            {
-                if (f.FieldType == typeof(Transform))
-                {
-                    Transform group = Obj(f.Name, sounds.transform).transform;
-                    Obj(f.Name + "1", group).AddComponent<AudioSource>().clip = new AudioClip { name = f.Name };
-                    f.SetValue(player, group);
-                }
-            }
-            sounds.SetActive(true);
         }
 
         internal static void PlayerRig(Transform _scene)
@@ -360,11 +343,7 @@ namespace Player
             status.m_cash = Label("Cash", status.transform);
             status.m_level = Label("Level", status.transform);
             _ctrl.m_hideInFreebuild = new[] { status.gameObject };
-            OptionsMenu options = Ui<OptionsMenu>("Options", hud.transform, false);
-            options.m_language = Ui<Dropdown>("m_language", options.transform);
-            options.m_language.AddOptions(new List<string> { "English", "Français", "Русский", "Deutsch", "Português", "日本語", "简体中文", "Español", "한국어", "Polski" });
-            options.quality = Ui<Dropdown>("quality", options.transform);
-            options.quality.AddOptions(new List<string> { "Low", "Medium", "High", "Ultra" });
+            MainMenuScene.Options(hud.transform);
             SaveLoadMenu save = Ui<SaveLoadMenu>("SaveMenu", hud.transform, false);
             GameObject row = Ui("SaveGame", _prefabs);
             SaveGameDisplay display = row.AddComponent<SaveGameDisplay>();
