@@ -141,10 +141,10 @@ namespace Player
             s_taskButton = SceneKit.Ui<Button>("TaskBarButton", s_prefabs);
             SceneKit.Label("Label", s_taskButton.transform);
             Resources.Register("Programs/ADDPROGRAM", AddProgram());
-            Resources.Register("Programs/BENCHMARK", Benchmark());
+            Resources.Register("Programs/BENCHMARK", Benchmark("BENCHMARK", "ThreedMarkApp", "RunBenchmark", false));
             Resources.Register("Programs/GPU_TUNER", Tuner());
             Resources.Register("Programs/ERROR_APP", Window("ERROR_APP"));
-            Resources.Register("Programs/STRESS_TEST", StressTest());
+            Resources.Register("Programs/STRESS_TEST", Benchmark("STRESS_TEST", "StressTestApp", "RunStressTest", true));
             Resources.Register("Programs/VIRUS_SCAN", VirusScan());
             Resources.Register("Programs/HWINFO", HWInfo());
             Resources.Register("Programs/SELECTWALLPAPER", Wallpaper());
@@ -193,23 +193,13 @@ namespace Player
             return w;
         }
 
-        private static GameObject Benchmark()
+        // The benchmark window, or the stress test's: the same app run for a score or under full load.
+        private static GameObject Benchmark(string _id, string _app, string _run, bool _stressTest)
         {
-            GameObject w = Window("BENCHMARK");
-            ThreedMarkApp app = SceneKit.Ui<ThreedMarkApp>("ThreedMarkApp", w.transform);
-            app.m_runButton = SceneKit.Ui<Button>("RunBenchmark", app.transform);
-            BenchButton.Add(app.m_runButton.gameObject, "ThreedMarkApp", "OnRun");
-            app.m_progress = SceneKit.Ui<Image>("Progress", app.transform);
-            app.m_result = SceneKit.Label("Result", app.transform);
-            return w;
-        }
-
-        private static GameObject StressTest()
-        {
-            GameObject w = Window("STRESS_TEST");
-            ThreedMarkApp app = SceneKit.Ui<ThreedMarkApp>("StressTestApp", w.transform);
-            app.m_stressTest = true;
-            app.m_runButton = SceneKit.Ui<Button>("RunStressTest", app.transform);
+            GameObject w = Window(_id);
+            ThreedMarkApp app = SceneKit.Ui<ThreedMarkApp>(_app, w.transform);
+            app.m_stressTest = _stressTest;
+            app.m_runButton = SceneKit.Ui<Button>(_run, app.transform);
             BenchButton.Add(app.m_runButton.gameObject, "ThreedMarkApp", "OnRun");
             app.m_progress = SceneKit.Ui<Image>("Progress", app.transform);
             app.m_result = SceneKit.Label("Result", app.transform);
