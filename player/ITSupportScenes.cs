@@ -37,14 +37,7 @@ namespace Player
             workshop.AddComponent<DebugMenu>();
             WorkshopController ctrl = workshop.AddComponent<WorkshopController>();
             workshop.AddComponent<CareerStatus>();
-            CareerDesc desc = workshop.AddComponent<CareerDesc>();
-            desc.m_storyJobData = Data("ITSupportStoryJobs.html");
-            desc.m_randomJobData = Data("RandomJobs.html");
-            desc.m_objectiveData = Data("Objectives.html");
-            desc.m_randomObjectiveData = Data("RandomObjectives.html");
-            desc.m_preBuildData = Data("ITSupportPrebuilds.html");
-            desc.m_programRequirementsData = Data("ProgramRequirements.html");
-            desc.m_furnitureData = Data("Furniture.html");
+            CareerDesc desc = WorkshopScene.CareerData(workshop, "ITSupportStoryJobs.html", "ITSupportPrebuilds.html");
             desc.m_jobIcons = Sprites(typeof(JobDesc.Type), 0);
             WorkshopScene.PlayerRig(null);
 

@@ -39,14 +39,7 @@ namespace Player
             hub.AddComponent<SaveLoadSystem>();
             WorkshopController ctrl = hub.AddComponent<WorkshopController>();
             hub.AddComponent<CareerStatus>();
-            CareerDesc desc = hub.AddComponent<CareerDesc>();
-            desc.m_storyJobData = Data("StoryJobs.html");
-            desc.m_randomJobData = Data("RandomJobs.html");
-            desc.m_objectiveData = Data("Objectives.html");
-            desc.m_randomObjectiveData = Data("RandomObjectives.html");
-            desc.m_preBuildData = Data("Prebuilds.html");
-            desc.m_programRequirementsData = Data("ProgramRequirements.html");
-            desc.m_furnitureData = Data("Furniture.html");
+            CareerDesc desc = CareerData(hub, "StoryJobs.html", "Prebuilds.html");
             desc.m_jobIcons = new Sprite[13];
             hub.AddComponent<NotesAppCloud>();
             hub.AddComponent<FreebuildConfig>();
@@ -74,6 +67,20 @@ namespace Player
             Programs();
             Panels(canvas, prefabs);
             Hud(canvas, prefabs, ctrl);
+        }
+
+        // The career's tables; a mode gives its own story jobs and prebuilds.
+        internal static CareerDesc CareerData(GameObject _hub, string _storyJobs, string _prebuilds)
+        {
+            CareerDesc desc = _hub.AddComponent<CareerDesc>();
+            desc.m_storyJobData = Data(_storyJobs);
+            desc.m_randomJobData = Data("RandomJobs.html");
+            desc.m_objectiveData = Data("Objectives.html");
+            desc.m_randomObjectiveData = Data("RandomObjectives.html");
+            desc.m_preBuildData = Data(_prebuilds);
+            desc.m_programRequirementsData = Data("ProgramRequirements.html");
+            desc.m_furnitureData = Data("Furniture.html");
+            return desc;
         }
 
         internal static void PlayerRig(Transform _scene)
