@@ -167,6 +167,7 @@ namespace Player
             KeyBindingMenu bindings = keys.AddComponent<KeyBindingMenu>();
             KeyBinding row = Ui<KeyBinding>("KeyBinding", _prefabs);
             row.m_text = Label("Name", row.transform);
+            row.gameObject.AddComponent<NamedAfterLabel>().m_label = row.m_text;
             row.m_keyboard = Call("Keyboard", row.transform, row, "OnRedefineKey");
             row.m_joystick = Call("Joystick", row.transform, row, "OnRedefineJoystick");
             bindings.m_bindingPrefab = row;
@@ -253,6 +254,17 @@ namespace Player
         private void Awake()
         {
             GetComponent<Button>().onClick.AddListener(() => m_target.GetType().GetMethod(m_method).Invoke(m_target, null));
+        }
+    }
+
+    // A prefab's copy takes the name of its label once the code has set it (a key-binding row its control's), so a click command can find it.
+    public class NamedAfterLabel : MonoBehaviour
+    {
+        public Text m_label;
+
+        private void Start()
+        {
+            name = m_label.text;
         }
     }
 }

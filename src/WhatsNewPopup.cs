@@ -14,7 +14,7 @@ public class WhatsNewPopUp : MonoBehaviour
     public void ShowWhatsNewIfRequired()
     {
         string whatsNew = ((Component)m_body).GetComponent<I2.Loc.Localize>().Term.Localized();
-        int hash = whatsNew.GetHashCode();
+        int hash = Animator.StringToHash(whatsNew);
         if (PlayerPrefs.GetInt("LastWhatsNewHash", 0) != hash)
         {
             PlayerPrefs.SetInt("LastWhatsNewHash", hash);

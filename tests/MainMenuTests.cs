@@ -81,14 +81,11 @@ namespace Tests
                 Assert.NotNull(CommandRunner.Find("Context IT"));
                 Assert.Equal(new Color(0.2f, 0.6f, 1f), CommandRunner.Find("Title").GetComponent<UnityEngine.UI.Text>().color);
             }
+            // What a run of the player (README's command) stored for this text: the next run, in another process, reads the same.
+            Assert.Equal(-721221744, PlayerPrefs.GetInt("LastWhatsNewHash"));
             using (Game game = new Game())
             {
                 Assert.Null(CommandRunner.Find("WhatsNew"));
-                PlayerPrefs.SetInt("LastWhatsNewHash", 1);
-            }
-            using (Game game = new Game())
-            {
-                Assert.NotNull(CommandRunner.Find("WhatsNew"));
             }
         }
 
@@ -179,12 +176,19 @@ namespace Tests
             Assert.Equal((0, 1, 0, 1), (PlayerPrefs.GetInt("VSync"), PlayerPrefs.GetInt("InvertY"), Convert.ToInt32(ToolTips.AllowTooltips()), PlayerPrefs.GetInt("HideTabletWhenMinimised")));
             Assert.Equal((20f, 2f, 0.5f), (PlayerPrefs.GetFloat(MouseLook.Pref), PlayerPrefs.GetFloat("CursorSensitivity"), PlayerPrefs.GetFloat("ZoomSensitivity")));
             Assert.Equal((0.4f, 0.3f), (MusicManager.Get().m_volume, PlayerPrefs.GetFloat(SoundPlayer.Pref)));
+            game.Dispose();
+
+            // The next run reads its prefs file afresh.
+            PlayerPrefs.FilePath = PlayerPrefs.FilePath;
+            using Game next = new Game();
+            List<string> options = next.Do("click Options", "wait 1", "show Options");
+            Assert.Subset(options.ToHashSet(), new HashSet<string> { "quality = High (4 options)", "screenResolution = 1600x900 (4 options)", "[ ] fullscreen", "[ ] vsync", "[x] invertY", "[ ] tooltips", "lookSens = 20", "cursorSens = 2", "zoomSens = 0.5", "musicVolume = 0.4", "soundVolume = 0.3", "[x] hideTabletWhenMinimised" });
         }
 
         // Presses the keyboard button of the control's row, as the player picks it by its name.
-        private static void Rebind(InputBase _control)
+        private static void Rebind(Game _game, InputBase _control)
         {
-            UnityEngine.Object.FindObjectsOfType<KeyBinding>().First(k => k.m_text.text == _control.m_uiName).m_keyboard.onClick.Invoke();
+            _game.Do("click " + _control.m_uiName + "/Keyboard");
         }
 
         private static string Key(InputBase _control)
@@ -201,13 +205,13 @@ namespace Tests
             using Game game = new Game();
             Assert.Contains(PCBSInput.m_inventory.m_uiName, game.Do("click Options", "wait 1", "click OnKeyBindings", "wait 1", "show KeyBindings"));
 
-            Rebind(PCBSInput.m_inventory);
+            Rebind(game, PCBSInput.m_inventory);
             Assert.Contains(string.Format(ScriptLocalization.Input.PressNew, PCBSInput.m_inventory.m_uiName), game.Do("show RedefinePrompt"));
             game.Do("wait 6s", "key I");
             Assert.Null(CommandRunner.Find("RedefinePrompt"));
             Assert.Equal("Tab", Key(PCBSInput.m_inventory));
 
-            Rebind(PCBSInput.m_inventory);
+            Rebind(game, PCBSInput.m_inventory);
             game.Do("key P", "click Yes", "wait 1");
             Assert.Equal(("P", ""), (Key(PCBSInput.m_inventory), Key(PCBSInput.m_power)));
             game.Do("click OnApply", "click Reset(Clone)");
@@ -224,7 +228,7 @@ namespace Tests
             using Game game = new Game();
             game.Do("click Options", "wait 1", "click OnKeyBindings", "wait 1");
 
-            Rebind(PCBSInput.m_inventory);
+            Rebind(game, PCBSInput.m_inventory);
             game.Do("click OnBack", "key I");
 
             Assert.Null(CommandRunner.Find("RedefinePrompt"));

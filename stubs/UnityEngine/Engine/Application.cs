@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application, Screen, Display, Cursor and QualitySettings: platform state kept in memory, no window.
+// Stand-in for Unity's Application, Screen, Display, Cursor and QualitySettings: platform state kept in memory (the window's mode and quality in the prefs, as the player keeps them), no window.
 using System.IO;
 using UnityStandIn;
 
@@ -20,21 +20,32 @@ namespace UnityEngine
         public static void Quit() { Engine.QuitRequested = true; }
     }
 
+    // As the Unity player, the window's resolution and mode are kept between runs (here in the prefs file).
     public static class Screen
     {
-        private static Resolution s_current = Mode(1920, 1080);
-
         public static Resolution[] resolutions { get; } = { Mode(1280, 720), Mode(1366, 768), Mode(1600, 900), Mode(1920, 1080), Mode(2560, 1440) };
-        public static Resolution currentResolution { get { return s_current; } }
-        public static int width { get { return s_current.width; } }
-        public static int height { get { return s_current.height; } }
-        public static bool fullScreen { get; set; } = true;
+        public static Resolution currentResolution
+        {
+            get { return new Resolution { width = PlayerPrefs.GetInt("Screenmanager Resolution Width", 1920), height = PlayerPrefs.GetInt("Screenmanager Resolution Height", 1080), refreshRate = PlayerPrefs.GetInt("Screenmanager Resolution Refresh Rate", 60) }; }
+        }
+        public static int width { get { return currentResolution.width; } }
+        public static int height { get { return currentResolution.height; } }
+        public static bool fullScreen
+        {
+            get { return PlayerPrefs.GetInt("Screenmanager Is Fullscreen mode", 1) != 0; }
+            set { PlayerPrefs.SetInt("Screenmanager Is Fullscreen mode", value ? 1 : 0); }
+        }
 
         private static Resolution Mode(int _w, int _h) { return new Resolution { width = _w, height = _h, refreshRate = 60 }; }
 
         public static void SetResolution(int _width, int _height, bool _fullscreen, int _refreshRate)
         {
-            s_current = new Resolution { width = _width, height = _height, refreshRate = _refreshRate > 0 ? _refreshRate : s_current.refreshRate };
+            PlayerPrefs.SetInt("Screenmanager Resolution Width", _width);
+            PlayerPrefs.SetInt("Screenmanager Resolution Height", _height);
+            if (_refreshRate > 0)
+            {
+                PlayerPrefs.SetInt("Screenmanager Resolution Refresh Rate", _refreshRate);
+            }
             fullScreen = _fullscreen;
         }
     }
@@ -55,12 +66,11 @@ namespace UnityEngine
         public static bool visible { get; set; } = true;
     }
 
+    // The quality level, too, is kept between runs by the player.
     public static class QualitySettings
     {
-        private static int s_level;
-
         public static int vSyncCount { get; set; } = 1;
-        public static int GetQualityLevel() { return s_level; }
-        public static void SetQualityLevel(int _index) { s_level = _index; }
+        public static int GetQualityLevel() { return PlayerPrefs.GetInt("UnityGraphicsQuality", 0); }
+        public static void SetQualityLevel(int _index) { PlayerPrefs.SetInt("UnityGraphicsQuality", _index); }
     }
 }
