@@ -29,6 +29,7 @@ namespace Player
         {
             bool arena = _index == Scenes.Length - 1;
             WorkshopScene.BuildV2();
+            UnityEngine.Object.FindObjectOfType<GameController>().m_gameMode = GameMode.DLC_ESPORTS;
             CareerDesc career = UnityEngine.Object.FindObjectOfType<CareerDesc>();
             career.m_storyJobData = Data("DLC1 - EsportsJobs.html");
             career.m_preBuildData = Data("DLC1 - PreBuilds.html");

@@ -1,4 +1,4 @@
-// The "how to build a PC" scene, as much of it as the code asks for: the game controller in that mode, a camera and the shared UI.
+// The "how to build a PC" scene: a workshop in that mode, with the player, the workshop's panels (the inventory) and its pause menu.
 using UnityEngine;
 using static Player.SceneKit;
 
@@ -10,9 +10,19 @@ namespace Player
 
         public static void Build()
         {
+            MainMenuScene.Persistent();
+            Transform prefabs = Prefabs(null);
             Obj("GameController").AddComponent<GameController>().m_gameMode = GameMode.HOW_TO_BUILD_A_PC;
-            Obj("Main Camera").AddComponent<Camera>().tag = "MainCamera";
-            MainMenuScene.SharedUI(Canvas("Canvas"), Prefabs(null));
+            MainMenuScene.Sounds();
+            Transform canvas = Canvas("Canvas");
+            MainMenuScene.SharedUI(canvas, prefabs);
+            GameObject hub = Obj("WorkshopController");
+            hub.AddComponent<SaveLoadSystem>();
+            WorkshopController ctrl = hub.AddComponent<WorkshopController>();
+            hub.AddComponent<CareerStatus>();
+            WorkshopScene.PlayerRig(null);
+            WorkshopScene.Panels(canvas, prefabs);
+            WorkshopScene.Hud(canvas, prefabs, ctrl);
         }
     }
 }

@@ -29,7 +29,9 @@ namespace Player
             }
             Transform prefabs = Prefabs(null);
             PartPrefabs.RegisterAll();
-            Obj("GameController").AddComponent<GameController>();
+            Obj("GameController").AddComponent<GameController>().m_gameMode = GameMode.DLC_ITSUPPORT;
+            Obj("Achievements").AddComponent<Achievements>().m_achievementDesc = Data("Achievements.html");
+            Obj("ScreenFade").AddComponent<PCBS.ScreenFade>();
             MainMenuScene.Sounds();
             GameObject workshop = Obj("Workshop");
             workshop.AddComponent<SaveLoadSystem>();

@@ -29,7 +29,9 @@ namespace Player
             }
             Transform prefabs = Prefabs(null);
             Obj("GameController").AddComponent<GameController>();
-            MainMenuScene.Sounds();
+            Obj("Achievements").AddComponent<Achievements>().m_achievementDesc = Data("Achievements.html");
+            Obj("ScreenFade").AddComponent<ScreenFade>();
+            SoundPlayer sounds = MainMenuScene.Sounds();
             // The shared UI first: its Start draws the back button's glyph before the walk state hides the button.
             Transform canvas = Canvas("WorkshopCanvas");
             MainMenuScene.SharedUI(canvas, prefabs);
@@ -51,6 +53,7 @@ namespace Player
             PlayerRig(scene);
             Benches(scene, _v2 ? 3 : 2);
             Rooms(scene, ctrl);
+            SkyAndVRSet(scene);
             // The sign-in stand: its action opens the sign-in page (its camera and the OAuth link are filled by the scene).
             GameObject razer = Obj("RazerLogIn", scene);
             razer.AddComponent<BoxCollider>();
@@ -60,9 +63,18 @@ namespace Player
             razer.AddComponent<RazerLogInInteraction>();
             if (_v2)
             {
-                GameObject lift = Obj("Elevator", scene);
-                lift.AddComponent<BoxCollider>();
-                lift.AddComponent<WorkshopElevatorDoor>();
+                // The lift between the two floors: each door takes the player to the other floor.
+                for (int floor = 0; floor < 2; floor++)
+                {
+                    GameObject lift = Obj(floor == 0 ? "Elevator" : "Elevator Upstairs", scene);
+                    lift.transform.localPosition = new Vector3(4f, 1f + 4f * floor, 0f);
+                    lift.AddComponent<BoxCollider>();
+                    Transform arrival = Obj("Arrival", lift.transform).transform;
+                    arrival.position = new Vector3(3f, 5f - 4f * floor, 0f);
+                    WorkshopElevatorDoor door = lift.AddComponent<WorkshopElevatorDoor>();
+                    Set(door, "m_teleportPoint", arrival);
+                    Set(door, "m_soundToPlay", floor == 0 ? sounds.m_elevatorDoorsUp : sounds.m_elevatorDoorsDown);
+                }
             }
             Programs();
             Panels(canvas, prefabs);
@@ -160,6 +172,20 @@ namespace Player
             GameObject lights = Obj("LightSwitch", _scene);
             lights.AddComponent<BoxCollider>();
             lights.AddComponent<LightSwitch>().m_lights = new[] { Obj("Ceiling Light", _scene).AddComponent<Light>() };
+        }
+
+        // The sky seen through the windows, lit by its sun at the scene's time of day; the VR set with its own camera and screen.
+        private static void SkyAndVRSet(Transform _scene)
+        {
+            DayNightCycle sky = Obj("DayNightCycle", _scene).AddComponent<DayNightCycle>();
+            Set(sky, "m_sun", Obj("Sun", _scene).AddComponent<Light>());
+            Set(sky, "m_defaultTimeOfDay", 0.25f);
+            GameObject vr = Obj("SelteviaVRGlasses", _scene);
+            vr.AddComponent<BoxCollider>();
+            vr.AddComponent<MeshRenderer>();
+            SelteviaVRGlasses glasses = vr.AddComponent<SelteviaVRGlasses>();
+            Set(glasses, "m_vrCamera", Obj("VRCamera", vr.transform, false).AddComponent<Camera>());
+            Set(glasses, "m_vrCanvas", Ui<Canvas>("VRCanvas", vr.transform, false));
         }
 
         internal static void Panels(Transform _canvas, Transform _prefabs)

@@ -155,6 +155,10 @@ namespace Tests
             LoadsThroughLoadingScreen(game, "HowToBuildAPC_V2");
             Assert.Equal(GameMode.HOW_TO_BUILD_A_PC, GameController.Get().m_gameMode);
             Assert.NotNull(LevelLoadPersistency.Instance.MainMenuScreenshot);
+            // The pause menu of this mode: no save and no change of workshop; then the inventory with its panel switcher.
+            Assert.Equal(new[] { "[resumeButton]", "[mainMenuButton]" }, game.Do("press Exit", "show InGameMenu").Where(l => l.EndsWith("Button]")));
+            game.Do("click resumeButton", "press Inventory");
+            Assert.Contains("[x] InventoryTab", game.Do("show PanelSwitcher"));
         }
 
         [Fact]
@@ -260,21 +264,20 @@ namespace Tests
         {
             using (Game game = new Game())
             {
-                GameController.Get().m_gameMode = GameMode.CAREER;
-                Achievements.OnUnconnectedMonitor();
-                ESportsAchievements.INTERNAL_TriggerOneShotAchievement(Achievements.Trigger.DLC_ESPORTS_GIFT);
-                Assert.Equal((1, 0), (Achievements.GetProgress("MONITOR"), Achievements.GetProgress("DLC_ESPORTS_GIFT")));
-                Assert.True(SteamUserStats.GetStat("MONITOR", out int stat) && stat == 1 && SteamManager.GetAchievement("MONITOR"));
+                game.Do("click Close", "click PlayCareer", "click Workshop", "wait 10s");
+                int crysis = Achievements.GetProgress("CRYSIS");
+                Assert.True(crysis > 0 && SteamUserStats.GetStat("CRYSIS", out int stat) && stat == crysis);
 
-                GameController.Get().m_gameMode = GameMode.DLC_ESPORTS;
-                new GameObject("DLCAchievements").AddComponent<Achievements>().m_achievementDesc = SceneKit.Data("Achievements.html");
-                ESportsAchievements.INTERNAL_TriggerOneShotAchievement(Achievements.Trigger.DLC_ESPORTS_GIFT);
-                Assert.Equal((0, 1), (Achievements.GetProgress("MONITOR"), Achievements.GetProgress("DLC_ESPORTS_GIFT")));
-                Assert.True(File.Exists(Path.Combine(m_dir, "DLCESportsAchievementProgress.binary")));
+                game.Do("press Exit", "click mainMenuButton", "wait 6s", "click PlayCareer ITSupport", "wait 4s", "click Yes", "wait 1s", "click OnContinuePressed", "wait 1s", "click Dismiss", "wait 1s", "click Dismiss", "wait 1s");
+                Assert.Equal(0, Achievements.GetProgress("CRYSIS"));
+                game.Do("press DLC2UseTablet", "wait 1", "click OpenApp Mothership", "wait 1", "click Plant", "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
+                Assert.Equal(1, Achievements.GetProgress("DLC_ITSUPPORT_MOTHERSHIP_PURCHASES"));
+                Assert.DoesNotContain("CRYSIS", File.ReadAllText(Path.Combine(m_dir, "DLCITSupportAchievementProgress.binary")));
             }
             using (Game game = new Game())
             {
-                Assert.Equal((1, 0), (Achievements.GetProgress("MONITOR"), Achievements.GetProgress("DLC_ESPORTS_GIFT")));
+                Assert.Equal(0, Achievements.GetProgress("DLC_ITSUPPORT_MOTHERSHIP_PURCHASES"));
+                Assert.True(Achievements.GetProgress("CRYSIS") > 0);
             }
         }
 

@@ -1,4 +1,4 @@
-// Jobs whose pieces no scene builder holds yet, with objects built by hand: the file explorer, the sky.
+// Jobs of pieces that scenes hold: the file explorer (built by hand, as no scene builder holds it yet) and the workshop's sky.
 using System;
 using System.IO;
 using System.Linq;
@@ -44,23 +44,18 @@ namespace Tests
         }
 
         [Fact]
-        public void SkyTurnsWithTimeOfDay()
+        public void WorkshopSkyIsLitAtItsTimeOfDayAndTurns()
         {
-            using Game game = new Game(false);
-            GameObject sun = new GameObject("Sun");
-            Light light = sun.AddComponent<Light>();
-            GameObject sky = new GameObject("Sky");
-            sky.SetActive(false);
-            DayNightCycle cycle = sky.AddComponent<DayNightCycle>();
-            Game.Set(cycle, "m_sun", light);
-            sky.SetActive(true);
+            using Game game = WorkshopTests.Start();
+            Light sun = GameObject.Find("Sun").GetComponent<Light>();
+            Material sky = RenderSettings.skybox;
+            float turned = sky.GetFloat("_CubemapOrientationY");
 
-            cycle.TimeOfDay = 0.5f;
-            game.Do("wait 30");
+            game.Do("wait 2s");
 
-            Assert.Equal(0.5f, light.intensity, 3);
-            Assert.Equal(0.5f, RenderSettings.skybox.GetFloat("_BlendFactor"), 3);
-            Assert.Equal(0.5f, RenderSettings.skybox.GetFloat("_CubemapOrientationY"), 2);
+            // The scene's time of day, a quarter into the day, between night and full sun.
+            Assert.Equal((0.75f, 0.25f), (sun.intensity, sky.GetFloat("_BlendFactor")));
+            Assert.Equal(turned + 1f, sky.GetFloat("_CubemapOrientationY"), 3);
         }
     }
 }
