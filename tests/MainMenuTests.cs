@@ -324,13 +324,20 @@ namespace Tests
         }
 
         [Fact]
-        public void RazerSignInOpensThePageAndWelcomesTheSignedInUser()
+        public void RazerSignInRedeemsOnlyTheServicesCodeForATokenAndWelcomesTheSignedInUser()
         {
             using Game game = WorkshopTests.Start();
             WorkshopTests.ReadHints(game);
             game.Do("look RazerLogIn", "press Action", "wait 1");
             Assert.Equal(GameState.WebBrowsingState, GameController.Get().GetCurrentGameState());
             Assert.StartsWith("https://oauth2.razer.com/authorize?", RazerSignInPage.OpenUrl);
+            RazerSignInPage.OtherCode = "not-from-the-service";
+            game.Do("wait 1");
+            RazerSignInPage.OtherCode = null;
+            Assert.Equal(GameState.WebBrowsingState, GameController.Get().GetCurrentGameState());
+            Assert.Contains(game.Output, l => l.Contains("Razer sign-in refused: 400"));
+
+            game.Do("press Exit", "press Action", "wait 1");
             RazerSignInPage.User = "player@example.org";
             game.Do("wait 1");
             RazerSignInPage.User = null;

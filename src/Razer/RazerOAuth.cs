@@ -4,13 +4,15 @@ using UnityEngine;
 
 namespace Razer
 {
-    // The sign-in flow: opens the account's authorize page in the in-game browser and reports a successful sign-in.
+    // The sign-in flow: opens the account's authorize page in the in-game browser, redeems the code it hands back for a
+    // token, and reports a successful sign-in once the token comes.
     public class RazerOAuth : MonoBehaviour
     {
         public static event Action s_onLogInSuccess;
 
         public string m_endpoint = "https://oauth2.razer.com";
         public string m_clientId;
+        public string m_clientSecret;
         public string m_redirectUri;
         public string m_scope = "openid profile";
 
@@ -39,10 +41,17 @@ namespace Razer
             {
                 return;
             }
-            if (RazerSignInPage.TakeCode() != null)
+            string code = RazerSignInPage.TakeCode();
+            if (code != null)
             {
                 m_waiting = false;
-                s_onLogInSuccess?.Invoke();
+                new TokenRequest(m_clientId, m_clientSecret, code, m_endpoint, m_redirectUri).Send((op, response) =>
+                {
+                    if (!string.IsNullOrEmpty(((TokenRequest)op).Response?.AccessToken))
+                    {
+                        s_onLogInSuccess?.Invoke();
+                    }
+                }, (op, response) => Debug.LogWarning("Razer sign-in refused: " + response.StatusCode + " " + response.Text));
             }
         }
     }
