@@ -176,7 +176,7 @@ namespace Tests
         }
 
         [Fact]
-        public void E7_FirstLookAtTheMonitorStartsTheWelcomeChatAnsweredWithAnEmoji()
+        public void E7_FirstLookAtTheMonitorStartsTheWelcomeChatAnsweredWithAnEmojiThenMessengerIsLeft()
         {
             using Game game = Start();
             game.Do("look Calendar", "press Action", "wait 1", "press Exit", "wait 5s");
@@ -188,6 +188,9 @@ namespace Tests
             game.Do("click OnEmojiPressed 2", "wait 3s");
             Assert.Equal(1, Story.Progression.NumEmojisSent);
             Assert.Equal(4, Story.Conversations.GetConversation("TEAM_A_1").m_messages.Count(x => !(x is MobilePhoneConversationManager.TimeMarkerSinglePhoneMessage)));
+            // Leaving Messenger (its hidden list rebuilt) leaves the phone free for the next app.
+            game.Do("click OnHomeButtonPressed", "click OnAppIconPressed Sports", "wait 1");
+            Assert.True(Active("SportsScreen"));
         }
 
         [Fact]

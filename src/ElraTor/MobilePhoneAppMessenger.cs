@@ -104,7 +104,7 @@ namespace ElraTor
             RefreshList();
         }
 
-        // Rebuilds the entries only when the order or the unread marks change.
+        // Rebuilds the entries only when the order or the unread marks change; the list may be hidden (the app closing).
         void RefreshList()
         {
             var conversations = Manager.Conversations;
@@ -125,8 +125,8 @@ namespace ElraTor
                 string name;
                 Texture picture;
                 GetContact(conversation.m_contact, out name, out picture);
-                entry.GetComponentInChildren<Text>().text = conversation.m_unread ? name.InBold() : name;
-                var image = entry.GetComponentInChildren<RawImage>();
+                entry.GetComponentInChildren<Text>(true).text = conversation.m_unread ? name.InBold() : name;
+                var image = entry.GetComponentInChildren<RawImage>(true);
                 if (image != null)
                 {
                     image.texture = picture;
