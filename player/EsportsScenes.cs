@@ -88,16 +88,32 @@ namespace Player
             Artwork(root.transform);
         }
 
-        // Each sound is a group holding one variant with a blank clip, as the main menu's sounds.
         private static void Audio(Transform _root)
         {
-            GameObject audio = Obj("Audio", _root);
-            EsportsAudio holder = audio.AddComponent<EsportsAudio>();
+            EsportsAudio holder = Obj("Audio", _root).AddComponent<EsportsAudio>();
             foreach (System.Reflection.FieldInfo f in typeof(EsportsAudio).GetFields())
             {
-                Transform group = Obj(f.Name, audio.transform).transform;
-                Obj(f.Name + "1", group).AddComponent<AudioSource>().clip = new AudioClip { name = f.Name };
-                f.SetValue(holder, group);
+                SoundGroup(holder, f.Name);
+            }
+        }
+
+        // Each sound is a group holding one variant with a blank clip, as the main menu's sounds.
+        private static void SoundGroup(Component _owner, string _field)
+        {
+            Transform group = Obj(_field, _owner.transform).transform;
+            Obj(_field + "1", group).AddComponent<AudioSource>().clip = new AudioClip { name = _field };
+            Set(_owner, _field, group);
+        }
+
+        // A root the code shows and hides, holding its text and its looks, as the scene file nests them.
+        private static void Shown(Component _owner, string _root, string _text, params string[] _looks)
+        {
+            GameObject root = Ui(_root, _owner.transform);
+            Set(_owner, _root, root);
+            Set(_owner, _text, Label(_text, root.transform));
+            foreach (string look in _looks)
+            {
+                Set(_owner, look, Ui(look, root.transform));
             }
         }
 
@@ -134,6 +150,8 @@ namespace Player
             root.AddComponent<Canvas>();
             MobilePhone phone = Ui<MobilePhone>("MobilePhone", root.transform);
             Set(controller, "m_mobilePhone", phone);
+            Shown(phone, "m_dateRoot", "m_dateText");
+            Shown(phone, "m_arenaTimerRoot", "m_arenaTimerText", "m_arenaTimerNormalRoot", "m_arenaTimerFrozenRoot");
             Button("OnHomeButtonPressed", phone.transform, phone.OnHomeButtonPressed);
             Set(phone, "m_backButtonRoots", new[] { Button("OnBackButtonPressed", phone.transform, phone.OnBackButtonPressed).gameObject });
             MobilePhoneAppBase[] apps = { Sports(phone.transform), Messenger(phone.transform, _prefabs), Settings(phone.transform) };
@@ -254,7 +272,7 @@ namespace Player
         private static void Hud(Transform _canvas)
         {
             Ui<LikesAndMoney>("LikesAndMoney", _canvas);
-            Ui<JobTimer>("JobTimer", _canvas);
+            Shown(Ui<JobTimer>("JobTimer", _canvas), "m_uiRoot", "m_timerText", "m_normalRoot", "m_frozenRoot");
             Ui<EndPhaseButtonPrompt>("EndPhasePrompt", _canvas);
             OnboardingUI onboarding = Ui<OnboardingUI>("OnboardingPopUp", _canvas, false);
             Button("Dismiss", onboarding.transform, onboarding.Dismiss);
@@ -281,18 +299,16 @@ namespace Player
             ArenaFullTimeAnimation fullTime = Ui<ArenaFullTimeAnimation>("FullTime", _canvas);
             GameObject screen = Ui("Screen", fullTime.transform, false);
             Set(fullTime, "m_animationRoot", screen);
+            foreach (string sound in new[] { "m_versusSound", "m_matchWinnerIndicatedSound", "m_matchWinnerTeamLogoMoveSound", "m_leagueResultsPodiumSound", "m_endDLCSound" })
+            {
+                SoundGroup(fullTime, sound);
+            }
             // After a league that offers teams, the podium's buttons join one of them.
+            EsportsStoryDLC story = UnityEngine.Object.FindObjectOfType<EsportsStoryDLC>();
             for (int i = 0; i < 3; i++)
             {
                 int choice = i;
-                Button("JoinTeam " + (i + 1), screen.transform, () =>
-                {
-                    EsportsStoryDLC story = SceneOnlySingleton<EsportsStoryDLC>.Instance;
-                    if (story.NeedToChangeTeam() && choice < story.Progression.CurrentEvent.EndLeagueTeamChoice.Length)
-                    {
-                        story.JoinTeam(story.Progression.CurrentEvent.EndLeagueTeamChoice[choice]);
-                    }
-                });
+                Button("JoinTeam " + (i + 1), screen.transform, () => story.JoinTeam(choice));
             }
             Set(fullTime, "m_screenAnimator", fullTime.gameObject.AddComponent<Animator>());
             Set(fullTime, "m_leagueTable", LeagueTable("LeagueTable", fullTime.transform, true));

@@ -258,7 +258,7 @@ namespace Tests
             Assert.False(Player.CommandRunner.Find("OnBudgetToggle").GetComponent<Toggle>().interactable);
             game.Do("click OnContinuePressed", "press Exit", "wait 1", "press DLCEndPhase", "wait 5s");
             Assert.Equal(120f, Story.Progression.PhaseTimer);
-            Assert.True(Active("JobTimer/m_frozenRoot"));
+            Assert.True(Active("JobTimer/m_uiRoot/m_frozenRoot"));
         }
 
         [Fact]

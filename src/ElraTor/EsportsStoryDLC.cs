@@ -219,10 +219,15 @@ namespace ElraTor
             return choice != null && choice.Length > 0;
         }
 
-        public void JoinTeam(EsportsTeamDesc _team)
+        // The full-time screen's buttons: the player joins a team by its place in the league's choice, once one is due.
+        public void JoinTeam(int _choice)
         {
-            StartWithTeam(_team);
-            ESportsAchievements.CheckTeamJoinAchievements();
+            EsportsTeamDesc[] choice = m_progression.CurrentEvent.EndLeagueTeamChoice;
+            if (NeedToChangeTeam() && _choice < choice.Length)
+            {
+                StartWithTeam(choice[_choice]);
+                ESportsAchievements.CheckTeamJoinAchievements();
+            }
         }
 
         // Ends the match day in the arena: the day advances, then the team's workshop is loaded. The
