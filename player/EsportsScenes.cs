@@ -29,6 +29,8 @@ namespace Player
         {
             bool arena = _index == Scenes.Length - 1;
             WorkshopScene.BuildV2();
+            // The scene file holds its GameController's mode, so a scene opened on its own (the debug loads) is the story's.
+            UnityEngine.Object.FindObjectOfType<GameController>().m_gameMode = GameMode.DLC_ESPORTS;
             CareerDesc career = UnityEngine.Object.FindObjectOfType<CareerDesc>();
             career.m_storyJobData = Data("DLC1 - EsportsJobs.html");
             career.m_preBuildData = Data("DLC1 - PreBuilds.html");
