@@ -43,6 +43,18 @@ namespace Tests
             _game.Do("wait 2s", "click Dismiss", "wait 1");
         }
 
+        // A match day from its set-up to the full-time screen.
+        private static void Match(Game _game)
+        {
+            _game.Do("wait 2s", "press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 1");
+        }
+
+        // Next week's show, then the day ends in the team's workshop.
+        private static void Home(Game _game)
+        {
+            _game.Do("press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 4s");
+        }
+
         // Carries the stage job's PC from its delivery pad to a stage table, as the player does.
         private static void OnStage(Game _game, string _jobID, int _table)
         {
@@ -207,17 +219,24 @@ namespace Tests
         }
 
         [Fact]
-        public void E9_MatchDayPlaysHalvesHalfTimeFullTimeAndNextWeekThenGoesHome()
+        public void E9_MatchDayPlaysHalvesHalfTimeFullTimeAndNextWeekThenGoesHomeAndTheLeaguesEndOffersATeam()
         {
             using Game game = Start();
             ToArena(game);
             OnStage(game, "COMPETITOR_COMPETITOR_1", 1);
             game.Do("press DLCEndPhase", "wait 1");
             Assert.Equal(PCBS.GameState.DLC_ArenaState, GameController.Get().GetCurrentGameState());
+            Assert.True(Active("JobTimer/m_uiRoot") && Active("m_arenaTimerRoot"));
             game.Do("wait 121s");
             Assert.True(Active("HalfTime/m_root"));
             Assert.Equal(PCBS.GameState.WalkingState, GameController.Get().GetCurrentGameState());
-            game.Do("press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 1");
+            // The stopped clock is hidden: the phone shows the date again.
+            Assert.False(Active("JobTimer/m_uiRoot") || Active("m_arenaTimerRoot"));
+            Assert.True(Active("m_dateRoot"));
+            // The full-time screen's first sound plays after 3.75 s.
+            var log = game.Do("press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 4s");
+            Assert.DoesNotContain(log, x => x.StartsWith("Exception"));
+            Assert.False(Active("JobTimer/m_uiRoot"));
             // One stage PC of two is set up as asked: the match is lost, but its competitor is happy.
             var fullTime = game.Do("show FullTime");
             Assert.Contains("0-2", fullTime);
@@ -227,12 +246,25 @@ namespace Tests
             Assert.Equal(1, results.GetLeagueTable().First(x => x.Team == Story.Progression.CurrentTeam).Losses);
             var thumbs = (MobilePhoneConversationManager.OtherThumbsUpSinglePhoneMessage)Story.Conversations.GetConversation("COMPETITOR_1").m_messages.Last();
             Assert.Equal(1, thumbs.m_scoreInfo.m_numObjectivesCompleted);
-            Assert.Equal(EsportsGift.GiftLevel.Low, Story.Progression.GetGiftData().Dictionary["COMPETITOR_1"]);
             game.Do("press DLCEndPhase", "wait 1");
             Assert.Equal("GAME_2_LogoOnly", Player.CommandRunner.Find("FullTime/m_nextWeekGameLogo").GetComponent<RawImage>().texture.name);
             game.Do("press DLCEndPhase", "wait 4s");
             Assert.Equal("Workshop_DLC1_Starter", Engine.ActiveScene);
             Assert.Equal(5, CareerStatus.Get().GetToday());
+
+            // The league's last round: the day waits for a team to be chosen on the podium's screen.
+            EndDays(game, 6);
+            Match(game);
+            Home(game);
+            EndDays(game, 6);
+            Match(game);
+            game.Do("press DLCEndPhase", "wait 1");
+            Assert.Equal("DLC1_Arena", Engine.ActiveScene);
+            game.Do("click JoinTeam 2", "wait 1");
+            Assert.Equal("TEAM_C_3", Story.Progression.CurrentTeam.ID);
+            Home(game);
+            Assert.Equal("Workshop_DLC1_TopTier", Engine.ActiveScene);
+            Assert.Equal("LEAGUE_2", Story.Progression.CurrentEvent.ID);
         }
 
         [Fact]
@@ -262,19 +294,17 @@ namespace Tests
         }
 
         [Fact]
-        public void E12_GiftShelfShowsTheGiftsAndWatchesReceived()
+        public void E12_AHappyCompetitorsGiftStandsOnTheShelfAtHome()
         {
             using Game game = Start();
-            var gifts = Story.Progression.GetGiftData().Dictionary;
-            gifts["C_3B2"] = EsportsGift.GiftLevel.High;
-            gifts["TEAM_A_1"] = EsportsGift.GiftLevel.Medium;
-            WorkshopController.Get().slsys.SaveCurrentGameForDLC("Workshop_DLC1_Starter");
-            game.Do("load MainMenu", "wait 2", "click ContinueCareer Esports", "wait 4s");
-            Assert.True(Active("GiftDisplayCase/C_3B2"));
+            ToArena(game);
+            OnStage(game, "COMPETITOR_COMPETITOR_1", 1);
+            Match(game);
+            Home(game);
+            Assert.True(Active("GiftDisplayCase/COMPETITOR_1"));
             Assert.False(Active("GiftDisplayCase/C_1A1"));
-            Assert.True(Active("GiftDisplayCase/TEAM_A_1"));
-            Assert.False(Active("GiftDisplayCase/TEAM_B_2"));
-            Assert.Contains("Silver watch", game.Do("look TEAM_A_1", "wait 1", "show"));
+            Assert.False(Active("GiftDisplayCase/TEAM_A_1"));
+            Assert.Contains("Jo - Alpha Gaming (League 1)", game.Do("look COMPETITOR_1", "wait 1", "show"));
         }
 
         [Fact]
@@ -322,13 +352,16 @@ namespace Tests
         }
 
         [Fact]
-        public void E16_DebugMenuLoadsTheNextWorkshopAndTheArena()
+        public void E16_DebugMenuLoadsTheNextWorkshopAndTheArenaInEsportsMode()
         {
             using Game game = Start();
-            game.Do("click OnNextWorkshop", "wait 3s");
+            var log = game.Do("click OnNextWorkshop", "wait 3s");
             Assert.Equal("Workshop_DLC1_Office", Engine.ActiveScene);
-            game.Do("click OnUniqueWorkshop", "wait 3s");
+            Assert.True(GameController.IsEsportsDLC());
+            log.AddRange(game.Do("click OnUniqueWorkshop", "wait 3s"));
             Assert.Equal("DLC1_Arena", Engine.ActiveScene);
+            Assert.True(GameController.IsEsportsDLC());
+            Assert.DoesNotContain(log, x => x.StartsWith("Exception"));
         }
 
         [Fact]
