@@ -91,6 +91,10 @@ namespace Player
                     {
                         m_output("nothing named " + rest);
                     }
+                    else if (Engine.LookedAt != null)
+                    {
+                        HostInput.MousePosition = OffTheUI();
+                    }
                     break;
                 case "gui":
                     HostInput.GuiLabel = rest;
@@ -117,6 +121,28 @@ namespace Player
             {
                 Finished = true;
             }
+        }
+
+        // The mouse points at what the player looks at: in the 3D view, so at the first point, from the screen's
+        // middle outward, that no widget of an active canvas covers.
+        private static Vector3 OffTheUI()
+        {
+            Vector3 middle = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+            GraphicRaycaster[] canvases = UnityEngine.Object.FindObjectsOfType<GraphicRaycaster>().Where(r => r.isActiveAndEnabled).ToArray();
+            IEnumerable<Vector3> points = Enumerable.Range(0, 81).Select(i => new Vector3(Screen.width * (i % 9 + 0.5f) / 9f, Screen.height * (i / 9 + 0.5f) / 9f, 0f));
+            foreach (Vector3 point in points.OrderBy(p => Vector3.Distance(p, middle)))
+            {
+                List<RaycastResult> hits = new List<RaycastResult>();
+                foreach (GraphicRaycaster canvas in canvases)
+                {
+                    canvas.Raycast(new PointerEventData(EventSystem.current) { position = point }, hits);
+                }
+                if (hits.Count == 0)
+                {
+                    return point;
+                }
+            }
+            return middle;
         }
 
         private static string First(string _rest)

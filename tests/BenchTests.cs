@@ -11,7 +11,7 @@ namespace Tests
 {
     public class BenchTests
     {
-        // The workshop with its workbenches bought and a prebuilt PC on the first, the mouse over the bench.
+        // The workshop with its workbenches bought and a prebuilt PC on the first.
         private static BenchSlot Workbench(Game _game, string _prebuild, bool _cabled = false)
         {
             PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
@@ -27,7 +27,6 @@ namespace Tests
                 bench.GetCaseInSlot().ConnectCables(GameController.Get().GetCableType(), bench.GetComponentInParent<WorkStation>().m_connectors, true);
             }
             _game.Do("wait 1");
-            HostInput.MousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
             return bench;
         }
 

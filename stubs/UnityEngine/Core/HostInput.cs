@@ -54,6 +54,7 @@ namespace UnityStandIn
             s_up.Clear();
             s_oneFrame.Clear();
             GuiLabel = null;
+            MousePosition = Vector3.zero;
         }
 
         internal static void EndFrame()
