@@ -319,6 +319,8 @@ namespace Player
                 WorkstationKit.Bench(root, "Pad " + i, BenchSlot.Type.DELIVERY);
             }
             ClickToCleanObject spill = Obj("Spill", _prefabs).AddComponent<ClickToCleanObject>();
+            // The sponge's ray finds the spill by its box.
+            spill.gameObject.AddComponent<BoxCollider>();
             Transform stage = _arena ? Obj("Workshop_V2 Stage").transform : null;
             for (int i = 0; _arena && i < 5; i++)
             {

@@ -330,6 +330,7 @@ namespace Player
             panel.m_uiName = PinName.Panel;
             panel.m_openEuler = new Vector3(0f, 90f, 0f);
             panel.m_blockedBy = new List<Slot>();
+            Child(t, "Dust").AddComponent<ComponentDust>();
             c.motherboardSlot = Slot(t, "MotherboardSlot", global::Slot.SlotType.MOTHERBOARD, "Motherboard", new Vector3(-0.1f, 0f, -0.1f));
             c.psuSlot = Slot(t, "PSUSlot", global::Slot.SlotType.PSU, "PSU", new Vector3(0.1f, -0.2f, -0.1f));
             c.psuScrewSlot = c.psuSlot;

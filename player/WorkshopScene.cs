@@ -193,10 +193,12 @@ namespace Player
             Button("LeaveItemInfo", info.transform, inventory.LeaveItemInfo);
             inventory.categories = Ui("Categories", panel.transform).transform;
             inventory.categoryButtonPrefab = Labelled("Category", _prefabs);
+            inventory.categoryButtonPrefab.gameObject.AddComponent<NamedAfterLabel>().m_label = "Text";
             inventory.caseSpecificOnly = Ui<Toggle>("caseSpecificOnly", panel.transform);
             inventory.searchBar = Ui<InputField>("searchBar", panel.transform);
             GameObject item = Ui("Item", _prefabs);
             ItemDisplay display = item.AddComponent<ItemDisplay>();
+            item.AddComponent<NamedAfterLabel>().m_label = "title";
             display.m_auctionStatusPrefab = AuctionPrefab(_prefabs);
             display.m_shopCategoryIcon = Ui<ShopCategoryIcon>("Category", item.transform);
             display.installBtn = Labelled("installBtn", item.transform);

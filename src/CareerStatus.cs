@@ -594,6 +594,8 @@ public class CareerStatus : MonoBehaviour
     // Inventory
 
     // Free build has every shop part without end (a new one each time), besides what the player put there.
+    // The tools, never sold, are the player's own in every mode (the sponge where the desks get spills, the
+    // esports story's), for the bench to switch to their modes.
     public IEnumerable<PartInstance> GetInventory()
     {
         IEnumerable<PartInstance> parts = m_state.m_inventory;
@@ -601,6 +603,7 @@ public class CareerStatus : MonoBehaviour
         {
             parts = parts.Concat(PartsDatabase.GetAllParts().Where(x => x.m_inShop && x.m_type != PartDesc.Type.TOOL_UPGRADE).Select(x => new PartInstance(x.m_id)));
         }
+        parts = parts.Concat(PartsDatabase.GetAllParts().Where(x => x.m_type == PartDesc.Type.TOOL && (x.m_id != "EsportsSponge" || GameController.IsEsportsDLC())).Select(x => new PartInstance(x.m_id)));
         return parts.Where(x => !PartDesc.s_peripheralTypes.Contains(x.GetPart().m_type)).ToList();
     }
 

@@ -6,11 +6,56 @@ using System.Linq;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
+using static Tests.CareerTests;
+using static Tests.WorkshopTests;
 
 namespace Tests
 {
-    public class BenchTests
+    // A story job due comes before the random offers, so the played tests know their first job (its office PC).
+    public class BenchTests : IDisposable
     {
+        private const string c_pc = "Workbench Slot/CASE_1(Clone)";
+        private const string c_board = c_pc + "/MotherboardSlot/MB_1(Clone)/";
+
+        public BenchTests()
+        {
+            CareerConstants.s_chanceStoryJob = 100f;
+        }
+
+        public void Dispose()
+        {
+            CareerConstants.s_chanceStoryJob = 25f;
+            DeleteSaves();
+        }
+
+        // A new career's first job, its dusty office PC, carried from its delivery pad to the workbench and worked on with its side panel off.
+        private static Game AtBench()
+        {
+            Game game = Delivered();
+            game.Do("look Delivery 1 Slot", "wait 1", "press SecondaryAction", "look Workbench Slot", "wait 1", "press Action", "wait 1");
+            ReadHints(game);
+            game.Do("press Action", "wait 1");
+            ReadHints(game);
+            game.Do("press DisassemblyMode", "look " + c_pc + "/SidePanel", "press Action", "wait 1s");
+            return game;
+        }
+
+        // The action held on what is looked at until its long press is done: a part comes out, or goes into its placeholder.
+        private static void LongPress(Game _game, string _on)
+        {
+            _game.Do("look " + _on, "hold Action", "wait 1s", "release Action", "wait 1");
+        }
+
+        // The assembly button opens the inventory; the item's install button in its category chooses it (a part or a tool), and the bench comes back.
+        private static void Choose(Game _game, string _category, string _item)
+        {
+            ReadHints(_game);
+            _game.Do("press AssemblyMode", "wait 1");
+            ReadHints(_game);
+            _game.Do("click " + _category, "wait 2", "click " + _item + "/installBtn", "wait 1");
+            ReadHints(_game);
+        }
+
         // The workshop with its workbenches bought and a prebuilt PC on the first.
         private static BenchSlot Workbench(Game _game, string _prebuild, bool _cabled = false)
         {
@@ -175,27 +220,22 @@ namespace Tests
         [Fact]
         public void CPUGetsPasteAndTheDustIsVacuumed()
         {
-            using Game game = new Game();
-            BenchSlot bench = Workbench(game, "clientHome");
-            Case pc = bench.GetCaseInSlot();
+            using Game game = AtBench();
+            Case pc = GameObject.Find("Workbench Slot").GetComponent<BenchSlot>().GetCaseInSlot();
+            LongPress(game, c_board + "CPUCoolerSlot/COOLER_1(Clone)");
+            LongPress(game, c_board + "CPUSlot/CPU_1(Clone)");
+            Choose(game, "CPUs", "Ryzen 3 1200");
+            LongPress(game, c_board + "CPUSlot/CPU_1(Clone)");
             CPU cpu = pc.GetComponentInChildren<CPU>();
-            cpu.SetThermalPasteState(false);
-            OpenUp(game, bench);
-            Choose(game, "ThermalPaste");
-            game.Do("look CPU_1(Clone)", "press Action", "wait 1");
             Assert.False(cpu.IsThermalPasteApplied());
-            game.Do("press DisassemblyMode", "look COOLER_1(Clone)", "hold Action", "wait 1s", "release Action", "wait 1");
-            Choose(game, "ThermalPaste");
-            game.Do("look CPU_1(Clone)", "press Action", "wait 1");
+            Choose(game, "Misc", "Thermal Paste");
+            game.Do("look " + c_board + "CPUSlot/CPU_1(Clone)", "press Action", "wait 1");
             Assert.True(cpu.IsThermalPasteApplied());
 
-            foreach (ComponentPC part in pc.GetComponentsInChildren<ComponentPC>())
-            {
-                part.GetPartInstance().SetFilth(0.5f);
-            }
-            Choose(game, "Vacuum");
-            game.Do("look " + pc.name, "hold Action", "wait 11s", "release Action");
-            Assert.All(bench.GetComputer().GetAllParts(), x => Assert.Equal(0f, x.GetFilth()));
+            Assert.Contains(pc.m_computer.GetAllParts(), x => x.GetFilth() > 0f);
+            Choose(game, "Misc", "Vacuum");
+            game.Do("look " + c_pc, "hold Action", "wait 21s", "release Action");
+            Assert.All(pc.m_computer.GetAllParts(), x => Assert.Equal(0f, x.GetFilth()));
         }
 
         [Fact]

@@ -23,13 +23,13 @@ namespace Tests
             DeleteSaves();
         }
 
-        private static Job FindJob(string _id)
+        internal static Job FindJob(string _id)
         {
             return CareerStatus.Get().GetJobs().FirstOrDefault(x => x.GetDesc().m_id == _id);
         }
 
         // A new career whose welcome mail was read and deleted on the office PC; the next day brings the first job's offer.
-        private static Game SecondDay()
+        internal static Game SecondDay()
         {
             Game game = Start();
             PowerOfficePC(game);
@@ -39,7 +39,7 @@ namespace Tests
         }
 
         // Opens the e-mail on the office PC, runs the commands there (their output is returned) and leaves.
-        private static List<string> Mail(Game _game, params string[] _commands)
+        internal static List<string> Mail(Game _game, params string[] _commands)
         {
             ReadHints(_game);
             _game.Do("look Screen", "wait 1", "press Action", "wait 1", "click E-mail", "click E-mail", "wait 3");
@@ -58,7 +58,7 @@ namespace Tests
         }
 
         // The first job accepted by e-mail, and delivered the next morning to a delivery pad.
-        private static Game Delivered()
+        internal static Game Delivered()
         {
             Game game = SecondDay();
             Mail(game, "click My PC is filthy", "wait 1", "click OnClickPositive");
@@ -129,7 +129,7 @@ namespace Tests
         }
 
         // Parts bought on the office PC's shop, with the delivery option named.
-        private static void Buy(Game _game, string _delivery, params string[] _parts)
+        internal static void Buy(Game _game, string _delivery, params string[] _parts)
         {
             ReadHints(_game);
             _game.Do("look Screen", "wait 1", "press Action", "wait 1", "click Shop", "click Shop", "wait 1", "click " + _delivery);
@@ -145,9 +145,9 @@ namespace Tests
             PowerOfficePC(game);
             Buy(game, "Next Day", "CPU_1", "RAM_1");
             Assert.Equal(1000 - 110 - 40 - 25, CareerStatus.Get().GetCash());
-            Assert.Empty(CareerStatus.Get().GetInventory());
+            Assert.Empty(CareerStatus.GetState().m_inventory);
             EndDay(game);
-            Assert.Equal(new[] { "CPU_1", "RAM_1" }, CareerStatus.Get().GetInventory().Select(x => x.GetPartId()));
+            Assert.Equal(new[] { "CPU_1", "RAM_1" }, CareerStatus.GetState().m_inventory.Select(x => x.GetPartId()));
         }
 
         [Fact]
@@ -165,7 +165,7 @@ namespace Tests
             Assert.DoesNotContain("Vengeance 8GB DDR4-3000", game.Do("show Items"));
             int cash = CareerStatus.Get().GetCash();
             game.Do("click m_sellButton", "click Yes", "wait 2");
-            Assert.Equal(new[] { "CPU_1", "RAM_2" }, CareerStatus.Get().GetInventory().Select(x => x.GetPartId()));
+            Assert.Equal(new[] { "CPU_1", "RAM_2" }, CareerStatus.GetState().m_inventory.Select(x => x.GetPartId()));
             Assert.True(CareerStatus.Get().GetCash() > cash);
         }
 
@@ -203,7 +203,7 @@ namespace Tests
             ReadHints(game);
             game.Do("look Screen", "wait 1", "press Action", "wait 1", "click PC Bay", "click PC Bay", "wait 1", "click Ryzen 3 1200", "wait 1");
             Assert.Equal(cash + auction.m_bid, CareerStatus.Get().GetCash());
-            Assert.Empty(CareerStatus.Get().GetInventory());
+            Assert.Empty(CareerStatus.GetState().m_inventory);
             game.Do("click E-mail", "click E-mail", "wait 3", "click A share in your business", "wait 1", "click OnClickPositive");
             Assert.Equal(5, CareerStatus.GetState().m_shares);
             Assert.Equal(cash + auction.m_bid - 10000, CareerStatus.Get().GetCash());
