@@ -8,6 +8,7 @@ using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Tests.WorkshopTests;
 
 namespace Tests
 {
@@ -61,6 +62,27 @@ namespace Tests
             BenchSlot pad = Object.FindObjectsOfType<BenchSlot>().First(x => x.GetComputer() != null && x.GetComputer().m_status.jobID == StoryJob(_jobID).GetId());
             _game.Do("look " + pad.name, "press SecondaryAction", "wait 1", "look StageTable" + _table + " Slot", "press Action", "wait 1");
             Assert.Null(pad.GetCaseInSlot());
+        }
+
+        // Works on the PC at the stage table, past the bench's hints.
+        private static void AtTable(Game _game, int _table)
+        {
+            _game.Do("look StageTable" + _table + " Slot", "press Action", "wait 1");
+            ReadHints(_game);
+        }
+
+        // The sponge chosen from the inventory's tools.
+        private static void Sponge(Game _game)
+        {
+            ReadHints(_game);
+            _game.Do("press AssemblyMode", "wait 1", "click Misc", "wait 2", "click Sponge/installBtn", "wait 1");
+            ReadHints(_game);
+        }
+
+        // The action held on what is looked at until its long press is done.
+        private static void LongPress(Game _game, string _on)
+        {
+            _game.Do("look " + _on, "hold Action", "wait 1s", "release Action", "wait 1");
         }
 
         private static bool Active(string _path)
@@ -133,25 +155,52 @@ namespace Tests
         }
 
         [Fact]
-        public void E4_StageTablesKeepTheirPeripheralsAndTheJobsSpillUntilWipedClean()
+        public void E3_StageJobIsMetAtTheTableThenTheHudShowsTheMatchsLikesAndTheWeeksBudget()
         {
             using Game game = Start();
             ToArena(game);
-            OnStage(game, "STAGE_SETUP_1", 2);
-            ExtendedWorkStation table = GameObject.Find("StageTable2").GetComponent<ExtendedWorkStation>();
-            Assert.NotNull(table.GetComponentInChildren<ClickToCleanObject>());
-            table.UpdateCleanliness(0.25f);
-            table.GetPeripheralSlot(PartDesc.Type.Keyboards).SwapPerif(new PartInstance("KEYBOARD_1"));
-            WorkshopController.Get().slsys.SaveCurrentGameForDLC("DLC1_Arena");
+            OnStage(game, "STAGE_SETUP_1", 1);
+            AtTable(game, 1);
+            game.Do("press CablingMode", "wait 1");
+            LongPress(game, "StageTable1 Slot/CASE_1(Clone)/PSUSlot/PSU_1(Clone)/Connector MAINS");
+            game.Do("look StageTable1/Connector POWER", "press Action", "wait 1", "look StageTable1 Slot/CASE_1(Clone)/PowerButton", "wait 1", "press Action", "wait 5s");
+            Sponge(game);
+            game.Do("look Spill(Clone)", "hold Action", "wait 3s", "release Action", "wait 1");
+            // Looked at, the PC's job panel checks its objectives.
+            Assert.Contains("Required 3/3", game.Do("press Exit", "wait 1", "look StageTable1 Slot", "wait 1", "show JobStatus"));
+            Assert.Equal(Job.Status.FINISHED, StoryJob("STAGE_SETUP_1").GetStatus());
+            Match(game);
+            Assert.Equal(new[] { "1,500", "35" }, game.Do("show LikesAndMoney").Take(2));
+            Home(game);
+            EndDays(game, 2);
+            Assert.Equal(new[] { "2,100", "25" }, game.Do("show LikesAndMoney").Take(2));
+        }
 
-            game.Do("load MainMenu", "wait 2", "click ContinueCareer Esports", "wait 4s");
-            table = GameObject.Find("StageTable2").GetComponent<ExtendedWorkStation>();
-            Assert.Equal("KEYBOARD_1", Story.Progression.GetExtendedWorkStationData(1).m_keyboardPeripheralID);
-            Assert.False(table.IsObjectCleanedUp());
-            table.UpdateCleanliness(0.25f);
-            game.Do("wait 1");
-            Assert.True(table.IsObjectCleanedUp());
-            Assert.Null(table.GetComponentInChildren<ClickToCleanObject>());
+        [Fact]
+        public void E4_StageJobsSpillIsWipedWithTheSpongeAndTheTableKeepsItsPeripheralsNextWeek()
+        {
+            using Game game = Start();
+            ToArena(game);
+            OnStage(game, "STAGE_SETUP_1", 1);
+            AtTable(game, 1);
+            Assert.True(Active("StageTable1/SpillSpot/Spill(Clone)"));
+            Sponge(game);
+            game.Do("look Spill(Clone)", "hold Action", "wait 1s");
+            Assert.True(Active("StageTable1/SpillSpot/Spill(Clone)"));
+            game.Do("wait 2s", "release Action", "wait 1");
+            Assert.False(Active("StageTable1/SpillSpot/Spill(Clone)"));
+            Job job = StoryJob("STAGE_SETUP_1");
+            job.UpdateCompletion();
+            Assert.True(job.GetObjectives().First(x => x.GetType() == Objective.Type.ESPORTS_DLC_CLEAN_LIQUID).IsSatisified());
+
+            game.Do("press Exit", "wait 1");
+            Match(game);
+            Home(game);
+            EndDays(game, 6);
+            game.Do("wait 2s");
+            Assert.Equal("DLC1_Arena", Engine.ActiveScene);
+            Assert.False(Active("StageTable1/SpillSpot/Spill(Clone)"));
+            Assert.All(new[] { "KeyboardsSlot/KEYBOARD_1(Clone)", "MiceSlot/MOUSE_1(Clone)", "MousePadsSlot/MOUSEPAD_1(Clone)", "MonitorsSlot/MONITOR_1(Clone)" }, x => Assert.True(Active("StageTable1/" + x)));
         }
 
         [Fact]
