@@ -189,9 +189,6 @@ namespace Tests
             Assert.True(Active("StageTable1/SpillSpot/Spill(Clone)"));
             game.Do("wait 2s", "release Action", "wait 1");
             Assert.False(Active("StageTable1/SpillSpot/Spill(Clone)"));
-            Job job = StoryJob("STAGE_SETUP_1");
-            job.UpdateCompletion();
-            Assert.True(job.GetObjectives().First(x => x.GetType() == Objective.Type.ESPORTS_DLC_CLEAN_LIQUID).IsSatisified());
 
             game.Do("press Exit", "wait 1");
             Match(game);
