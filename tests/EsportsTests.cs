@@ -8,6 +8,7 @@ using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Tests.WorkshopTests;
 
 namespace Tests
 {
@@ -43,12 +44,45 @@ namespace Tests
             _game.Do("wait 2s", "click Dismiss", "wait 1");
         }
 
+        // A match day from its set-up to the full-time screen.
+        private static void Match(Game _game)
+        {
+            _game.Do("wait 2s", "press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 1");
+        }
+
+        // Next week's show, then the day ends in the team's workshop.
+        private static void Home(Game _game)
+        {
+            _game.Do("press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 4s");
+        }
+
         // Carries the stage job's PC from its delivery pad to a stage table, as the player does.
         private static void OnStage(Game _game, string _jobID, int _table)
         {
             BenchSlot pad = Object.FindObjectsOfType<BenchSlot>().First(x => x.GetComputer() != null && x.GetComputer().m_status.jobID == StoryJob(_jobID).GetId());
             _game.Do("look " + pad.name, "press SecondaryAction", "wait 1", "look StageTable" + _table + " Slot", "press Action", "wait 1");
             Assert.Null(pad.GetCaseInSlot());
+        }
+
+        // Works on the PC at the stage table, past the bench's hints.
+        private static void AtTable(Game _game, int _table)
+        {
+            _game.Do("look StageTable" + _table + " Slot", "press Action", "wait 1");
+            ReadHints(_game);
+        }
+
+        // The sponge chosen from the inventory's tools.
+        private static void Sponge(Game _game)
+        {
+            ReadHints(_game);
+            _game.Do("press AssemblyMode", "wait 1", "click Misc", "wait 2", "click Sponge/installBtn", "wait 1");
+            ReadHints(_game);
+        }
+
+        // The action held on what is looked at until its long press is done.
+        private static void LongPress(Game _game, string _on)
+        {
+            _game.Do("look " + _on, "hold Action", "wait 1s", "release Action", "wait 1");
         }
 
         private static bool Active(string _path)
@@ -121,25 +155,49 @@ namespace Tests
         }
 
         [Fact]
-        public void E4_StageTablesKeepTheirPeripheralsAndTheJobsSpillUntilWipedClean()
+        public void E3_StageJobIsMetAtTheTableThenTheHudShowsTheMatchsLikesAndTheWeeksBudget()
         {
             using Game game = Start();
             ToArena(game);
-            OnStage(game, "STAGE_SETUP_1", 2);
-            ExtendedWorkStation table = GameObject.Find("StageTable2").GetComponent<ExtendedWorkStation>();
-            Assert.NotNull(table.GetComponentInChildren<ClickToCleanObject>());
-            table.UpdateCleanliness(0.25f);
-            table.GetPeripheralSlot(PartDesc.Type.Keyboards).SwapPerif(new PartInstance("KEYBOARD_1"));
-            WorkshopController.Get().slsys.SaveCurrentGameForDLC("DLC1_Arena");
+            OnStage(game, "STAGE_SETUP_1", 1);
+            AtTable(game, 1);
+            game.Do("press CablingMode", "wait 1");
+            LongPress(game, "StageTable1 Slot/CASE_1(Clone)/PSUSlot/PSU_1(Clone)/Connector MAINS");
+            game.Do("look StageTable1/Connector POWER", "press Action", "wait 1", "look StageTable1 Slot/CASE_1(Clone)/PowerButton", "wait 1", "press Action", "wait 5s");
+            Sponge(game);
+            game.Do("look Spill(Clone)", "hold Action", "wait 3s", "release Action", "wait 1");
+            // Looked at, the PC's job panel checks its objectives.
+            Assert.Contains("Required 3/3", game.Do("press Exit", "wait 1", "look StageTable1 Slot", "wait 1", "show JobStatus"));
+            Assert.Equal(Job.Status.FINISHED, StoryJob("STAGE_SETUP_1").GetStatus());
+            Match(game);
+            Assert.Equal(new[] { "1,500", "35" }, game.Do("show LikesAndMoney").Take(2));
+            Home(game);
+            EndDays(game, 2);
+            Assert.Equal(new[] { "2,100", "25" }, game.Do("show LikesAndMoney").Take(2));
+        }
 
-            game.Do("load MainMenu", "wait 2", "click ContinueCareer Esports", "wait 4s");
-            table = GameObject.Find("StageTable2").GetComponent<ExtendedWorkStation>();
-            Assert.Equal("KEYBOARD_1", Story.Progression.GetExtendedWorkStationData(1).m_keyboardPeripheralID);
-            Assert.False(table.IsObjectCleanedUp());
-            table.UpdateCleanliness(0.25f);
-            game.Do("wait 1");
-            Assert.True(table.IsObjectCleanedUp());
-            Assert.Null(table.GetComponentInChildren<ClickToCleanObject>());
+        [Fact]
+        public void E4_StageJobsSpillIsWipedWithTheSpongeAndTheTableKeepsItsPeripheralsNextWeek()
+        {
+            using Game game = Start();
+            ToArena(game);
+            OnStage(game, "STAGE_SETUP_1", 1);
+            AtTable(game, 1);
+            Assert.True(Active("StageTable1/SpillSpot/Spill(Clone)"));
+            Sponge(game);
+            game.Do("look Spill(Clone)", "hold Action", "wait 1s");
+            Assert.True(Active("StageTable1/SpillSpot/Spill(Clone)"));
+            game.Do("wait 2s", "release Action", "wait 1");
+            Assert.False(Active("StageTable1/SpillSpot/Spill(Clone)"));
+
+            game.Do("press Exit", "wait 1");
+            Match(game);
+            Home(game);
+            EndDays(game, 6);
+            game.Do("wait 2s");
+            Assert.Equal("DLC1_Arena", Engine.ActiveScene);
+            Assert.False(Active("StageTable1/SpillSpot/Spill(Clone)"));
+            Assert.All(new[] { "KeyboardsSlot/KEYBOARD_1(Clone)", "MiceSlot/MOUSE_1(Clone)", "MousePadsSlot/MOUSEPAD_1(Clone)", "MonitorsSlot/MONITOR_1(Clone)" }, x => Assert.True(Active("StageTable1/" + x)));
         }
 
         [Fact]
@@ -176,7 +234,7 @@ namespace Tests
         }
 
         [Fact]
-        public void E7_FirstLookAtTheMonitorStartsTheWelcomeChatAnsweredWithAnEmoji()
+        public void E7_FirstLookAtTheMonitorStartsTheWelcomeChatAnsweredWithAnEmojiThenMessengerIsLeft()
         {
             using Game game = Start();
             game.Do("look Calendar", "press Action", "wait 1", "press Exit", "wait 5s");
@@ -188,6 +246,9 @@ namespace Tests
             game.Do("click OnEmojiPressed 2", "wait 3s");
             Assert.Equal(1, Story.Progression.NumEmojisSent);
             Assert.Equal(4, Story.Conversations.GetConversation("TEAM_A_1").m_messages.Count(x => !(x is MobilePhoneConversationManager.TimeMarkerSinglePhoneMessage)));
+            // Leaving Messenger (its hidden list rebuilt) leaves the phone free for the next app.
+            game.Do("click OnHomeButtonPressed", "click OnAppIconPressed Sports", "wait 1");
+            Assert.True(Active("SportsScreen"));
         }
 
         [Fact]
@@ -204,17 +265,24 @@ namespace Tests
         }
 
         [Fact]
-        public void E9_MatchDayPlaysHalvesHalfTimeFullTimeAndNextWeekThenGoesHome()
+        public void E9_MatchDayPlaysHalvesHalfTimeFullTimeAndNextWeekThenGoesHomeAndTheLeaguesEndOffersATeam()
         {
             using Game game = Start();
             ToArena(game);
             OnStage(game, "COMPETITOR_COMPETITOR_1", 1);
             game.Do("press DLCEndPhase", "wait 1");
             Assert.Equal(PCBS.GameState.DLC_ArenaState, GameController.Get().GetCurrentGameState());
+            Assert.True(Active("JobTimer/m_uiRoot") && Active("m_arenaTimerRoot"));
             game.Do("wait 121s");
             Assert.True(Active("HalfTime/m_root"));
             Assert.Equal(PCBS.GameState.WalkingState, GameController.Get().GetCurrentGameState());
-            game.Do("press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 1");
+            // The stopped clock is hidden: the phone shows the date again.
+            Assert.False(Active("JobTimer/m_uiRoot") || Active("m_arenaTimerRoot"));
+            Assert.True(Active("m_dateRoot"));
+            // The full-time screen's first sound plays after 3.75 s.
+            var log = game.Do("press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 4s");
+            Assert.DoesNotContain(log, x => x.StartsWith("Exception"));
+            Assert.False(Active("JobTimer/m_uiRoot"));
             // One stage PC of two is set up as asked: the match is lost, but its competitor is happy.
             var fullTime = game.Do("show FullTime");
             Assert.Contains("0-2", fullTime);
@@ -224,12 +292,25 @@ namespace Tests
             Assert.Equal(1, results.GetLeagueTable().First(x => x.Team == Story.Progression.CurrentTeam).Losses);
             var thumbs = (MobilePhoneConversationManager.OtherThumbsUpSinglePhoneMessage)Story.Conversations.GetConversation("COMPETITOR_1").m_messages.Last();
             Assert.Equal(1, thumbs.m_scoreInfo.m_numObjectivesCompleted);
-            Assert.Equal(EsportsGift.GiftLevel.Low, Story.Progression.GetGiftData().Dictionary["COMPETITOR_1"]);
             game.Do("press DLCEndPhase", "wait 1");
             Assert.Equal("GAME_2_LogoOnly", Player.CommandRunner.Find("FullTime/m_nextWeekGameLogo").GetComponent<RawImage>().texture.name);
             game.Do("press DLCEndPhase", "wait 4s");
             Assert.Equal("Workshop_DLC1_Starter", Engine.ActiveScene);
             Assert.Equal(5, CareerStatus.Get().GetToday());
+
+            // The league's last round: the day waits for a team to be chosen on the podium's screen.
+            EndDays(game, 6);
+            Match(game);
+            Home(game);
+            EndDays(game, 6);
+            Match(game);
+            game.Do("press DLCEndPhase", "wait 1");
+            Assert.Equal("DLC1_Arena", Engine.ActiveScene);
+            game.Do("click JoinTeam 2", "wait 1");
+            Assert.Equal("TEAM_C_3", Story.Progression.CurrentTeam.ID);
+            Home(game);
+            Assert.Equal("Workshop_DLC1_TopTier", Engine.ActiveScene);
+            Assert.Equal("LEAGUE_2", Story.Progression.CurrentEvent.ID);
         }
 
         [Fact]
@@ -255,23 +336,21 @@ namespace Tests
             Assert.False(Player.CommandRunner.Find("OnBudgetToggle").GetComponent<Toggle>().interactable);
             game.Do("click OnContinuePressed", "press Exit", "wait 1", "press DLCEndPhase", "wait 5s");
             Assert.Equal(120f, Story.Progression.PhaseTimer);
-            Assert.True(Active("JobTimer/m_frozenRoot"));
+            Assert.True(Active("JobTimer/m_uiRoot/m_frozenRoot"));
         }
 
         [Fact]
-        public void E12_GiftShelfShowsTheGiftsAndWatchesReceived()
+        public void E12_AHappyCompetitorsGiftStandsOnTheShelfAtHome()
         {
             using Game game = Start();
-            var gifts = Story.Progression.GetGiftData().Dictionary;
-            gifts["C_3B2"] = EsportsGift.GiftLevel.High;
-            gifts["TEAM_A_1"] = EsportsGift.GiftLevel.Medium;
-            WorkshopController.Get().slsys.SaveCurrentGameForDLC("Workshop_DLC1_Starter");
-            game.Do("load MainMenu", "wait 2", "click ContinueCareer Esports", "wait 4s");
-            Assert.True(Active("GiftDisplayCase/C_3B2"));
+            ToArena(game);
+            OnStage(game, "COMPETITOR_COMPETITOR_1", 1);
+            Match(game);
+            Home(game);
+            Assert.True(Active("GiftDisplayCase/COMPETITOR_1"));
             Assert.False(Active("GiftDisplayCase/C_1A1"));
-            Assert.True(Active("GiftDisplayCase/TEAM_A_1"));
-            Assert.False(Active("GiftDisplayCase/TEAM_B_2"));
-            Assert.Contains("Silver watch", game.Do("look TEAM_A_1", "wait 1", "show"));
+            Assert.False(Active("GiftDisplayCase/TEAM_A_1"));
+            Assert.Contains("Jo - Alpha Gaming (League 1)", game.Do("look COMPETITOR_1", "wait 1", "show"));
         }
 
         [Fact]
@@ -319,13 +398,16 @@ namespace Tests
         }
 
         [Fact]
-        public void E16_DebugMenuLoadsTheNextWorkshopAndTheArena()
+        public void E16_DebugMenuLoadsTheNextWorkshopAndTheArenaInEsportsMode()
         {
             using Game game = Start();
-            game.Do("click OnNextWorkshop", "wait 3s");
+            var log = game.Do("click OnNextWorkshop", "wait 3s");
             Assert.Equal("Workshop_DLC1_Office", Engine.ActiveScene);
-            game.Do("click OnUniqueWorkshop", "wait 3s");
+            Assert.True(GameController.IsEsportsDLC());
+            log.AddRange(game.Do("click OnUniqueWorkshop", "wait 3s"));
             Assert.Equal("DLC1_Arena", Engine.ActiveScene);
+            Assert.True(GameController.IsEsportsDLC());
+            Assert.DoesNotContain(log, x => x.StartsWith("Exception"));
         }
 
         [Fact]
