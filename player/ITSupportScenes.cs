@@ -74,18 +74,23 @@ namespace Player
             foreach (ITSupportMothershipDeliveryBox.DeliveryBoxType type in new[] { ITSupportMothershipDeliveryBox.DeliveryBoxType.Mothership, ITSupportMothershipDeliveryBox.DeliveryBoxType.BargainBasement })
             {
                 GameObject box = Obj(type + "Box", office);
-                box.AddComponent<BoxCollider>();
                 boxes[(int)type] = box.AddComponent<ITSupportMothershipDeliveryBox>();
+                Set(boxes[(int)type], "m_collider", box.AddComponent<BoxCollider>());
                 Set(boxes[(int)type], "m_deliveryBoxType", type);
             }
             Set(Object.FindObjectOfType<ITSupportMothership>(), "m_deliveryBox", boxes[0]);
             Set(Object.FindObjectOfType<ITSupportBargainBasement>(), "m_deliveryBox", boxes[1]);
-            GameObject slot = Obj("CustomisationSlot", office);
-            slot.AddComponent<BoxCollider>();
-            ITSupportMothershipCustomisationSlot custom = slot.AddComponent<ITSupportMothershipCustomisationSlot>();
-            Set(custom, "m_uniqueID", "SLOT_1");
-            Set(custom, "m_slotType", ITSupportMothershipCustomisationSlot.CustomisationSlotType.Floor);
-            Set(custom, "m_showDuringOnboarding", true);
+            // One slot for each type of décor the Mothership sells; the floor slot shows during onboarding.
+            ITSupportMothershipCustomisationSlot.CustomisationSlotType[] slotTypes = { ITSupportMothershipCustomisationSlot.CustomisationSlotType.Floor, ITSupportMothershipCustomisationSlot.CustomisationSlotType.Wall, ITSupportMothershipCustomisationSlot.CustomisationSlotType.Counter, ITSupportMothershipCustomisationSlot.CustomisationSlotType.Hanging, ITSupportMothershipCustomisationSlot.CustomisationSlotType.Large };
+            for (int i = 0; i < slotTypes.Length; i++)
+            {
+                GameObject slot = Obj(i == 0 ? "CustomisationSlot" : "CustomisationSlot " + slotTypes[i], office);
+                slot.AddComponent<BoxCollider>();
+                ITSupportMothershipCustomisationSlot custom = slot.AddComponent<ITSupportMothershipCustomisationSlot>();
+                Set(custom, "m_uniqueID", "SLOT_" + (i + 1));
+                Set(custom, "m_slotType", slotTypes[i]);
+                Set(custom, "m_showDuringOnboarding", i == 0);
+            }
             Transform gifts = Obj("Collectibles", office).transform;
             Set(Object.FindObjectOfType<ITSupportMothership>(), "m_collectiblesAndGifts", gifts);
             GameObject hidden = Obj("HiddenCollectible", gifts);
@@ -105,6 +110,23 @@ namespace Player
             interactable.m_animator.AddExitTransition("Opening", "Open");
             interactable.m_animator.AddTransition("Trigger", 0f, "Closing");
             interactable.m_animator.AddExitTransition("Closing", "Closed");
+            GameObject slide = Obj("Slide", office);
+            slide.AddComponent<BoxCollider>();
+            ITSupportPlayerAnimation ride = slide.AddComponent<ITSupportPlayerAnimation>();
+            Animator slideAnimator = slide.AddComponent<Animator>();
+            slideAnimator.AddTransition("Play", 1f, "Sliding");
+            slideAnimator.AddExitTransition("Sliding", "Finished");
+            slideAnimator.AddTransition("Reset", 1f, "Idle");
+            Set(ride, "m_animator", slideAnimator);
+            GameObject slideCamera = Obj("SlideCamera", slide.transform, false);
+            Set(ride, "m_camera", slideCamera.AddComponent<Camera>());
+            Transform slideEnd = Obj("SlideEnd", slide.transform).transform;
+            slideEnd.localPosition = new Vector3(0f, 0f, 3f);
+            Set(ride, "m_playerDestination", slideEnd);
+            if (!PCBS.ScreenFade.Instance)
+            {
+                Obj("ScreenFade").AddComponent<PCBS.ScreenFade>();
+            }
             Printer(office);
             Lift(office, _canvas);
             Offsite(office);
@@ -300,7 +322,12 @@ namespace Player
             for (int i = 0; i < list.Length; i++)
             {
                 int app = i;
-                Button("OpenApp " + list[i].name, tablet.transform, () => phone.OnAppIconPressed(app));
+                Button icon = Button("OpenApp " + list[i].name, tablet.transform, () => phone.OnAppIconPressed(app));
+                // The shops' icons are their apps' own, shown only once the story unlocks them.
+                if (list[i] is TabletAppMothership || list[i] is TabletAppBargainBasement)
+                {
+                    Set(list[i], "m_iconRoot", icon);
+                }
             }
             Button("Home", tablet.transform, phone.OnHomeButtonPressed);
 

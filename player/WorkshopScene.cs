@@ -237,7 +237,9 @@ namespace Player
             PipeRoutingUI pipes = Ui<PipeRoutingUI>("PipeRouting", _canvas, false);
             pipes.m_bend = Ui<WorkingOnPCButton>("Bend", pipes.transform);
             pipes.m_removeCorner = Ui<WorkingOnPCButton>("RemoveCorner", pipes.transform);
-            Ui<Manifest>("Manifest", _canvas, false);
+            Manifest manifest = Ui<Manifest>("Manifest", _canvas, false);
+            manifest.m_itemPrefab = Ui<StoredComponent>("StoredComponent", _prefabs);
+            manifest.m_itemPrefab.m_name = Label("m_name", manifest.m_itemPrefab.transform);
             FreebuildOptions options = Ui<FreebuildOptions>("FreebuildOptions", _canvas, false);
             options.m_toolPrefab = Ui<ToggleToolUpgrade>("Tool", _prefabs);
             options.m_toolPrefab.gameObject.AddComponent<Toggle>();

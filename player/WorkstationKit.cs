@@ -149,7 +149,11 @@ namespace Player
             Resources.Register("Programs/HWINFO", HWInfo());
             Resources.Register("Programs/SELECTWALLPAPER", Wallpaper());
             Resources.Register("Programs/MUSICPLAYER", MusicPlayer());
-            foreach (string id in new[] { "ADDPROGRAM", "ERROR_APP", "BENCHMARK", "STRESS_TEST", "VIRUS_SCAN", "GPU_TUNER", "HWINFO", "SELECTWALLPAPER", "MUSICPLAYER" })
+            Resources.Register("Programs/DISC_SCAN", Tool<ElraTor.ITSupportAppToolDiscScan>("DISC_SCAN"));
+            Resources.Register("Programs/DISC_DEFRAG", Tool<ElraTor.ITSupportAppToolDiscDefrag>("DISC_DEFRAG"));
+            Resources.Register("Programs/NETWORK_ANALYSE", Tool<ElraTor.ITSupportAppToolNetworkAnalyse>("NETWORK_ANALYSE"));
+            Resources.Register("Programs/REFORMAT", Tool<ElraTor.ITSupportAppToolReformat>("REFORMAT"));
+            foreach (string id in new[] { "ADDPROGRAM", "ERROR_APP", "BENCHMARK", "STRESS_TEST", "VIRUS_SCAN", "GPU_TUNER", "HWINFO", "SELECTWALLPAPER", "MUSICPLAYER", "DISC_SCAN", "DISC_DEFRAG", "NETWORK_ANALYSE", "REFORMAT" })
             {
                 Resources.Register("Icons/" + id, PartPrefabs.Icon(id));
             }
@@ -203,6 +207,22 @@ namespace Player
             BenchButton.Add(app.m_runButton.gameObject, "ThreedMarkApp", "OnRun");
             app.m_progress = SceneKit.Ui<Image>("Progress", app.transform);
             app.m_result = SceneKit.Label("Result", app.transform);
+            return w;
+        }
+
+        // An IT-support tool: its start button plays the progress animation, which ends in "Finished".
+        private static GameObject Tool<T>(string _id) where T : ElraTor.ITSupportAppToolBase
+        {
+            GameObject w = Window(_id);
+            T tool = SceneKit.Ui<T>(typeof(T).Name, w.transform);
+            Animator animator = tool.gameObject.AddComponent<Animator>();
+            animator.AddTransition("Play", 1f, "Running");
+            animator.AddExitTransition("Running", "Finished");
+            Button button = SceneKit.Ui<Button>("OnStartButtonPressed", tool.transform);
+            BenchButton.Add(button.gameObject, typeof(T).Name, "OnStartButtonPressed");
+            SceneKit.Set(tool, "m_animator", animator);
+            SceneKit.Set(tool, "m_button", button);
+            SceneKit.Set(tool, "m_buttonText", SceneKit.Label("Label", button.transform));
             return w;
         }
 

@@ -43,7 +43,8 @@ public class DaySummary : MonoBehaviour
     {
         if (!m_advancing)
         {
-            StartCoroutine(DoAdvanceDay(skip));
+            // Run on the career, which stays active while pop-ups hide this screen during the advance.
+            CareerStatus.Get().StartCoroutine(DoAdvanceDay(skip));
         }
     }
 

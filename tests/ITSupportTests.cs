@@ -54,7 +54,7 @@ namespace Tests
         private static void Mail(Game _game, string _subject, string _button = null)
         {
             Tablet(_game, true);
-            _game.Do("click OpenApp Email", "wait 2", "click " + (_subject.StartsWith("IT_") ? "Job/" + _subject + "_SUBJECT" : _subject), _button == null ? "" : "click " + _button, "wait 1");
+            _game.Do("click OpenApp Email", "wait 2", "click " + (_subject.StartsWith("IT_") ? ("Job/" + _subject + "_SUBJECT").Localized() : _subject), _button == null ? "" : "click " + _button, "wait 1");
         }
 
         private static void Tablet(Game _game, bool _up)
@@ -65,8 +65,14 @@ namespace Tests
             }
         }
 
+        // The Mothership opens on day 1.
         private static void BuyPlant(Game _game)
         {
+            if (CareerStatus.Get().GetToday() == 0)
+            {
+                _game.Do("click SkipDay", "wait 3s");
+                Dismiss(_game);
+            }
             Tablet(_game, true);
             _game.Do("click OpenApp Mothership", "wait 1", "click Plant", "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
         }
@@ -154,7 +160,7 @@ namespace Tests
         {
             using Game game = Start();
             Tablet(game, true);
-            game.Do("click New job from Job/IT_Printer_FROM", "wait 1");
+            game.Do("click New job from priya.shah@office.example", "wait 1");
             Assert.True(GameObject.Find("TikkIT").transform.Find("Screen").gameObject.activeSelf);
             Assert.False(GameObject.Find("Email").transform.Find("Screen").gameObject.activeSelf);
         }
@@ -259,7 +265,7 @@ namespace Tests
             Assert.Equal("MainMenu", Engine.ActiveScene);
             game.Do("click ContinueCareer ITSupport", "wait 5s");
             Assert.Equal("Workshop_DLC2_1", Engine.ActiveScene);
-            Assert.Equal(1, CareerStatus.Get().GetToday());
+            Assert.Equal(2, CareerStatus.Get().GetToday());
             Assert.Equal(ITSupportCareerConstants.s_startingCash - 100, CareerStatus.Get().GetCash());
             Assert.True(Story.Progression.GetUnlockData().BargainBasementUnlocked);
             Assert.Equal(new[] { "PLANT_1" }, Story.Mothership.DeliveryBoxItems);

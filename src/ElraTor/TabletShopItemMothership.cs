@@ -158,9 +158,14 @@ namespace ElraTor
                 }
                 break;
 
+                case TabletShopStockAvailability.LastChance:
+                {
+                    m_newFlash.SetActive(false);
+                    m_rareFlash.SetActive(true);
+                }
+                break;
+
                 default:
-                // There is no LastChance case here, so an item in that state throws when its UI
-                // updates.
                 throw new ArgumentOutOfRangeException();
             }
         }

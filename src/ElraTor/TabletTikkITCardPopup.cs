@@ -318,14 +318,14 @@ namespace ElraTor
             {
                 m_disablePositiveBtn = true;
             }
-            m_positiveActionButton.GetComponentInChildren<Text>().text = m_positiveActionText;
+            m_positiveActionButton.GetComponentInChildren<Text>(true).text = m_positiveActionText;
             m_positiveActionButton.gameObject.SetActive(!string.IsNullOrEmpty(m_positiveActionText));
             m_positiveActionButton.interactable = !m_disablePositiveBtn;
 
 
             // negative action
             string m_negativeActionText = m_currentCard.job.GetNegativeAction();
-            m_negativeActionButton.GetComponentInChildren<Text>().text = m_negativeActionText;
+            m_negativeActionButton.GetComponentInChildren<Text>(true).text = m_negativeActionText;
             m_negativeActionButton.gameObject.SetActive(!string.IsNullOrEmpty(m_negativeActionText));
             m_negativeActionButton.interactable = !m_disablePositiveBtn;
         }
