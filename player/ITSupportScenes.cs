@@ -56,11 +56,13 @@ namespace Player
         private static void Office(Transform _canvas)
         {
             Transform office = Obj("Office").transform;
+            // Benches stand apart along the office's walls, away from where the player comes in.
             for (int i = 1; i <= 2; i++)
             {
                 Workbench(office, "Workbench " + i, (PerifBenchID)(5 + i));
-                WorkstationKit.Bench(office, "Delivery " + i, BenchSlot.Type.DELIVERY);
-                WorkstationKit.Bench(office, "Storage " + i, BenchSlot.Type.STORAGE);
+                office.Find("Workbench " + i).position = new Vector3(4f * i, 0f, 4f);
+                WorkstationKit.Bench(office, "Delivery " + i, BenchSlot.Type.DELIVERY).transform.parent.position = new Vector3(4f * i, 0f, -4f);
+                WorkstationKit.Bench(office, "Storage " + i, BenchSlot.Type.STORAGE).transform.parent.position = new Vector3(-4f * i, 0f, -4f);
             }
             WorkstationKit.Bench(office, "SellSlot", BenchSlot.Type.DLC_IT_SELL);
             GameObject sellDoor = Obj("SellingDoor", office);
@@ -447,7 +449,14 @@ namespace Player
             email.m_pane.m_itSupportBudgetEmailPrefab = Ui<ITSupportEmailRowBudget>("BudgetRow", _prefabs);
             email.m_pane.m_itSupportAppraisalEmailPrefab = Ui<ITSupportEmailRowAppraisal>("AppraisalRow", _prefabs);
             email.m_pane.m_itSupportSellEmailPrefab = Ui<ITSupportEmailRowSell>("SellRow", _prefabs);
-            email.m_pane.m_itSupportNewStockEmailPrefab = Ui<ITSupportEmailRowNewStock>("NewStockRow", _prefabs);
+            ITSupportEmailRowNewStock newStock = Ui<ITSupportEmailRowNewStock>("NewStockRow", _prefabs);
+            ITSupportEmailRowNewStockItem stockItem = Ui<ITSupportEmailRowNewStockItem>("NewStockItem", newStock.transform);
+            Set(stockItem, "m_itemName", Label("m_itemName", stockItem.transform));
+            Set(stockItem, "m_itemCost", Label("m_itemCost", stockItem.transform));
+            Set(stockItem, "m_icon", Ui<RawImage>("m_icon", stockItem.transform));
+            Set(newStock, "m_newStockItem", stockItem);
+            Set(newStock, "m_itemSpawnRoot", Ui("Items", newStock.transform).transform);
+            email.m_pane.m_itSupportNewStockEmailPrefab = newStock;
             email.m_pane.m_jobDetailsPrefab = Ui<EmailJobDetails>("JobDetails", _prefabs);
             return app;
         }

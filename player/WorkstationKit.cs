@@ -153,7 +153,8 @@ namespace Player
             Resources.Register("Programs/DISC_DEFRAG", Tool<ElraTor.ITSupportAppToolDiscDefrag>("DISC_DEFRAG"));
             Resources.Register("Programs/NETWORK_ANALYSE", Tool<ElraTor.ITSupportAppToolNetworkAnalyse>("NETWORK_ANALYSE"));
             Resources.Register("Programs/REFORMAT", Tool<ElraTor.ITSupportAppToolReformat>("REFORMAT"));
-            foreach (string id in new[] { "ADDPROGRAM", "ERROR_APP", "BENCHMARK", "STRESS_TEST", "VIRUS_SCAN", "GPU_TUNER", "HWINFO", "SELECTWALLPAPER", "MUSICPLAYER", "DISC_SCAN", "DISC_DEFRAG", "NETWORK_ANALYSE", "REFORMAT" })
+            Resources.Register("Programs/SpaceRacer", Window("SpaceRacer"));
+            foreach (string id in new[] { "ADDPROGRAM", "ERROR_APP", "BENCHMARK", "STRESS_TEST", "VIRUS_SCAN", "GPU_TUNER", "HWINFO", "SELECTWALLPAPER", "MUSICPLAYER", "DISC_SCAN", "DISC_DEFRAG", "NETWORK_ANALYSE", "REFORMAT", "SpaceRacer" })
             {
                 Resources.Register("Icons/" + id, PartPrefabs.Icon(id));
             }

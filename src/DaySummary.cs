@@ -57,6 +57,11 @@ public class DaySummary : MonoBehaviour
         }
         yield return CareerStatus.Get().AdvanceDay(skip);
         m_advancing = false;
+        // A tutorial pop-up that the new day brought up covers this screen: it closes once the pop-up is read.
+        while (GameController.Get().GetCurrentStateForOneSpecificInstanceWhereINeedItDontUseThisGenerically() is OnboardingUIState)
+        {
+            yield return null;
+        }
         if (IsShown())
         {
             GameController.Get().GoToPreviousState();

@@ -184,7 +184,7 @@ public class EmailPane : UnityEngine.MonoBehaviour {
 				}
 
 				m_dlc2AlternateButton.gameObject.SetActive(showCTA);
-				m_dlc2AlternateButton.GetComponentInChildren<UnityEngine.UI.Text>().text = StringExt.Localized("TikkIT/GO_TO_TIKKIT_BUTTON", true);
+				m_dlc2AlternateButton.GetComponentInChildren<UnityEngine.UI.Text>(true).text = StringExt.Localized("TikkIT/GO_TO_TIKKIT_BUTTON", true);
 
 				// The positive button stays visible but is not clickable while its action is the
 				// drop-PC action.

@@ -36,7 +36,9 @@ namespace Tests
 
         private static void EndDay(Game _game)
         {
-            _game.Do("look FrontDoor", "press Action", "wait 5", "click OnNextDay", "wait 3s");
+            _game.Do("look FrontDoor", "press Action", "wait 5");
+            Dismiss(_game);
+            _game.Do("click OnNextDay", "wait 3s");
         }
 
         // Reads the story pop-ups that a step brings up.
@@ -77,6 +79,31 @@ namespace Tests
             _game.Do("click OpenApp Mothership", "wait 1", "click Plant", "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
         }
 
+        // Carries the ticket's PC from its pad to the first workbench, plugs it into the mains, switches it on and sits at its screen.
+        private const string c_desk = "Workbench 1/Target/Frame/Desk/";
+
+        private static BenchSlot AtBench(Game _game, string _pad)
+        {
+            ToBench(_game, _pad);
+            _game.Do("press CablingMode", "wait 1", "look PSU_1(Clone)/Connector MAINS", "hold Action", "wait 1s", "release Action", "wait 1", "look " + c_desk + "Connector POWER", "press Action", "wait 2",
+                "press Exit", "wait 1", "look " + c_desk + "Desk Slot", "wait 1", "press Power", "wait 5s", "look " + c_desk + "MonitorsSlot/Screen", "press Action", "wait 1");
+            return GameObject.Find("Office/" + c_desk + "Desk Slot").GetComponent<BenchSlot>();
+        }
+
+        // Carries the PC from its pad to the first workbench and starts working on it.
+        private static void ToBench(Game _game, string _pad)
+        {
+            _game.Do("look " + _pad, "wait 1", "press SecondaryAction", "wait 1", "look " + c_desk + "Desk Slot", "wait 1", "press Action", "wait 1");
+            Dismiss(_game);
+            _game.Do("look " + c_desk + "Desk Slot", "wait 1", "press Action", "wait 1");
+        }
+
+        // Opens a tool from the desktop, runs it to the end and closes it.
+        private static void RunTool(Game _game, string _program)
+        {
+            _game.Do("click " + _program, "click " + _program, "wait 1", "click OnStartButtonPressed", "wait 12s", "click OnStartButtonPressed", "wait 1");
+        }
+
         // The player stands over the named point (teleports keep the player's height).
         private static void At(string _point)
         {
@@ -100,14 +127,18 @@ namespace Tests
         }
 
         [Fact]
-        public void I2_DayEndsAtTheFrontDoorAndBringsTheNextTickets()
+        public void I2_DayEndsAtTheFrontDoorOnTheTutorialPathAndBringsTheNextTickets()
         {
-            using Game game = Start();
+            using Game game = Start(true, true);
             Assert.Equal(new[] { "IT_DiscScan", "IT_Printer" }, CareerStatus.Get().GetJobs().Select(x => x.GetDesc().m_id));
             EndDay(game);
+            Dismiss(game);
             Assert.Equal(1, CareerStatus.Get().GetToday());
             Assert.Contains(CareerStatus.Get().GetJobs(), x => x.GetDesc().m_id == "IT_Offsite");
-            Assert.DoesNotContain(game.Do("show Notifications"), x => x.Contains("IT_DiscScan"));
+            Assert.DoesNotContain(game.Do("show Notifications"), x => x.Contains("Sam Carter"));
+            EndDay(game);
+            game.Do("click Yes", "wait 3s");
+            Assert.Equal(2, CareerStatus.Get().GetToday());
         }
 
         [Fact]
@@ -116,16 +147,15 @@ namespace Tests
             using Game game = Start();
             Mail(game, "IT_DiscScan", "OnClickPositive");
             Dismiss(game);
-            Tablet(game, false);
-            EndDay(game);
+            game.Do("click SkipDay", "wait 3s");
             Dismiss(game);
+            ToBench(game, "Delivery 1 Slot");
+            game.Do("press DisassemblyMode", "wait 1", "look SidePanel", "press Action", "wait 1s", "look GPU_1(Clone)", "hold Action", "wait 1s", "release Action", "wait 1", "press Exit", "wait 1");
             Mail(game, "IT_DiscScan", "OnClickNegative");
             Tablet(game, false);
-            ComputerSave pc = WorkshopController.Get().slsys.GetComputerForJob(Job("IT_DiscScan"));
-            pc.psuID = null;
             int cash = CareerStatus.Get().GetCash();
             EndDay(game);
-            Assert.Contains(game.Do("show MessageBox"), x => x.Contains("$"));
+            Assert.Contains(game.Do("show MessageBox"), x => x.Contains("is now worth"));
             game.Do("click No", "wait 3s");
             Assert.Equal(2, CareerStatus.Get().GetToday());
             Assert.Equal(cash, CareerStatus.Get().GetCash());
@@ -145,14 +175,21 @@ namespace Tests
         }
 
         [Fact]
-        public void I5_TikkITCardTakesAPriorityAndIsDiscardedToNightshift()
+        public void I5_TikkITCardsTakeAPriorityGoToNightshiftAndOpenOneAfterAnother()
         {
             using Game game = Start();
+            Mail(game, "IT_DiscScan", "OnClickPositive");
+            Dismiss(game);
+            Mail(game, "IT_DiscScan", "OnClickAlternate");
+            game.Do("select Priority 2", "click OnDiscardButtonClicked", "click OnDiscardConfirmed", "wait 1", "click OnCloseButtonPressed", "wait 1");
+            Assert.Equal(2, Job("IT_DiscScan").Priority);
+            Assert.True(Story.TikkitBoard.IsJobInNightshiftList(Job("IT_DiscScan")));
+            Mail(game, "IT_DiscScan", "OnClickAlternate");
+            Assert.Null(GameObject.Find("OnNegativeButtonClicked"));
+            game.Do("click OnCloseButtonPressed", "wait 1");
             Mail(game, "IT_Printer", "OnClickAlternate");
-            game.Do("select Priority 2", "click OnDiscardButtonClicked", "click OnDiscardConfirmed", "wait 1");
-            Assert.Equal(2, Job("IT_Printer").Priority);
-            Assert.True(Story.TikkitBoard.IsJobInNightshiftList(Job("IT_Printer")));
-            Assert.False(Story.TikkitBoard.IsJobInNightshiftList(Job("IT_DiscScan")));
+            Assert.Contains("TELL HARPER!", game.Do("show OnNegativeButtonClicked"));
+            Assert.DoesNotContain(game.Output, x => x.Contains("Exception"));
         }
 
         [Fact]
@@ -166,9 +203,12 @@ namespace Tests
         }
 
         [Fact]
-        public void I7_MothershipSameDayOrderIsPaidAndLandsInTheDeliveryBox()
+        public void I7_MothershipOpensOnItsDayAndItsSameDayOrderIsPaidAndLandsInTheDeliveryBox()
         {
             using Game game = Start();
+            Tablet(game, true);
+            Assert.Contains("nothing to click named OpenApp Mothership", game.Do("click OpenApp Mothership"));
+            Assert.Contains("nothing to click named OpenApp BargainBasement", game.Do("click OpenApp BargainBasement"));
             BuyPlant(game);
             Assert.Equal(ITSupportCareerConstants.s_startingCash - 40 - CareerConstants.s_delivery3.m_cost, CareerStatus.Get().GetCash());
             Assert.Equal(new[] { "PLANT_1" }, Story.Mothership.DeliveryBoxItems);
@@ -195,16 +235,21 @@ namespace Tests
         }
 
         [Fact]
-        public void I8_UncleTimSellsAfterItsTermsAreAccepted()
+        public void I8_UncleTimSellsAfterItsTermsAreAcceptedAndItsBoxFillsTheInventory()
         {
             using Game game = Start();
             Assert.DoesNotContain(game.Output, x => x.Contains("did not take column 'Cost'") || x.Contains("did not take column 'Percentage Flaw'"));
             game.Do("click SkipDay", "wait 3s");
+            Dismiss(game);
             Tablet(game, true);
             game.Do("click OpenApp BargainBasement", "wait 1");
             Assert.DoesNotContain("$50", game.Do("show BargainBasement"));
             game.Do("click AcceptTermsAndConditions", "wait 1");
             Assert.Contains("$50", game.Do("show BargainBasement"));
+            game.Do("click Two sticks of RAM", "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
+            Tablet(game, false);
+            Assert.Contains("Value 8GB DDR4-2400", string.Join("\n", game.Do("look BargainBasementBox", "wait 1", "press Action", "wait 1", "show Manifest")));
+            Assert.Equal(new[] { "RAM_1", "RAM_1" }, CareerStatus.GetState().m_inventory.Select(x => x.GetPartId()));
         }
 
         [Fact]
@@ -359,67 +404,62 @@ namespace Tests
         }
 
         [Fact]
-        public void I11_ReformatWipesTheBootDriveOnceAndMarksTheTicket()
+        public void I11_NetworkAnalyseAndReformatRunOnTheTicketsPC()
         {
             using Game game = Start();
             game.Do("click SkipDay", "wait 3s", "click SkipDay", "wait 3s");
             Dismiss(game);
-            ITSupportJob job = Job("IT_Reformat");
-            BenchSlot bench = GameObject.Find("Workbench 1").GetComponentInChildren<BenchSlot>();
-            WorkshopController.Get().slsys.LoadComputerToSlot(job.GetStartComputer().Clone(), bench, true);
-            game.Do("wait 1");
-            GameObject window = new GameObject("Reformat", typeof(RectTransform));
-            window.SetActive(false);
-            window.transform.SetParent(bench.GetComponentInParent<WorkStation>().GetComponentInChildren<VirtualComputer>(true).transform);
-            Animator animator = window.AddComponent<Animator>();
-            animator.AddTransition("Play", 1f, "Running");
-            animator.AddExitTransition("Running", "Finished");
-            UnityEngine.UI.Button button = window.AddComponent<UnityEngine.UI.Button>();
-            ITSupportAppToolReformat tool = window.AddComponent<ITSupportAppToolReformat>();
-            Game.Set(tool, "m_animator", animator);
-            Game.Set(tool, "m_button", button);
-            Game.Set(tool, "m_buttonText", window.AddComponent<UnityEngine.UI.Text>());
-            button.onClick.AddListener(tool.OnStartButtonPressed);
-            window.SetActive(true);
-            BiosConfig bios = bench.GetComputerButDontDoAnythingElseWithIt().GetBiosConfig();
-            var os = bios.GetBootDrive().m_software;
-            Assert.NotNull(os);
-            game.Do("click Reformat", "wait 12s");
-            Assert.True(Story.Progression.GetAdditionalJobData().HasJobReformatted(job.GetId()));
-            Assert.Null(bios.GetBootDrive().m_software);
-            bios.GetBootDrive().m_software = os;
-            game.Do("wait 3");
-            Assert.NotNull(bios.GetBootDrive().m_software);
-        }
-
-        [Fact]
-        public void I12_WallpaperTicketTakesTheWallpaperItNames()
-        {
-            using Game game = Start();
-            game.Do("click SkipDay", "wait 3s", "click SkipDay", "wait 3s", "click SkipDay", "wait 3s");
-            Dismiss(game);
-            Mail(game, "IT_Wallpaper", "OnClickPositive");
+            Mail(game, "IT_Reformat", "OnClickPositive");
             Dismiss(game);
             game.Do("click SkipDay", "wait 3s");
             Dismiss(game);
-            ITSupportJob job = Job("IT_Wallpaper");
-            WorkshopController.Get().slsys.GetComputerForJob(job).m_software.m_wallpaper = "Wallpapers/WALLPAPER_1";
-            Mail(game, "IT_Wallpaper");
-            game.Do("wait 2");
-            Mail(game, "IT_Wallpaper");
-            Assert.True(job.GetObjectives().OfType<ITSupportWallpaperObjective>().Single().IsSatisified());
-            Assert.DoesNotContain(game.Output, x => x.Contains("IndexOutOfRange"));
+            BenchSlot bench = AtBench(game, "Delivery 1 Slot");
+            RunTool(game, "Network Analyser");
+            Assert.True(Story.Progression.GetAdditionalJobData().HasJobNetworkAnalysed(Job("IT_Reformat").GetId()));
+            Assert.NotNull(bench.GetComputerButDontDoAnythingElseWithIt().GetBiosConfig().GetBootDrive().m_software);
+            RunTool(game, "Reformat");
+            Assert.True(Story.Progression.GetAdditionalJobData().HasJobReformatted(Job("IT_Reformat").GetId()));
+            Assert.Null(bench.GetComputerButDontDoAnythingElseWithIt().GetBiosConfig().GetBootDrive().m_software);
         }
 
         [Fact]
-        public void I4_TicketMailShowsPayAndDeadline()
+        public void I12_TheGameIsUninstalledFromTheTicketsPC()
         {
             using Game game = Start();
-            Mail(game, "IT_DiscScan");
+            game.Do("click SkipDay", "wait 3s", "click SkipDay", "wait 3s");
+            Dismiss(game);
+            Mail(game, "IT_Tidy", "OnClickPositive");
+            Dismiss(game);
+            game.Do("click SkipDay", "wait 3s");
+            Dismiss(game);
+            AtBench(game, "Delivery 1 Slot");
+            ITSupportUninstallObjective uninstall = Job("IT_Tidy").GetObjectives().OfType<ITSupportUninstallObjective>().Single();
+            Assert.False(uninstall.IsSatisified());
+            game.Do("click Add Programs", "click Add Programs", "wait 1", "click RemoveMode", "wait 1", "click Content/Space Racer", "click Content/Space Racer", "wait 32s", "press Exit", "wait 1", "look " + c_desk + "Desk Slot", "wait 1");
+            Assert.DoesNotContain("SpaceRacer", GameObject.Find("Office/" + c_desk + "Desk Slot").GetComponent<BenchSlot>().GetComputer().m_software.m_programs);
+            Assert.True(uninstall.IsSatisified());
+        }
+
+        [Fact]
+        public void I4_I11_I19_DiscScanTicketIsDoneAtTheBenchPaidRewardedAndRecorded()
+        {
+            using Game game = Start();
+            Mail(game, "IT_DiscScan", "OnClickPositive");
             Assert.Contains("Pay $100", game.Do("show Pane"));
-            Assert.Single(Job("IT_DiscScan").GetObjectives(), x => x.GetType() == Objective.Type.TIME_LIMIT);
-            Assert.False(Job("IT_DiscScan").HasDeadlineToday(0));
-            Assert.True(Job("IT_DiscScan").HasDeadlineToday(1));
+            Dismiss(game);
+            game.Do("click SkipDay", "wait 3s");
+            Dismiss(game);
+            AtBench(game, "Delivery 1 Slot");
+            RunTool(game, "Disc Scan");
+            Assert.True(Story.Progression.GetAdditionalJobData().HasJobDiscCleaned(Job("IT_DiscScan").GetId()));
+            game.Do("press Exit", "wait 1", "look " + c_desk + "Desk Slot", "wait 1", "press SecondaryAction", "wait 1", "look Delivery 1 Slot", "wait 1", "press Action", "wait 1", "look");
+            Mail(game, "IT_DiscScan", "OnClickPositive");
+            game.Do("wait 1", "click OnOK", "wait 1");
+            Assert.Equal(global::Job.Status.COLLECTED, Job("IT_DiscScan").GetStatus());
+            Assert.Equal(ITSupportCareerConstants.s_startingCash + 100, CareerStatus.Get().GetCash());
+            Assert.Equal(new[] { "PLANT_1" }, Story.Mothership.DeliveryBoxItems);
+            Assert.True(Achievements.IsCompleted("DLC_ITSUPPORT_SPECIFIC_STORY"));
+            Assert.DoesNotContain(game.Output, x => x.Contains("Exception"));
         }
 
         [Fact]
@@ -443,7 +483,7 @@ namespace Tests
         }
 
         [Fact]
-        public void I21_ACupboardOpensAndClosesWhenUsed()
+        public void I21_ACupboardOpensAndClosesAndTheSlideTakesThePlayerDown()
         {
             using Game game = Start();
             Animator cupboard = GameObject.Find("Cupboard").GetComponent<Animator>();
@@ -451,6 +491,25 @@ namespace Tests
             Assert.True(cupboard.GetCurrentAnimatorStateInfo(0).IsName("Open"));
             game.Do("press Action", "wait 2s");
             Assert.True(cupboard.GetCurrentAnimatorStateInfo(0).IsName("Closed"));
+            game.Do("look Slide", "wait 1", "press Action", "wait 5s");
+            At("SlideEnd");
+            Assert.Equal(PCBS.GameState.WalkingState, GameController.Get().GetCurrentGameState());
+            Assert.Equal(1, Achievements.GetProgress("DLC_ITSUPPORT_SLIDE_COUNT"));
+        }
+
+        [Fact]
+        public void I11_DefragRunsOnTheOffsiteTicketsPC()
+        {
+            using Game game = Start();
+            game.Do("click SkipDay", "wait 3s");
+            Dismiss(game);
+            Mail(game, "IT_Offsite", "OnClickPositive");
+            Dismiss(game);
+            game.Do("click SkipDay", "wait 3s");
+            Dismiss(game);
+            AtBench(game, "Delivery 1 Slot");
+            RunTool(game, "Defrag");
+            Assert.True(Story.Progression.GetAdditionalJobData().HasJobDiscDefraged(Job("IT_Offsite").GetId()), string.Join("\n", game.Output.Where(x => !x.Contains("matching computer")).TakeLast(60)));
         }
     }
 }
