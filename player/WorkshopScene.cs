@@ -109,23 +109,19 @@ namespace Player
         {
             for (int i = 1; i <= 2; i++)
             {
-                WorkstationKit.Bench(_scene, "Delivery " + i, BenchSlot.Type.DELIVERY).transform.localPosition = new Vector3(-3f, 1f, i);
+                WorkstationKit.Bench(_scene, "Delivery " + i, BenchSlot.Type.DELIVERY).transform.parent.localPosition = new Vector3(-3f, 1f, i);
             }
             // The office PC sits on a desk like a workbench's.
-            BenchSlot office = WorkstationKit.Bench(_scene, "OfficePC", BenchSlot.Type.WORKBENCH, (PerifBenchID)20);
-            office.m_type = BenchSlot.Type.SHOP_COMPUTER;
-            Transform desk = office.transform.parent;
-            GameObject screen = desk.Find("MonitorsSlot/Screen").gameObject;
-            screen.AddComponent<BoxCollider>();
-            screen.AddComponent<InteractableComputer>().m_camera = desk.Find("ComputerCamera").gameObject;
-            WorkstationKit.Bench(_scene, "Storage", BenchSlot.Type.STORAGE);
+            WorkstationKit.Bench(_scene, "OfficePC", BenchSlot.Type.SHOP_COMPUTER, (PerifBenchID)20).transform.parent.localPosition = new Vector3(0f, 1f, 3f);
+            WorkstationKit.Bench(_scene, "Storage", BenchSlot.Type.STORAGE).transform.parent.localPosition = new Vector3(-3f, 1f, -2f);
             for (int i = 1; i <= _workbenches; i++)
             {
-                Furniture("Workbench " + i, _scene, "WORKBENCH", t => WorkstationKit.Bench(t, "Workbench", BenchSlot.Type.WORKBENCH, (PerifBenchID)(20 + i)));
+                Furniture("Workbench " + i, _scene, "WORKBENCH", t => WorkstationKit.Bench(t, "Workbench", BenchSlot.Type.WORKBENCH, (PerifBenchID)(20 + i))).transform.localPosition = new Vector3(3f, 1f, 2f * i);
             }
         }
 
-        private static void Furniture(string _name, Transform _parent, string _id, System.Action<Transform> _fill)
+        // The furniture to buy, and what it builds (returned).
+        private static GameObject Furniture(string _name, Transform _parent, string _id, System.Action<Transform> _fill)
         {
             GameObject go = Obj(_name, _parent);
             go.AddComponent<BoxCollider>();
@@ -133,6 +129,7 @@ namespace Player
             furniture.m_furnitureId = _id;
             furniture.m_target = Obj(_name + " Built", _parent);
             _fill(furniture.m_target.transform);
+            return furniture.m_target;
         }
 
         // The whiteboard with its post-it slots, the calendar, the cupboard, the door out, the light switch.
@@ -208,7 +205,6 @@ namespace Player
 
             JobStatus status = Ui<JobStatus>("JobStatus", _canvas);
             status.gameObject.AddComponent<CanvasGroup>();
-            status.gameObject.AddComponent<AlphaTransition>();
             status.m_objectiveTabText = Label("Text", Button("ObjectivesTab", status.transform, status.ShowObjectives).transform);
             status.m_partsTabText = Label("Text", Button("PartsTab", status.transform, status.ShowParts).transform);
             JobStatusObjective objective = Ui<JobStatusObjective>("Objective", _prefabs);

@@ -13,14 +13,14 @@ namespace Player
         private static OSProgramDesc s_userApp;
         private static Button s_taskButton;
 
-        // A bench slot named _name under _parent; a workbench also gets its workstation (desk, peripherals, monitor, PC).
+        // A bench slot named _name under _parent; a workbench or the office PC also gets its workstation (desk, peripherals, monitor, PC).
         public static BenchSlot Bench(Transform _parent, string _name, BenchSlot.Type _type, PerifBenchID _id = PerifBenchID.NONE)
         {
             PartPrefabs.RegisterAll();
             GameObject root = SceneKit.Obj(_name, _parent, false);
             Transform slotParent = root.transform;
             WorkStation station = null;
-            if (_type == BenchSlot.Type.WORKBENCH)
+            if (_type == BenchSlot.Type.WORKBENCH || _type == BenchSlot.Type.SHOP_COMPUTER)
             {
                 station = Desk(root, _id);
                 slotParent = station.transform;
@@ -28,7 +28,15 @@ namespace Player
             // The slot holds nothing but the PC that sits in it (loading a PC replaces its first child).
             GameObject slotObj = SceneKit.Obj(_name + " Slot", slotParent);
             slotObj.layer = PartPrefabs.PartLayer;
-            BenchUnfilled.Keep(slotObj, typeof(BenchSlot), "m_packedObject", "m_postItLocator", "m_ghostVisuals");
+            // A workbench holds the note of the job worked on it.
+            if (_type == BenchSlot.Type.WORKBENCH)
+            {
+                BenchUnfilled.Keep(slotObj, typeof(BenchSlot), "m_packedObject", "m_ghostVisuals");
+            }
+            else
+            {
+                BenchUnfilled.Keep(slotObj, typeof(BenchSlot), "m_packedObject", "m_postItLocator", "m_ghostVisuals");
+            }
             BoxCollider col = slotObj.AddComponent<BoxCollider>();
             col.size = new Vector3(0.6f, 0.6f, 0.6f);
             BenchSlot slot = slotObj.AddComponent<BenchSlot>();

@@ -352,11 +352,14 @@ public class CareerStatus : MonoBehaviour
         int level = LevelProgression.GetLevel(m_state.m_kudos);
         for (int l = oldLevel + 1; l <= level; l++)
         {
-            OnLevelUp(l, oldKudos);
+            // Each level's mail lists the unlocks of its own kudos range: the first from the old kudos, the last up to the new.
+            int fromKudos = l == oldLevel + 1 ? oldKudos : LevelProgression.GetThreshold(l - 1) - 1;
+            int toKudos = l == level ? m_state.m_kudos : LevelProgression.GetThreshold(l) - 1;
+            OnLevelUp(l, fromKudos, toKudos);
         }
     }
 
-    private void OnLevelUp(int level, int oldKudos)
+    private void OnLevelUp(int level, int fromKudos, int toKudos)
     {
         m_state.m_unlockedReviews |= level >= k_reviewsLevel;
         Achievements.OnLevel(level - 1);
@@ -364,7 +367,7 @@ public class CareerStatus : MonoBehaviour
         s_onStockChange?.Invoke();
         if (GameController.Get().m_gameMode == GameMode.CAREER)
         {
-            List<string> parts = PartsDatabase.GetAllParts().Where(x => x.m_inShop && x.m_kudosUnlock > oldKudos && x.m_kudosUnlock <= m_state.m_kudos).Select(x => x.m_id).ToList();
+            List<string> parts = PartsDatabase.GetAllParts().Where(x => x.m_inShop && x.m_kudosUnlock > fromKudos && x.m_kudosUnlock <= toKudos).Select(x => x.m_id).ToList();
             AddEmailMessage(new LevelUpMessage(GetToday(), level, new List<string>(), parts, new List<string>()));
             if (level % k_pcBayLevel == 0)
             {

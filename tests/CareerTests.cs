@@ -157,9 +157,7 @@ namespace Tests
             PowerOfficePC(game);
             Buy(game, "Same Day", "CPU_1", "RAM_1", "RAM_2");
             ReadHints(game);
-            game.Do("press Inventory", "wait 1");
-            WorkshopUI.m_inventory.SetCategory(PartDesc.ShopCategory.Memory);
-            game.Do("wait 2");
+            game.Do("press Inventory", "wait 1", "click Memory", "wait 2");
             Assert.Equal(2, game.Do("show Items").Count(x => x.StartsWith("Value 8GB") || x.StartsWith("Vengeance")));
             game.Do("type searchBar Kingston", "wait 2");
             Assert.DoesNotContain("Vengeance 8GB DDR4-3000", game.Do("show Items"));
@@ -173,10 +171,15 @@ namespace Tests
         public void KudosLevelUpWithALevelUpMail()
         {
             using Game game = Start();
+            Assert.False(CareerStatus.IsInventoryTabUnlocked(PartDesc.ShopID.WaterShop) || CareerStatus.IsInventoryTabUnlocked(PartDesc.ShopID.PeripheralShop));
             game.Do("gui Career debug", "gui Gain 1000K", "wait 1", "gui Career debug");
             Assert.Contains("6", game.Do("show PlayerStatus"));
             Assert.True(CareerStatus.Get().UnlockedPCBay() && CareerStatus.Get().UnlockedReviews());
-            Assert.Contains(CareerStatus.GetState().m_emails, x => x is LevelUpMessage);
+            Assert.True(CareerStatus.IsInventoryTabUnlocked(PartDesc.ShopID.WaterShop) && CareerStatus.IsInventoryTabUnlocked(PartDesc.ShopID.PeripheralShop));
+            // Each level's mail lists its own unlocks: the water-cooling parts (500 kudos) come with level 4, not 3.
+            PowerOfficePC(game);
+            Assert.DoesNotContain("Radiator 240", string.Join("\n", Mail(game, "click You reached level 3", "wait 1", "show Pane")));
+            Assert.Contains("Radiator 240", string.Join("\n", Mail(game, "click You reached level 4", "wait 1", "show Pane")));
         }
 
         [Fact]
@@ -189,8 +192,7 @@ namespace Tests
             ReadHints(game);
             game.Do("press Inventory");
             ReadHints(game);
-            WorkshopUI.m_inventory.SetCategory(PartDesc.ShopCategory.CPU);
-            game.Do("wait 2", "click m_pcBayButton");
+            game.Do("click CPUs", "wait 2", "click m_pcBayButton");
             ReadHints(game);
             game.Do("press Exit", "wait 1");
             Auction auction = CareerStatus.GetState().m_auctions.Single();
