@@ -352,11 +352,14 @@ public class CareerStatus : MonoBehaviour
         int level = LevelProgression.GetLevel(m_state.m_kudos);
         for (int l = oldLevel + 1; l <= level; l++)
         {
-            OnLevelUp(l, oldKudos);
+            // Each level's mail lists the unlocks of its own kudos range: the first from the old kudos, the last up to the new.
+            int fromKudos = l == oldLevel + 1 ? oldKudos : LevelProgression.GetThreshold(l - 1) - 1;
+            int toKudos = l == level ? m_state.m_kudos : LevelProgression.GetThreshold(l) - 1;
+            OnLevelUp(l, fromKudos, toKudos);
         }
     }
 
-    private void OnLevelUp(int level, int oldKudos)
+    private void OnLevelUp(int level, int fromKudos, int toKudos)
     {
         m_state.m_unlockedReviews |= level >= k_reviewsLevel;
         Achievements.OnLevel(level - 1);
@@ -364,7 +367,7 @@ public class CareerStatus : MonoBehaviour
         s_onStockChange?.Invoke();
         if (GameController.Get().m_gameMode == GameMode.CAREER)
         {
-            List<string> parts = PartsDatabase.GetAllParts().Where(x => x.m_inShop && x.m_kudosUnlock > oldKudos && x.m_kudosUnlock <= m_state.m_kudos).Select(x => x.m_id).ToList();
+            List<string> parts = PartsDatabase.GetAllParts().Where(x => x.m_inShop && x.m_kudosUnlock > fromKudos && x.m_kudosUnlock <= toKudos).Select(x => x.m_id).ToList();
             AddEmailMessage(new LevelUpMessage(GetToday(), level, new List<string>(), parts, new List<string>()));
             if (level % k_pcBayLevel == 0)
             {
@@ -594,6 +597,8 @@ public class CareerStatus : MonoBehaviour
     // Inventory
 
     // Free build has every shop part without end (a new one each time), besides what the player put there.
+    // The tools, never sold, are the player's own in every mode (the sponge where the desks get spills, the
+    // esports story's), for the bench to switch to their modes.
     public IEnumerable<PartInstance> GetInventory()
     {
         IEnumerable<PartInstance> parts = m_state.m_inventory;
@@ -601,6 +606,7 @@ public class CareerStatus : MonoBehaviour
         {
             parts = parts.Concat(PartsDatabase.GetAllParts().Where(x => x.m_inShop && x.m_type != PartDesc.Type.TOOL_UPGRADE).Select(x => new PartInstance(x.m_id)));
         }
+        parts = parts.Concat(PartsDatabase.GetAllParts().Where(x => x.m_type == PartDesc.Type.TOOL && (x.m_id != "EsportsSponge" || GameController.IsEsportsDLC())).Select(x => new PartInstance(x.m_id)));
         return parts.Where(x => !PartDesc.s_peripheralTypes.Contains(x.GetPart().m_type)).ToList();
     }
 
