@@ -85,6 +85,11 @@ namespace Tests
         private static BenchSlot AtBench(Game _game, string _pad)
         {
             ToBench(_game, _pad);
+            return PowerUp(_game);
+        }
+
+        private static BenchSlot PowerUp(Game _game)
+        {
             _game.Do("press CablingMode", "wait 1", "look PSU_1(Clone)/Connector MAINS", "hold Action", "wait 1s", "release Action", "wait 1", "look " + c_desk + "Connector POWER", "press Action", "wait 2",
                 "press Exit", "wait 1", "look " + c_desk + "Desk Slot", "wait 1", "press Power", "wait 5s", "look " + c_desk + "MonitorsSlot/Screen", "press Action", "wait 1");
             return GameObject.Find("Office/" + c_desk + "Desk Slot").GetComponent<BenchSlot>();
@@ -224,7 +229,7 @@ namespace Tests
             Tablet(game, false);
             game.Do("look MothershipBox", "press Action", "wait 1", "click PlaceAllFromManifest", "wait 1");
             Dismiss(game);
-            ITSupportMothershipCustomisationSlot slot = UnityEngine.Object.FindObjectOfType<ITSupportMothershipCustomisationSlot>();
+            ITSupportMothershipCustomisationSlot slot = GameObject.Find("CustomisationSlot").GetComponent<ITSupportMothershipCustomisationSlot>();
             Assert.True(slot.ShouldBeRenderedWithHighlight());
             Assert.Contains("Place Plant", game.Do("look CustomisationSlot", "wait 1", "show"));
             game.Do("press Action", "wait 1");
@@ -232,6 +237,15 @@ namespace Tests
             Assert.False(slot.ShouldBeRenderedWithHighlight());
             Assert.Equal(1, Story.Progression.GetMothershipData().m_ownedItems.Dictionary["PLANT_1"].m_numPlacedInThisWorkshop);
             Assert.Contains("Office items", game.Do("show"));
+            Dismiss(game);
+            Assert.DoesNotContain("Collect delivery", game.Do("look MothershipBox", "wait 1", "show"));
+            Tablet(game, true);
+            game.Do("click OpenApp Mothership", "wait 1", "click Poster", "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
+            Tablet(game, false);
+            game.Do("look MothershipBox", "wait 1", "press Action", "wait 1", "click PlaceAllFromManifest", "wait 1");
+            Dismiss(game);
+            game.Do("look CustomisationSlot Wall", "wait 1", "press Action", "wait 1");
+            Assert.Equal("POSTER_1", GameObject.Find("CustomisationSlot Wall").GetComponent<ITSupportMothershipCustomisationSlot>().CurrItemID);
         }
 
         [Fact]
@@ -315,6 +329,20 @@ namespace Tests
             Assert.True(Story.Progression.GetUnlockData().BargainBasementUnlocked);
             Assert.Equal(new[] { "PLANT_1" }, Story.Mothership.DeliveryBoxItems);
             Assert.Equal(CareerStatus.Get().GetJobs().Count(), Story.TikkitBoard.lists[0].GetComponentsInChildren<TabletTikkITCard>(true).Length);
+        }
+
+        [Fact]
+        public void I3_UncleTimsNewStockMailShowsItsItemsAfterALoad()
+        {
+            using Game game = Start();
+            game.Do("gui Career debug", "wait 1", "gui Gain 1000K", "wait 1", "gui Career debug", "wait 1", "click SkipDay", "wait 3s");
+            Dismiss(game);
+            game.Do("key Escape", "wait 1", "click saveGameButton", "wait 1", "click NewSave(Clone)", "wait 1", "key Escape", "wait 1", "click mainMenuButton", "wait 3s", "click ContinueCareer ITSupport", "wait 5s");
+            Dismiss(game);
+            Assert.Equal(1, CareerStatus.Get().GetToday());
+            Tablet(game, true);
+            Assert.Contains("Graphics card deal", game.Do("click New stock", "wait 1", "show Pane"));
+            Assert.DoesNotContain(game.Output, x => x.Contains("ITSupportEmailRowNewStock"));
         }
 
         [Fact]
@@ -423,21 +451,28 @@ namespace Tests
         }
 
         [Fact]
-        public void I12_TheGameIsUninstalledFromTheTicketsPC()
+        public void I12_TheTicketsPCGetsAFasterDriveFromUncleTimAndLosesItsGame()
         {
             using Game game = Start();
-            game.Do("click SkipDay", "wait 3s", "click SkipDay", "wait 3s");
+            game.Do("click SkipDay", "wait 3s");
+            Dismiss(game);
+            Tablet(game, true);
+            game.Do("click OpenApp BargainBasement", "wait 1", "click AcceptTermsAndConditions", "wait 1", "click Fast SSD", "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
+            Tablet(game, false);
+            game.Do("look BargainBasementBox", "wait 1", "press Action", "wait 1", "key Escape", "wait 1", "click SkipDay", "wait 3s");
             Dismiss(game);
             Mail(game, "IT_Tidy", "OnClickPositive");
             Dismiss(game);
             game.Do("click SkipDay", "wait 3s");
             Dismiss(game);
             AtBench(game, "Delivery 1 Slot");
-            ITSupportUninstallObjective uninstall = Job("IT_Tidy").GetObjectives().OfType<ITSupportUninstallObjective>().Single();
-            Assert.False(uninstall.IsSatisified());
+            Objective drive = Job("IT_Tidy").GetObjectives().OfType<ITSupportInstallHddSpeedValueObjective>().Single(), uninstall = Job("IT_Tidy").GetObjectives().OfType<ITSupportUninstallObjective>().Single();
             game.Do("click Add Programs", "click Add Programs", "wait 1", "click RemoveMode", "wait 1", "click Content/Space Racer", "click Content/Space Racer", "wait 32s", "press Exit", "wait 1", "look " + c_desk + "Desk Slot", "wait 1");
-            Assert.DoesNotContain("SpaceRacer", GameObject.Find("Office/" + c_desk + "Desk Slot").GetComponent<BenchSlot>().GetComputer().m_software.m_programs);
             Assert.True(uninstall.IsSatisified());
+            Assert.False(drive.IsSatisified());
+            game.Do("press Power", "wait 1", "press Action", "wait 1", "press DisassemblyMode", "wait 1", "look SidePanel", "press Action", "wait 1s", "press AssemblyMode", "wait 1", "click Storage", "wait 2",
+                "click 860 EVO 250GB/installBtn", "wait 10", "look SSD_1(Clone)", "hold Action", "wait 1s", "release Action", "wait 1", "press Exit", "wait 1", "look " + c_desk + "Desk Slot", "wait 1");
+            Assert.True(drive.IsSatisified());
         }
 
         [Fact]

@@ -5,6 +5,7 @@ namespace ElraTor
 	[Serializable]
 	public class ITSupportSetPCBootAudioObjective : Objective
 	{
+		[NonSerialized]
 		private SoundPlayer m_soundPlayer;
 		private string m_targetStartupSoundName;
 		private string m_currentStartupSoundName;
