@@ -79,6 +79,15 @@ namespace Tests
             _game.Do("click OpenApp Mothership", "wait 1", "click Plant", "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
         }
 
+        // Accepts a ticket by its mail; its PC is delivered the next day.
+        private static void Accept(Game _game, string _ticket)
+        {
+            Mail(_game, _ticket, "OnClickPositive");
+            Dismiss(_game);
+            _game.Do("click SkipDay", "wait 3s");
+            Dismiss(_game);
+        }
+
         // Carries the ticket's PC from its pad to the first workbench, plugs it into the mains, switches it on and sits at its screen.
         private const string c_desk = "Workbench 1/Target/Frame/Desk/";
 
@@ -150,10 +159,7 @@ namespace Tests
         public void I2_DecliningANightshiftValueDropStillEndsTheDay()
         {
             using Game game = Start();
-            Mail(game, "IT_DiscScan", "OnClickPositive");
-            Dismiss(game);
-            game.Do("click SkipDay", "wait 3s");
-            Dismiss(game);
+            Accept(game, "IT_DiscScan");
             ToBench(game, "Delivery 1 Slot");
             game.Do("press DisassemblyMode", "wait 1", "look SidePanel", "press Action", "wait 1s", "look GPU_1(Clone)", "hold Action", "wait 1s", "release Action", "wait 1", "press Exit", "wait 1");
             Mail(game, "IT_DiscScan", "OnClickNegative");
@@ -437,10 +443,7 @@ namespace Tests
             using Game game = Start();
             game.Do("click SkipDay", "wait 3s", "click SkipDay", "wait 3s");
             Dismiss(game);
-            Mail(game, "IT_Reformat", "OnClickPositive");
-            Dismiss(game);
-            game.Do("click SkipDay", "wait 3s");
-            Dismiss(game);
+            Accept(game, "IT_Reformat");
             BenchSlot bench = AtBench(game, "Delivery 1 Slot");
             RunTool(game, "Network Analyser");
             Assert.True(Story.Progression.GetAdditionalJobData().HasJobNetworkAnalysed(Job("IT_Reformat").GetId()));
@@ -461,10 +464,7 @@ namespace Tests
             Tablet(game, false);
             game.Do("look BargainBasementBox", "wait 1", "press Action", "wait 1", "key Escape", "wait 1", "click SkipDay", "wait 3s");
             Dismiss(game);
-            Mail(game, "IT_Tidy", "OnClickPositive");
-            Dismiss(game);
-            game.Do("click SkipDay", "wait 3s");
-            Dismiss(game);
+            Accept(game, "IT_Tidy");
             AtBench(game, "Delivery 1 Slot");
             Objective drive = Job("IT_Tidy").GetObjectives().OfType<ITSupportInstallHddSpeedValueObjective>().Single(), uninstall = Job("IT_Tidy").GetObjectives().OfType<ITSupportUninstallObjective>().Single();
             game.Do("click Add Programs", "click Add Programs", "wait 1", "click RemoveMode", "wait 1", "click Content/Space Racer", "click Content/Space Racer", "wait 32s", "press Exit", "wait 1", "look " + c_desk + "Desk Slot", "wait 1");
@@ -538,13 +538,10 @@ namespace Tests
             using Game game = Start();
             game.Do("click SkipDay", "wait 3s");
             Dismiss(game);
-            Mail(game, "IT_Offsite", "OnClickPositive");
-            Dismiss(game);
-            game.Do("click SkipDay", "wait 3s");
-            Dismiss(game);
+            Accept(game, "IT_Offsite");
             AtBench(game, "Delivery 1 Slot");
             RunTool(game, "Defrag");
-            Assert.True(Story.Progression.GetAdditionalJobData().HasJobDiscDefraged(Job("IT_Offsite").GetId()), string.Join("\n", game.Output.Where(x => !x.Contains("matching computer")).TakeLast(60)));
+            Assert.True(Story.Progression.GetAdditionalJobData().HasJobDiscDefraged(Job("IT_Offsite").GetId()));
         }
     }
 }
