@@ -167,7 +167,7 @@ namespace Player
             ScrollRect items = Ui<ScrollRect>("Items", panel.transform);
             items.content.gameObject.AddComponent<GridLayoutGroup>();
             TabContainer tabs = Ui<TabContainer>("Tabs", panel.transform);
-            tabs.m_tabs = new[] { Tab(tabs, PartDesc.ShopID.PartsShop), Tab(tabs, PartDesc.ShopID.WaterShop), Tab(tabs, PartDesc.ShopID.PeripheralShop) };
+            tabs.m_tabs = new[] { Tab(tabs, PartDesc.ShopID.PartsShop, "OnParts"), Tab(tabs, PartDesc.ShopID.WaterShop, "OnWaterCooling"), Tab(tabs, PartDesc.ShopID.PeripheralShop, "OnPeripherals") };
             GameObject info = Ui("ItemInfo", panel.transform, false);
             SearchFiltersPanel filters = Ui<SearchFiltersPanel>("SearchFilters", panel.transform, false);
             filters.m_categoryPrefab = Labelled("FilterCategory", _prefabs);
@@ -179,6 +179,9 @@ namespace Player
             switcher.m_inventoryPanelData = Switch("InventoryTab", switcher, (RectTransform)items.transform, switcher.OnInventoryPanelToggleChanged);
             switcher.m_notesPanelData = Switch("NotesTab", switcher, (RectTransform)Ui("Notes", panel.transform, false).transform, switcher.OnNotesPanelToggleChanged);
             Inventory inventory = panel.AddComponent<Inventory>();
+            tabs.m_tabs[0].GetComponent<Button>().onClick.AddListener(inventory.OnParts);
+            tabs.m_tabs[1].GetComponent<Button>().onClick.AddListener(inventory.OnWaterCooling);
+            tabs.m_tabs[2].GetComponent<Button>().onClick.AddListener(inventory.OnPeripherals);
             inventory.inventory = panel;
             inventory.m_itemList = items;
             inventory.m_tabs = tabs;
@@ -251,9 +254,10 @@ namespace Player
             return new InventoryPanelSwitcher.PanelData { toggle = toggle, panelRoot = _root };
         }
 
-        private static InventoryTab Tab(TabContainer _tabs, PartDesc.ShopID _id)
+        // A shop tab's button, named after the inventory's method its scene call runs.
+        private static InventoryTab Tab(TabContainer _tabs, PartDesc.ShopID _id, string _call)
         {
-            InventoryTab tab = Ui<InventoryTab>(_id.ToString(), _tabs.transform);
+            InventoryTab tab = Ui<InventoryTab>(_call, _tabs.transform);
             tab.gameObject.AddComponent<Button>();
             tab.m_shopID = _id;
             return tab;

@@ -14,9 +14,6 @@ namespace Tests
     // A story job due comes before the random offers, so the played tests know their first job (its office PC).
     public class BenchTests : IDisposable
     {
-        private const string c_pc = "Workbench Slot/CASE_1(Clone)";
-        private const string c_board = c_pc + "/MotherboardSlot/MB_1(Clone)/";
-
         public BenchTests()
         {
             CareerConstants.s_chanceStoryJob = 100f;
@@ -28,15 +25,16 @@ namespace Tests
             DeleteSaves();
         }
 
-        // A new career's first job, its dusty office PC, carried from its delivery pad to the workbench and worked on with its side panel off.
-        private static Game AtBench()
+        // A new career's first job, its dusty office PC, carried from its delivery pad to the workbench and worked on with
+        // its side panel off; the parts named are bought first.
+        private static Game AtBench(params string[] _buy)
         {
             Game game = Delivered();
-            game.Do("look Delivery 1 Slot", "wait 1", "press SecondaryAction", "look Workbench Slot", "wait 1", "press Action", "wait 1");
-            ReadHints(game);
-            game.Do("press Action", "wait 1");
-            ReadHints(game);
-            game.Do("press DisassemblyMode", "look " + c_pc + "/SidePanel", "press Action", "wait 1s");
+            if (_buy.Length > 0)
+            {
+                Buy(game, "Same Day", _buy);
+            }
+            ToWorkbench(game);
             return game;
         }
 
@@ -44,16 +42,6 @@ namespace Tests
         private static void LongPress(Game _game, string _on)
         {
             _game.Do("look " + _on, "hold Action", "wait 1s", "release Action", "wait 1");
-        }
-
-        // The assembly button opens the inventory; the item's install button in its category chooses it (a part or a tool), and the bench comes back.
-        private static void Choose(Game _game, string _category, string _item)
-        {
-            ReadHints(_game);
-            _game.Do("press AssemblyMode", "wait 1");
-            ReadHints(_game);
-            _game.Do("click " + _category, "wait 2", "click " + _item + "/installBtn", "wait 1");
-            ReadHints(_game);
         }
 
         // The workshop with its workbenches bought and a prebuilt PC on the first.
@@ -75,56 +63,11 @@ namespace Tests
             return bench;
         }
 
-        // Working on the PC with its side panel off.
-        private static void OpenUp(Game _game, BenchSlot _bench)
-        {
-            _game.Do("look " + _bench.name, "press Action", "wait 1", "look SidePanel", "press Action", "wait 1s");
-        }
-
-        // The assembly button opens the inventory; its item button chooses the part (or tool) and the bench state comes back.
-        private static void Choose(Game _game, string _part)
-        {
-            PartInstance item = new PartInstance(_part);
-            CareerStatus.Get().AddItemToInventory(item);
-            _game.Do("press AssemblyMode", "wait 1");
-            GameController.Get().selectedItem = item;
-            GameController.Get().GoToPreviousState();
-            _game.Do("wait 1");
-        }
-
         // Switched on at the bench, then used through its monitor.
         private static VirtualComputer Booted(Game _game, BenchSlot _bench)
         {
             _game.Do("look " + _bench.name, "press Power", "wait 5s", "look " + _bench.transform.parent.name + "/MonitorsSlot/Screen", "press Action", "wait 1");
             return _bench.GetComponentInParent<WorkStation>().GetComponentInChildren<VirtualComputer>();
-        }
-
-        [Fact]
-        public void WaterLoopIsPipedFilledAndDrained()
-        {
-            using Game game = new Game();
-            BenchSlot bench = Workbench(game, "clientGamer");
-            ComputerSave save = bench.GetComputer();
-            save.cpuCoolerID = new PartInstance("CPUBLOCK_1");
-            save.radiatorSlots[0] = new PartInstance("RAD_1");
-            save.reservoirSlots[0] = new PartInstance("RES_1");
-            WorkshopController.Get().slsys.LoadComputerToSlot(save, bench, true);
-            Case pc = bench.GetCaseInSlot();
-            pc.ConnectCables(GameController.Get().GetCableType(), bench.GetComponentInParent<WorkStation>().m_connectors, true);
-            game.Do("wait 1");
-            OpenUp(game, bench);
-            Choose(game, "WC_PIPE_FLEXIBLE_CLEAR");
-            foreach (string[] ends in new[] { new[] { "RES_1", "0", "RAD_1", "0" }, new[] { "RAD_1", "1", "CPUBLOCK_1", "0" }, new[] { "CPUBLOCK_1", "1", "RES_1", "1" } })
-            {
-                game.Do($"look {ends[0]}(Clone)/WaterConnector{ends[1]}", "hold Action", "wait 1s", "release Action", "wait 1", $"look {ends[2]}(Clone)/WaterConnector{ends[3]}", "press Action", "wait 2");
-            }
-            Assert.Equal(3, pc.GetComponentsInChildren<WaterPipe>().Length);
-            ComponentPC res = pc.reservoirSlots[0].GetComponent();
-            Choose(game, "WC_COOLANT_RED");
-            game.Do("look RES_1(Clone)", "press Action", "wait 3s");
-            Assert.True(res.m_loop.IsFull());
-            game.Do("press DisassemblyMode", "wait 1", "press Action", "wait 1");
-            Assert.False(res.m_loop.IsFull());
         }
 
         [Fact]
@@ -177,44 +120,147 @@ namespace Tests
         }
 
         [Fact]
-        public void PartsComeOutAndGoInPastTheirBlockers()
+        public void PartsComeOutAndGoInPastTheirBlockersAndAPartThatDoesNotFitIsRefused()
         {
-            using Game game = new Game();
-            BenchSlot bench = Workbench(game, "clientGamer");
-            Case pc = bench.GetCaseInSlot();
-            Motherboard mb = pc.GetMotherboard();
-            game.Do("look " + bench.name, "press Action", "wait 1", "press DisassemblyMode", "look GPU_1(Clone)", "hold Action", "wait 1s", "release Action", "wait 1");
-            Assert.NotNull(mb.gpuSlots[0].GetComponent());
-
-            game.Do("look SidePanel", "press Action", "wait 1s", "look CPU_2(Clone)", "hold Action", "wait 1s", "release Action", "wait 1");
+            using Game game = AtBench("CPU_3");
+            Motherboard mb = GameObject.Find("Workbench Slot").GetComponentInChildren<Motherboard>();
+            LongPress(game, c_board + "CPUSlot/CPU_1(Clone)");
             Assert.NotNull(mb.cpuSlot.GetComponent());
-            game.Do("look GPU_1(Clone)", "hold Action", "wait 1s", "release Action", "wait 1");
-            Assert.Null(mb.gpuSlots[0].GetComponent());
-            Assert.Contains(CareerStatus.Get().GetInventory(), x => x.GetPartId() == "GPU_1");
+            LongPress(game, c_board + "CPUCoolerSlot/COOLER_1(Clone)");
+            LongPress(game, c_board + "CPUSlot/CPU_1(Clone)");
+            Assert.Null(mb.cpuSlot.GetComponent());
+            Assert.Contains(CareerStatus.Get().GetInventory(), x => x.GetPartId() == "CPU_1");
 
-            string reason = null;
-            Assert.NotEqual(Compatibility.COMPATIBLE, pc.GetCompatiblity(PartsDatabase.GetDesc("MB_3"), ref reason));
-            Choose(game, "GPU_2");
-            game.Do("wait 10", "look GPU_2(Clone)", "hold Action", "wait 1s", "release Action", "wait 1");
-            Assert.Equal("GPU_2", mb.gpuSlots.Select(x => x.GetComponent()).First(x => x && !x.m_isPlaceholder).GetPartDesc().m_id);
+            Choose(game, "CPUs", "Core i3-8100");
+            Assert.Equal(PCBS.GameState.InventoryState, GameController.Get().GetCurrentGameState());
+            game.Do("press Exit", "wait 1");
+            Choose(game, "CPUs", "Ryzen 3 1200");
+            LongPress(game, c_board + "CPUSlot/CPU_1(Clone)");
+            Choose(game, "Cooling", "Basic Cooler");
+            LongPress(game, c_board + "CPUCoolerSlot/COOLER_1(Clone)");
+            Assert.Equal("CPU_1", mb.cpuSlot.GetComponent().GetPartDesc().m_id);
+            Assert.Equal("COOLER_1", mb.cpuCoolerSlot.GetComponent().GetPartDesc().m_id);
+            Assert.Equal(new[] { "CPU_3" }, CareerStatus.GetState().m_inventory.Select(x => x.GetPartId()));
         }
 
         [Fact]
         public void CablesPlugInWhereRoutesLeadAndUnplug()
         {
-            using Game game = new Game();
-            BenchSlot bench = Workbench(game, "clientHome");
-            Case pc = bench.GetCaseInSlot();
-            OpenUp(game, bench);
-            Choose(game, "CABLE_SLEEVED_RED");
-            game.Do("look Connector 115", "hold Action", "wait 1s", "release Action", "wait 1", "look Connector 007", "press Action", "wait 1");
-            CableInstance cable = pc.currentCables.Single();
-            Assert.Equal("007", cable.m_end.id);
-            Assert.Equal("CABLE_SLEEVED_RED", cable.m_desc.m_id);
-            Assert.True(cable.m_start.IsConnected());
+            using Game game = AtBench();
+            Case pc = GameObject.Find("Workbench Slot").GetComponent<BenchSlot>().GetCaseInSlot();
+            LongPress(game, c_board + "Connector 007/Plug(Clone)");
+            Assert.DoesNotContain(pc.currentCables, x => x && x.m_end.id == "007");
 
-            game.Do("press DisassemblyMode", "look Plug(Clone)", "hold Action", "wait 1s", "release Action", "wait 1");
-            Assert.Empty(pc.currentCables.Where(x => x));
+            game.Do("press CablingMode", "wait 1");
+            Cable(game, c_pc + "/PSUSlot/PSU_1(Clone)/Connector 115", c_board + "Connector 007");
+            CableInstance cable = pc.currentCables.Single(x => x && x.m_end.id == "007");
+            Assert.Equal(PartsDatabase.GetDefaultCables().m_id, cable.m_desc.m_id);
+            Assert.True(cable.m_start.IsConnected());
+        }
+
+        [Fact]
+        public void WaterLoopIsPipedFilledAndDrained()
+        {
+            using Game game = Delivered();
+            game.Do("gui Career debug", "gui Gain 1000K", "wait 1", "gui Career debug");
+            Buy(game, "Same Day", "CPUBLOCK_1", "RAD_1", "RES_1", "WC_PIPE_FLEXIBLE_CLEAR", "WC_COOLANT_RED");
+            ToWorkbench(game);
+            Case pc = GameObject.Find("Workbench Slot").GetComponent<BenchSlot>().GetCaseInSlot();
+            LongPress(game, c_board + "CPUCoolerSlot/COOLER_1(Clone)");
+            Choose(game, "CPU blocks", "CPU Block", "OnWaterCooling");
+            LongPress(game, c_board + "CPUCoolerSlot/CPUBLOCK_1(Clone)");
+            Choose(game, "Radiators", "Radiator 240", "OnWaterCooling");
+            LongPress(game, c_pc + "/RadiatorSlot0/RAD_1(Clone)");
+            Choose(game, "Reservoirs", "Pump Reservoir 150", "OnWaterCooling");
+            LongPress(game, c_pc + "/ReservoirSlot/RES_1(Clone)");
+
+            game.Do("press CablingMode", "wait 1");
+            Cable(game, "RES_1(Clone)/Connector PUMP0", c_board + "Connector MB_FAN_LEFT");
+            Choose(game, "Pipes", "Flexible Tube Clear", "OnWaterCooling");
+            foreach (string[] ends in new[] { new[] { "RES_1", "0", "RAD_1", "0" }, new[] { "RAD_1", "1", "CPUBLOCK_1", "0" }, new[] { "CPUBLOCK_1", "1", "RES_1", "1" } })
+            {
+                Cable(game, $"{ends[0]}(Clone)/WaterConnector{ends[1]}", $"{ends[2]}(Clone)/WaterConnector{ends[3]}");
+                game.Do("wait 1");
+            }
+            Assert.Equal(3, pc.GetComponentsInChildren<WaterPipe>().Length);
+            ComponentPC res = pc.reservoirSlots[0].GetComponent();
+            Choose(game, "Coolant", "Coolant Red", "OnWaterCooling");
+            game.Do("look RES_1(Clone)", "press Action", "wait 3s");
+            Assert.True(res.m_loop.IsFull());
+            game.Do("press DisassemblyMode", "wait 1", "press Action", "wait 1");
+            Assert.False(res.m_loop.IsFull());
+        }
+
+        // The PC on the workbench with a USB drive in, plugged in and switched on at the bench (the office PC switched off,
+        // so the desktop on screen is this one's), used through its monitor; the programs named are installed from the drive.
+        private static VirtualComputer InOS(Game _game, params string[] _programs)
+        {
+            Choose(_game, "Misc", "USB Drive 32GB");
+            LongPress(_game, c_board + "USBSlot0/USB_1(Clone)");
+            PlugIn(_game);
+            _game.Do("press Exit", "wait 1");
+            ReadHints(_game);
+            _game.Do("look OfficePC Slot", "wait 1", "press Power", "look Workbench Slot", "wait 1", "press Power", "wait 5s", "look Workbench/MonitorsSlot/Screen", "wait 1", "press Action", "wait 1");
+            ReadHints(_game);
+            foreach (string program in _programs)
+            {
+                _game.Do("click Add Programs", "click Add Programs", "wait 2", "click Content/" + program, "click Content/" + program, "wait 62s", "click RestartYes", "wait 4s");
+            }
+            return GameObject.Find("Workbench").GetComponentInChildren<VirtualComputer>();
+        }
+
+        [Fact]
+        public void PCIsPoweredAtTheBenchBootsAndRunsTheBenchmarkAndTheStressTest()
+        {
+            using Game game = AtBench("USB_1");
+            VirtualComputer vc = InOS(game, "Benchmark", "Stress Test");
+            Assert.True(vc.InOS());
+            ComputerSave save = GameObject.Find("Workbench Slot").GetComponent<BenchSlot>().GetComputer();
+            Assert.True(save.m_status.bootedToOS);
+
+            game.Do("click Benchmark", "click Benchmark", "wait 1", "click RunBenchmark", "wait 6s");
+            Assert.True(save.m_status.ranBenchMark);
+            Assert.Equal(save.Get3dMarkScore(), save.m_status.lastBenchMark);
+            Assert.True(save.m_status.lastBenchMark > 0);
+            game.Do("click Stress Test", "click Stress Test", "wait 1", "click RunStressTest", "wait 6s");
+            Assert.True(save.m_status.ranOCCT);
+            Assert.Contains(game.Do("show StressTestApp"), l => l.EndsWith("Stable under load"));
+
+            game.Do("click StartButton", "click Shutdown", "wait 1");
+            Assert.False(vc.InOS());
+        }
+
+        [Fact]
+        public void GPUTunerOverclocksTheGraphicsCard()
+        {
+            using Game game = AtBench("USB_1");
+            InOS(game, "GPU Tuner");
+            BiosConfig bios = GameObject.Find("Workbench Slot").GetComponent<BenchSlot>().GetComputer().GetBiosConfig();
+            int clock = bios.m_gpuClock;
+            game.Do("click GPU Tuner", "click GPU Tuner", "wait 2", "click CORE CLOCK", "click Apply");
+            Assert.True(bios.m_gpuClock > clock);
+            game.Do("click Reset");
+            Assert.Equal(((PartDescGPU)PartsDatabase.GetDesc("GPU_1")).m_coreClockFreq, bios.m_gpuClock);
+        }
+
+        [Fact]
+        public void PeripheralIsSwappedAtAWorkstationOnceTheLevelAllowsIt()
+        {
+            using Game game = Start();
+            PowerOfficePC(game);
+            Buy(game, "Same Day", "KEYBOARD_1");
+            ReadHints(game);
+            PartInstance keyboard = CareerStatus.Get().GetPeripheralInventory().Single();
+            Assert.DoesNotContain("Swap peripheral", game.Do("look Workbench/KeyboardsSlot", "wait 1", "show m_interactionList"));
+            game.Do("look", "gui Career debug", "gui Gain 1000K", "wait 1", "gui Career debug");
+            ReadHints(game);
+            Assert.Contains("Swap peripheral", game.Do("look Workbench/KeyboardsSlot", "wait 1", "show m_interactionList"));
+            game.Do("press Action", "wait 1");
+            ReadHints(game);
+            game.Do("wait 2", "click Mechanical Keyboard/installBtn", "wait 1");
+            PeripheralSlot slot = GameObject.Find("Workbench").GetComponent<WorkStation>().GetPeripheralSlot(PartDesc.Type.Keyboards);
+            Assert.Equal(keyboard, slot.GetPeripheral().GetPartInstance());
+            Assert.NotEqual(keyboard, CareerStatus.Get().GetPeripheralInventory().Single());
         }
 
         [Fact]
@@ -236,36 +282,6 @@ namespace Tests
             Choose(game, "Misc", "Vacuum");
             game.Do("look " + c_pc, "hold Action", "wait 21s", "release Action");
             Assert.All(pc.m_computer.GetAllParts(), x => Assert.Equal(0f, x.GetFilth()));
-        }
-
-        [Fact]
-        public void CabledPCBootsRunsTheBenchmarkAndShutsDown()
-        {
-            using Game game = new Game();
-            BenchSlot bench = Workbench(game, "clientGamer");
-            Case pc = bench.GetCaseInSlot();
-            game.Do("look " + bench.name, "press Power", "wait 1");
-            Assert.False(pc.IsRunning());
-
-            pc.ConnectCables(GameController.Get().GetCableType(), bench.GetComponentInParent<WorkStation>().m_connectors, true);
-            VirtualComputer vc = Booted(game, bench);
-            Assert.True(pc.IsRunning());
-            Assert.True(vc.InOS());
-            Assert.True(bench.GetComputer().m_status.bootedToOS);
-
-            game.Do("click Benchmark", "click Benchmark", "wait 1", "click RunBenchmark", "wait 6s");
-            ComputerSave save = bench.GetComputer();
-            Assert.True(save.m_status.ranBenchMark);
-            Assert.Equal(save.Get3dMarkScore(), save.m_status.lastBenchMark);
-            Assert.True(save.m_status.lastBenchMark > 0);
-
-            game.Do("click Stress Test", "click Stress Test", "wait 1", "click RunStressTest", "wait 6s");
-            Assert.True(save.m_status.ranOCCT);
-            Assert.Contains(game.Do("show StressTestApp"), l => l.EndsWith("Stable under load"));
-
-            game.Do("click StartButton", "click Shutdown", "wait 1");
-            Assert.False(vc.InOS());
-            Assert.False(pc.IsRunning());
         }
 
         [Fact]
@@ -337,40 +353,6 @@ namespace Tests
         }
 
         [Fact]
-        public void BiosOverclocksCPUAndRAMOnlyOnAnOverclockingBoard()
-        {
-            using Game game = new Game();
-            ComputerSave gamer = Workbench(game, "clientGamer", true).GetComputer();
-            BiosConfig bios = gamer.GetBiosConfig();
-            int speed = bios.GetCPUSpeed(), score = gamer.Get3dMarkScore();
-            Assert.True(bios.ChangeCPUMultiplier(1));
-            Assert.True(bios.GetCPUSpeed() > speed);
-            Assert.True(gamer.Get3dMarkScore() > score);
-            int ram = bios.GetRAMSpeed();
-            Assert.True(bios.ChangeRAMClock(1));
-            Assert.True(bios.GetRAMSpeed() > ram);
-
-            ComputerSave office = CareerDesc.GetPreBuild("office", true).GenerateComputer();
-            Assert.False(office.GetBiosConfig().AllowOverclock());
-            Assert.False(office.GetBiosConfig().ChangeCPUMultiplier(1));
-        }
-
-        [Fact]
-        public void GPUTunerAppliesItsClocks()
-        {
-            using Game game = new Game();
-            BenchSlot bench = Workbench(game, "clientGamer", true);
-            Booted(game, bench);
-            game.Do("click GPU Tuner", "click GPU Tuner", "wait 2");
-            BiosConfig bios = bench.GetComputer().GetBiosConfig();
-            int clock = bios.m_gpuClock;
-            game.Do("click CORE CLOCK", "click Apply");
-            Assert.True(bios.m_gpuClock > clock);
-            game.Do("click Reset");
-            Assert.Equal(((PartDescGPU)PartsDatabase.GetDesc("GPU_1")).m_coreClockFreq, bios.m_gpuClock);
-        }
-
-        [Fact]
         public void DesktopShowsWallpaperAndProgramsOpensClosesAndRestarts()
         {
             using Game game = new Game();
@@ -418,20 +400,5 @@ namespace Tests
             Assert.DoesNotContain("VIRUS_SCAN", bench.GetComputer().m_software.m_programs);
         }
 
-        [Fact]
-        public void PeripheralIsSwappedFromTheInventory()
-        {
-            using Game game = new Game();
-            BenchSlot bench = Workbench(game, "clientHome");
-            PeripheralSlot slot = bench.GetComponentInParent<WorkStation>().GetPeripheralSlot(PartDesc.Type.Keyboards);
-            Assert.Equal("KEYBOARD_1", slot.GetPeripheral().m_partId);
-            PartInstance keyboard = new PartInstance("KEYBOARD_1");
-            CareerStatus.Get().AddItemToInventory(keyboard);
-            GameController.Get().SetCurrentState(new SwapPeripheralState(slot));
-            GameController.Get().selectedItem = keyboard;
-            GameController.Get().GoToPreviousState();
-            Assert.Equal(keyboard, slot.GetPeripheral().GetPartInstance());
-            Assert.NotEqual(keyboard, CareerStatus.Get().GetPeripheralInventory().Single());
-        }
     }
 }

@@ -90,19 +90,55 @@ namespace Tests
             Assert.Equal(pad.PlayerResetPosition.transform.position.x, GameObject.FindWithTag("Player").transform.position.x, 3);
         }
 
-        // The delivered PC carried to the workbench, wired, switched on into its OS and cleaned, then put back on its pad.
+        internal const string c_pc = "Workbench Slot/CASE_1(Clone)";
+        internal const string c_board = c_pc + "/MotherboardSlot/MB_1(Clone)/";
+
+        // The delivered PC carried from its pad to the workbench and worked on there, its side panel off.
+        internal static void ToWorkbench(Game _game)
+        {
+            ReadHints(_game);
+            _game.Do("look Delivery 1 Slot", "wait 1", "press SecondaryAction", "look Workbench Slot", "wait 1", "press Action", "wait 1");
+            ReadHints(_game);
+            _game.Do("press Action", "wait 1");
+            ReadHints(_game);
+            _game.Do("press DisassemblyMode", "look " + c_pc + "/SidePanel", "press Action", "wait 1s");
+        }
+
+        // The assembly button opens the inventory; the item's install button in its tab's category chooses it (a part or a
+        // tool), and the bench comes back.
+        internal static void Choose(Game _game, string _category, string _item, string _tab = "OnParts")
+        {
+            ReadHints(_game);
+            _game.Do("press AssemblyMode", "wait 1");
+            ReadHints(_game);
+            _game.Do("click " + _tab, "wait 1", "click " + _category, "wait 2", "click " + _item + "/installBtn", "wait 2s");
+            ReadHints(_game);
+        }
+
+        // A cable laid from one connector (held until the cable starts) to another.
+        internal static void Cable(Game _game, string _from, string _to)
+        {
+            _game.Do("look " + _from, "hold Action", "wait 1s", "release Action", "wait 1", "look " + _to, "press Action", "wait 1");
+        }
+
+        // In cabling mode, the desk's mains and monitor leads plugged into the PC on the workbench.
+        internal static void PlugIn(Game _game)
+        {
+            _game.Do("press CablingMode", "wait 1");
+            Cable(_game, "Workbench/Connector POWER", c_pc + "/PSUSlot/PSU_1(Clone)/Connector MAINS");
+            Cable(_game, "Workbench/Connector HDMI", c_board + "PCISlot1/GPU_1(Clone)/Connector HDMI0");
+        }
+
+        // The delivered PC vacuumed and plugged in on the workbench, switched on into its OS, then put back on its pad.
         private static Job Finished(Game _game)
         {
-            _game.Do("look Delivery 1 Slot", "wait 1", "press SecondaryAction", "look Workbench Slot", "wait 1", "press Action", "wait 1");
-            BenchSlot bench = GameObject.Find("Workbench Slot").GetComponent<BenchSlot>();
-            Case pc = bench.GetCaseInSlot();
-            pc.ConnectCables(PartsDatabase.GetDefaultCables(), bench.GetComponentInParent<WorkStation>().m_connectors, true);
-            _game.Do("press Power", "wait 5s");
-            foreach (PartInstance part in pc.m_computer.GetAllParts())
-            {
-                part.SetFilth(0f);
-            }
-            _game.Do("press SecondaryAction", "wait 1", "look Delivery 1 Slot", "wait 1", "press Action", "wait 1", "look");
+            ToWorkbench(_game);
+            Choose(_game, "Misc", "Vacuum");
+            _game.Do("look " + c_pc, "hold Action", "wait 21s", "release Action");
+            PlugIn(_game);
+            _game.Do("press Exit", "wait 1");
+            ReadHints(_game);
+            _game.Do("look Workbench Slot", "wait 1", "press Power", "wait 5s", "press SecondaryAction", "wait 1", "look Delivery 1 Slot", "wait 1", "press Action", "wait 1", "look");
             return FindJob("FirstClean");
         }
 
