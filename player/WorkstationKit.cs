@@ -28,15 +28,9 @@ namespace Player
             // The slot holds nothing but the PC that sits in it (loading a PC replaces its first child).
             GameObject slotObj = SceneKit.Obj(_name + " Slot", slotParent);
             slotObj.layer = PartPrefabs.PartLayer;
-            // A workbench holds the note of the job worked on it.
-            if (_type == BenchSlot.Type.WORKBENCH)
-            {
-                BenchUnfilled.Keep(slotObj, typeof(BenchSlot), "m_packedObject", "m_ghostVisuals");
-            }
-            else
-            {
-                BenchUnfilled.Keep(slotObj, typeof(BenchSlot), "m_packedObject", "m_postItLocator", "m_ghostVisuals");
-            }
+            // A workbench holds the note of the job worked on it (made below); the other benches hold none. The slot itself is
+            // its highlight, so an empty pad has no child and takes a delivered case.
+            BenchUnfilled.Keep(slotObj, typeof(BenchSlot), _type == BenchSlot.Type.WORKBENCH ? new[] { "m_packedObject", "m_ghostVisuals", "m_interactionVisuals" } : new[] { "m_packedObject", "m_postItLocator", "m_ghostVisuals", "m_interactionVisuals" });
             BoxCollider col = slotObj.AddComponent<BoxCollider>();
             col.size = new Vector3(0.6f, 0.6f, 0.6f);
             BenchSlot slot = slotObj.AddComponent<BenchSlot>();
@@ -50,6 +44,11 @@ namespace Player
             if (station)
             {
                 station.m_slot = slot;
+            }
+            if (_type == BenchSlot.Type.WORKBENCH)
+            {
+                // Beside the slot, which holds nothing but its PC.
+                slot.m_postItLocator = SceneKit.Obj("PostItLocator", slotParent).AddComponent<PostItSlot>();
             }
             root.SetActive(true);
             return slot;

@@ -247,6 +247,24 @@ namespace Tests
             Assert.Equal(cash + auction.m_bid - 10000, CareerStatus.Get().GetCash());
         }
 
+        // A case bought arrives on an empty delivery pad; on the workbench, the PC takes a note from the PC bay pad.
+        [Fact]
+        public void BoughtCaseArrivesOnAPadAndTheWorkbenchTakesItsPCBayNote()
+        {
+            using Game game = Start();
+            game.Do("gui Career debug", "gui Gain 1000K", "wait 1", "gui Career debug");
+            PowerOfficePC(game);
+            Buy(game, "Same Day", "CASE_1");
+            ReadHints(game);
+            game.Do("look Delivery 1 Slot", "wait 1", "press SecondaryAction", "wait 1", "look Workbench Slot", "wait 1", "press Action", "wait 1");
+            ReadHints(game);
+            game.Do("look PCBayPad", "wait 1", "press Action", "wait 1", "look Workbench Slot", "wait 1");
+            Assert.Contains("Start auction", game.Do("show m_interactionList"));
+            game.Do("press Action", "wait 1");
+            Assert.Equal("CASE_1", CareerStatus.GetState().m_auctions.Single().m_computer.caseID.GetPartId());
+            Assert.NotNull(GameObject.Find("Workbench").GetComponentInChildren<PostIt>());
+        }
+
         [Fact]
         public void WorkshopStartsWithABenchAndTheOfficePCAndFurnitureIsBought()
         {
