@@ -121,23 +121,19 @@ namespace Player
         {
             for (int i = 1; i <= 2; i++)
             {
-                WorkstationKit.Bench(_scene, "Delivery " + i, BenchSlot.Type.DELIVERY).transform.localPosition = new Vector3(-3f, 1f, i);
+                WorkstationKit.Bench(_scene, "Delivery " + i, BenchSlot.Type.DELIVERY).transform.parent.localPosition = new Vector3(-3f, 1f, i);
             }
             // The office PC sits on a desk like a workbench's.
-            BenchSlot office = WorkstationKit.Bench(_scene, "OfficePC", BenchSlot.Type.WORKBENCH, (PerifBenchID)20);
-            office.m_type = BenchSlot.Type.SHOP_COMPUTER;
-            Transform desk = office.transform.parent;
-            GameObject screen = desk.Find("MonitorsSlot/Screen").gameObject;
-            screen.AddComponent<BoxCollider>();
-            screen.AddComponent<InteractableComputer>().m_camera = desk.Find("ComputerCamera").gameObject;
-            WorkstationKit.Bench(_scene, "Storage", BenchSlot.Type.STORAGE);
+            WorkstationKit.Bench(_scene, "OfficePC", BenchSlot.Type.SHOP_COMPUTER, (PerifBenchID)20).transform.parent.localPosition = new Vector3(0f, 1f, 3f);
+            WorkstationKit.Bench(_scene, "Storage", BenchSlot.Type.STORAGE).transform.parent.localPosition = new Vector3(-3f, 1f, -2f);
             for (int i = 1; i <= _workbenches; i++)
             {
-                Furniture("Workbench " + i, _scene, "WORKBENCH", t => WorkstationKit.Bench(t, "Workbench", BenchSlot.Type.WORKBENCH, (PerifBenchID)(20 + i)));
+                Furniture("Workbench " + i, _scene, "WORKBENCH", t => WorkstationKit.Bench(t, "Workbench", BenchSlot.Type.WORKBENCH, (PerifBenchID)(20 + i))).transform.localPosition = new Vector3(3f, 1f, 2f * i);
             }
         }
 
-        private static void Furniture(string _name, Transform _parent, string _id, System.Action<Transform> _fill)
+        // The furniture to buy, and what it builds (returned).
+        private static GameObject Furniture(string _name, Transform _parent, string _id, System.Action<Transform> _fill)
         {
             GameObject go = Obj(_name, _parent);
             go.AddComponent<BoxCollider>();
@@ -145,6 +141,7 @@ namespace Player
             furniture.m_furnitureId = _id;
             furniture.m_target = Obj(_name + " Built", _parent);
             _fill(furniture.m_target.transform);
+            return furniture.m_target;
         }
 
         // The whiteboard with its post-it slots, the calendar, the cupboard, the door out, the light switch.
@@ -196,7 +193,7 @@ namespace Player
             ScrollRect items = Ui<ScrollRect>("Items", panel.transform);
             items.content.gameObject.AddComponent<GridLayoutGroup>();
             TabContainer tabs = Ui<TabContainer>("Tabs", panel.transform);
-            tabs.m_tabs = new[] { Tab(tabs, PartDesc.ShopID.PartsShop), Tab(tabs, PartDesc.ShopID.WaterShop), Tab(tabs, PartDesc.ShopID.PeripheralShop) };
+            tabs.m_tabs = new[] { Tab(tabs, PartDesc.ShopID.PartsShop, "OnParts"), Tab(tabs, PartDesc.ShopID.WaterShop, "OnWaterCooling"), Tab(tabs, PartDesc.ShopID.PeripheralShop, "OnPeripherals") };
             GameObject info = Ui("ItemInfo", panel.transform, false);
             SearchFiltersPanel filters = Ui<SearchFiltersPanel>("SearchFilters", panel.transform, false);
             filters.m_categoryPrefab = Labelled("FilterCategory", _prefabs);
@@ -208,6 +205,9 @@ namespace Player
             switcher.m_inventoryPanelData = Switch("InventoryTab", switcher, (RectTransform)items.transform, switcher.OnInventoryPanelToggleChanged);
             switcher.m_notesPanelData = Switch("NotesTab", switcher, (RectTransform)Ui("Notes", panel.transform, false).transform, switcher.OnNotesPanelToggleChanged);
             Inventory inventory = panel.AddComponent<Inventory>();
+            tabs.m_tabs[0].GetComponent<Button>().onClick.AddListener(inventory.OnParts);
+            tabs.m_tabs[1].GetComponent<Button>().onClick.AddListener(inventory.OnWaterCooling);
+            tabs.m_tabs[2].GetComponent<Button>().onClick.AddListener(inventory.OnPeripherals);
             inventory.inventory = panel;
             inventory.m_itemList = items;
             inventory.m_tabs = tabs;
@@ -234,7 +234,6 @@ namespace Player
 
             JobStatus status = Ui<JobStatus>("JobStatus", _canvas);
             status.gameObject.AddComponent<CanvasGroup>();
-            status.gameObject.AddComponent<AlphaTransition>();
             status.m_objectiveTabText = Label("Text", Button("ObjectivesTab", status.transform, status.ShowObjectives).transform);
             status.m_partsTabText = Label("Text", Button("PartsTab", status.transform, status.ShowParts).transform);
             JobStatusObjective objective = Ui<JobStatusObjective>("Objective", _prefabs);
@@ -265,7 +264,9 @@ namespace Player
             PipeRoutingUI pipes = Ui<PipeRoutingUI>("PipeRouting", _canvas, false);
             pipes.m_bend = Ui<WorkingOnPCButton>("Bend", pipes.transform);
             pipes.m_removeCorner = Ui<WorkingOnPCButton>("RemoveCorner", pipes.transform);
-            Ui<Manifest>("Manifest", _canvas, false);
+            Manifest manifest = Ui<Manifest>("Manifest", _canvas, false);
+            manifest.m_itemPrefab = Ui<StoredComponent>("StoredComponent", _prefabs);
+            manifest.m_itemPrefab.m_name = Label("m_name", manifest.m_itemPrefab.transform);
             FreebuildOptions options = Ui<FreebuildOptions>("FreebuildOptions", _canvas, false);
             options.m_toolPrefab = Ui<ToggleToolUpgrade>("Tool", _prefabs);
             options.m_toolPrefab.gameObject.AddComponent<Toggle>();
@@ -281,9 +282,10 @@ namespace Player
             return new InventoryPanelSwitcher.PanelData { toggle = toggle, panelRoot = _root };
         }
 
-        private static InventoryTab Tab(TabContainer _tabs, PartDesc.ShopID _id)
+        // A shop tab's button, named after the inventory's method its scene call runs.
+        private static InventoryTab Tab(TabContainer _tabs, PartDesc.ShopID _id, string _call)
         {
-            InventoryTab tab = Ui<InventoryTab>(_id.ToString(), _tabs.transform);
+            InventoryTab tab = Ui<InventoryTab>(_call, _tabs.transform);
             tab.gameObject.AddComponent<Button>();
             tab.m_shopID = _id;
             return tab;

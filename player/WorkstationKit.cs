@@ -13,14 +13,14 @@ namespace Player
         private static OSProgramDesc s_userApp;
         private static Button s_taskButton;
 
-        // A bench slot named _name under _parent; a workbench also gets its workstation (desk, peripherals, monitor, PC).
+        // A bench slot named _name under _parent; a workbench or the office PC also gets its workstation (desk, peripherals, monitor, PC).
         public static BenchSlot Bench(Transform _parent, string _name, BenchSlot.Type _type, PerifBenchID _id = PerifBenchID.NONE)
         {
             PartPrefabs.RegisterAll();
             GameObject root = SceneKit.Obj(_name, _parent, false);
             Transform slotParent = root.transform;
             WorkStation station = null;
-            if (_type == BenchSlot.Type.WORKBENCH)
+            if (_type == BenchSlot.Type.WORKBENCH || _type == BenchSlot.Type.SHOP_COMPUTER)
             {
                 station = Desk(root, _id);
                 slotParent = station.transform;
@@ -28,7 +28,9 @@ namespace Player
             // The slot holds nothing but the PC that sits in it (loading a PC replaces its first child).
             GameObject slotObj = SceneKit.Obj(_name + " Slot", slotParent);
             slotObj.layer = PartPrefabs.PartLayer;
-            BenchUnfilled.Keep(slotObj, typeof(BenchSlot), "m_packedObject", "m_postItLocator", "m_ghostVisuals");
+            // A workbench holds the note of the job worked on it (made below); the other benches hold none. The slot itself is
+            // its highlight, so an empty pad has no child and takes a delivered case.
+            BenchUnfilled.Keep(slotObj, typeof(BenchSlot), _type == BenchSlot.Type.WORKBENCH ? new[] { "m_packedObject", "m_ghostVisuals", "m_interactionVisuals" } : new[] { "m_packedObject", "m_postItLocator", "m_ghostVisuals", "m_interactionVisuals" });
             BoxCollider col = slotObj.AddComponent<BoxCollider>();
             col.size = new Vector3(0.6f, 0.6f, 0.6f);
             BenchSlot slot = slotObj.AddComponent<BenchSlot>();
@@ -42,6 +44,11 @@ namespace Player
             if (station)
             {
                 station.m_slot = slot;
+            }
+            if (_type == BenchSlot.Type.WORKBENCH)
+            {
+                // Beside the slot, which holds nothing but its PC.
+                slot.m_postItLocator = SceneKit.Obj("PostItLocator", slotParent).AddComponent<PostItSlot>();
             }
             root.SetActive(true);
             return slot;
@@ -149,7 +156,12 @@ namespace Player
             Resources.Register("Programs/HWINFO", HWInfo());
             Resources.Register("Programs/SELECTWALLPAPER", Wallpaper());
             Resources.Register("Programs/MUSICPLAYER", MusicPlayer());
-            foreach (string id in new[] { "ADDPROGRAM", "ERROR_APP", "BENCHMARK", "STRESS_TEST", "VIRUS_SCAN", "GPU_TUNER", "HWINFO", "SELECTWALLPAPER", "MUSICPLAYER" })
+            Resources.Register("Programs/DISC_SCAN", Tool<ElraTor.ITSupportAppToolDiscScan>("DISC_SCAN"));
+            Resources.Register("Programs/DISC_DEFRAG", Tool<ElraTor.ITSupportAppToolDiscDefrag>("DISC_DEFRAG"));
+            Resources.Register("Programs/NETWORK_ANALYSE", Tool<ElraTor.ITSupportAppToolNetworkAnalyse>("NETWORK_ANALYSE"));
+            Resources.Register("Programs/REFORMAT", Tool<ElraTor.ITSupportAppToolReformat>("REFORMAT"));
+            Resources.Register("Programs/SpaceRacer", Window("SpaceRacer"));
+            foreach (string id in new[] { "ADDPROGRAM", "ERROR_APP", "BENCHMARK", "STRESS_TEST", "VIRUS_SCAN", "GPU_TUNER", "HWINFO", "SELECTWALLPAPER", "MUSICPLAYER", "DISC_SCAN", "DISC_DEFRAG", "NETWORK_ANALYSE", "REFORMAT", "SpaceRacer" })
             {
                 Resources.Register("Icons/" + id, PartPrefabs.Icon(id));
             }
@@ -203,6 +215,22 @@ namespace Player
             BenchButton.Add(app.m_runButton.gameObject, "ThreedMarkApp", "OnRun");
             app.m_progress = SceneKit.Ui<Image>("Progress", app.transform);
             app.m_result = SceneKit.Label("Result", app.transform);
+            return w;
+        }
+
+        // An IT-support tool: its start button plays the progress animation, which ends in "Finished".
+        private static GameObject Tool<T>(string _id) where T : ElraTor.ITSupportAppToolBase
+        {
+            GameObject w = Window(_id);
+            T tool = SceneKit.Ui<T>(typeof(T).Name, w.transform);
+            Animator animator = tool.gameObject.AddComponent<Animator>();
+            animator.AddTransition("Play", 1f, "Running");
+            animator.AddExitTransition("Running", "Finished");
+            Button button = SceneKit.Ui<Button>("OnStartButtonPressed", tool.transform);
+            BenchButton.Add(button.gameObject, typeof(T).Name, "OnStartButtonPressed");
+            SceneKit.Set(tool, "m_animator", animator);
+            SceneKit.Set(tool, "m_button", button);
+            SceneKit.Set(tool, "m_buttonText", SceneKit.Label("Label", button.transform));
             return w;
         }
 

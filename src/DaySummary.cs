@@ -43,7 +43,8 @@ public class DaySummary : MonoBehaviour
     {
         if (!m_advancing)
         {
-            StartCoroutine(DoAdvanceDay(skip));
+            // Run on the career, which stays active while pop-ups hide this screen during the advance.
+            CareerStatus.Get().StartCoroutine(DoAdvanceDay(skip));
         }
     }
 
@@ -56,6 +57,11 @@ public class DaySummary : MonoBehaviour
         }
         yield return CareerStatus.Get().AdvanceDay(skip);
         m_advancing = false;
+        // A tutorial pop-up that the new day brought up covers this screen: it closes once the pop-up is read.
+        while (GameController.Get().GetCurrentStateForOneSpecificInstanceWhereINeedItDontUseThisGenerically() is OnboardingUIState)
+        {
+            yield return null;
+        }
         if (IsShown())
         {
             GameController.Get().GoToPreviousState();
