@@ -127,10 +127,6 @@ namespace Player
             Transform slideEnd = Obj("SlideEnd", slide.transform).transform;
             slideEnd.localPosition = new Vector3(0f, 0f, 3f);
             Set(ride, "m_playerDestination", slideEnd);
-            if (!PCBS.ScreenFade.Instance)
-            {
-                Obj("ScreenFade").AddComponent<PCBS.ScreenFade>();
-            }
             Printer(office);
             Lift(office, _canvas);
             Offsite(office);

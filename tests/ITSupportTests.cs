@@ -68,7 +68,7 @@ namespace Tests
         }
 
         // The Mothership opens on day 1.
-        private static void BuyPlant(Game _game)
+        internal static void BuyPlant(Game _game)
         {
             if (CareerStatus.Get().GetToday() == 0)
             {

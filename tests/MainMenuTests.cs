@@ -270,7 +270,7 @@ namespace Tests
 
                 game.Do("press Exit", "click mainMenuButton", "wait 6s", "click PlayCareer ITSupport", "wait 4s", "click Yes", "wait 1s", "click OnContinuePressed", "wait 1s", "click Dismiss", "wait 1s", "click Dismiss", "wait 1s");
                 Assert.Equal(0, Achievements.GetProgress("CRYSIS"));
-                game.Do("press DLC2UseTablet", "wait 1", "click OpenApp Mothership", "wait 1", "click Plant", "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
+                ITSupportTests.BuyPlant(game);
                 Assert.Equal(1, Achievements.GetProgress("DLC_ITSUPPORT_MOTHERSHIP_PURCHASES"));
                 Assert.DoesNotContain("CRYSIS", File.ReadAllText(Path.Combine(m_dir, "DLCITSupportAchievementProgress.binary")));
             }
