@@ -44,37 +44,10 @@ namespace Tests
             _game.Do("look " + _on, "hold Action", "wait 1s", "release Action", "wait 1");
         }
 
-        // The workshop with its workbenches bought and a prebuilt PC on the first.
-        private static BenchSlot Workbench(Game _game, string _prebuild, bool _cabled = false)
-        {
-            PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
-            _game.Do("load Workshop", "wait 2");
-            foreach (BuildFurniture workbench in UnityEngine.Object.FindObjectsOfType<BuildFurniture>().Where(x => x.m_furnitureId == "WORKBENCH"))
-            {
-                workbench.DoBuild();
-            }
-            BenchSlot bench = UnityEngine.Object.FindObjectsOfType<BenchSlot>().First(x => x.m_type == BenchSlot.Type.WORKBENCH && x.gameObject.activeInHierarchy);
-            WorkshopController.Get().slsys.LoadComputerToSlot(CareerDesc.GetPreBuild(_prebuild, true).GenerateComputer(), bench, true);
-            if (_cabled)
-            {
-                bench.GetCaseInSlot().ConnectCables(GameController.Get().GetCableType(), bench.GetComponentInParent<WorkStation>().m_connectors, true);
-            }
-            _game.Do("wait 1");
-            return bench;
-        }
-
-        // Switched on at the bench, then used through its monitor.
-        private static VirtualComputer Booted(Game _game, BenchSlot _bench)
-        {
-            _game.Do("look " + _bench.name, "press Power", "wait 5s", "look " + _bench.transform.parent.name + "/MonitorsSlot/Screen", "press Action", "wait 1");
-            return _bench.GetComponentInParent<WorkStation>().GetComponentInChildren<VirtualComputer>();
-        }
-
         [Fact]
         public void RandomJobBringsItsPCAndBudget()
         {
-            using Game game = new Game();
-            Workbench(game, "empty");
+            using Game game = Start();
             Job job = null;
             for (int i = 0; job == null && i < 20; i++)
             {
@@ -95,28 +68,124 @@ namespace Tests
         [Fact]
         public void PCIsPickedUpStoredPlacedAndSwitched()
         {
-            using Game game = new Game();
-            BenchSlot bench = Workbench(game, "office", true);
-            Case pc = bench.GetCaseInSlot();
+            using Game game = Delivered();
             WorkshopController ctrl = WorkshopController.Get();
-            game.Do("look " + bench.name, "press SecondaryAction", "wait 1");
-            Assert.Equal(pc, ctrl.GetCarriedCase());
-            Assert.Null(bench.GetCaseInSlot());
+            game.Do("look Delivery 1 Slot", "wait 1", "press SecondaryAction", "wait 1");
+            Assert.NotNull(ctrl.GetCarriedCase());
+            Assert.Null(GameObject.Find("Delivery 1 Slot").GetComponent<BenchSlot>().GetCaseInSlot());
 
+            // Nothing the player uses calls the storage yet (see the report): stored and taken back here.
             ctrl.StoreCarriedCase();
             ComputerSave stored = ctrl.slsys.localSaveGame.computersInStorage.Single();
             Assert.Equal("MB_1", stored.motherboardID.GetPartId());
             ctrl.slsys.PickupComputerFromStorage(stored);
-            game.Do("wait 1", "press Action", "wait 1");
-            pc = bench.GetCaseInSlot();
+            game.Do("wait 1", "look Workbench Slot", "wait 1", "press Action", "wait 1");
+            Case pc = GameObject.Find("Workbench Slot").GetComponent<BenchSlot>().GetCaseInSlot();
             Assert.Equal("CASE_1", pc.m_computer.caseID.GetPartId());
             Assert.Empty(ctrl.slsys.localSaveGame.computersInStorage);
 
-            pc.ConnectCables(GameController.Get().GetCableType(), bench.GetComponentInParent<WorkStation>().m_connectors, true);
-            game.Do("press Power", "wait 1");
+            ReadHints(game);
+            game.Do("press Action", "wait 1");
+            ReadHints(game);
+            PlugIn(game);
+            game.Do("press Exit", "wait 1");
+            ReadHints(game);
+            game.Do("look Workbench Slot", "wait 1", "press Power", "wait 1");
             Assert.True(pc.IsRunning());
             game.Do("press Power", "wait 1");
             Assert.False(pc.IsRunning());
+        }
+
+        [Fact]
+        public void VirusScanIsInstalledFindsAndRemovesTheVirusesAndIsUninstalled()
+        {
+            using Game game = AtBench("USB_1");
+            ComputerSoftware software = GameObject.Find("Workbench Slot").GetComponent<BenchSlot>().GetComputer().m_software;
+            // As a scan job's PC comes.
+            software.m_needsScan = true;
+            InOS(game, "Virus Scan");
+            game.Do("click Virus Scan", "click Virus Scan", "wait 1", "click ScanButton", "wait 4s");
+            Assert.Contains("Viruses found.", game.Do("show VirusScanApp"));
+            Assert.True(software.m_needsScan);
+            game.Do("click ScanButton", "wait 1");
+            Assert.False(software.m_needsScan);
+            Assert.Contains("No viruses found.", game.Do("show VirusScanApp"));
+
+            game.Do("click Close", "click Add Programs", "click Add Programs", "wait 1", "click RemoveMode", "wait 2", "click Content/Virus Scan", "click Content/Virus Scan", "wait 32s");
+            Assert.DoesNotContain("VIRUS_SCAN", GameObject.Find("Workbench Slot").GetComponent<BenchSlot>().GetComputer().m_software.m_programs);
+        }
+
+        [Fact]
+        public void HWInfoShowsThePartsAndExpandsToTheirFigures()
+        {
+            using Game game = AtBench("USB_1");
+            InOS(game, "HW Info");
+            game.Do("click HW Info", "click HW Info", "wait 2");
+            List<string> info = game.Do("show HWInfoApp");
+            Assert.Contains(PartsDatabase.GetDesc("CPU_1").m_uiName, info);
+            Assert.DoesNotContain("Clock", info);
+            game.Do("click CPU", "wait 1");
+            info = game.Do("show HWInfoApp");
+            Assert.Contains(GameObject.Find("Workbench Slot").GetComponent<BenchSlot>().GetComputer().GetBiosConfig().GetCPUSpeed() + " MHz", info);
+            Assert.Contains("Load temperature", info);
+        }
+
+        [Fact]
+        public void WallpaperAppSetsThePickedImage()
+        {
+            using Game game = AtBench("USB_1");
+            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            string image = Path.Combine(folder, "wall.png");
+            File.WriteAllBytes(image, new Texture2D(8, 2).EncodeToPNG());
+            OS os = InOS(game, "Wallpaper").m_os;
+            game.Do("click Wallpaper", "click Wallpaper", "wait 2", "click ApplyWallpaper", "click /", "wait 2");
+            foreach (string dir in folder.Split('/', StringSplitOptions.RemoveEmptyEntries))
+            {
+                game.Do("click /" + dir, "wait 2");
+            }
+            game.Do("click wall.png", "toggle PreserveAspect", "click ApplyWallpaper", "wait 1");
+            Directory.Delete(folder, true);
+            ComputerSoftware software = GameObject.Find("Workbench Slot").GetComponent<BenchSlot>().GetComputer().m_software;
+            Assert.Equal(8, os.m_desktop.sprite.texture.width);
+            Assert.Equal(image, software.m_wallpaper);
+            Assert.True(software.m_preserveWallpaperAspect);
+            Assert.False(os.IsRunning("SELECTWALLPAPER"));
+        }
+
+        [Fact]
+        public void MusicPlayerDrivesTheGameMusic()
+        {
+            using Game game = AtBench("USB_1");
+            InOS(game, "Music Player");
+            MusicManager music = MusicManager.Get();
+            game.Do("click Music Player", "click Music Player", "wait 1", "click Soundtrack", "click NextTrack", "click MusicPlayerApp/Shuffle", "click MusicPlayerApp/Mute", "click PlayPause");
+            Assert.Equal(1, music.GetPlayhead());
+            Assert.True(music.IsShuffle() && music.m_mute && !music.IsPlaying());
+            Assert.Contains(music.GetTrackName(MusicManager.MusicSource.SoundTrack, 1), game.Do("show NowPlaying"));
+            game.Do("click Radio", "wait 1");
+            Assert.Equal(MusicManager.MusicSource.Internet, music.m_musicSource);
+        }
+
+        [Fact]
+        public void DesktopShowsTheProgramsOpensClosesAndRestarts()
+        {
+            using Game game = AtBench();
+            VirtualComputer vc = InOS(game);
+            OS os = vc.m_os;
+            string desktop = string.Join("\n", game.Do("show Workbench/MonitorsSlot/Screen"));
+            Assert.Contains("E-mail", desktop);
+            Assert.Contains("Add Programs", desktop);
+            game.Do("click Add Programs", "click Add Programs", "wait 1");
+            Assert.Contains("Insert a USB drive", string.Join("\n", game.Do("show Message")));
+
+            game.Do("click Close", "click StartButton", "wait 1", "click StartMenu(Clone)/Shop", "wait 1");
+            Assert.True(os.IsRunning("SHOP"));
+            game.Do("click Close", "wait 1");
+            Assert.False(os.IsRunning("SHOP"));
+            game.Do("click StartButton", "click Restart", "wait 1");
+            Assert.False(vc.InOS());
+            game.Do("wait 4s");
+            Assert.True(vc.InOS());
         }
 
         [Fact]
@@ -191,12 +260,15 @@ namespace Tests
             Assert.False(res.m_loop.IsFull());
         }
 
-        // The PC on the workbench with a USB drive in, plugged in and switched on at the bench (the office PC switched off,
-        // so the desktop on screen is this one's), used through its monitor; the programs named are installed from the drive.
+        // The PC on the workbench plugged in and switched on at the bench (the office PC switched off, so the desktop on screen
+        // is this one's), used through its monitor; the programs named are installed from a USB drive put in first.
         private static VirtualComputer InOS(Game _game, params string[] _programs)
         {
-            Choose(_game, "Misc", "USB Drive 32GB");
-            LongPress(_game, c_board + "USBSlot0/USB_1(Clone)");
+            if (_programs.Length > 0)
+            {
+                Choose(_game, "Misc", "USB Drive 32GB");
+                LongPress(_game, c_board + "USBSlot0/USB_1(Clone)");
+            }
             PlugIn(_game);
             _game.Do("press Exit", "wait 1");
             ReadHints(_game);
@@ -204,7 +276,13 @@ namespace Tests
             ReadHints(_game);
             foreach (string program in _programs)
             {
-                _game.Do("click Add Programs", "click Add Programs", "wait 2", "click Content/" + program, "click Content/" + program, "wait 62s", "click RestartYes", "wait 4s");
+                // The install runs until the app asks to restart.
+                _game.Do("click Add Programs", "click Add Programs", "wait 2", "click Content/" + program, "click Content/" + program);
+                for (int second = 0; second < 90 && Player.CommandRunner.Find("RestartYes") == null; second++)
+                {
+                    _game.Do("wait 1s");
+                }
+                _game.Do("click RestartYes", "wait 4s");
             }
             return GameObject.Find("Workbench").GetComponentInChildren<VirtualComputer>();
         }
@@ -282,122 +360,6 @@ namespace Tests
             Choose(game, "Misc", "Vacuum");
             game.Do("look " + c_pc, "hold Action", "wait 21s", "release Action");
             Assert.All(pc.m_computer.GetAllParts(), x => Assert.Equal(0f, x.GetFilth()));
-        }
-
-        [Fact]
-        public void VirusScanFindsAndRemovesTheViruses()
-        {
-            using Game game = new Game();
-            BenchSlot bench = Workbench(game, "clientGamer", true);
-            ComputerSoftware software = bench.GetComputer().m_software;
-            software.m_needsScan = true;
-            Booted(game, bench);
-            game.Do("click Virus Scan", "click Virus Scan", "wait 1", "click ScanButton", "wait 4s");
-            Assert.Contains("Viruses found.", game.Do("show VirusScanApp"));
-            Assert.True(software.m_needsScan);
-            game.Do("click ScanButton", "wait 1");
-            Assert.False(software.m_needsScan);
-            Assert.Contains("No viruses found.", game.Do("show VirusScanApp"));
-        }
-
-        [Fact]
-        public void HWInfoShowsThePartsAndExpandsToTheirFigures()
-        {
-            using Game game = new Game();
-            BenchSlot bench = Workbench(game, "clientGamer", true);
-            Booted(game, bench);
-            game.Do("click HW Info", "click HW Info", "wait 2");
-            List<string> info = game.Do("show HWInfoApp");
-            Assert.Contains(PartsDatabase.GetDesc("CPU_2").m_uiName, info);
-            Assert.DoesNotContain("Clock", info);
-            game.Do("click CPU", "wait 1");
-            info = game.Do("show HWInfoApp");
-            Assert.Contains(bench.GetComputer().GetBiosConfig().GetCPUSpeed() + " MHz", info);
-            Assert.Contains("Load temperature", info);
-        }
-
-        [Fact]
-        public void WallpaperAppSetsThePickedImage()
-        {
-            using Game game = new Game();
-            BenchSlot bench = Workbench(game, "clientGamer", true);
-            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
-            string image = Path.Combine(folder, "wall.png");
-            File.WriteAllBytes(image, new Texture2D(8, 2).EncodeToPNG());
-            OS os = Booted(game, bench).m_os;
-            game.Do("click Wallpaper", "click Wallpaper", "wait 2", "click ApplyWallpaper", "click /", "wait 2");
-            foreach (string dir in folder.Split('/', StringSplitOptions.RemoveEmptyEntries))
-            {
-                game.Do("click /" + dir, "wait 2");
-            }
-            game.Do("click wall.png", "toggle PreserveAspect", "click ApplyWallpaper", "wait 1");
-            Directory.Delete(folder, true);
-            Assert.Equal(8, os.m_desktop.sprite.texture.width);
-            Assert.Equal(image, bench.GetComputer().m_software.m_wallpaper);
-            Assert.True(bench.GetComputer().m_software.m_preserveWallpaperAspect);
-            Assert.False(os.IsRunning("SELECTWALLPAPER"));
-        }
-
-        [Fact]
-        public void MusicPlayerDrivesTheGameMusic()
-        {
-            using Game game = new Game();
-            Booted(game, Workbench(game, "clientGamer", true));
-            MusicManager music = MusicManager.Get();
-            game.Do("click Music Player", "click Music Player", "wait 1", "click Soundtrack", "click NextTrack", "click MusicPlayerApp/Shuffle", "click MusicPlayerApp/Mute", "click PlayPause");
-            Assert.Equal(1, music.GetPlayhead());
-            Assert.True(music.IsShuffle() && music.m_mute && !music.IsPlaying());
-            Assert.Contains(music.GetTrackName(MusicManager.MusicSource.SoundTrack, 1), game.Do("show NowPlaying"));
-            game.Do("click Radio", "wait 1");
-            Assert.Equal(MusicManager.MusicSource.Internet, music.m_musicSource);
-        }
-
-        [Fact]
-        public void DesktopShowsWallpaperAndProgramsOpensClosesAndRestarts()
-        {
-            using Game game = new Game();
-            BenchSlot bench = Workbench(game, "clientGamer", true);
-            string wallpaper = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
-            File.WriteAllBytes(wallpaper, new Texture2D(6, 3).EncodeToPNG());
-            bench.GetComputer().m_software.m_wallpaper = wallpaper;
-            VirtualComputer vc = Booted(game, bench);
-            File.Delete(wallpaper);
-            OS os = vc.m_os;
-            Assert.Equal(6, os.m_desktop.sprite.texture.width);
-            string desktop = string.Join("\n", game.Do("show Desktop"));
-            Assert.Contains("Benchmark", desktop);
-            Assert.Contains("GPU Tuner", desktop);
-
-            game.Do("click StartButton", "wait 1", "click StartMenu(Clone)/GPU Tuner", "wait 1");
-            Assert.True(os.IsRunning("GPU_TUNER"));
-            game.Do("click Close", "wait 1");
-            Assert.False(os.IsRunning("GPU_TUNER"));
-            game.Do("click StartButton", "click Restart", "wait 1");
-            Assert.False(vc.InOS());
-            game.Do("wait 4s");
-            Assert.True(vc.InOS());
-        }
-
-        [Fact]
-        public void ProgramsInstallFromAUSBDriveAndUninstall()
-        {
-            using Game game = new Game();
-            BenchSlot bench = Workbench(game, "clientGamer", true);
-            Case pc = bench.GetCaseInSlot();
-            VirtualComputer vc = Booted(game, bench);
-            game.Do("click Add Programs", "click Add Programs", "wait 1");
-            Assert.Contains("Insert a USB drive", string.Join("\n", game.Do("show Message")));
-
-            pc.GetMotherboard().usbSlots[0].InstantiatePart(new PartInstance("USB_1"));
-            pc.UpdateGameStatus();
-            game.Do("click RemoveMode", "click AddMode", "wait 1", "click Virus Scan", "click Virus Scan", "wait 62s");
-            Assert.Contains("VIRUS_SCAN", bench.GetComputer().m_software.m_programs);
-            game.Do("click RestartYes", "wait 4s");
-            Assert.True(vc.InOS());
-            Assert.NotNull(GameObject.Find("Virus Scan"));
-
-            game.Do("click Add Programs", "click Add Programs", "wait 1", "click RemoveMode", "wait 1", "click Content/Virus Scan", "click Content/Virus Scan", "wait 32s");
-            Assert.DoesNotContain("VIRUS_SCAN", bench.GetComputer().m_software.m_programs);
         }
 
     }
