@@ -220,7 +220,7 @@ namespace Player
             result.m_objectivePane = Objectives("Objectives", result.transform, objective);
             result.m_hiddenObjectivePane = Objectives("Hidden", result.transform, objective);
             result.m_jobHeader = Ui<JobStatusHeader>("Header", result.transform);
-            result.m_rating = Ui<StarRating>("Rating", result.transform);
+            result.m_rating = Stars("Rating", result.transform);
             Button("OnOK", result.transform, result.OnOK);
             DaySummary summary = Ui<DaySummary>("DaySummary", _canvas, false);
             Button("OnNextDay", summary.transform, summary.OnNextDay);
@@ -261,6 +261,18 @@ namespace Player
             tab.gameObject.AddComponent<Button>();
             tab.m_shopID = _id;
             return tab;
+        }
+
+        // A rating of five stars, each an image filled to its share.
+        private static StarRating Stars(string _name, Transform _parent)
+        {
+            StarRating rating = Ui<StarRating>(_name, _parent);
+            rating.m_stars = new Image[5];
+            for (int i = 0; i < 5; i++)
+            {
+                rating.m_stars[i] = Ui<Image>("Star" + (i + 1), rating.transform);
+            }
+            return rating;
         }
 
         private static JobStatusObjectivePane Objectives(string _name, Transform _parent, JobStatusObjective _prefab)
@@ -351,6 +363,7 @@ namespace Player
             PlayerStatus status = Ui<PlayerStatus>("PlayerStatus", hud.transform);
             status.m_cash = Label("Cash", status.transform);
             status.m_level = Label("Level", status.transform);
+            status.m_starRating = Stars("StarRating", status.transform);
             _ctrl.m_hideInFreebuild = new[] { status.gameObject };
             MainMenuScene.Options(hud.transform);
             SaveLoadMenu save = Ui<SaveLoadMenu>("SaveMenu", hud.transform, false);

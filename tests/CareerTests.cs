@@ -153,15 +153,19 @@ namespace Tests
         }
 
         [Fact]
-        public void CollectedPCIsInvoicedPaidAndGivesKudos()
+        public void CollectedPCIsInvoicedPaidAndGivesKudosAndStars()
         {
             using Game game = Delivered();
+            // Reviews (the stars) come with level 3.
+            game.Do("gui Career debug", "gui Gain 1000K", "wait 1", "gui Career debug");
             Job job = Finished(game);
             List<string> invoice = Mail(game, "click My PC is filthy", "wait 1", "click OnClickPositive", "wait 1", "show JobResult", "click OnOK");
             Assert.Equal(new[] { "$80", "$0", "$0", "$80" }, invoice.Where(x => x.StartsWith("$")));
             Assert.Equal(Job.Status.COLLECTED, job.GetStatus());
             Assert.Equal(1080, CareerStatus.Get().GetCash());
-            Assert.Equal(20, CareerStatus.Get().GetKudos());
+            Assert.Equal(1020, CareerStatus.Get().GetKudos());
+            Assert.Equal(3f, job.GetStars());
+            Assert.Equal(3, WorkshopUI.m_jobResult.m_rating.m_stars.Count(x => x.fillAmount > 0.8f));
         }
 
         // Parts bought on the office PC's shop, with the delivery option named.
