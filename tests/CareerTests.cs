@@ -251,6 +251,27 @@ namespace Tests
             Assert.Equal(cash + auction.m_bid - 10000, CareerStatus.Get().GetCash());
         }
 
+        // A build job's note, from the whiteboard, starts the job on the empty workbench; the bench stores it back.
+        [Fact]
+        public void BuildJobIsStartedOnTheWorkbenchByItsNoteAndStored()
+        {
+            using Game game = Start();
+            game.Do("gui Career debug", "gui Gain 1000K", "gui Generate All Random Jobs", "wait 1", "gui Career debug");
+            PowerOfficePC(game);
+            Job build = CareerStatus.Get().GetJobs().First(x => x.GetJobType() == JobDesc.Type.BUILD);
+            Mail(game, "click " + build.GetSubject(), "wait 1", "click OnClickPositive", "wait 1");
+            ReadHints(game);
+            BenchSlot bench = GameObject.Find("Workbench Slot").GetComponent<BenchSlot>();
+            game.Do("look PostIt 1", "wait 1", "press Action", "wait 1", "look Workbench Slot", "wait 1");
+            Assert.Contains("Place note", game.Do("show m_interactionList"));
+            game.Do("press Action", "wait 1", "look", "wait 1", "look Workbench Slot", "wait 1");
+            Assert.Equal(build.GetId(), bench.m_status.jobID);
+            Assert.Contains("Store job", game.Do("show m_interactionList"));
+            game.Do("press Action", "wait 1", "look PostIt 2", "wait 1", "press Action", "wait 1");
+            Assert.Equal(0, bench.m_status.jobID);
+            Assert.Contains(WorkshopController.Get().slsys.postItSlots, x => x.GetJobId() == build.GetId());
+        }
+
         // A case bought arrives on an empty delivery pad; on the workbench, the PC takes a note from the PC bay pad.
         [Fact]
         public void BoughtCaseArrivesOnAPadAndTheWorkbenchTakesItsPCBayNote()
