@@ -86,6 +86,9 @@ namespace Tests
             BenchSlot pad = GameObject.Find("Delivery 1 Slot").GetComponent<BenchSlot>();
             Assert.Equal(FindJob("FirstClean").GetId(), pad.m_status.jobID);
             Assert.Equal(Job.Status.ACCEPTED, FindJob("FirstClean").GetStatus());
+            // The pad's job panel shows at the first look.
+            Assert.Contains("My PC is filthy", string.Join("\n", game.Do("look Delivery 1 Slot", "wait 2s", "show JobStatus", "look")));
+            Assert.NotEqual(pad.PlayerResetPosition.transform.position, GameObject.Find("Workbench Slot").GetComponent<BenchSlot>().PlayerResetPosition.transform.position);
             Mail(game, "click My PC is filthy", "wait 1", "click OnClickPositive");
             Assert.Equal(pad.PlayerResetPosition.transform.position.x, GameObject.FindWithTag("Player").transform.position.x, 3);
         }
@@ -297,6 +300,7 @@ namespace Tests
             Assert.NotNull(GameObject.Find("Workbench 1 Built"));
             Assert.Null(GameObject.Find("Workbench 2 Built"));
             Assert.NotNull(UnityEngine.Object.FindObjectsOfType<BenchSlot>().Single(x => x.m_type == BenchSlot.Type.SHOP_COMPUTER).GetCaseInSlot());
+            Assert.Single(GameObject.Find("OfficePC").GetComponentsInChildren<InteractableComputer>());
             game.Do("look Workbench 2", "wait 1", "hold Action", "wait 1s", "release Action", "wait 1");
             Assert.NotNull(GameObject.Find("Workbench 2 Built"));
             Assert.Equal(500, CareerStatus.Get().GetCash());
