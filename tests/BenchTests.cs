@@ -215,15 +215,16 @@ namespace Tests
         [Fact]
         public void CablesPlugInWhereRoutesLeadAndUnplug()
         {
-            using Game game = AtBench();
+            using Game game = AtBench("CABLE_SLEEVED_RED");
             Case pc = GameObject.Find("Workbench Slot").GetComponent<BenchSlot>().GetCaseInSlot();
             LongPress(game, c_board + "Connector 007/Plug(Clone)");
             Assert.DoesNotContain(pc.currentCables, x => x && x.m_end.id == "007");
 
-            game.Do("press CablingMode", "wait 1");
+            // The cable type chosen in the inventory is the one laid.
+            Choose(game, "Cables", "Sleeved Cables Red");
             Cable(game, c_pc + "/PSUSlot/PSU_1(Clone)/Connector 115", c_board + "Connector 007");
             CableInstance cable = pc.currentCables.Single(x => x && x.m_end.id == "007");
-            Assert.Equal(PartsDatabase.GetDefaultCables().m_id, cable.m_desc.m_id);
+            Assert.Equal("CABLE_SLEEVED_RED", cable.m_desc.m_id);
             Assert.True(cable.m_start.IsConnected());
         }
 
