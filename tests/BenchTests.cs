@@ -99,10 +99,17 @@ namespace Tests
         [Fact]
         public void VirusScanIsInstalledFindsAndRemovesTheVirusesAndIsUninstalled()
         {
-            using Game game = AtBench("USB_1");
+            // The first job done and collected brings the next story job, a scan, whose PC comes with viruses.
+            using Game game = Delivered();
+            Finished(game);
+            Mail(game, "click My PC is filthy", "wait 1", "click OnClickPositive", "wait 1", "click OnOK");
+            EndDay(game);
+            Mail(game, "click " + FindJob("FirstScan").GetSubject(), "wait 1", "click OnClickPositive");
+            EndDay(game);
+            Buy(game, "Same Day", "USB_1");
+            ToWorkbench(game, UnityEngine.Object.FindObjectsOfType<BenchSlot>().First(x => x.m_status.jobID == FindJob("FirstScan").GetId()).name);
             ComputerSoftware software = GameObject.Find("Workbench Slot").GetComponent<BenchSlot>().GetComputer().m_software;
-            // As a scan job's PC comes.
-            software.m_needsScan = true;
+            Assert.True(software.m_needsScan);
             InOS(game, "Virus Scan");
             game.Do("click Virus Scan", "click Virus Scan", "wait 1", "click ScanButton", "wait 4s");
             Assert.Contains("Viruses found.", game.Do("show VirusScanApp"));

@@ -97,10 +97,10 @@ namespace Tests
         internal const string c_board = c_pc + "/MotherboardSlot/MB_1(Clone)/";
 
         // The delivered PC carried from its pad to the workbench and worked on there, its side panel off.
-        internal static void ToWorkbench(Game _game)
+        internal static void ToWorkbench(Game _game, string _pad = "Delivery 1 Slot")
         {
             ReadHints(_game);
-            _game.Do("look Delivery 1 Slot", "wait 1", "press SecondaryAction", "look Workbench Slot", "wait 1", "press Action", "wait 1");
+            _game.Do("look " + _pad, "wait 1", "press SecondaryAction", "look Workbench Slot", "wait 1", "press Action", "wait 1");
             ReadHints(_game);
             _game.Do("press Action", "wait 1");
             ReadHints(_game);
@@ -133,7 +133,7 @@ namespace Tests
         }
 
         // The delivered PC vacuumed and plugged in on the workbench, switched on into its OS, then put back on its pad.
-        private static Job Finished(Game _game)
+        internal static Job Finished(Game _game)
         {
             ToWorkbench(_game);
             Choose(_game, "Misc", "Vacuum");
