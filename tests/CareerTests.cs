@@ -86,6 +86,9 @@ namespace Tests
             BenchSlot pad = GameObject.Find("Delivery 1 Slot").GetComponent<BenchSlot>();
             Assert.Equal(FindJob("FirstClean").GetId(), pad.m_status.jobID);
             Assert.Equal(Job.Status.ACCEPTED, FindJob("FirstClean").GetStatus());
+            // The pad's job panel shows at the first look.
+            Assert.Contains("My PC is filthy", string.Join("\n", game.Do("look Delivery 1 Slot", "wait 2s", "show JobStatus", "look")));
+            Assert.NotEqual(pad.PlayerResetPosition.transform.position, GameObject.Find("Workbench Slot").GetComponent<BenchSlot>().PlayerResetPosition.transform.position);
             Mail(game, "click My PC is filthy", "wait 1", "click OnClickPositive");
             Assert.Equal(pad.PlayerResetPosition.transform.position.x, GameObject.FindWithTag("Player").transform.position.x, 3);
         }
@@ -94,10 +97,10 @@ namespace Tests
         internal const string c_board = c_pc + "/MotherboardSlot/MB_1(Clone)/";
 
         // The delivered PC carried from its pad to the workbench and worked on there, its side panel off.
-        internal static void ToWorkbench(Game _game)
+        internal static void ToWorkbench(Game _game, string _pad = "Delivery 1 Slot")
         {
             ReadHints(_game);
-            _game.Do("look Delivery 1 Slot", "wait 1", "press SecondaryAction", "look Workbench Slot", "wait 1", "press Action", "wait 1");
+            _game.Do("look " + _pad, "wait 1", "press SecondaryAction", "look Workbench Slot", "wait 1", "press Action", "wait 1");
             ReadHints(_game);
             _game.Do("press Action", "wait 1");
             ReadHints(_game);
@@ -130,7 +133,7 @@ namespace Tests
         }
 
         // The delivered PC vacuumed and plugged in on the workbench, switched on into its OS, then put back on its pad.
-        private static Job Finished(Game _game)
+        internal static Job Finished(Game _game)
         {
             ToWorkbench(_game);
             Choose(_game, "Misc", "Vacuum");
@@ -153,15 +156,19 @@ namespace Tests
         }
 
         [Fact]
-        public void CollectedPCIsInvoicedPaidAndGivesKudos()
+        public void CollectedPCIsInvoicedPaidAndGivesKudosAndStars()
         {
             using Game game = Delivered();
+            // Reviews (the stars) come with level 3.
+            game.Do("gui Career debug", "gui Gain 1000K", "wait 1", "gui Career debug");
             Job job = Finished(game);
             List<string> invoice = Mail(game, "click My PC is filthy", "wait 1", "click OnClickPositive", "wait 1", "show JobResult", "click OnOK");
             Assert.Equal(new[] { "$80", "$0", "$0", "$80" }, invoice.Where(x => x.StartsWith("$")));
             Assert.Equal(Job.Status.COLLECTED, job.GetStatus());
             Assert.Equal(1080, CareerStatus.Get().GetCash());
-            Assert.Equal(20, CareerStatus.Get().GetKudos());
+            Assert.Equal(1020, CareerStatus.Get().GetKudos());
+            Assert.Equal(3f, job.GetStars());
+            Assert.Equal(3, WorkshopUI.m_jobResult.m_rating.m_stars.Count(x => x.fillAmount > 0.8f));
         }
 
         // Parts bought on the office PC's shop, with the delivery option named.
@@ -247,6 +254,27 @@ namespace Tests
             Assert.Equal(cash + auction.m_bid - 10000, CareerStatus.Get().GetCash());
         }
 
+        // A build job's note, from the whiteboard, starts the job on the empty workbench; the bench stores it back.
+        [Fact]
+        public void BuildJobIsStartedOnTheWorkbenchByItsNoteAndStored()
+        {
+            using Game game = Start();
+            game.Do("gui Career debug", "gui Gain 1000K", "gui Generate All Random Jobs", "wait 1", "gui Career debug");
+            PowerOfficePC(game);
+            Job build = CareerStatus.Get().GetJobs().First(x => x.GetJobType() == JobDesc.Type.BUILD);
+            Mail(game, "click " + build.GetSubject(), "wait 1", "click OnClickPositive", "wait 1");
+            ReadHints(game);
+            BenchSlot bench = GameObject.Find("Workbench Slot").GetComponent<BenchSlot>();
+            game.Do("look PostIt 1", "wait 1", "press Action", "wait 1", "look Workbench Slot", "wait 1");
+            Assert.Contains("Place note", game.Do("show m_interactionList"));
+            game.Do("press Action", "wait 1", "look", "wait 1", "look Workbench Slot", "wait 1");
+            Assert.Equal(build.GetId(), bench.m_status.jobID);
+            Assert.Contains("Store job", game.Do("show m_interactionList"));
+            game.Do("press Action", "wait 1", "look PostIt 2", "wait 1", "press Action", "wait 1");
+            Assert.Equal(0, bench.m_status.jobID);
+            Assert.Contains(WorkshopController.Get().slsys.postItSlots, x => x.GetJobId() == build.GetId());
+        }
+
         // A case bought arrives on an empty delivery pad; on the workbench, the PC takes a note from the PC bay pad.
         [Fact]
         public void BoughtCaseArrivesOnAPadAndTheWorkbenchTakesItsPCBayNote()
@@ -272,6 +300,7 @@ namespace Tests
             Assert.NotNull(GameObject.Find("Workbench 1 Built"));
             Assert.Null(GameObject.Find("Workbench 2 Built"));
             Assert.NotNull(UnityEngine.Object.FindObjectsOfType<BenchSlot>().Single(x => x.m_type == BenchSlot.Type.SHOP_COMPUTER).GetCaseInSlot());
+            Assert.Single(GameObject.Find("OfficePC").GetComponentsInChildren<InteractableComputer>());
             game.Do("look Workbench 2", "wait 1", "hold Action", "wait 1s", "release Action", "wait 1");
             Assert.NotNull(GameObject.Find("Workbench 2 Built"));
             Assert.Equal(500, CareerStatus.Get().GetCash());
