@@ -131,6 +131,11 @@ public class VirtualComputer : MonoBehaviour
         string reason = null;
         if (save != null && save.CheckStatus(out reason))
         {
+            if (save.m_software == null)
+            {
+                // A boot drive with nothing on it (new, or wiped by a reformat) gets a clean OS as the PC boots.
+                save.m_software = new ComputerSoftware { m_LEDConfig = LEDDriverConfig.CreateForComputer(save) };
+            }
             m_power = Power.OS;
             Show();
             m_os.OnStartup(save);

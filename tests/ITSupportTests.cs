@@ -451,6 +451,10 @@ namespace Tests
             RunTool(game, "Reformat");
             Assert.True(Story.Progression.GetAdditionalJobData().HasJobReformatted(Job("IT_Reformat").GetId()));
             Assert.Null(bench.GetComputerButDontDoAnythingElseWithIt().GetBiosConfig().GetBootDrive().m_software);
+            // The wiped PC restarts onto a clean OS, which meets the reformat objective.
+            Assert.DoesNotContain(game.Do("wait 10s", "press Exit", "wait 1", "look " + c_desk + "Desk Slot", "wait 1"), l => l.Contains("Exception"));
+            Assert.Empty(bench.GetComputerButDontDoAnythingElseWithIt().m_software.m_programs);
+            Assert.True(Job("IT_Reformat").GetObjectives().OfType<ITSupportRunReformatObjective>().Single().IsSatisified());
         }
 
         [Fact]
