@@ -235,13 +235,19 @@ namespace Player
             menu.overwritePrompt = Ui("OverwritePrompt", menu.transform, false);
             menu.acceptOverwrite = Button("acceptOverwrite", menu.overwritePrompt.transform);
             menu.cancelOverwrite = Button("cancelOverwrite", menu.overwritePrompt.transform);
+            SaveRows(menu, _prefabs);
+        }
+
+        // The save menus' rows: a save with its delete button and PCs, and the new-save button.
+        internal static void SaveRows(SaveLoadMenu _menu, Transform _prefabs)
+        {
             GameObject row = Ui("SaveGame", _prefabs);
             SaveGameDisplay display = row.AddComponent<SaveGameDisplay>();
             display.selectButton = row.AddComponent<Button>();
             display.m_deleteButton = Button("Delete", row.transform);
             display.workbenches = new[] { Ui<Image>("PC1", row.transform), Ui<Image>("PC2", row.transform), Ui<Image>("PC3", row.transform) };
-            menu.saveGameDisplayPrefab = display;
-            menu.newSaveGameDisplayPrefab = Button("NewSave", _prefabs);
+            _menu.saveGameDisplayPrefab = display;
+            _menu.newSaveGameDisplayPrefab = Button("NewSave", _prefabs);
         }
     }
 

@@ -395,13 +395,7 @@ namespace Player
             _ctrl.m_hideInFreebuild = new[] { status.gameObject };
             MainMenuScene.Options(hud.transform);
             SaveLoadMenu save = Ui<SaveLoadMenu>("SaveMenu", hud.transform, false);
-            GameObject row = Ui("SaveGame", _prefabs);
-            SaveGameDisplay display = row.AddComponent<SaveGameDisplay>();
-            display.selectButton = row.AddComponent<Button>();
-            display.m_deleteButton = Button("Delete", row.transform);
-            display.workbenches = new[] { Ui<Image>("PC1", row.transform), Ui<Image>("PC2", row.transform), Ui<Image>("PC3", row.transform) };
-            save.saveGameDisplayPrefab = display;
-            save.newSaveGameDisplayPrefab = Button("NewSave", _prefabs);
+            MainMenuScene.SaveRows(save, _prefabs);
             save.overwritePrompt = Ui("OverwritePrompt", save.transform, false);
             save.acceptOverwrite = Button("AcceptOverwrite", save.overwritePrompt.transform);
             save.cancelOverwrite = Button("CancelOverwrite", save.overwritePrompt.transform);
