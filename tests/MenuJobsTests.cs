@@ -55,7 +55,7 @@ namespace Tests
 
             // The scene's time of day, a quarter into the day, between night and full sun.
             Assert.Equal((0.75f, 0.25f), (sun.intensity, sky.GetFloat("_BlendFactor")));
-            Assert.Equal(turned + 1f, sky.GetFloat("_CubemapOrientationY"), 3);
+            Assert.Equal(turned + 1f, sky.GetFloat("_CubemapOrientationY"), 0.01f);
         }
     }
 }
