@@ -1,4 +1,5 @@
 // A bench as the workshop scenes hold it: the slot, and for a workbench its desk (peripherals, monitor, the in-game PC and its camera); and the in-game PC's program windows.
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -160,8 +161,10 @@ namespace Player
             Resources.Register("Programs/DISC_DEFRAG", Tool<ElraTor.ITSupportAppToolDiscDefrag>("DISC_DEFRAG"));
             Resources.Register("Programs/NETWORK_ANALYSE", Tool<ElraTor.ITSupportAppToolNetworkAnalyse>("NETWORK_ANALYSE"));
             Resources.Register("Programs/REFORMAT", Tool<ElraTor.ITSupportAppToolReformat>("REFORMAT"));
+            Resources.Register("Programs/LED_DRIVER", LEDDriver());
+            Resources.Register("Programs/BOOT_SOUND", BootSound());
             Resources.Register("Programs/SpaceRacer", Window("SpaceRacer"));
-            foreach (string id in new[] { "ADDPROGRAM", "ERROR_APP", "BENCHMARK", "STRESS_TEST", "VIRUS_SCAN", "GPU_TUNER", "HWINFO", "SELECTWALLPAPER", "MUSICPLAYER", "DISC_SCAN", "DISC_DEFRAG", "NETWORK_ANALYSE", "REFORMAT", "SpaceRacer" })
+            foreach (string id in new[] { "ADDPROGRAM", "ERROR_APP", "BENCHMARK", "STRESS_TEST", "VIRUS_SCAN", "GPU_TUNER", "HWINFO", "SELECTWALLPAPER", "MUSICPLAYER", "DISC_SCAN", "DISC_DEFRAG", "NETWORK_ANALYSE", "REFORMAT", "LED_DRIVER", "BOOT_SOUND", "SpaceRacer" })
             {
                 Resources.Register("Icons/" + id, PartPrefabs.Icon(id));
             }
@@ -231,6 +234,31 @@ namespace Player
             SceneKit.Set(tool, "m_animator", animator);
             SceneKit.Set(tool, "m_button", button);
             SceneKit.Set(tool, "m_buttonText", SceneKit.Label("Label", button.transform));
+            return w;
+        }
+
+        private static GameObject LEDDriver()
+        {
+            GameObject w = Window("LED_DRIVER");
+            LEDDriverApp app = SceneKit.Ui<LEDDriverApp>("LEDDriverApp", w.transform);
+            Transform t = app.transform;
+            app.m_lights = SceneKit.Ui<Dropdown>("Light", t);
+            app.m_red = SceneKit.Ui<InputField>("Red", t);
+            app.m_green = SceneKit.Ui<InputField>("Green", t);
+            app.m_blue = SceneKit.Ui<InputField>("Blue", t);
+            app.m_effect = SceneKit.Ui<Dropdown>("Effect", t);
+            Click("ApplyLights", t, "LEDDriverApp", "OnApply");
+            return w;
+        }
+
+        // The start-up sounds on offer (blank clips).
+        private static GameObject BootSound()
+        {
+            GameObject w = Window("BOOT_SOUND");
+            BootSoundApp app = SceneKit.Ui<BootSoundApp>("BootSoundApp", w.transform);
+            app.m_sounds = new[] { "StartupSound1", "StartupSound2", "StartupSound3" }.Select(x => new AudioClip { name = x }).ToArray();
+            app.m_choice = SceneKit.Ui<Dropdown>("Sound", app.transform);
+            Click("ApplySound", app.transform, "BootSoundApp", "OnApply");
             return w;
         }
 

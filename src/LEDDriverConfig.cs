@@ -8,17 +8,21 @@ public class LEDDriverConfig
 {
     private Dictionary<string, List<LEDConfig>> m_lights = new Dictionary<string, List<LEDConfig>>();
 
-    // Every lit part gets a light; "RGB" parts may change colour and effect, others stay white.
+    // Every lit part gets a light; "RGB" parts may change colour and effect, others stay white. A light the PC
+    // already had keeps its settings.
     public static LEDDriverConfig CreateForComputer(ComputerSave _save)
     {
         LEDDriverConfig config = new LEDDriverConfig();
+        LEDDriverConfig old = _save.m_software == null ? null : _save.m_software.m_LEDConfig;
         foreach (PartInstance part in _save.GetAllParts())
         {
             string lighting = part.GetPart().m_componentLighting;
             if (!string.IsNullOrEmpty(lighting) && lighting != "None")
             {
                 bool rgb = lighting == "RGB";
-                config.m_lights[part.GetPartId() + "_" + config.m_lights.Count] = new List<LEDConfig> { new LEDConfig { m_allowChangeColour = rgb, m_allowChangeEffect = rgb } };
+                string light = part.GetPartId() + "_" + config.m_lights.Count;
+                List<LEDConfig> kept;
+                config.m_lights[light] = old != null && old.m_lights.TryGetValue(light, out kept) ? kept : new List<LEDConfig> { new LEDConfig { m_allowChangeColour = rgb, m_allowChangeEffect = rgb } };
             }
         }
         return config;

@@ -134,8 +134,10 @@ public class VirtualComputer : MonoBehaviour
             if (save.m_software == null)
             {
                 // A boot drive with nothing on it (new, or wiped by a reformat) gets a clean OS as the PC boots.
-                save.m_software = new ComputerSoftware { m_LEDConfig = LEDDriverConfig.CreateForComputer(save) };
+                save.m_software = new ComputerSoftware();
             }
+            // The OS finds the lights of the parts installed now.
+            save.m_software.m_LEDConfig = LEDDriverConfig.CreateForComputer(save);
             m_power = Power.OS;
             Show();
             m_os.OnStartup(save);

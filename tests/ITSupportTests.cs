@@ -480,6 +480,40 @@ namespace Tests
         }
 
         [Fact]
+        public void I12_TheLightsTicketsGPUIsLitRedItsBootSoundChangedAndItsNewRGBFanFoundAfterARestart()
+        {
+            using Game game = Start();
+            game.Do("click SkipDay", "wait 3s");
+            Dismiss(game);
+            Tablet(game, true);
+            game.Do("click OpenApp BargainBasement", "wait 1", "click AcceptTermsAndConditions", "wait 1", "click RGB case fan", "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
+            Tablet(game, false);
+            game.Do("look BargainBasementBox", "wait 1", "press Action", "wait 1", "key Escape", "wait 1", "click SkipDay", "wait 3s", "click SkipDay", "wait 3s");
+            // Four open tickets fill the day's slots at level 1: one is turned down so that day 4 brings the lights ticket.
+            Mail(game, "IT_Reformat", "OnClickNegative");
+            Dismiss(game);
+            game.Do("click SkipDay", "wait 3s");
+            Dismiss(game);
+            Accept(game, "IT_Lights");
+            game.Do("click SkipDay", "wait 3s", "click SkipDay", "wait 3s");
+            Dismiss(game);
+            AtBench(game, "Delivery 1 Slot");
+            var objectives = Job("IT_Lights").GetObjectives();
+            game.Do("click LED Control", "click LED Control", "wait 1", "type Red 255", "type Green 0", "type Blue 0", "click ApplyLights", "click Close",
+                "click Boot Sound", "click Boot Sound", "wait 1", "select Sound 1", "click ApplySound", "press Exit", "wait 1", "look " + c_desk + "Desk Slot", "wait 1",
+                "press Power", "wait 1", "press Action", "wait 1", "press DisassemblyMode", "wait 1", "look SidePanel", "press Action", "wait 1s", "press AssemblyMode", "wait 1", "click Case cooling", "wait 2",
+                "click RGB Fan 120/installBtn", "wait 10", "look FAN_3(Clone)", "hold Action", "wait 1s", "release Action", "wait 1", "press CablingMode", "wait 1");
+            CareerTests.Cable(game, "FAN_3(Clone)/Connector FANCASE", "MB_1(Clone)/Connector MB_FAN_LEFT");
+            CareerTests.Cable(game, "PSU_1(Clone)/Connector MAINS", c_desk + "Connector POWER");
+            var led = game.Do("press Exit", "wait 1", "look " + c_desk + "Desk Slot", "wait 1", "press Power", "wait 5s", "look " + c_desk + "MonitorsSlot/Screen", "press Action", "wait 1",
+                "click LED Control", "click LED Control", "wait 1", "show LEDDriverApp");
+            Assert.Contains("Light = GeForce GTX 1080 Ti 1 (2 options)", led);
+            Assert.True(objectives.OfType<ITSupportInstallRGBPartObjective>().Single().IsSatisified());
+            Assert.True(objectives.OfType<ITSupportSetPartRGBValue>().Single().IsSatisified());
+            Assert.True(objectives.OfType<ITSupportSetPCBootAudioObjective>().Single().IsSatisified());
+        }
+
+        [Fact]
         public void I4_I11_I19_DiscScanTicketIsDoneAtTheBenchPaidRewardedAndRecorded()
         {
             using Game game = Start();

@@ -19,8 +19,6 @@ namespace ElraTor
 				return;
 			}
 			
-			// The current startup clip name is captured once, at construction, so a later sound
-			// change is not seen by TestSatisifiedBy.
 			UnityEngine.AudioSource startupSource = m_soundPlayer.m_osStartSound.GetComponentInChildren<UnityEngine.AudioSource>();
 			m_currentStartupSoundName = startupSource.clip.name;
 			m_targetStartupSoundName = desc.GetSingleParam(forJob, ref m_invalid);
@@ -38,6 +36,12 @@ namespace ElraTor
 
 		public override bool TestSatisifiedBy(Job job, ComputerSave save)
 		{
+			// The startup clip is read again at each test, so a sound set after the job began is seen.
+			m_soundPlayer = SoundPlayer.Get();
+			if (m_soundPlayer != null)
+			{
+				m_currentStartupSoundName = m_soundPlayer.m_osStartSound.GetComponentInChildren<UnityEngine.AudioSource>().clip.name;
+			}
 #pragma warning disable RECS0018
 			// Both names stay null if the constructor returned early because no SoundPlayer
 			// existed.
