@@ -59,6 +59,17 @@ namespace Tests
             _game.Do("click OpenApp Email", "wait 2", "click " + (_subject.StartsWith("IT_") ? ("Job/" + _subject + "_SUBJECT").Localized() : _subject), _button == null ? "" : "click " + _button, "wait 1");
         }
 
+        // On day 1, one part bought from Uncle Tim with same-day delivery, its box emptied into the inventory.
+        private static void BuyFromUncleTim(Game _game, string _item)
+        {
+            _game.Do("click SkipDay", "wait 3s");
+            Dismiss(_game);
+            Tablet(_game, true);
+            _game.Do("click OpenApp BargainBasement", "wait 1", "click AcceptTermsAndConditions", "wait 1", "click " + _item, "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
+            Tablet(_game, false);
+            _game.Do("look BargainBasementBox", "wait 1", "press Action", "wait 1", "key Escape", "wait 1");
+        }
+
         private static void Tablet(Game _game, bool _up)
         {
             if (Story.TabletController.IsInUse() != _up)
@@ -461,12 +472,8 @@ namespace Tests
         public void I12_TheTicketsPCGetsAFasterDriveFromUncleTimAndLosesItsGame()
         {
             using Game game = Start();
+            BuyFromUncleTim(game, "Fast SSD");
             game.Do("click SkipDay", "wait 3s");
-            Dismiss(game);
-            Tablet(game, true);
-            game.Do("click OpenApp BargainBasement", "wait 1", "click AcceptTermsAndConditions", "wait 1", "click Fast SSD", "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
-            Tablet(game, false);
-            game.Do("look BargainBasementBox", "wait 1", "press Action", "wait 1", "key Escape", "wait 1", "click SkipDay", "wait 3s");
             Dismiss(game);
             Accept(game, "IT_Tidy");
             AtBench(game, "Delivery 1 Slot");
@@ -483,12 +490,8 @@ namespace Tests
         public void I12_TheLightsTicketsGPUIsLitRedItsBootSoundChangedAndItsNewRGBFanFoundAfterARestart()
         {
             using Game game = Start();
-            game.Do("click SkipDay", "wait 3s");
-            Dismiss(game);
-            Tablet(game, true);
-            game.Do("click OpenApp BargainBasement", "wait 1", "click AcceptTermsAndConditions", "wait 1", "click RGB case fan", "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
-            Tablet(game, false);
-            game.Do("look BargainBasementBox", "wait 1", "press Action", "wait 1", "key Escape", "wait 1", "click SkipDay", "wait 3s", "click SkipDay", "wait 3s");
+            BuyFromUncleTim(game, "RGB case fan");
+            game.Do("click SkipDay", "wait 3s", "click SkipDay", "wait 3s");
             // Four open tickets fill the day's slots at level 1: one is turned down so that day 4 brings the lights ticket.
             Mail(game, "IT_Reformat", "OnClickNegative");
             Dismiss(game);
