@@ -1535,7 +1535,8 @@ public partial class SaveLoadSystem : MonoBehaviour
         return GetPartInstance(slot.GetComponent());
     }
 
-    // The saved instance of a live part, marked with whether the player left it connected and on its water loop.
+    // The saved instance of a live part, marked with whether the player left it connected and on its water loop (a part
+    // that takes no water counts as on it).
     private PartInstance GetPartInstance<T>(T _part) where T : Component
     {
         ComponentPC component = _part.GetComponent<ComponentPC>();
@@ -1543,7 +1544,7 @@ public partial class SaveLoadSystem : MonoBehaviour
         if (instance != null && component != null)
         {
             instance.m_connected = component.IsConnected();
-            instance.m_onLoop = component.m_loop != null;
+            instance.m_onLoop = component.m_loop != null || !PartDesc.s_waterCoolingTypes.Contains(instance.GetPart().m_type);
         }
         return instance;
     }

@@ -59,15 +59,18 @@ namespace Tests
             _game.Do("click OpenApp Email", "wait 2", "click " + (_subject.StartsWith("IT_") ? ("Job/" + _subject + "_SUBJECT").Localized() : _subject), _button == null ? "" : "click " + _button, "wait 1");
         }
 
-        // On day 1, one part bought from Uncle Tim with same-day delivery, its box emptied into the inventory.
-        private static void BuyFromUncleTim(Game _game, string _item)
+        // On day 1, one item bought from Uncle Tim with same-day delivery: a part's box is emptied into the inventory, a PC stands on a pad.
+        private static void BuyFromUncleTim(Game _game, string _item, bool _part = true)
         {
             _game.Do("click SkipDay", "wait 3s");
             Dismiss(_game);
             Tablet(_game, true);
             _game.Do("click OpenApp BargainBasement", "wait 1", "click AcceptTermsAndConditions", "wait 1", "click " + _item, "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
             Tablet(_game, false);
-            _game.Do("look BargainBasementBox", "wait 1", "press Action", "wait 1", "key Escape", "wait 1");
+            if (_part)
+            {
+                _game.Do("look BargainBasementBox", "wait 1", "press Action", "wait 1", "key Escape", "wait 1");
+            }
         }
 
         private static void Tablet(Game _game, bool _up)
@@ -380,12 +383,12 @@ namespace Tests
             Assert.True(printer.IsPrinterTrayFixed(0));
         }
 
-        // A PC left in the sell slot, three days on: Thursday, the buyer's offer in the inbox.
+        // Level 2 (through the career debug panel) unlocks selling; a PC bought from Uncle Tim on day 1 is carried from its pad to the sell slot and left there until Thursday brings the buyer's offer.
         private static BenchSlot SellDay(Game _game)
         {
-            CareerStatus.GetState().m_kudos = LevelProgression.s_levelKudosThreshold[0];
-            WorkshopController.Get().slsys.LoadComputerToSlot(CareerDesc.GetPreBuild("client_1", true).GenerateComputer(), SellSlot(), true);
-            _game.Do("click SkipDay", "wait 3s", "click SkipDay", "wait 3s", "click SkipDay", "wait 3s");
+            _game.Do("gui Career debug", "gui Gain 1000K", "wait 1", "gui Career debug");
+            BuyFromUncleTim(_game, "Used office PC", false);
+            _game.Do("wait 5s", "look Delivery 1 Slot", "wait 1", "press SecondaryAction", "wait 1", "look SellSlot Slot", "wait 1", "press Action", "wait 1", "click SkipDay", "wait 3s", "click SkipDay", "wait 3s");
             Dismiss(_game);
             return SellSlot();
         }
@@ -545,8 +548,8 @@ namespace Tests
             Assert.Contains("$1,000", game.Do("show Scoring"));
             BuyPlant(game);
             Assert.Contains("$900", game.Do("show Scoring"));
-            CareerStatus.GetState().m_kudos = LevelProgression.s_levelKudosThreshold[0];
-            Assert.Contains("Level: 2", game.Do("wait 2", "show Scoring"));
+            game.Do("gui Career debug", "gui Gain 1000K", "wait 1", "gui Career debug");
+            Assert.Contains("Level: 6", game.Do("wait 2", "show Scoring"));
         }
 
         [Fact]
