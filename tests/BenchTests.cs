@@ -74,15 +74,13 @@ namespace Tests
             Assert.NotNull(ctrl.GetCarriedCase());
             Assert.Null(GameObject.Find("Delivery 1 Slot").GetComponent<BenchSlot>().GetCaseInSlot());
 
-            // Nothing the player uses calls the storage yet (see the report): stored and taken back here.
-            ctrl.StoreCarriedCase();
-            ComputerSave stored = ctrl.slsys.localSaveGame.computersInStorage.Single();
-            Assert.Equal("MB_1", stored.motherboardID.GetPartId());
-            ctrl.slsys.PickupComputerFromStorage(stored);
-            game.Do("wait 1", "look Workbench Slot", "wait 1", "press Action", "wait 1");
+            // Stored on the storage shelf, then taken from it to the workbench.
+            game.Do("look Storage Slot", "wait 1", "press Action", "wait 1");
+            Assert.Equal("MB_1", GameObject.Find("Storage Slot").GetComponent<BenchSlot>().GetComputerButDontDoAnythingElseWithIt().motherboardID.GetPartId());
+            game.Do("press SecondaryAction", "wait 1", "look Workbench Slot", "wait 1", "press Action", "wait 1");
             Case pc = GameObject.Find("Workbench Slot").GetComponent<BenchSlot>().GetCaseInSlot();
             Assert.Equal("CASE_1", pc.m_computer.caseID.GetPartId());
-            Assert.Empty(ctrl.slsys.localSaveGame.computersInStorage);
+            Assert.Null(GameObject.Find("Storage Slot").GetComponent<BenchSlot>().GetCaseInSlot());
 
             ReadHints(game);
             game.Do("press Action", "wait 1");
