@@ -19,11 +19,7 @@ public class BootSoundApp : MonoBehaviour
     public void OnApply()
     {
         Source().clip = m_sounds[m_choice.value];
-        WorkStation station = GetComponentInParent<WorkStation>();
-        if (station)
-        {
-            station.m_slot.updateStatus = true;
-        }
+        WorkStation.RecheckSlotOf(this);
     }
 
     private static AudioSource Source()

@@ -29,7 +29,7 @@ public class LEDDriverApp : MonoBehaviour
         LEDDriverConfig config = Config();
         m_lightIds = config == null ? new List<string>() : config.GetLights();
         m_lights.ClearOptions();
-        m_lights.AddOptions(m_lightIds.Select(x => PartName(x) + " " + (m_lightIds.IndexOf(x) + 1)).ToList());
+        m_lights.AddOptions(m_lightIds.Select((x, i) => PartName(x) + " " + (i + 1)).ToList());
         m_effect.ClearOptions();
         m_effect.AddOptions(Enum.GetNames(typeof(LEDEffect)).Take((int)LEDEffect.COUNT).ToList());
         m_lights.value = 0;
@@ -54,11 +54,7 @@ public class LEDDriverApp : MonoBehaviour
                 light.m_effect = (LEDEffect)m_effect.value;
             }
         }
-        WorkStation station = GetComponentInParent<WorkStation>();
-        if (station)
-        {
-            station.m_slot.updateStatus = true;
-        }
+        WorkStation.RecheckSlotOf(this);
     }
 
     private LEDDriverConfig Config()

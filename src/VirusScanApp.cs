@@ -61,11 +61,7 @@ public class VirusScanApp : MonoBehaviour
     {
         m_found = false;
         Show(ScriptLocalization.VirusScan.CLEAN_TITLE, ScriptLocalization.VirusScan.CLEAN_BODY, null);
-        WorkStation station = GetComponentInParent<WorkStation>();
-        if (station)
-        {
-            station.m_slot.updateStatus = true;
-        }
+        WorkStation.RecheckSlotOf(this);
         Tutorial.OnScanComplete(gameObject);
     }
 

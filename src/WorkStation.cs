@@ -104,6 +104,17 @@ public class WorkStation : MonoBehaviour
         return null;
     }
 
+    // Has the slot of the workstation that holds _program's PC check that PC again (objectives, status), after the
+    // program changed it.
+    public static void RecheckSlotOf(Component _program)
+    {
+        WorkStation station = _program.GetComponentInParent<WorkStation>();
+        if (station)
+        {
+            station.m_slot.updateStatus = true;
+        }
+    }
+
     virtual protected void Start()
     {
         // Falls back to the slot's transform only when no rotator was assigned.

@@ -19,8 +19,6 @@ namespace ElraTor
 				return;
 			}
 			
-			UnityEngine.AudioSource startupSource = m_soundPlayer.m_osStartSound.GetComponentInChildren<UnityEngine.AudioSource>();
-			m_currentStartupSoundName = startupSource.clip.name;
 			m_targetStartupSoundName = desc.GetSingleParam(forJob, ref m_invalid);
 		}
 
