@@ -11,20 +11,9 @@ using static Tests.WorkshopTests;
 
 namespace Tests
 {
-    // A story job due comes before the random offers, so the played tests know their first job (its office PC).
-    public class BenchTests : IDisposable
+    // The first job is the story job, with its office PC.
+    public class BenchTests : StoryJobFirstTests
     {
-        public BenchTests()
-        {
-            CareerConstants.s_chanceStoryJob = 100f;
-        }
-
-        public void Dispose()
-        {
-            CareerConstants.s_chanceStoryJob = 25f;
-            DeleteSaves();
-        }
-
         // A new career's first job, its dusty office PC, carried from its delivery pad to the workbench and worked on with
         // its side panel off; the parts named are bought first.
         private static Game AtBench(params string[] _buy)

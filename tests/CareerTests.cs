@@ -10,9 +10,9 @@ using static Tests.WorkshopTests;
 namespace Tests
 {
     // A story job due comes before the random offers, so each test knows its first job.
-    public class CareerTests : IDisposable
+    public abstract class StoryJobFirstTests : IDisposable
     {
-        public CareerTests()
+        protected StoryJobFirstTests()
         {
             CareerConstants.s_chanceStoryJob = 100f;
         }
@@ -22,6 +22,10 @@ namespace Tests
             CareerConstants.s_chanceStoryJob = 25f;
             DeleteSaves();
         }
+    }
+
+    public class CareerTests : StoryJobFirstTests
+    {
 
         internal static Job FindJob(string _id)
         {
