@@ -54,7 +54,7 @@ namespace Player
         }
 
         // The office: benches for the jobs' PCs, the selling slot behind its door, the printer, the lift, the offsite
-        // area with its bench and door, the delivery boxes, a customisation slot, the front door.
+        // area with its bench and door, the delivery boxes, a customisation slot, the front door, the light switch.
         private static void Office(Transform _canvas)
         {
             Transform office = Obj("Office").transform;
@@ -73,6 +73,7 @@ namespace Player
             GameObject door = Obj("FrontDoor", office);
             door.AddComponent<BoxCollider>();
             door.AddComponent<WorkshopDoor>().m_entryPoint = Obj("EntryPoint", door.transform).transform;
+            WorkshopScene.Lights(office);
 
             ITSupportMothershipDeliveryBox[] boxes = new ITSupportMothershipDeliveryBox[2];
             foreach (ITSupportMothershipDeliveryBox.DeliveryBoxType type in new[] { ITSupportMothershipDeliveryBox.DeliveryBoxType.Mothership, ITSupportMothershipDeliveryBox.DeliveryBoxType.BargainBasement })

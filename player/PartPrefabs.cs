@@ -175,7 +175,8 @@ namespace Player
             switch (_desc.m_type)
             {
                 case PartDesc.Type.CPU:
-                    go.AddComponent<CPU>().m_paste = Child(t, "Paste");
+                    // The prefab holds its paste hidden: a new CPU is bare.
+                    (go.AddComponent<CPU>().m_paste = Child(t, "Paste")).SetActive(false);
                     break;
                 case PartDesc.Type.MOTHERBOARD:
                     Board(go, (PartDescMotherboard)_desc);

@@ -75,6 +75,13 @@ namespace Player
                     Set(door, "m_teleportPoint", arrival);
                     Set(door, "m_soundToPlay", floor == 0 ? sounds.m_elevatorDoorsUp : sounds.m_elevatorDoorsDown);
                 }
+                // The sliding door ahead of the player's start: it opens while someone stands in its doorway.
+                GameObject sliding = Obj("SlidingDoor", scene);
+                sliding.transform.localPosition = new Vector3(0f, 1f, 3f);
+                sliding.AddComponent<AutomaticDoor>().m_animator = sliding.AddComponent<Animator>();
+                BoxCollider doorway = sliding.AddComponent<BoxCollider>();
+                doorway.isTrigger = true;
+                doorway.size = new Vector3(2f, 3f, 1f);
             }
             Programs();
             Panels(canvas, prefabs);
@@ -166,6 +173,12 @@ namespace Player
             GameObject door = Obj("Door", _scene);
             door.AddComponent<BoxCollider>();
             door.AddComponent<WorkshopDoor>();
+            Lights(_scene);
+        }
+
+        // The light switch with the ceiling light it turns on and off.
+        internal static void Lights(Transform _scene)
+        {
             GameObject lights = Obj("LightSwitch", _scene);
             lights.AddComponent<BoxCollider>();
             lights.AddComponent<LightSwitch>().m_lights = new[] { Obj("Ceiling Light", _scene).AddComponent<Light>() };
@@ -282,10 +295,11 @@ namespace Player
             return new InventoryPanelSwitcher.PanelData { toggle = toggle, panelRoot = _root };
         }
 
-        // A shop tab's button, named after the inventory's method its scene call runs.
+        // A shop tab's button, named after the inventory's method its scene call runs; the scene holds it hidden
+        // until the inventory shows the tabs the career has unlocked.
         private static InventoryTab Tab(TabContainer _tabs, PartDesc.ShopID _id, string _call)
         {
-            InventoryTab tab = Ui<InventoryTab>(_call, _tabs.transform);
+            InventoryTab tab = Ui<InventoryTab>(_call, _tabs.transform, false);
             tab.gameObject.AddComponent<Button>();
             tab.m_shopID = _id;
             return tab;

@@ -226,7 +226,9 @@ namespace Tests
         public void WaterLoopIsPipedFilledAndDrained()
         {
             using Game game = Delivered();
-            game.Do("gui Career debug", "gui Gain 1000K", "wait 1", "gui Career debug");
+            game.Do("press Inventory", "wait 1");
+            Assert.Null(Player.CommandRunner.Find("OnWaterCooling"));
+            game.Do("press Exit", "wait 1", "gui Career debug", "gui Gain 1000K", "wait 1", "gui Career debug");
             Buy(game, "Same Day", "CPUBLOCK_1", "RAD_1", "RES_1", "WC_PIPE_FLEXIBLE_CLEAR", "WC_COOLANT_RED");
             ToWorkbench(game);
             Case pc = GameObject.Find("Workbench Slot").GetComponent<BenchSlot>().GetCaseInSlot();
@@ -346,10 +348,10 @@ namespace Tests
             Choose(game, "CPUs", "Ryzen 3 1200");
             LongPress(game, c_board + "CPUSlot/CPU_1(Clone)");
             CPU cpu = pc.GetComponentInChildren<CPU>();
-            Assert.False(cpu.IsThermalPasteApplied());
+            Assert.False(cpu.IsThermalPasteApplied() || cpu.m_paste.activeSelf);
             Choose(game, "Misc", "Thermal Paste");
             game.Do("look " + c_board + "CPUSlot/CPU_1(Clone)", "press Action", "wait 1");
-            Assert.True(cpu.IsThermalPasteApplied());
+            Assert.True(cpu.IsThermalPasteApplied() && cpu.m_paste.activeSelf);
 
             Assert.Contains(pc.m_computer.GetAllParts(), x => x.GetFilth() > 0f);
             Choose(game, "Misc", "Vacuum");

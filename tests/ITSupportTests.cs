@@ -340,7 +340,7 @@ namespace Tests
             using Game game = Start();
             BuyPlant(game);
             Tablet(game, false);
-            game.Do("click SkipDay", "wait 3s", "key Escape", "wait 1", "click saveGameButton", "wait 1", "click NewSave(Clone)", "wait 1", "key Escape", "wait 1", "click mainMenuButton", "wait 3s");
+            game.Do("look LightSwitch", "press Action", "look", "click SkipDay", "wait 3s", "key Escape", "wait 1", "click saveGameButton", "wait 1", "click NewSave(Clone)", "wait 1", "key Escape", "wait 1", "click mainMenuButton", "wait 3s");
             Assert.Equal("MainMenu", Engine.ActiveScene);
             game.Do("click ContinueCareer ITSupport", "wait 5s");
             Assert.Equal("Workshop_DLC2_1", Engine.ActiveScene);
@@ -349,6 +349,7 @@ namespace Tests
             Assert.True(Story.Progression.GetUnlockData().BargainBasementUnlocked);
             Assert.Equal(new[] { "PLANT_1" }, Story.Mothership.DeliveryBoxItems);
             Assert.Equal(CareerStatus.Get().GetJobs().Count(), Story.TikkitBoard.lists[0].GetComponentsInChildren<TabletTikkITCard>(true).Length);
+            Assert.False(GameObject.Find("Ceiling Light").GetComponent<Light>().enabled);
         }
 
         [Fact]
@@ -532,8 +533,9 @@ namespace Tests
             RunTool(game, "Disc Scan");
             Assert.True(Story.Progression.GetAdditionalJobData().HasJobDiscCleaned(Job("IT_DiscScan").GetId()));
             game.Do("press Exit", "wait 1", "look " + c_desk + "Desk Slot", "wait 1", "press SecondaryAction", "wait 1", "look Delivery 1 Slot", "wait 1", "press Action", "wait 1", "look");
-            Mail(game, "IT_DiscScan", "OnClickPositive");
-            game.Do("wait 1", "click OnOK", "wait 1");
+            Mail(game, "IT_DiscScan");
+            Assert.Contains(game.Do("show Pane"), x => x.Contains("Return the PC") && !x.Contains("Return the PC by"));
+            game.Do("click OnClickPositive", "wait 1", "click OnOK", "wait 1");
             Assert.Equal(global::Job.Status.COLLECTED, Job("IT_DiscScan").GetStatus());
             Assert.Equal(ITSupportCareerConstants.s_startingCash + 100, CareerStatus.Get().GetCash());
             Assert.Equal(new[] { "PLANT_1" }, Story.Mothership.DeliveryBoxItems);

@@ -216,7 +216,8 @@ namespace Tests
             Assert.Equal("Tab", Key(PCBSInput.m_inventory));
 
             Rebind(game, PCBSInput.m_inventory);
-            game.Do("key P", "click Yes", "wait 1");
+            Assert.Contains(game.Do("key P", "show MessageBox"), x => x.Contains("Use it here instead? " + PCBSInput.m_power.m_uiName + " will then have no key."));
+            game.Do("click Yes", "wait 1");
             Assert.Equal(("P", ""), (Key(PCBSInput.m_inventory), Key(PCBSInput.m_power)));
             game.Do("click OnApply", "click Reset(Clone)");
             Assert.Equal(("Tab", "P"), (Key(PCBSInput.m_inventory), Key(PCBSInput.m_power)));
