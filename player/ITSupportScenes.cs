@@ -446,7 +446,12 @@ namespace Player
             email.m_pane.m_itSupportJobPanePrefab = Ui<ITSupportEmailRowJob>("JobRow", _prefabs);
             email.m_pane.m_itSupportBudgetEmailPrefab = Ui<ITSupportEmailRowBudget>("BudgetRow", _prefabs);
             email.m_pane.m_itSupportAppraisalEmailPrefab = Ui<ITSupportEmailRowAppraisal>("AppraisalRow", _prefabs);
-            email.m_pane.m_itSupportSellEmailPrefab = Ui<ITSupportEmailRowSell>("SellRow", _prefabs);
+            // A sell mail offers one PC: its panel's texts and images are blank children the scene fills; its parts list is the job status's kind.
+            ITSupportEmailRowSell sell = Ui<ITSupportEmailRowSell>("SellRow", _prefabs);
+            ITSupportEmailRowSinglePC sellPC = Ui<ITSupportEmailRowSinglePC>("SellPC", sell.transform);
+            Set(sellPC, "m_partsPane", WorkshopScene.Parts("Parts", sellPC.transform, _prefabs));
+            Set(sell, "m_sellPCInfo", new[] { sellPC });
+            email.m_pane.m_itSupportSellEmailPrefab = sell;
             ITSupportEmailRowNewStock newStock = Ui<ITSupportEmailRowNewStock>("NewStockRow", _prefabs);
             ITSupportEmailRowNewStockItem stockItem = Ui<ITSupportEmailRowNewStockItem>("NewStockItem", newStock.transform);
             Set(stockItem, "m_itemName", Label("m_itemName", stockItem.transform));

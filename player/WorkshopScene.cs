@@ -310,7 +310,7 @@ namespace Player
             return pane;
         }
 
-        private static JobStatusPartsPane Parts(string _name, Transform _parent, Transform _prefabs)
+        internal static JobStatusPartsPane Parts(string _name, Transform _parent, Transform _prefabs)
         {
             JobStatusPartsPane pane = Ui<JobStatusPartsPane>(_name, _parent);
             pane.m_partPrefab = Ui<JobStatusPart>("Part", _prefabs);

@@ -793,7 +793,8 @@ public class ComputerSave
 
     public int DLC2GetValuePaidForParts()
     {
-        return GetAllParts().Where(x => x.GetJobId() != m_status.jobID).Sum(x => x.GetBudgetValue());
+        // The parts the job did not bring: all of them on a PC of no job, such as one for sale.
+        return GetAllParts().Where(x => m_status.jobID == 0 || x.GetJobId() != m_status.jobID).Sum(x => x.GetBudgetValue());
     }
 
     public bool DLC2PreventPCSale()

@@ -401,9 +401,16 @@ namespace Tests
             using Game game = Start();
             BenchSlot sell = SellDay(game);
             Assert.True(Story.IsSellDay());
-            int price = ITSupportEmailRowSinglePC.GetFinalSellPrice(sell.GetComputerButDontDoAnythingElseWithIt());
+            ComputerSave pc = sell.GetComputerButDontDoAnythingElseWithIt();
+            int price = ITSupportEmailRowSinglePC.GetFinalSellPrice(pc);
             int cash = CareerStatus.Get().GetCash();
-            Mail(game, "PCs sold", "OnClickPositive");
+            Mail(game, "PCs sold");
+            // The PC's panel: its name, what its parts cost, the offer and the profit; no penalty.
+            var mail = game.Do("show Pane");
+            Assert.Contains("Your PC scored " + pc.Get3dMarkScore() + " in the benchmark, so I can offer " + price.ToCash() + " for it.", mail);
+            Assert.Equal(new[] { "Mini Tower", "$239", "$300", "$61" }, mail.SkipWhile(x => x != "Barracuda 1TB").Skip(2).Take(4));
+            Assert.DoesNotContain(mail, x => x.StartsWith("Penalty"));
+            game.Do("click OnClickPositive", "wait 1");
             Assert.Equal(cash + price, CareerStatus.Get().GetCash());
             Assert.Null(sell.GetComputerButDontDoAnythingElseWithIt());
         }
