@@ -415,6 +415,32 @@ namespace Tests
             Assert.Null(sell.GetComputerButDontDoAnythingElseWithIt());
         }
 
+        // A used PC whose drive is swapped for a new, empty one has no OS: the buyer takes the no-OS penalty off the offer.
+        [Fact]
+        public void I15_APCWithNoOSIsOfferedLessAndItsMailShowsThePenalty()
+        {
+            using Game game = Start();
+            game.Do("gui Career debug", "gui Gain 1000K", "wait 1", "gui Career debug");
+            BuyFromUncleTim(game, "Fast SSD");
+            BuyFromUncleTim(game, "Used office PC", false);
+            game.Do("wait 5s");
+            ToBench(game, "Delivery 1 Slot");
+            game.Do("press DisassemblyMode", "wait 1", "look SidePanel", "press Action", "wait 1s", "press AssemblyMode", "wait 1", "click Storage", "wait 2", "click 860 EVO 250GB/installBtn", "wait 10",
+                "look SSD_1(Clone)", "hold Action", "wait 1s", "release Action", "wait 1", "press DisassemblyMode", "wait 1", "look HDD_1(Clone)", "hold Action", "wait 1s", "release Action", "wait 1", "press CablingMode", "wait 1");
+            CareerTests.Cable(game, "SSD_1(Clone)/Connector 026", "PSU_1(Clone)/Connector PSU_SATA2");
+            CareerTests.Cable(game, "SSD_1(Clone)/Connector 033", "MB_1(Clone)/Connector 037");
+            game.Do("press Exit", "wait 1", "look " + c_desk + "Desk Slot", "wait 1", "press SecondaryAction", "wait 1", "look SellSlot Slot", "wait 1", "press Action", "wait 1", "click SkipDay", "wait 3s");
+            Dismiss(game);
+            Assert.True(Story.IsSellDay());
+            Mail(game, "PCs sold");
+            var mail = game.Do("show Pane");
+            Assert.Contains("Your PC scored 2878 in the benchmark, but it has problems, so I can only offer $150 for it.", mail);
+            Assert.Equal(new[] { "$300", "Penalty: no OS", "-$150" }, mail.SkipWhile(x => x != "$300").Take(3));
+            int cash = CareerStatus.Get().GetCash();
+            game.Do("click OnClickPositive", "wait 1");
+            Assert.Equal(cash + 150, CareerStatus.Get().GetCash());
+        }
+
         [Fact]
         public void I20_LegacyTutorialsShowOnlyWhenChosenButAreMarkedSeenEitherWay()
         {
