@@ -445,7 +445,9 @@ namespace Player
             email.m_pane.m_panePrefab = Ui<EmailRow>("EmailPaneRow", _prefabs);
             email.m_pane.m_itSupportJobPanePrefab = Ui<ITSupportEmailRowJob>("JobRow", _prefabs);
             email.m_pane.m_itSupportBudgetEmailPrefab = Ui<ITSupportEmailRowBudget>("BudgetRow", _prefabs);
-            email.m_pane.m_itSupportAppraisalEmailPrefab = Ui<ITSupportEmailRowAppraisal>("AppraisalRow", _prefabs);
+            ITSupportEmailRowAppraisal appraisal = Ui<ITSupportEmailRowAppraisal>("AppraisalRow", _prefabs);
+            Set(appraisal, "m_floorDisplay", Ui<ITSupportEmailRowAppraisalFloorInfo>("FloorInfo", appraisal.transform));
+            email.m_pane.m_itSupportAppraisalEmailPrefab = appraisal;
             // A sell mail offers one PC: its panel's texts and images are blank children the scene fills; its parts list is the job status's kind.
             ITSupportEmailRowSell sell = Ui<ITSupportEmailRowSell>("SellRow", _prefabs);
             ITSupportEmailRowSinglePC sellPC = Ui<ITSupportEmailRowSinglePC>("SellPC", sell.transform);

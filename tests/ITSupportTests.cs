@@ -583,6 +583,12 @@ namespace Tests
             Assert.Contains("$900", game.Do("show Scoring"));
             game.Do("gui Career debug", "gui Gain 1000K", "wait 1", "gui Career debug");
             Assert.Contains("Level: 6", game.Do("wait 2", "show Scoring"));
+            // Friday brings the boss's appraisal, whose mail opens with its body.
+            game.Do("click SkipDay", "wait 3s", "click SkipDay", "wait 3s", "click SkipDay", "wait 3s");
+            Dismiss(game);
+            Mail(game, "TODO:APPRAISAL SUBJECT");
+            Assert.Contains("TODO:APPRAISAL BODY", game.Do("show Pane"));
+            Assert.DoesNotContain(game.Output, x => x.Contains("Exception"));
         }
 
         [Fact]
