@@ -81,8 +81,8 @@ namespace Tests
             }
         }
 
-        // The Mothership opens on day 1.
-        internal static void BuyPlant(Game _game)
+        // The Mothership opens on day 1; another item can go in the same order.
+        internal static void BuyPlant(Game _game, string _with = null)
         {
             if (CareerStatus.Get().GetToday() == 0)
             {
@@ -90,7 +90,7 @@ namespace Tests
                 Dismiss(_game);
             }
             Tablet(_game, true);
-            _game.Do("click OpenApp Mothership", "wait 1", "click Plant", "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
+            _game.Do("click OpenApp Mothership", "wait 1", "click Plant", _with == null ? "" : "click " + _with, "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
         }
 
         // Accepts a ticket by its mail; its PC is delivered the next day.
@@ -245,7 +245,7 @@ namespace Tests
             using Game game = Start();
             game.Do("look HiddenCollectible", "wait 1", "press Action", "wait 1");
             Assert.Equal(new[] { "HIDDEN_1" }, Story.Progression.GetMothershipData().m_collectedObjects);
-            BuyPlant(game);
+            BuyPlant(game, "Poster");
             Tablet(game, false);
             game.Do("look MothershipBox", "press Action", "wait 1", "click PlaceAllFromManifest", "wait 1");
             Dismiss(game);
@@ -256,16 +256,18 @@ namespace Tests
             Assert.Equal("PLANT_1", slot.CurrItemID);
             Assert.False(slot.ShouldBeRenderedWithHighlight());
             Assert.Equal(1, Story.Progression.GetMothershipData().m_ownedItems.Dictionary["PLANT_1"].m_numPlacedInThisWorkshop);
+            // While the first item is placed only the floor slot shows, so the Poster waits: the customise button ends placing, and pressing it again shows every slot.
+            Assert.DoesNotContain("Place Poster", game.Do("look CustomisationSlot Wall", "wait 1", "show"));
+            game.Do("press DLC2ToggleCustomisation", "wait 1");
+            Dismiss(game);
             Assert.Contains("Office items", game.Do("show"));
-            Dismiss(game);
+            game.Do("press DLC2ToggleCustomisation", "wait 1");
             Assert.DoesNotContain("Collect delivery", game.Do("look MothershipBox", "wait 1", "show"));
-            Tablet(game, true);
-            game.Do("click OpenApp Mothership", "wait 1", "click Poster", "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
-            Tablet(game, false);
-            game.Do("look MothershipBox", "wait 1", "press Action", "wait 1", "click PlaceAllFromManifest", "wait 1");
-            Dismiss(game);
             game.Do("look CustomisationSlot Wall", "wait 1", "press Action", "wait 1");
+            Assert.Contains("1/1", game.Do("show CustomisationPicker"));
+            game.Do("click m_contentRoot/Poster", "wait 1", "press Exit", "wait 1");
             Assert.Equal("POSTER_1", GameObject.Find("CustomisationSlot Wall").GetComponent<ITSupportMothershipCustomisationSlot>().CurrItemID);
+            Assert.Equal("PLANT_1", slot.CurrItemID);
         }
 
         [Fact]
