@@ -81,8 +81,8 @@ namespace Tests
             }
         }
 
-        // The Mothership opens on day 1.
-        internal static void BuyPlant(Game _game)
+        // The Mothership opens on day 1; another item can go in the same order.
+        internal static void BuyPlant(Game _game, string _with = null)
         {
             if (CareerStatus.Get().GetToday() == 0)
             {
@@ -90,7 +90,7 @@ namespace Tests
                 Dismiss(_game);
             }
             Tablet(_game, true);
-            _game.Do("click OpenApp Mothership", "wait 1", "click Plant", "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
+            _game.Do("click OpenApp Mothership", "wait 1", "click Plant", _with == null ? "" : "click " + _with, "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
         }
 
         // Accepts a ticket by its mail; its PC is delivered the next day.
@@ -245,7 +245,7 @@ namespace Tests
             using Game game = Start();
             game.Do("look HiddenCollectible", "wait 1", "press Action", "wait 1");
             Assert.Equal(new[] { "HIDDEN_1" }, Story.Progression.GetMothershipData().m_collectedObjects);
-            BuyPlant(game);
+            BuyPlant(game, "Poster");
             Tablet(game, false);
             game.Do("look MothershipBox", "press Action", "wait 1", "click PlaceAllFromManifest", "wait 1");
             Dismiss(game);
@@ -256,16 +256,18 @@ namespace Tests
             Assert.Equal("PLANT_1", slot.CurrItemID);
             Assert.False(slot.ShouldBeRenderedWithHighlight());
             Assert.Equal(1, Story.Progression.GetMothershipData().m_ownedItems.Dictionary["PLANT_1"].m_numPlacedInThisWorkshop);
+            // While the first item is placed only the floor slot shows, so the Poster waits: the customise button ends placing, and pressing it again shows every slot.
+            Assert.DoesNotContain("Place Poster", game.Do("look CustomisationSlot Wall", "wait 1", "show"));
+            game.Do("press DLC2ToggleCustomisation", "wait 1");
+            Dismiss(game);
             Assert.Contains("Office items", game.Do("show"));
-            Dismiss(game);
+            game.Do("press DLC2ToggleCustomisation", "wait 1");
             Assert.DoesNotContain("Collect delivery", game.Do("look MothershipBox", "wait 1", "show"));
-            Tablet(game, true);
-            game.Do("click OpenApp Mothership", "wait 1", "click Poster", "click OnOpenShoppingCart", "click Delivery SameDay", "click OnBuy", "wait 10");
-            Tablet(game, false);
-            game.Do("look MothershipBox", "wait 1", "press Action", "wait 1", "click PlaceAllFromManifest", "wait 1");
-            Dismiss(game);
             game.Do("look CustomisationSlot Wall", "wait 1", "press Action", "wait 1");
+            Assert.Contains("1/1", game.Do("show CustomisationPicker"));
+            game.Do("click m_contentRoot/Poster", "wait 1", "press Exit", "wait 1");
             Assert.Equal("POSTER_1", GameObject.Find("CustomisationSlot Wall").GetComponent<ITSupportMothershipCustomisationSlot>().CurrItemID);
+            Assert.Equal("PLANT_1", slot.CurrItemID);
         }
 
         [Fact]
@@ -402,11 +404,44 @@ namespace Tests
             using Game game = Start();
             BenchSlot sell = SellDay(game);
             Assert.True(Story.IsSellDay());
-            int price = ITSupportEmailRowSinglePC.GetFinalSellPrice(sell.GetComputerButDontDoAnythingElseWithIt());
+            ComputerSave pc = sell.GetComputerButDontDoAnythingElseWithIt();
+            int price = ITSupportEmailRowSinglePC.GetFinalSellPrice(pc);
             int cash = CareerStatus.Get().GetCash();
-            Mail(game, "PCs sold", "OnClickPositive");
+            Mail(game, "PCs sold");
+            // The PC's panel: its name, what its parts cost, the offer and the profit; no penalty.
+            var mail = game.Do("show Pane");
+            Assert.Contains("Your PC scored " + pc.Get3dMarkScore() + " in the benchmark, so I can offer " + price.ToCash() + " for it.", mail);
+            Assert.Equal(new[] { "Mini Tower", "$239", "$300", "$61" }, mail.SkipWhile(x => x != "Barracuda 1TB").Skip(2).Take(4));
+            Assert.DoesNotContain(mail, x => x.StartsWith("Penalty"));
+            game.Do("click OnClickPositive", "wait 1");
             Assert.Equal(cash + price, CareerStatus.Get().GetCash());
             Assert.Null(sell.GetComputerButDontDoAnythingElseWithIt());
+        }
+
+        // A used PC whose drive is swapped for a new, empty one has no OS: the buyer takes the no-OS penalty off the offer.
+        [Fact]
+        public void I15_APCWithNoOSIsOfferedLessAndItsMailShowsThePenalty()
+        {
+            using Game game = Start();
+            game.Do("gui Career debug", "gui Gain 1000K", "wait 1", "gui Career debug");
+            BuyFromUncleTim(game, "Fast SSD");
+            BuyFromUncleTim(game, "Used office PC", false);
+            game.Do("wait 5s");
+            ToBench(game, "Delivery 1 Slot");
+            game.Do("press DisassemblyMode", "wait 1", "look SidePanel", "press Action", "wait 1s", "press AssemblyMode", "wait 1", "click Storage", "wait 2", "click 860 EVO 250GB/installBtn", "wait 10",
+                "look SSD_1(Clone)", "hold Action", "wait 1s", "release Action", "wait 1", "press DisassemblyMode", "wait 1", "look HDD_1(Clone)", "hold Action", "wait 1s", "release Action", "wait 1", "press CablingMode", "wait 1");
+            CareerTests.Cable(game, "SSD_1(Clone)/Connector 026", "PSU_1(Clone)/Connector PSU_SATA2");
+            CareerTests.Cable(game, "SSD_1(Clone)/Connector 033", "MB_1(Clone)/Connector 037");
+            game.Do("press Exit", "wait 1", "look " + c_desk + "Desk Slot", "wait 1", "press SecondaryAction", "wait 1", "look SellSlot Slot", "wait 1", "press Action", "wait 1", "click SkipDay", "wait 3s");
+            Dismiss(game);
+            Assert.True(Story.IsSellDay());
+            Mail(game, "PCs sold");
+            var mail = game.Do("show Pane");
+            Assert.Contains("Your PC scored 2878 in the benchmark, but it has problems, so I can only offer $150 for it.", mail);
+            Assert.Equal(new[] { "$300", "Penalty: no OS", "-$150" }, mail.SkipWhile(x => x != "$300").Take(3));
+            int cash = CareerStatus.Get().GetCash();
+            game.Do("click OnClickPositive", "wait 1");
+            Assert.Equal(cash + 150, CareerStatus.Get().GetCash());
         }
 
         [Fact]
@@ -552,6 +587,12 @@ namespace Tests
             Assert.Contains("$900", game.Do("show Scoring"));
             game.Do("gui Career debug", "gui Gain 1000K", "wait 1", "gui Career debug");
             Assert.Contains("Level: 6", game.Do("wait 2", "show Scoring"));
+            // Friday brings the boss's appraisal, whose mail opens with its body.
+            game.Do("click SkipDay", "wait 3s", "click SkipDay", "wait 3s", "click SkipDay", "wait 3s");
+            Dismiss(game);
+            Mail(game, "TODO:APPRAISAL SUBJECT");
+            Assert.Contains("TODO:APPRAISAL BODY", game.Do("show Pane"));
+            Assert.DoesNotContain(game.Output, x => x.Contains("Exception"));
         }
 
         [Fact]
