@@ -92,7 +92,7 @@ namespace Tests
 
         private static Job StoryJob(string _id)
         {
-            return CareerStatus.Get().GetJobs().First(x => x.GetDesc().m_id == _id);
+            return CareerStatus.Get().GetJobs().Concat(CareerStatus.Get().GetDoneJobs()).First(x => x.GetDesc().m_id == _id);
         }
 
         public void Dispose()
@@ -174,6 +174,11 @@ namespace Tests
             Home(game);
             EndDays(game, 2);
             Assert.Equal(new[] { "2,100", "25" }, game.Do("show LikesAndMoney").Take(2));
+            // The set-up counted at its match, and is done: next week's match, with no stage job, adds no likes.
+            Assert.Equal(Job.Status.DONE, StoryJob("STAGE_SETUP_1").GetStatus());
+            EndDays(game, 4);
+            Match(game);
+            Assert.Equal("25", game.Do("show LikesAndMoney")[1]);
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System.Linq;
 using PCBS;
 using UnityEngine;
 
@@ -130,7 +131,8 @@ namespace ElraTor
 
         // The stage jobs' objectives decide today's round against the rival (all met wins, half met is a toss-up by
         // ability), the other teams' matches are simulated, and each competitor answers with thumbs; a happy one gives
-        // a gift, a better one each time. The league's last round ends with the manager's watch for a podium place.
+        // a gift, a better one each time. A stage job counts for this match only: then it is done. The league's last
+        // round ends with the manager's watch for a podium place.
         void PlayMatch(EsportsStoryDLC _story)
         {
             EsportsStoryDLC.EsportsProgression progression = _story.Progression;
@@ -138,7 +140,7 @@ namespace ElraTor
             EsportsGift.GiftLevel level;
             EsportsStoryDLC.EsportsProgression.ObjectiveScoreInfo total = new EsportsStoryDLC.EsportsProgression.ObjectiveScoreInfo();
             _story.Teams.EvaluateTeamPerformance();
-            foreach (Job job in CareerStatus.Get().GetJobs())
+            foreach (Job job in CareerStatus.Get().GetJobs().ToList())
             {
                 EsportsJob esportsJob = job as EsportsJob;
                 if (esportsJob == null || job.GetJobType() != JobDesc.Type.DLC1_SETUP)
@@ -166,6 +168,7 @@ namespace ElraTor
                         _story.Conversations.SendThumbs(esportsJob.Target.ID, score);
                     }
                 }
+                job.OnDiscard();
             }
             EsportsTeamDesc ours = progression.CurrentTeam;
             EsportsTeamDesc rival = progression.GetCurrentRival();
