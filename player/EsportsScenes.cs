@@ -326,22 +326,28 @@ namespace Player
             Obj("ArenaParticles").AddComponent<ArenaParticles>();
         }
 
-        // Pads for the story PCs that arrive together and the arena's stage tables, under a root the save system sorts
-        // after the workshop's benches (PCs keep their bench index from the workshop to the arena); the spawn point.
+        // Pads for the story PCs that arrive together and the stage's five places, under roots the save system sorts
+        // after the workshop's benches; the spawn point. A saved PC finds its bench by index, so every esports scene
+        // holds the same slots: the stage's places are tables in the arena and pads at home.
         private static void Stations(bool _arena, Transform _prefabs)
         {
             Obj("SpawnPosition").AddComponent<EsportsSpawnPosition>();
             Transform root = Obj("Workshop_V2 Esports").transform;
-            for (int i = 1; i <= (_arena ? 6 : 4); i++)
+            for (int i = 1; i <= 6; i++)
             {
                 WorkstationKit.Bench(root, "Pad " + i, BenchSlot.Type.DELIVERY);
             }
             ClickToCleanObject spill = Obj("Spill", _prefabs).AddComponent<ClickToCleanObject>();
             // The sponge's ray finds the spill by its box.
             spill.gameObject.AddComponent<BoxCollider>();
-            Transform stage = _arena ? Obj("Workshop_V2 Stage").transform : null;
-            for (int i = 0; _arena && i < 5; i++)
+            Transform stage = Obj("Workshop_V2 Stage").transform;
+            for (int i = 0; i < 5; i++)
             {
+                if (!_arena)
+                {
+                    WorkstationKit.Bench(stage, "Stage Pad " + (i + 1), BenchSlot.Type.DELIVERY);
+                    continue;
+                }
                 BenchSlot slot = WorkstationKit.Bench(stage, "StageTable" + (i + 1), BenchSlot.Type.WORKBENCH, PerifBenchID.ESportsDLC_StageTable1 + i);
                 // The stage is not bought furniture: its tables are built, so the save system lists them (after the pads).
                 slot.IsBuilt = true;

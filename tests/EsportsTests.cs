@@ -182,7 +182,7 @@ namespace Tests
         }
 
         [Fact]
-        public void E4_StageJobsSpillIsWipedWithTheSpongeAndTheTableKeepsItsPeripheralsNextWeek()
+        public void E4_StageJobsSpillIsWipedWithTheSpongeAndTheTableKeepsItsPCAndPeripheralsNextWeek()
         {
             using Game game = Start();
             ToArena(game);
@@ -198,9 +198,12 @@ namespace Tests
             game.Do("press Exit", "wait 1");
             Match(game);
             Home(game);
+            // The stage's PC waits at home on the pad that takes the stage table's place.
+            Assert.True(Active("Stage Pad 1 Slot/CASE_1(Clone)"));
             EndDays(game, 6);
             game.Do("wait 2s");
             Assert.Equal("DLC1_Arena", Engine.ActiveScene);
+            Assert.True(Active("StageTable1 Slot/CASE_1(Clone)"));
             Assert.False(Active("StageTable1/SpillSpot/Spill(Clone)"));
             Assert.All(new[] { "KeyboardsSlot/KEYBOARD_1(Clone)", "MiceSlot/MOUSE_1(Clone)", "MousePadsSlot/MOUSEPAD_1(Clone)", "MonitorsSlot/MONITOR_1(Clone)" }, x => Assert.True(Active("StageTable1/" + x)));
         }
