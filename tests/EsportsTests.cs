@@ -139,9 +139,11 @@ namespace Tests
         }
 
         [Fact]
-        public void E3_StoryJobObjectivesAreCheckedAndHiddenOnesShowFromTheirDay()
+        public void E3_StoryJobObjectivesAreCheckedHiddenOnesShowFromTheirDayAndABoughtKeyboardIsSwappedInOnStage()
         {
             using Game game = Start("toggle OnObjectivesToggle");
+            PowerOfficePC(game);
+            CareerTests.Buy(game, "Same Day", "KEYBOARD_2");
             Job job = StoryJob("MANAGER_C_1A1");
             job.UpdateCompletion();
             Objective installGPU = job.GetObjectives().First(x => x.GetType() == Objective.Type.ESPORTS_DLC_INSTALL_SPECIFIC_PART);
@@ -152,6 +154,16 @@ namespace Tests
             Assert.Equal(Objective.ObjectiveVisibilty.DoNotShow, lights.GetObjectUIVisibility(job));
             EndDays(game, 2);
             Assert.Equal(Objective.ObjectiveVisibilty.ShowAsVisibleButOptional, lights.GetObjectUIVisibility(job));
+
+            // At the arena the manager's PC is carried to a stage table (placed once the team-PC pop-up is read), whose
+            // keyboard is swapped for the bought one.
+            EndDays(game, 2);
+            game.Do("wait 2s", "click Dismiss", "wait 1");
+            OnStage(game, "MANAGER_C_1A1", 3);
+            game.Do("wait 2s", "click Dismiss", "wait 1", "look StageTable3 Slot", "press Action", "wait 1", "look StageTable3/KeyboardsSlot", "wait 1", "press Action", "wait 2", "click Gaming Keyboard/installBtn", "wait 1");
+            Assert.True(Active("StageTable3/KeyboardsSlot/KEYBOARD_2(Clone)"));
+            job.UpdateCompletion();
+            Assert.True(keyboard.IsSatisified());
         }
 
         [Fact]
