@@ -71,6 +71,14 @@ namespace Tests
             ReadHints(_game);
         }
 
+        // The PC at the table plugged into the mains and switched on, until it has booted.
+        private static void SwitchOn(Game _game, int _table)
+        {
+            _game.Do("press CablingMode", "wait 1");
+            LongPress(_game, "StageTable" + _table + " Slot/CASE_1(Clone)/PSUSlot/PSU_1(Clone)/Connector MAINS");
+            _game.Do("look StageTable" + _table + "/Connector POWER", "press Action", "wait 1", "look StageTable" + _table + " Slot/CASE_1(Clone)/PowerButton", "wait 1", "press Action", "wait 5s");
+        }
+
         // The sponge chosen from the inventory's tools.
         private static void Sponge(Game _game)
         {
@@ -167,30 +175,43 @@ namespace Tests
         }
 
         [Fact]
-        public void E3_StageJobIsMetAtTheTableThenTheHudShowsTheMatchsLikesAndTheWeeksBudget()
+        public void E3_StageJobsAreMetAtTheTablesSoTheMatchIsWonAndTheHudShowsItsLikesOnceAndTheWeeksBudget()
         {
             using Game game = Start();
             ToArena(game);
             OnStage(game, "STAGE_SETUP_1", 1);
             AtTable(game, 1);
-            game.Do("press CablingMode", "wait 1");
-            LongPress(game, "StageTable1 Slot/CASE_1(Clone)/PSUSlot/PSU_1(Clone)/Connector MAINS");
-            game.Do("look StageTable1/Connector POWER", "press Action", "wait 1", "look StageTable1 Slot/CASE_1(Clone)/PowerButton", "wait 1", "press Action", "wait 5s");
+            SwitchOn(game, 1);
             Sponge(game);
             game.Do("look Spill(Clone)", "hold Action", "wait 3s", "release Action", "wait 1");
             // Looked at, the PC's job panel checks its objectives.
             Assert.Contains("Required 3/3", game.Do("press Exit", "wait 1", "look StageTable1 Slot", "wait 1", "show JobStatus"));
             Assert.Equal(Job.Status.FINISHED, StoryJob("STAGE_SETUP_1").GetStatus());
+
+            // The competitor's PC came without its graphics card: one bought at the office PC goes in and is wired.
+            CareerTests.Buy(game, "Same Day", "GPU_1");
+            OnStage(game, "COMPETITOR_COMPETITOR_1", 2);
+            AtTable(game, 2);
+            const string pc = "StageTable2 Slot/CASE_1(Clone)", gpu = pc + "/MotherboardSlot/MB_1(Clone)/PCISlot1/GPU_1(Clone)";
+            game.Do("press DisassemblyMode", "look " + pc + "/SidePanel", "press Action", "wait 1s");
+            CareerTests.Choose(game, "Graphics cards", "Radeon RX 560");
+            LongPress(game, gpu);
+            game.Do("press CablingMode", "wait 1");
+            CareerTests.Cable(game, pc + "/PSUSlot/PSU_1(Clone)/Connector 122", gpu + "/Connector 011a");
+            SwitchOn(game, 2);
+            Assert.Contains("Required 2/2", game.Do("press Exit", "wait 1", "look StageTable2 Slot", "wait 1", "show JobStatus"));
+            // Every objective met wins the match outright.
             Match(game);
-            Assert.Equal(new[] { "1,500", "35" }, game.Do("show LikesAndMoney").Take(2));
+            Assert.Contains("2-0", game.Do("show FullTime"));
+            Assert.Equal(new[] { "1,330", "55" }, game.Do("show LikesAndMoney").Take(2));
             Home(game);
             EndDays(game, 2);
-            Assert.Equal(new[] { "2,100", "25" }, game.Do("show LikesAndMoney").Take(2));
+            Assert.Equal(new[] { "1,930", "45" }, game.Do("show LikesAndMoney").Take(2));
             // The set-up counted at its match, and is done: next week's match, with no stage job, adds no likes.
             Assert.Equal(Job.Status.DONE, StoryJob("STAGE_SETUP_1").GetStatus());
             EndDays(game, 4);
             Match(game);
-            Assert.Equal("25", game.Do("show LikesAndMoney")[1]);
+            Assert.Equal("45", game.Do("show LikesAndMoney")[1]);
         }
 
         [Fact]
@@ -289,7 +310,7 @@ namespace Tests
         {
             using Game game = Start();
             ToArena(game);
-            OnStage(game, "COMPETITOR_COMPETITOR_1", 1);
+            OnStage(game, "COMPETITOR_COMPETITOR_1", 2);
             game.Do("press DLCEndPhase", "wait 1");
             Assert.Equal(PCBS.GameState.DLC_ArenaState, GameController.Get().GetCurrentGameState());
             Assert.True(Active("JobTimer/m_uiRoot") && Active("m_arenaTimerRoot"));
@@ -364,7 +385,7 @@ namespace Tests
         {
             using Game game = Start();
             ToArena(game);
-            OnStage(game, "COMPETITOR_COMPETITOR_1", 1);
+            OnStage(game, "COMPETITOR_COMPETITOR_1", 2);
             Match(game);
             Home(game);
             Assert.True(Active("GiftDisplayCase/COMPETITOR_1"));
