@@ -294,8 +294,7 @@ namespace Player
         // The arena's shows: the half-time backstage, the full-time screen with the league table and podium, next week.
         private static void ArenaShow(Transform _canvas)
         {
-            GameObject manager = Obj("ArenaManager");
-            manager.AddComponent<ArenaManager>();
+            ArenaManager manager = Obj("ArenaManager").AddComponent<ArenaManager>();
             Obj("ArenaCameras").AddComponent<ArenaCameraManager>();
             Ui<ArenaHalfTimeBackstageAnimation>("HalfTime", _canvas);
             ArenaFullTimeAnimation fullTime = Ui<ArenaFullTimeAnimation>("FullTime", _canvas);
@@ -305,12 +304,14 @@ namespace Player
             {
                 SoundGroup(fullTime, sound);
             }
-            // After a league that offers teams, the podium's buttons join one of them.
+            // After a league that offers teams, the podium's buttons join one of them (the arena manager shows them).
             EsportsStoryDLC story = UnityEngine.Object.FindObjectOfType<EsportsStoryDLC>();
+            GameObject choices = Ui("TeamChoice", screen.transform, false);
+            Set(manager, "m_teamChoice", choices);
             for (int i = 0; i < 3; i++)
             {
                 int choice = i;
-                Button("JoinTeam " + (i + 1), screen.transform, () => story.JoinTeam(choice));
+                Button("JoinTeam " + (i + 1), choices.transform, () => story.JoinTeam(choice));
             }
             Set(fullTime, "m_screenAnimator", fullTime.gameObject.AddComponent<Animator>());
             Set(fullTime, "m_leagueTable", LeagueTable("LeagueTable", fullTime.transform, true));

@@ -327,6 +327,7 @@ namespace Tests
             // One stage PC of two is set up as asked: the match is lost, but its competitor is happy.
             var fullTime = game.Do("show FullTime");
             Assert.Contains("0-2", fullTime);
+            Assert.False(Active("JoinTeam 1"));
             Assert.Contains(Story.Progression.GetCurrentRival().GetLocalisedName(), fullTime);
             EsportsEventResults results = Story.Events.GetResults(Story.Progression.CurrentEvent);
             Assert.All(results.GetLeagueTable(), x => Assert.Equal(1, x.Played));
@@ -347,6 +348,7 @@ namespace Tests
             Match(game);
             game.Do("press DLCEndPhase", "wait 1");
             Assert.Equal("DLC1_Arena", Engine.ActiveScene);
+            Assert.True(Active("JoinTeam 1"));
             game.Do("click JoinTeam 2", "wait 1");
             Assert.Equal("TEAM_C_3", Story.Progression.CurrentTeam.ID);
             Home(game);

@@ -16,6 +16,7 @@ namespace ElraTor
         [SerializeField] ArenaFullTimeAnimation m_fullTime;
         [SerializeField] ArenaHalfTimeBackstageAnimation m_halfTime;
         [SerializeField] float m_halfLength = 120f;
+        [SerializeField] GameObject m_teamChoice;
 
         Phase m_phase;
 
@@ -47,12 +48,15 @@ namespace ElraTor
             m_fullTimeShowing = true;
             m_fullTime.SetUpScreenDisplay();
             m_fullTime.Show();
+            // The buttons to join another team are offered at the end of a league that has a choice of teams only.
+            m_teamChoice.SetActive(SceneOnlySingleton<EsportsStoryDLC>.Instance.NeedToChangeTeam());
         }
 
         // Null means the story is over, which plays the end show.
         public void ShowNextWeek(EsportsGameDesc _nextGame)
         {
             m_fullTimeShowing = true;
+            m_teamChoice.SetActive(false);
             m_fullTime.ShowNextWeekAnimation(_nextGame);
         }
 
