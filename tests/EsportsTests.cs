@@ -134,7 +134,7 @@ namespace Tests
             using Game game = Start();
             EsportsTeamDesc team = Story.Teams.GetTeam("TEAM_B_2");
             Assert.Equal(new[] { 800, 1100, 1100 }, new[] { team.GetBudget(0), team.GetBudget(3), team.GetBudget(9) });
-            Assert.Equal(0, Story.Teams.GetTeam("TEAM_C_3").GetPunishmentLikesForRound(1));
+            Assert.Equal(20, Story.Teams.GetTeam("TEAM_C_3").GetPunishmentLikesForRound(1));
             Assert.Equal("Workshop_DLC1_Office", team.WorkshopScene);
             Assert.Equal("SPONSOR_2", team.InitialSponsor.ID);
             Assert.Equal("COMPANY_B_Logo_Small", team.LogoSmall.name);
@@ -306,7 +306,7 @@ namespace Tests
         }
 
         [Fact]
-        public void E9_MatchDayPlaysHalvesHalfTimeFullTimeAndNextWeekThenGoesHomeAndTheLeaguesEndOffersATeam()
+        public void E9_MatchDayPlaysHalvesHalfTimeFullTimeAndNextWeekThenGoesHomeAndTheLeaguesEndOffersATeamWhosePCsAreFound()
         {
             using Game game = Start();
             ToArena(game);
@@ -349,11 +349,16 @@ namespace Tests
             game.Do("press DLCEndPhase", "wait 1");
             Assert.Equal("DLC1_Arena", Engine.ActiveScene);
             Assert.True(Active("JoinTeam 1"));
-            game.Do("click JoinTeam 2", "wait 1");
+            log = game.Do("click JoinTeam 2", "wait 1");
             Assert.Equal("TEAM_C_3", Story.Progression.CurrentTeam.ID);
-            Home(game);
+            log.AddRange(game.Do("press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 4s", "click Dismiss", "wait 1"));
             Assert.Equal("Workshop_DLC1_TopTier", Engine.ActiveScene);
             Assert.Equal("LEAGUE_2", Story.Progression.CurrentEvent.ID);
+            // The new team's first match finds each of its competitors' PCs, and no table warns on the way.
+            EndDays(game, 6);
+            log.AddRange(game.Do("wait 2s", "press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 1"));
+            Assert.Equal(new[] { "EvaluatePC for: PC_C_3C1", "EvaluatePC for: PC_C_3C2", "EvaluatePC for: PC_C_3C3" }, log.Where(x => x.StartsWith("EvaluatePC")));
+            Assert.DoesNotContain(log, x => x.StartsWith("Warning"));
         }
 
         [Fact]

@@ -93,14 +93,14 @@ namespace ElraTor {
 
 		/// <summary>
 		/// Punishment likes follow the same rule: last entry past the end, 0 when the list is
-		/// empty, as it is for a team whose column was left blank.
+		/// empty.
 		/// </summary>
 		public int GetPunishmentLikesForRound(int _round) {
 			if (m_perRoundPunishmentLikes == null) {
 				return 0;
 			}
 			if (_round >= m_perRoundPunishmentLikes.Count) {
-				Debug.LogWarningFormat ("EsportsTeamDesc:GetBudget:Team [{0}] do not have a punishment likes for this round [{1}], check spreadsheet ", m_id, _round);
+				Debug.LogWarningFormat ("EsportsTeamDesc:GetPunishmentLikesForRound:Team [{0}] do not have a punishment likes for this round [{1}], check spreadsheet ", m_id, _round);
 
 				if (m_perRoundPunishmentLikes.Count == 0) {
 					return 0;
