@@ -294,8 +294,7 @@ namespace Player
         // The arena's shows: the half-time backstage, the full-time screen with the league table and podium, next week.
         private static void ArenaShow(Transform _canvas)
         {
-            GameObject manager = Obj("ArenaManager");
-            manager.AddComponent<ArenaManager>();
+            ArenaManager manager = Obj("ArenaManager").AddComponent<ArenaManager>();
             Obj("ArenaCameras").AddComponent<ArenaCameraManager>();
             Ui<ArenaHalfTimeBackstageAnimation>("HalfTime", _canvas);
             ArenaFullTimeAnimation fullTime = Ui<ArenaFullTimeAnimation>("FullTime", _canvas);
@@ -305,12 +304,14 @@ namespace Player
             {
                 SoundGroup(fullTime, sound);
             }
-            // After a league that offers teams, the podium's buttons join one of them.
+            // After a league that offers teams, the podium's buttons join one of them (the arena manager shows them).
             EsportsStoryDLC story = UnityEngine.Object.FindObjectOfType<EsportsStoryDLC>();
+            GameObject choices = Ui("TeamChoice", screen.transform, false);
+            Set(manager, "m_teamChoice", choices);
             for (int i = 0; i < 3; i++)
             {
                 int choice = i;
-                Button("JoinTeam " + (i + 1), screen.transform, () => story.JoinTeam(choice));
+                Button("JoinTeam " + (i + 1), choices.transform, () => story.JoinTeam(choice));
             }
             Set(fullTime, "m_screenAnimator", fullTime.gameObject.AddComponent<Animator>());
             Set(fullTime, "m_leagueTable", LeagueTable("LeagueTable", fullTime.transform, true));
@@ -326,22 +327,28 @@ namespace Player
             Obj("ArenaParticles").AddComponent<ArenaParticles>();
         }
 
-        // Pads for the story PCs that arrive together and the arena's stage tables, under a root the save system sorts
-        // after the workshop's benches (PCs keep their bench index from the workshop to the arena); the spawn point.
+        // Pads for the story PCs that arrive together and the stage's five places, under roots the save system sorts
+        // after the workshop's benches; the spawn point. A saved PC finds its bench by index, so every esports scene
+        // holds the same slots: the stage's places are tables in the arena and pads at home.
         private static void Stations(bool _arena, Transform _prefabs)
         {
             Obj("SpawnPosition").AddComponent<EsportsSpawnPosition>();
             Transform root = Obj("Workshop_V2 Esports").transform;
-            for (int i = 1; i <= (_arena ? 6 : 4); i++)
+            for (int i = 1; i <= 6; i++)
             {
                 WorkstationKit.Bench(root, "Pad " + i, BenchSlot.Type.DELIVERY);
             }
             ClickToCleanObject spill = Obj("Spill", _prefabs).AddComponent<ClickToCleanObject>();
             // The sponge's ray finds the spill by its box.
             spill.gameObject.AddComponent<BoxCollider>();
-            Transform stage = _arena ? Obj("Workshop_V2 Stage").transform : null;
-            for (int i = 0; _arena && i < 5; i++)
+            Transform stage = Obj("Workshop_V2 Stage").transform;
+            for (int i = 0; i < 5; i++)
             {
+                if (!_arena)
+                {
+                    WorkstationKit.Bench(stage, "Stage Pad " + (i + 1), BenchSlot.Type.DELIVERY);
+                    continue;
+                }
                 BenchSlot slot = WorkstationKit.Bench(stage, "StageTable" + (i + 1), BenchSlot.Type.WORKBENCH, PerifBenchID.ESportsDLC_StageTable1 + i);
                 // The stage is not bought furniture: its tables are built, so the save system lists them (after the pads).
                 slot.IsBuilt = true;

@@ -71,6 +71,14 @@ namespace Tests
             ReadHints(_game);
         }
 
+        // The PC at the table plugged into the mains and switched on, until it has booted.
+        private static void SwitchOn(Game _game, int _table)
+        {
+            _game.Do("press CablingMode", "wait 1");
+            LongPress(_game, "StageTable" + _table + " Slot/CASE_1(Clone)/PSUSlot/PSU_1(Clone)/Connector MAINS");
+            _game.Do("look StageTable" + _table + "/Connector POWER", "press Action", "wait 1", "look StageTable" + _table + " Slot/CASE_1(Clone)/PowerButton", "wait 1", "press Action", "wait 5s");
+        }
+
         // The sponge chosen from the inventory's tools.
         private static void Sponge(Game _game)
         {
@@ -92,7 +100,7 @@ namespace Tests
 
         private static Job StoryJob(string _id)
         {
-            return CareerStatus.Get().GetJobs().First(x => x.GetDesc().m_id == _id);
+            return CareerStatus.Get().GetJobs().Concat(CareerStatus.Get().GetDoneJobs()).First(x => x.GetDesc().m_id == _id);
         }
 
         public void Dispose()
@@ -126,7 +134,7 @@ namespace Tests
             using Game game = Start();
             EsportsTeamDesc team = Story.Teams.GetTeam("TEAM_B_2");
             Assert.Equal(new[] { 800, 1100, 1100 }, new[] { team.GetBudget(0), team.GetBudget(3), team.GetBudget(9) });
-            Assert.Equal(0, Story.Teams.GetTeam("TEAM_C_3").GetPunishmentLikesForRound(1));
+            Assert.Equal(20, Story.Teams.GetTeam("TEAM_C_3").GetPunishmentLikesForRound(1));
             Assert.Equal("Workshop_DLC1_Office", team.WorkshopScene);
             Assert.Equal("SPONSOR_2", team.InitialSponsor.ID);
             Assert.Equal("COMPANY_B_Logo_Small", team.LogoSmall.name);
@@ -139,9 +147,11 @@ namespace Tests
         }
 
         [Fact]
-        public void E3_StoryJobObjectivesAreCheckedAndHiddenOnesShowFromTheirDay()
+        public void E3_StoryJobObjectivesAreCheckedHiddenOnesShowFromTheirDayAndABoughtKeyboardIsSwappedInOnStage()
         {
             using Game game = Start("toggle OnObjectivesToggle");
+            PowerOfficePC(game);
+            CareerTests.Buy(game, "Same Day", "KEYBOARD_2");
             Job job = StoryJob("MANAGER_C_1A1");
             job.UpdateCompletion();
             Objective installGPU = job.GetObjectives().First(x => x.GetType() == Objective.Type.ESPORTS_DLC_INSTALL_SPECIFIC_PART);
@@ -152,32 +162,60 @@ namespace Tests
             Assert.Equal(Objective.ObjectiveVisibilty.DoNotShow, lights.GetObjectUIVisibility(job));
             EndDays(game, 2);
             Assert.Equal(Objective.ObjectiveVisibilty.ShowAsVisibleButOptional, lights.GetObjectUIVisibility(job));
+
+            // At the arena the manager's PC is carried to a stage table (placed once the team-PC pop-up is read), whose
+            // keyboard is swapped for the bought one.
+            EndDays(game, 2);
+            game.Do("wait 2s", "click Dismiss", "wait 1");
+            OnStage(game, "MANAGER_C_1A1", 3);
+            game.Do("wait 2s", "click Dismiss", "wait 1", "look StageTable3 Slot", "press Action", "wait 1", "look StageTable3/KeyboardsSlot", "wait 1", "press Action", "wait 2", "click Gaming Keyboard/installBtn", "wait 1");
+            Assert.True(Active("StageTable3/KeyboardsSlot/KEYBOARD_2(Clone)"));
+            job.UpdateCompletion();
+            Assert.True(keyboard.IsSatisified());
         }
 
         [Fact]
-        public void E3_StageJobIsMetAtTheTableThenTheHudShowsTheMatchsLikesAndTheWeeksBudget()
+        public void E3_StageJobsAreMetAtTheTablesSoTheMatchIsWonAndTheHudShowsItsLikesOnceAndTheWeeksBudget()
         {
             using Game game = Start();
             ToArena(game);
             OnStage(game, "STAGE_SETUP_1", 1);
             AtTable(game, 1);
-            game.Do("press CablingMode", "wait 1");
-            LongPress(game, "StageTable1 Slot/CASE_1(Clone)/PSUSlot/PSU_1(Clone)/Connector MAINS");
-            game.Do("look StageTable1/Connector POWER", "press Action", "wait 1", "look StageTable1 Slot/CASE_1(Clone)/PowerButton", "wait 1", "press Action", "wait 5s");
+            SwitchOn(game, 1);
             Sponge(game);
             game.Do("look Spill(Clone)", "hold Action", "wait 3s", "release Action", "wait 1");
             // Looked at, the PC's job panel checks its objectives.
             Assert.Contains("Required 3/3", game.Do("press Exit", "wait 1", "look StageTable1 Slot", "wait 1", "show JobStatus"));
             Assert.Equal(Job.Status.FINISHED, StoryJob("STAGE_SETUP_1").GetStatus());
+
+            // The competitor's PC came without its graphics card: one bought at the office PC goes in and is wired.
+            CareerTests.Buy(game, "Same Day", "GPU_1");
+            OnStage(game, "COMPETITOR_COMPETITOR_1", 2);
+            AtTable(game, 2);
+            const string pc = "StageTable2 Slot/CASE_1(Clone)", gpu = pc + "/MotherboardSlot/MB_1(Clone)/PCISlot1/GPU_1(Clone)";
+            game.Do("press DisassemblyMode", "look " + pc + "/SidePanel", "press Action", "wait 1s");
+            CareerTests.Choose(game, "Graphics cards", "Radeon RX 560");
+            LongPress(game, gpu);
+            game.Do("press CablingMode", "wait 1");
+            CareerTests.Cable(game, pc + "/PSUSlot/PSU_1(Clone)/Connector 122", gpu + "/Connector 011a");
+            SwitchOn(game, 2);
+            Assert.Contains("Required 2/2", game.Do("press Exit", "wait 1", "look StageTable2 Slot", "wait 1", "show JobStatus"));
+            // Every objective met wins the match outright.
             Match(game);
-            Assert.Equal(new[] { "1,500", "35" }, game.Do("show LikesAndMoney").Take(2));
+            Assert.Contains("2-0", game.Do("show FullTime"));
+            Assert.Equal(new[] { "1,330", "55" }, game.Do("show LikesAndMoney").Take(2));
             Home(game);
             EndDays(game, 2);
-            Assert.Equal(new[] { "2,100", "25" }, game.Do("show LikesAndMoney").Take(2));
+            Assert.Equal(new[] { "1,930", "45" }, game.Do("show LikesAndMoney").Take(2));
+            // The set-up counted at its match, and is done: next week's match, with no stage job, adds no likes.
+            Assert.Equal(Job.Status.DONE, StoryJob("STAGE_SETUP_1").GetStatus());
+            EndDays(game, 4);
+            Match(game);
+            Assert.Equal("45", game.Do("show LikesAndMoney")[1]);
         }
 
         [Fact]
-        public void E4_StageJobsSpillIsWipedWithTheSpongeAndTheTableKeepsItsPeripheralsNextWeek()
+        public void E4_StageJobsSpillIsWipedWithTheSpongeAndTheTableKeepsItsPCAndPeripheralsNextWeek()
         {
             using Game game = Start();
             ToArena(game);
@@ -193,9 +231,12 @@ namespace Tests
             game.Do("press Exit", "wait 1");
             Match(game);
             Home(game);
+            // The stage's PC waits at home on the pad that takes the stage table's place.
+            Assert.True(Active("Stage Pad 1 Slot/CASE_1(Clone)"));
             EndDays(game, 6);
             game.Do("wait 2s");
             Assert.Equal("DLC1_Arena", Engine.ActiveScene);
+            Assert.True(Active("StageTable1 Slot/CASE_1(Clone)"));
             Assert.False(Active("StageTable1/SpillSpot/Spill(Clone)"));
             Assert.All(new[] { "KeyboardsSlot/KEYBOARD_1(Clone)", "MiceSlot/MOUSE_1(Clone)", "MousePadsSlot/MOUSEPAD_1(Clone)", "MonitorsSlot/MONITOR_1(Clone)" }, x => Assert.True(Active("StageTable1/" + x)));
         }
@@ -265,11 +306,11 @@ namespace Tests
         }
 
         [Fact]
-        public void E9_MatchDayPlaysHalvesHalfTimeFullTimeAndNextWeekThenGoesHomeAndTheLeaguesEndOffersATeam()
+        public void E9_MatchDayPlaysHalvesHalfTimeFullTimeAndNextWeekThenGoesHomeAndTheLeaguesEndOffersATeamWhosePCsAreFound()
         {
             using Game game = Start();
             ToArena(game);
-            OnStage(game, "COMPETITOR_COMPETITOR_1", 1);
+            OnStage(game, "COMPETITOR_COMPETITOR_1", 2);
             game.Do("press DLCEndPhase", "wait 1");
             Assert.Equal(PCBS.GameState.DLC_ArenaState, GameController.Get().GetCurrentGameState());
             Assert.True(Active("JobTimer/m_uiRoot") && Active("m_arenaTimerRoot"));
@@ -286,6 +327,7 @@ namespace Tests
             // One stage PC of two is set up as asked: the match is lost, but its competitor is happy.
             var fullTime = game.Do("show FullTime");
             Assert.Contains("0-2", fullTime);
+            Assert.False(Active("JoinTeam 1"));
             Assert.Contains(Story.Progression.GetCurrentRival().GetLocalisedName(), fullTime);
             EsportsEventResults results = Story.Events.GetResults(Story.Progression.CurrentEvent);
             Assert.All(results.GetLeagueTable(), x => Assert.Equal(1, x.Played));
@@ -306,11 +348,17 @@ namespace Tests
             Match(game);
             game.Do("press DLCEndPhase", "wait 1");
             Assert.Equal("DLC1_Arena", Engine.ActiveScene);
-            game.Do("click JoinTeam 2", "wait 1");
+            Assert.True(Active("JoinTeam 1"));
+            log = game.Do("click JoinTeam 2", "wait 1");
             Assert.Equal("TEAM_C_3", Story.Progression.CurrentTeam.ID);
-            Home(game);
+            log.AddRange(game.Do("press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 4s", "click Dismiss", "wait 1"));
             Assert.Equal("Workshop_DLC1_TopTier", Engine.ActiveScene);
             Assert.Equal("LEAGUE_2", Story.Progression.CurrentEvent.ID);
+            // The new team's first match finds each of its competitors' PCs, and no table warns on the way.
+            EndDays(game, 6);
+            log.AddRange(game.Do("wait 2s", "press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 1", "press DLCEndPhase", "wait 1"));
+            Assert.Equal(new[] { "EvaluatePC for: PC_C_3C1", "EvaluatePC for: PC_C_3C2", "EvaluatePC for: PC_C_3C3" }, log.Where(x => x.StartsWith("EvaluatePC")));
+            Assert.DoesNotContain(log, x => x.StartsWith("Warning"));
         }
 
         [Fact]
@@ -344,7 +392,7 @@ namespace Tests
         {
             using Game game = Start();
             ToArena(game);
-            OnStage(game, "COMPETITOR_COMPETITOR_1", 1);
+            OnStage(game, "COMPETITOR_COMPETITOR_1", 2);
             Match(game);
             Home(game);
             Assert.True(Active("GiftDisplayCase/COMPETITOR_1"));

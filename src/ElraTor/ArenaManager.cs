@@ -1,3 +1,4 @@
+using System.Linq;
 using PCBS;
 using UnityEngine;
 
@@ -15,6 +16,7 @@ namespace ElraTor
         [SerializeField] ArenaFullTimeAnimation m_fullTime;
         [SerializeField] ArenaHalfTimeBackstageAnimation m_halfTime;
         [SerializeField] float m_halfLength = 120f;
+        [SerializeField] GameObject m_teamChoice;
 
         Phase m_phase;
 
@@ -46,12 +48,15 @@ namespace ElraTor
             m_fullTimeShowing = true;
             m_fullTime.SetUpScreenDisplay();
             m_fullTime.Show();
+            // The buttons to join another team are offered at the end of a league that has a choice of teams only.
+            m_teamChoice.SetActive(SceneOnlySingleton<EsportsStoryDLC>.Instance.NeedToChangeTeam());
         }
 
         // Null means the story is over, which plays the end show.
         public void ShowNextWeek(EsportsGameDesc _nextGame)
         {
             m_fullTimeShowing = true;
+            m_teamChoice.SetActive(false);
             m_fullTime.ShowNextWeekAnimation(_nextGame);
         }
 
@@ -130,7 +135,8 @@ namespace ElraTor
 
         // The stage jobs' objectives decide today's round against the rival (all met wins, half met is a toss-up by
         // ability), the other teams' matches are simulated, and each competitor answers with thumbs; a happy one gives
-        // a gift, a better one each time. The league's last round ends with the manager's watch for a podium place.
+        // a gift, a better one each time. A stage job counts for this match only: then it is done. The league's last
+        // round ends with the manager's watch for a podium place.
         void PlayMatch(EsportsStoryDLC _story)
         {
             EsportsStoryDLC.EsportsProgression progression = _story.Progression;
@@ -138,7 +144,7 @@ namespace ElraTor
             EsportsGift.GiftLevel level;
             EsportsStoryDLC.EsportsProgression.ObjectiveScoreInfo total = new EsportsStoryDLC.EsportsProgression.ObjectiveScoreInfo();
             _story.Teams.EvaluateTeamPerformance();
-            foreach (Job job in CareerStatus.Get().GetJobs())
+            foreach (Job job in CareerStatus.Get().GetJobs().ToList())
             {
                 EsportsJob esportsJob = job as EsportsJob;
                 if (esportsJob == null || job.GetJobType() != JobDesc.Type.DLC1_SETUP)
@@ -166,6 +172,7 @@ namespace ElraTor
                         _story.Conversations.SendThumbs(esportsJob.Target.ID, score);
                     }
                 }
+                job.OnDiscard();
             }
             EsportsTeamDesc ours = progression.CurrentTeam;
             EsportsTeamDesc rival = progression.GetCurrentRival();
