@@ -17,6 +17,7 @@ public class VirtualComputer : MonoBehaviour
     private float m_bootTimer;
     // Set when the OS shut down while the case still has power: the PC stays off until the power is cycled.
     private bool m_waitForPowerOff;
+    private ComputerSim m_sim;
 
     private void Start()
     {
@@ -36,10 +37,16 @@ public class VirtualComputer : MonoBehaviour
         return station && station.m_slot ? station.m_slot.GetComputer() : null;
     }
 
+    // The sim of the case in the slot; once the case has left it (carried away running), the one the OS ran on, so its
+    // windows still close and free their memory as it shuts down.
     public ComputerSim GetComputerSim()
     {
         Case caseC = GetCase();
-        return caseC ? caseC.GetComponentInChildren<ComputerSim>() : null;
+        if (caseC)
+        {
+            m_sim = caseC.GetComponentInChildren<ComputerSim>();
+        }
+        return m_sim;
     }
 
     public bool InOS()
