@@ -13,6 +13,7 @@ namespace Player
         private static StartMenu s_startMenu;
         private static OSProgramDesc s_userApp;
         private static Button s_taskButton;
+        private static BiosScreenParam s_biosParam;
 
         // A bench slot named _name under _parent; a workbench or the office PC also gets its workstation (desk, peripherals, monitor, PC).
         public static BenchSlot Bench(Transform _parent, string _name, BenchSlot.Type _type, PerifBenchID _id = PerifBenchID.NONE)
@@ -95,7 +96,7 @@ namespace Player
             return slot;
         }
 
-        // The monitor's picture: off screen, boot screen, and the OS desktop with its task bar.
+        // The monitor's picture: off screen, boot screen, firmware settings, and the OS desktop with its task bar.
         private static void Computer(Transform _screen)
         {
             VirtualComputer pc = SceneKit.Ui<VirtualComputer>("VirtualComputer", _screen);
@@ -103,6 +104,7 @@ namespace Player
             pc.m_offScreen = SceneKit.Ui("OffScreen", t);
             pc.m_bootScreen = SceneKit.Ui("BootScreen", t);
             pc.m_bootText = SceneKit.Label("BootText", pc.m_bootScreen.transform);
+            pc.m_bios = Bios(t);
             RectTransform desk = (RectTransform)SceneKit.Ui("Desktop", t).transform;
             desk.sizeDelta = new Vector2(1280f, 720f);
             OS os = desk.gameObject.AddComponent<OS>();
@@ -122,6 +124,19 @@ namespace Player
             bar.m_buttons = SceneKit.Ui("Buttons", bar.transform).transform;
             bar.m_buttonPrefab = s_taskButton;
             SceneKit.Button("StartButton", bar.transform, os.OnOpenStartMenu);
+        }
+
+        // The firmware settings: a row per setting (its up and down buttons are "NAME/Up" and "NAME/Down"), the speeds, and the way out.
+        private static BiosScreen Bios(Transform _pc)
+        {
+            BiosScreen bios = SceneKit.Ui<BiosScreen>("BiosScreen", _pc, false);
+            bios.m_paramWindow = SceneKit.Ui("Settings", bios.transform).transform;
+            bios.m_cpuSpeedText = SceneKit.Label("CPUSpeed", bios.transform);
+            bios.m_ramSpeedText = SceneKit.Label("RAMSpeed", bios.transform);
+            bios.m_message = SceneKit.Label("Message", bios.transform);
+            Click("SaveAndExit", bios.transform, "BiosScreen", "OnSaveAndExit");
+            bios.m_paramPrefab = s_biosParam;
+            return bios;
         }
 
         // Window, icon and start-menu templates, and the program windows "Programs/<id>" (built before the programs table is first read).
@@ -148,6 +163,12 @@ namespace Player
             s_userApp.m_canBeInstalled = false;
             s_taskButton = SceneKit.Ui<Button>("TaskBarButton", s_prefabs);
             SceneKit.Label("Label", s_taskButton.transform);
+            s_biosParam = SceneKit.Ui<BiosScreenParam>("BiosParam", s_prefabs);
+            s_biosParam.m_name = SceneKit.Label("Name", s_biosParam.transform);
+            s_biosParam.m_value = SceneKit.Label("Value", s_biosParam.transform);
+            Click("Up", s_biosParam.transform, "BiosScreenParam", "Change", "1");
+            Click("Down", s_biosParam.transform, "BiosScreenParam", "Change", "-1");
+            s_biosParam.gameObject.AddComponent<NamedAfterLabel>().m_label = "Name";
             Resources.Register("Programs/ADDPROGRAM", AddProgram());
             Resources.Register("Programs/BENCHMARK", Benchmark("BENCHMARK", "ThreedMarkApp", "RunBenchmark", false));
             Resources.Register("Programs/GPU_TUNER", Tuner());

@@ -67,6 +67,16 @@ public class LookingAtMonitorState : State
             UpdateInteractions();
         }
 
+        // The setup key while the PC boots opens its firmware settings.
+        if (m_ws && Input.GetKeyDown(KeyCode.Delete) && UnityExt.GameHasFocus())
+        {
+            VirtualComputer vpc = m_ws.GetComponentInChildren<VirtualComputer>();
+            if (vpc)
+            {
+                vpc.EnterBios();
+            }
+        }
+
 		// forcing 16:9
 		foreach (var cam in m_camera.GetComponentsInChildren<Camera>())
 		{

@@ -2,16 +2,18 @@ using UnityEngine;
 using UnityEngine.UI;
 
 // The PC on a workstation's monitor: follows the case's power, shows the boot screen (or why it will not start),
-// then runs the OS on the computer that sits in the workstation's bench slot.
+// then runs the OS on the computer that sits in the workstation's bench slot. The setup key pressed while it boots
+// shows its firmware settings instead, until they are left.
 public class VirtualComputer : MonoBehaviour
 {
     public OS m_os;
     public GameObject m_offScreen;
     public GameObject m_bootScreen;
     public Text m_bootText;
+    public BiosScreen m_bios;
     public float m_bootTime = 3f;
 
-    private enum Power { OFF, BOOTING, FAILED, OS }
+    private enum Power { OFF, BOOTING, FAILED, BIOS, OS }
 
     private Power m_power;
     private float m_bootTimer;
@@ -104,9 +106,31 @@ public class VirtualComputer : MonoBehaviour
         m_bootTimer = m_bootTime;
         if (m_bootText)
         {
-            m_bootText.text = string.Empty;
+            m_bootText.text = "Bios/PRESS_SETUP_KEY".Localized();
         }
         Show();
+    }
+
+    // The setup key, while the PC boots.
+    public void EnterBios()
+    {
+        if (m_power == Power.BOOTING && m_bios)
+        {
+            m_power = Power.BIOS;
+            Show();
+            m_bios.Open(GetComputer());
+        }
+    }
+
+    // Leaving the firmware settings: the boot goes on with them.
+    public void LeaveBios()
+    {
+        if (m_power == Power.BIOS)
+        {
+            m_power = Power.BOOTING;
+            m_bootTimer = 0f;
+            Show();
+        }
     }
 
     private void Update()
@@ -170,6 +194,10 @@ public class VirtualComputer : MonoBehaviour
         if (m_bootScreen)
         {
             m_bootScreen.SetActive(m_power == Power.BOOTING || m_power == Power.FAILED);
+        }
+        if (m_bios)
+        {
+            m_bios.gameObject.SetActive(m_power == Power.BIOS);
         }
     }
 }

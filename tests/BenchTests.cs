@@ -316,6 +316,72 @@ namespace Tests
             Assert.Equal(((PartDescGPU)PartsDatabase.GetDesc("GPU_1")).m_coreClockFreq, bios.m_gpuClock);
         }
 
+        // The office PC (a board that cannot overclock) switched off and on at its monitor, and the setup key pressed as it
+        // boots; its firmware settings are returned.
+        private static BiosConfig OfficePCBios(Game _game)
+        {
+            PowerOfficePC(_game);
+            _game.Do("look Screen", "wait 1", "press Action", "wait 1");
+            ReadHints(_game);
+            _game.Do("press Power", "wait 1", "press Power", "wait 1", "key Delete", "wait 1");
+            return GameObject.Find("OfficePC Slot").GetComponent<BenchSlot>().GetComputer().GetBiosConfig();
+        }
+
+        [Fact]
+        public void BiosRefusesToRaiseTheClockOfABoardThatCannotOverclock()
+        {
+            using Game game = Start();
+            BiosConfig bios = OfficePCBios(game);
+            game.Do("click CPU MULTIPLIER/Up", "click BASE CLOCK/Up", "wait 1");
+            Assert.Equal(3100, bios.GetCPUSpeed());
+            List<string> shown = game.Do("show BiosScreen");
+            Assert.Contains("CPU speed: 3100 MHz", shown);
+            Assert.Contains("This setting cannot be changed on this PC.", shown);
+        }
+
+        [Fact]
+        public void XMPSetsTheRAMToItsRatedSpeedAndTheBootKeepsIt()
+        {
+            using Game game = Start();
+            BiosConfig bios = OfficePCBios(game);
+            game.Do("click RAM CLOCK/Down");
+            Assert.Equal(2133, bios.GetRAMSpeed());
+            game.Do("click XMP/Up", "click RAM CLOCK/Up", "wait 1");
+            Assert.Equal(((PartDescRAM)PartsDatabase.GetDesc("RAM_1")).m_speedMhz, bios.GetRAMSpeed());
+            Assert.Contains("RAM speed: 2400 MHz", game.Do("show BiosScreen"));
+            game.Do("click SaveAndExit", "wait 1");
+            Assert.True(GameObject.Find("OfficePC").GetComponentInChildren<VirtualComputer>().InOS());
+            Assert.True(GameObject.Find("OfficePC Slot").GetComponent<BenchSlot>().GetComputer().GetBiosConfig().m_xmp);
+        }
+
+        [Fact]
+        public void PCBootsFromTheDriveChosenInTheBios()
+        {
+            // The graphics card comes out to reach the M.2 slot, and goes back with its power lead.
+            using Game game = AtBench("M2_1");
+            LongPress(game, c_board + "PCISlot1/GPU_1(Clone)");
+            Choose(game, "Storage", "970 EVO 500GB");
+            LongPress(game, c_board + "M2Slot/M2_1(Clone)");
+            Choose(game, "Graphics cards", "Radeon RX 560");
+            LongPress(game, c_board + "PCISlot1/GPU_1(Clone)");
+            game.Do("press CablingMode", "wait 1");
+            Cable(game, c_pc + "/PSUSlot/PSU_1(Clone)/Connector 123", c_board + "PCISlot1/GPU_1(Clone)/Connector 011a");
+            VirtualComputer vc = InOS(game);
+            ComputerSave save = GameObject.Find("Workbench Slot").GetComponent<BenchSlot>().GetComputer();
+            PartInstance hdd = save.storageSlots[0];
+            Assert.Equal(hdd, save.GetBiosConfig().GetBootDrive());
+            game.Do("click StartButton", "click Restart", "wait 1", "key Delete", "wait 1", "click BOOT DRIVE/Up");
+            Assert.Contains("970 EVO 500GB", game.Do("show BiosScreen"));
+            game.Do("click SaveAndExit", "wait 1");
+            Assert.True(vc.InOS());
+            PartInstance m2 = save.m2Slots[0];
+            Assert.Equal(m2, save.GetBiosConfig().GetBootDrive());
+            // A clean OS on the new drive: none of the office programs that the hard drive holds.
+            Assert.NotNull(m2.m_software);
+            Assert.DoesNotContain("E-mail", game.Do("show Workbench/MonitorsSlot/Screen"));
+            Assert.Contains("EMAIL", hdd.m_software.m_programs);
+        }
+
         [Fact]
         public void PeripheralIsSwappedAtAWorkstationOnceTheLevelAllowsIt()
         {
