@@ -271,15 +271,20 @@ namespace Tests
             ReadHints(_game);
             foreach (string program in _programs)
             {
-                // The install runs until the app asks to restart.
-                _game.Do("click Add Programs", "click Add Programs", "wait 2", "click Content/" + program, "click Content/" + program);
-                for (int second = 0; second < 90 && Player.CommandRunner.Find("RestartYes") == null; second++)
-                {
-                    _game.Do("wait 1s");
-                }
-                _game.Do("click RestartYes", "wait 4s");
+                Install(_game, program);
             }
             return GameObject.Find("Workbench").GetComponentInChildren<VirtualComputer>();
+        }
+
+        // A program installed from the USB drive in the PC; the install runs until the app asks to restart.
+        private static void Install(Game _game, string _program)
+        {
+            _game.Do("click Add Programs", "click Add Programs", "wait 2", "click Content/" + _program, "click Content/" + _program);
+            for (int second = 0; second < 90 && Player.CommandRunner.Find("RestartYes") == null; second++)
+            {
+                _game.Do("wait 1s");
+            }
+            _game.Do("click RestartYes", "wait 4s");
         }
 
         [Fact]
@@ -314,6 +319,103 @@ namespace Tests
             Assert.True(bios.m_gpuClock > clock);
             game.Do("click Reset");
             Assert.Equal(((PartDescGPU)PartsDatabase.GetDesc("GPU_1")).m_coreClockFreq, bios.m_gpuClock);
+        }
+
+        // The look command's name for the first object named _name in the PC on the workbench.
+        private static string OnBench(string _name)
+        {
+            Transform t = GameObject.Find("Workbench Slot").GetComponentsInChildren<Transform>().First(x => x.name == _name);
+            string path = t.name;
+            for (t = t.parent; t.name != "Workbench Slot"; t = t.parent)
+            {
+                path = t.name + "/" + path;
+            }
+            return "Workbench Slot/" + path;
+        }
+
+        // An offer to overclock the CPU ("Faster PC", from the random jobs of the career debug panel; one that also asks for
+        // the graphics card is turned down) is accepted. Its PC gets 140 mm fans in its empty fan slots and is vacuumed; at
+        // its monitor the CPU is raised to the target in the BIOS, with the voltage it needs to boot, and passes the stress
+        // test; the PC goes back to its pad and the job is collected and paid.
+        [Fact]
+        public void CPUOverclockJobIsDoneInTheBiosCheckedWithTheStressTestAndPaid()
+        {
+            using Game game = Start();
+            PowerOfficePC(game);
+            game.Do(new[] { "gui Career debug", "gui Gain 1000K" }.Concat(Enumerable.Repeat("gui +", 10)).ToArray());
+            Job job = null;
+            for (int i = 0; job == null && i < 30; i++)
+            {
+                game.Do("gui Generate All Random Jobs");
+                job = FindJob("RandomOverclock");
+                if (job != null && job.HasObjective(Objective.Type.OVERCLOCK_GPU))
+                {
+                    Mail(game, "click Faster PC", "wait 1", "click OnClickNegative");
+                    job = null;
+                }
+            }
+            game.Do("gui Career debug");
+            Mail(game, "click Faster PC", "wait 1", "click OnClickPositive");
+            EndDay(game);
+            ReadHints(game);
+            Case pc = GameObject.Find("Delivery 1 Slot").GetComponent<BenchSlot>().GetCaseInSlot();
+            int[] emptyFanSlots = Enumerable.Range(0, pc.caseFanSlots.Length).Where(i => pc.caseFanSlots[i].GetComponent() == null).ToArray();
+            Buy(game, "Same Day", emptyFanSlots.Select(x => "FAN_2").Append("USB_1").ToArray());
+            string c = "Workbench Slot/" + pc.name;
+            ToWorkbench(game, "Delivery 1 Slot", c);
+            Choose(game, "Misc", "USB Drive 32GB");
+            LongPress(game, OnBench("USBSlot0") + "/USB_1(Clone)");
+            foreach (int i in emptyFanSlots)
+            {
+                Choose(game, "Case cooling", "Case Fan 140");
+                LongPress(game, c + "/CaseFanSlot" + i + "/FAN_2(Clone)");
+            }
+            Choose(game, "Misc", "Vacuum");
+            game.Do("look " + c, "hold Action", "wait 21s", "release Action");
+            PlugIn(game, OnBench("Connector MAINS"), OnBench("Connector HDMI0"));
+            string[] headers = pc.GetComponentsInChildren<PowerConnector>().Where(x => x.name.StartsWith("Connector MB_FAN_") && x.name != "Connector MB_FAN_CPU" && x.transform.childCount == 0).Select(x => OnBench(x.name)).ToArray();
+            for (int i = 0; i < emptyFanSlots.Length; i++)
+            {
+                Cable(game, c + "/CaseFanSlot" + emptyFanSlots[i] + "/FAN_2(Clone)/Connector FANCASE", headers[i]);
+            }
+            game.Do("press Exit", "wait 1");
+            ReadHints(game);
+            game.Do("look OfficePC Slot", "wait 1", "press Power", "look Workbench/MonitorsSlot/Screen", "wait 1", "press Action", "wait 1");
+            ReadHints(game);
+
+            int target = int.Parse(job.GetObjectives().Single(x => x.GetType() == Objective.Type.OVERCLOCK_CPU).GetTagContents(job).Split(' ')[0]);
+            game.Do("press Power", "wait 1", "key Delete", "wait 1");
+            BiosConfig bios = GameObject.Find("Workbench Slot").GetComponent<BenchSlot>().GetComputer().GetBiosConfig();
+            for (int i = 0; i < 100 && bios.GetCPUSpeed() < target; i++)
+            {
+                game.Do("click CPU MULTIPLIER/Up");
+            }
+            VirtualComputer vc = GameObject.Find("Workbench").GetComponentInChildren<VirtualComputer>();
+            game.Do("click SaveAndExit", "wait 1");
+            // Each boot that stops short of the voltage, one step more at the next.
+            for (int i = 0; i < 8 && game.Do("show BootText").Contains("CPU voltage too low"); i++)
+            {
+                game.Do("press Power", "wait 1", "press Power", "wait 1", "key Delete", "wait 1", "click CPU VOLTAGE/Up", "click SaveAndExit", "wait 1");
+            }
+            Assert.True(vc.InOS());
+            Assert.True(bios.GetCPUSpeed() >= target);
+            if (!game.Do("wait 1", "show Workbench/MonitorsSlot/Screen").Contains("Stress Test"))
+            {
+                Install(game, "Stress Test");
+            }
+            game.Do("wait 1", "click Stress Test", "click Stress Test", "wait 1", "click RunStressTest", "wait 6s");
+            Assert.Contains(game.Do("show StressTestApp"), l => l.EndsWith("Stable under load"));
+
+            game.Do("press Exit", "wait 1");
+            ReadHints(game);
+            game.Do("look Workbench Slot", "wait 1", "press SecondaryAction", "wait 1", "look Delivery 1 Slot", "wait 1", "press Action", "wait 1", "look");
+            ReadHints(game);
+            game.Do("look OfficePC Slot", "wait 1", "press Power", "wait 5s", "look");
+            Assert.Equal(Job.Status.FINISHED, job.GetStatus());
+            int cash = CareerStatus.Get().GetCash();
+            Mail(game, "click Faster PC", "wait 1", "click OnClickPositive", "wait 1", "click OnOK");
+            Assert.Equal(Job.Status.COLLECTED, job.GetStatus());
+            Assert.True(CareerStatus.Get().GetCash() > cash);
         }
 
         // The office PC (a board that cannot overclock) switched off and on at its monitor, and the setup key pressed as it

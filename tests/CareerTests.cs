@@ -101,14 +101,14 @@ namespace Tests
         internal const string c_board = c_pc + "/MotherboardSlot/MB_1(Clone)/";
 
         // The delivered PC carried from its pad to the workbench and worked on there, its side panel off.
-        internal static void ToWorkbench(Game _game, string _pad = "Delivery 1 Slot")
+        internal static void ToWorkbench(Game _game, string _pad = "Delivery 1 Slot", string _pc = c_pc)
         {
             ReadHints(_game);
             _game.Do("look " + _pad, "wait 1", "press SecondaryAction", "look Workbench Slot", "wait 1", "press Action", "wait 1");
             ReadHints(_game);
             _game.Do("press Action", "wait 1");
             ReadHints(_game);
-            _game.Do("press DisassemblyMode", "look " + c_pc + "/SidePanel", "press Action", "wait 1s");
+            _game.Do("press DisassemblyMode", "look " + _pc + "/SidePanel", "press Action", "wait 1s");
         }
 
         // The assembly button opens the inventory; the item's install button in its tab's category chooses it (a part or a
@@ -129,11 +129,11 @@ namespace Tests
         }
 
         // In cabling mode, the desk's mains and monitor leads plugged into the PC on the workbench.
-        internal static void PlugIn(Game _game)
+        internal static void PlugIn(Game _game, string _mains = c_pc + "/PSUSlot/PSU_1(Clone)/Connector MAINS", string _hdmi = c_board + "PCISlot1/GPU_1(Clone)/Connector HDMI0")
         {
             _game.Do("press CablingMode", "wait 1");
-            Cable(_game, "Workbench/Connector POWER", c_pc + "/PSUSlot/PSU_1(Clone)/Connector MAINS");
-            Cable(_game, "Workbench/Connector HDMI", c_board + "PCISlot1/GPU_1(Clone)/Connector HDMI0");
+            Cable(_game, "Workbench/Connector POWER", _mains);
+            Cable(_game, "Workbench/Connector HDMI", _hdmi);
         }
 
         // The delivered PC vacuumed and plugged in on the workbench, switched on into its OS, then put back on its pad.
