@@ -182,6 +182,7 @@ namespace Player
                 m_output("nothing to click named " + _name);
                 return;
             }
+            EventSystem.current?.OnPointerPressed(go);
             PointerEventData data = new PointerEventData(EventSystem.current);
             // As Unity's event system: a handler that throws is logged, and the others still run.
             foreach (IPointerClickHandler h in handlers)
@@ -230,6 +231,7 @@ namespace Player
                 m_output("no " + typeof(T).Name + " named " + _name);
                 return;
             }
+            EventSystem.current?.OnPointerPressed(go);
             _use(widget);
         }
 

@@ -431,6 +431,17 @@ namespace Tests
             return GameObject.Find("OfficePC Slot").GetComponent<BenchSlot>().GetComputer().GetBiosConfig();
         }
 
+        // The typed save name leaves its field selected; the player's next click, in the world at the monitor, gives the keys back to the game.
+        [Fact]
+        public void AfterASaveWithATypedNameTheMonitorTakesPowerAndDelete()
+        {
+            using Game game = Start();
+            PowerOfficePC(game);
+            game.Do("press Exit", "click saveGameButton", "click NewSave(Clone)", "type enterSaveName First", "wait 1", "press Exit", "wait 1", "press Exit", "wait 1");
+            OfficePCBios(game);
+            Assert.NotNull(GameObject.Find("BiosScreen"));
+        }
+
         [Fact]
         public void BiosRefusesToRaiseTheClockOfABoardThatCannotOverclock()
         {

@@ -10,7 +10,19 @@ namespace Rewired
 {
     public class Controller { }
     public class Keyboard : Controller { }
-    public class Mouse : Controller { }
+
+    public class Mouse : Controller
+    {
+        // The button went down this frame: as the host's "mouse:N", or as a game action bound to it pressed by name.
+        public bool GetButtonDown(int _button)
+        {
+            Player player = ReInput.players.GetPlayer(0);
+            return HostInput.IsDown("mouse:" + _button) || player.controllers.maps.m_maps.Where(m => m.m_controller == this)
+                .SelectMany(m => m.m_elements).Any(e => e.elementType == ControllerElementType.Button && e.elementIndex == _button
+                && HostInput.IsDown(ReInput.mapping.Find(e.actionId)?.name ?? ""));
+        }
+    }
+
     public class Joystick : Controller { }
 
     public class ActionElementMap

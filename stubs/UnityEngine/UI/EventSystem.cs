@@ -1,5 +1,7 @@
-// Stand-in for Unity's EventSystems: UIBehaviour, the EventSystem's selection, event data and the pointer handler interfaces.
+// Stand-in for Unity's EventSystems: UIBehaviour, the EventSystem's selection (cleared, as by the input module, when the mouse is pressed elsewhere), event data and the pointer handler interfaces.
+using System.Collections.Generic;
 using System.Linq;
+using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
 {
@@ -49,6 +51,34 @@ namespace UnityEngine.EventSystems
         public GameObject currentSelectedGameObject { get { return m_selected; } }
 
         public void SetSelectedGameObject(GameObject _selected) { m_selected = _selected; }
+
+        // As Unity's input module: a press of the mouse over anything but the selected widget or its children (a widget
+        // clicked, or the 3D view) clears the selection.
+        public void OnPointerPressed(GameObject _over)
+        {
+            if (m_selected != null && (_over == null || !_over.transform.IsChildOf(m_selected.transform)))
+            {
+                SetSelectedGameObject(null);
+            }
+        }
+
+        // Each frame, the mouse's first button pressed over the topmost widget of an active canvas at the mouse.
+        static EventSystem()
+        {
+            UnityStandIn.Engine.FrameUpdate += () =>
+            {
+                EventSystem es = current;
+                if (es != null && es.m_selected != null && Rewired.ReInput.players.GetPlayer(0).controllers.Mouse.GetButtonDown(0))
+                {
+                    List<RaycastResult> hits = new List<RaycastResult>();
+                    foreach (GraphicRaycaster canvas in FindObjectsOfType<GraphicRaycaster>().Where(r => r.isActiveAndEnabled))
+                    {
+                        canvas.Raycast(new PointerEventData(es) { position = Input.mousePosition }, hits);
+                    }
+                    es.OnPointerPressed(hits.Count > 0 ? hits[0].gameObject : null);
+                }
+            };
+        }
     }
 
     public class BaseEventData
