@@ -357,7 +357,10 @@ namespace Player
             Transform _prefabs = s_programs;
             EmailApp email = Ui<EmailApp>("EMAIL", _prefabs);
             email.m_inbox = Ui<ScrollRect>("Inbox", email.transform);
-            email.m_rowPrefab = Ui<EmailRow>("EmailRow", _prefabs);
+            // An inbox row holds no body: only the opened mail shows it.
+            GameObject row = Ui("EmailRow", _prefabs);
+            BenchUnfilled.Keep(row, typeof(EmailRow), "m_body");
+            email.m_rowPrefab = row.AddComponent<EmailRow>();
             email.m_rowPrefab.m_title = Label("m_title", email.m_rowPrefab.transform);
             BenchButton.Add(email.m_rowPrefab.gameObject, "EmailRow", "OnClick").m_nameFrom = email.m_rowPrefab.m_title;
             EmailPane pane = Ui<EmailPane>("Pane", email.transform);

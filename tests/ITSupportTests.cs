@@ -408,6 +408,7 @@ namespace Tests
             int price = ITSupportEmailRowSinglePC.GetFinalSellPrice(pc);
             int cash = CareerStatus.Get().GetCash();
             Mail(game, "PCs sold");
+            Assert.DoesNotContain(game.Do("show EmailApp"), x => x.Contains("{0}"));
             // The PC's panel: its name, what its parts cost, the offer and the profit; no penalty.
             var mail = game.Do("show Pane");
             Assert.Contains("Your PC scored " + pc.Get3dMarkScore() + " in the benchmark, so I can offer " + price.ToCash() + " for it.", mail);
