@@ -265,7 +265,9 @@ namespace Tests
             Assert.DoesNotContain("Collect delivery", game.Do("look MothershipBox", "wait 1", "show"));
             game.Do("look CustomisationSlot Wall", "wait 1", "press Action", "wait 1");
             Assert.Contains("1/1", game.Do("show CustomisationPicker"));
-            game.Do("click m_contentRoot/Poster", "wait 1", "press Exit", "wait 1");
+            game.Do("click m_contentRoot/Poster", "wait 1");
+            Assert.Contains("To take an item back, choose its slot again and pick Remove from the list. The item goes back to your inventory.", game.Do("show Onboarding"));
+            game.Do("press Exit", "wait 1");
             Assert.Equal("POSTER_1", GameObject.Find("CustomisationSlot Wall").GetComponent<ITSupportMothershipCustomisationSlot>().CurrItemID);
             Assert.Equal("PLANT_1", slot.CurrItemID);
         }
