@@ -605,6 +605,13 @@ namespace Tests
             game.Do("gui IT support debug", "wait 1", "gui Spend $500", "wait 1", "gui Cheat Buy Current Jobs", "wait 1", "gui Cheat Buy Current Jobs", "wait 1");
             Assert.Equal(ITSupportCareerConstants.s_startingCash - 500, CareerStatus.Get().GetCash());
             Assert.Equal(new[] { "CPU_1", "GPU_1" }, CareerStatus.GetState().m_inventory.Select(x => x.GetPartId()));
+            // Every current ticket's card goes on the nightshift list, and the day's end hands them over.
+            ITSupportJob[] jobs = CareerStatus.Get().GetJobs().OfType<ITSupportJob>().ToArray();
+            game.Do("gui Give All Current To Nighshift", "wait 1", "gui IT support debug", "wait 1");
+            Assert.All(jobs, x => Assert.True(Story.TikkitBoard.IsJobInNightshiftList(x)));
+            EndDay(game);
+            Assert.All(jobs, x => Assert.Equal(global::Job.Status.COLLECTED, x.GetStatus()));
+            Assert.Equal(2, Story.Progression.GetTikkITData().m_numJobsGivenToNightshift);
         }
 
         [Fact]

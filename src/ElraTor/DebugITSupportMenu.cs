@@ -23,6 +23,14 @@ namespace ElraTor
 
 			if (GUILayout.Button("Give All Current To Nighshift"))
 			{
+				// As the end of the day hands over the jobs due today, but every current job whatever its deadline.
+				foreach (ITSupportJob itJob in CareerStatus.Get().GetJobs().OfType<ITSupportJob>().ToArray())
+				{
+					if (itJob.GetJobType() != JobDesc.Type.MESSAGE && !SceneOnlySingleton<ITSupportStoryDLC>.Instance.TikkitBoard.IsJobInNightshiftList(itJob))
+					{
+						itJob.AssignJobToNightshift();
+					}
+				}
             }
 			DoJobDebugger();
         }
