@@ -436,12 +436,7 @@ namespace Player
             EmailApp email = Ui<EmailApp>("EmailApp", Screen(app));
             Set(email, "m_isDLC2TabletVersion", true);
             Set(app, "m_emailApp", email);
-            // An inbox row holds no body: only the opened mail shows it.
-            GameObject row = Ui("EmailRow", _prefabs);
-            BenchUnfilled.Keep(row, typeof(EmailRow), "m_body");
-            email.m_rowPrefab = row.AddComponent<EmailRow>();
-            email.m_rowPrefab.m_title = Label("m_title", email.m_rowPrefab.transform);
-            BenchButton.Add(email.m_rowPrefab.gameObject, "EmailRow", "OnClick").m_nameFrom = email.m_rowPrefab.m_title;
+            email.m_rowPrefab = WorkshopScene.InboxRow(_prefabs);
             email.m_pane = Ui<EmailPane>("Pane", email.transform);
             email.m_pane.m_positiveButton = LabelledButton("OnClickPositive", email.m_pane.transform, email.m_pane.OnClickPositive);
             email.m_pane.m_negativeButton = LabelledButton("OnClickNegative", email.m_pane.transform, email.m_pane.OnClickNegative);

@@ -324,6 +324,17 @@ namespace Player
             return pane;
         }
 
+        // An inbox row, named after its title, opens its mail when clicked; it holds no body: only the opened mail shows it.
+        internal static EmailRow InboxRow(Transform _prefabs)
+        {
+            GameObject go = Ui("EmailRow", _prefabs);
+            BenchUnfilled.Keep(go, typeof(EmailRow), "m_body");
+            EmailRow row = go.AddComponent<EmailRow>();
+            row.m_title = Label("m_title", row.transform);
+            BenchButton.Add(go, "EmailRow", "OnClick").m_nameFrom = row.m_title;
+            return row;
+        }
+
         internal static JobStatusPartsPane Parts(string _name, Transform _parent, Transform _prefabs)
         {
             JobStatusPartsPane pane = Ui<JobStatusPartsPane>(_name, _parent);
@@ -357,12 +368,7 @@ namespace Player
             Transform _prefabs = s_programs;
             EmailApp email = Ui<EmailApp>("EMAIL", _prefabs);
             email.m_inbox = Ui<ScrollRect>("Inbox", email.transform);
-            // An inbox row holds no body: only the opened mail shows it.
-            GameObject row = Ui("EmailRow", _prefabs);
-            BenchUnfilled.Keep(row, typeof(EmailRow), "m_body");
-            email.m_rowPrefab = row.AddComponent<EmailRow>();
-            email.m_rowPrefab.m_title = Label("m_title", email.m_rowPrefab.transform);
-            BenchButton.Add(email.m_rowPrefab.gameObject, "EmailRow", "OnClick").m_nameFrom = email.m_rowPrefab.m_title;
+            email.m_rowPrefab = InboxRow(_prefabs);
             EmailPane pane = Ui<EmailPane>("Pane", email.transform);
             email.m_pane = pane;
             pane.m_panePrefab = Ui<EmailRow>("EmailBody", _prefabs);
