@@ -590,11 +590,13 @@ namespace Tests
             Assert.Contains("$900", game.Do("show Scoring"));
             game.Do("gui Career debug", "gui Gain 1000K", "wait 1", "gui Career debug");
             Assert.Contains("Level: 6", game.Do("wait 2", "show Scoring"));
-            // Friday brings the boss's appraisal, whose mail opens with its body.
+            // Friday brings the boss's appraisal and budget, whose mails open with their bodies.
             game.Do("click SkipDay", "wait 3s", "click SkipDay", "wait 3s", "click SkipDay", "wait 3s");
             Dismiss(game);
             Mail(game, "TODO:APPRAISAL SUBJECT");
             Assert.Contains("TODO:APPRAISAL BODY", game.Do("show Pane"));
+            game.Do("click Your budget this week", "wait 1");
+            Assert.Contains("Here is how your budget went this week.", game.Do("show Pane"));
             Assert.DoesNotContain(game.Output, x => x.Contains("Exception"));
         }
 

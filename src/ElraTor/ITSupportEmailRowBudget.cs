@@ -27,5 +27,12 @@ namespace ElraTor
     {
       return 0f;
     }
+
+    protected override void UpdateJobInfo()
+    {
+      base.UpdateJobInfo();
+
+      m_body.text = m_email.GetBody ();
+    }
   }
 }
