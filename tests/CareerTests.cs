@@ -263,9 +263,16 @@ namespace Tests
         public void BuildJobIsStartedOnTheWorkbenchByItsNoteAndStored()
         {
             using Game game = Start();
-            game.Do("gui Career debug", "gui Gain 1000K", "gui Generate All Random Jobs", "wait 1", "gui Career debug");
+            game.Do("gui Career debug", "gui Gain 1000K");
+            // A press may bring no build job (its random PC can be discarded), so it is pressed again until one comes.
+            Job build = null;
+            for (int i = 0; build == null && i < 30; i++)
+            {
+                game.Do("gui Generate All Random Jobs", "wait 1");
+                build = CareerStatus.Get().GetJobs().FirstOrDefault(x => x.GetJobType() == JobDesc.Type.BUILD);
+            }
+            game.Do("gui Career debug");
             PowerOfficePC(game);
-            Job build = CareerStatus.Get().GetJobs().First(x => x.GetJobType() == JobDesc.Type.BUILD);
             Mail(game, "click " + build.GetSubject(), "wait 1", "click OnClickPositive", "wait 1");
             ReadHints(game);
             BenchSlot bench = GameObject.Find("Workbench Slot").GetComponent<BenchSlot>();
