@@ -595,7 +595,7 @@ namespace Tests
             Dismiss(game);
             Mail(game, "TODO:APPRAISAL SUBJECT");
             Assert.Contains("TODO:APPRAISAL BODY", game.Do("show Pane"));
-            game.Do("click Your budget this week", "wait 1");
+            Mail(game, "Your budget this week");
             Assert.Contains("Here is how your budget went this week.", game.Do("show Pane"));
             Assert.DoesNotContain(game.Output, x => x.Contains("Exception"));
         }
