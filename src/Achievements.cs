@@ -292,10 +292,10 @@ public class Achievements : MonoBehaviour
 
         foreach (AchievementDesc achi in GetAchievements(Trigger.PC))
         {
-            // Returns instead of skipping: once a PC fails its status check, no later achievement
-            // in the list is evaluated, even ones that allow incomplete PCs.
+            // Skips only this achievement when a PC fails its status check; later ones that
+            // allow incomplete PCs are still evaluated.
             if (!achi.m_incompletePC && !computerStatusOk)
-                return;
+                continue;
 
             if (achi.m_officePCOnly && !officePC)
                 continue;
@@ -313,7 +313,7 @@ public class Achievements : MonoBehaviour
         foreach (AchievementDesc achi in GetAchievements(Trigger.TURN_ON_PC))
         {
             if (!achi.m_incompletePC && !computerStatusOk)
-                return;
+                continue;
 
             if (achi.m_officePCOnly && !officePC)
                 continue;
