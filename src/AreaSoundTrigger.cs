@@ -69,10 +69,10 @@ public class AreaSoundTrigger : MonoBehaviour
         }
         Vector3 collisionVector;
         float penetrationDistance;
-        // Rotations are passed as identity, so colliders are treated as unrotated. Penetration
+        // Colliders are passed with their current world rotations. Penetration
         // depth is turned into a volume, e.g. 0.5 deep with a falloff of 2 gives 0.25.
-        if (Physics.ComputePenetration(listenerCollider, listenerCollider.transform.position, Quaternion.identity,
-            m_triggerCollider, m_triggerCollider.transform.position, Quaternion.identity, out collisionVector, out penetrationDistance))
+        if (Physics.ComputePenetration(listenerCollider, listenerCollider.transform.position, listenerCollider.transform.rotation,
+            m_triggerCollider, m_triggerCollider.transform.position, m_triggerCollider.transform.rotation, out collisionVector, out penetrationDistance))
         {
             return Mathf.Clamp(penetrationDistance / m_falloffDistance, 0.0f, 1.0f);
         }
