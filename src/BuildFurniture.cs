@@ -17,7 +17,7 @@ public class BuildFurniture : MonoInteractable
     void Awake()
     {
         // The target stays hidden until it is built, and its workbench slot is marked unbuilt.
-        BenchSlot bench = m_target.GetComponentInChildren<BenchSlot>();
+        BenchSlot bench = m_target.GetComponentInChildren<BenchSlot>(true);
         m_target.SetActive(false);
         if (bench && bench.m_type == BenchSlot.Type.WORKBENCH)
         {
