@@ -55,6 +55,8 @@ public class CanPlayObjective : Objective
 
         // copy initial parts from the passing finish computer - these ones must pass
         start.cpuID = finish.cpuID;
+        start.motherboardID = finish.motherboardID;
+        start.cpuCoolerID = finish.cpuCoolerID;
         start.pciSlots[0] = finish.pciSlots[0];
         for (int i = 0; i < start.ramSlots.Length; ++i)
         {
