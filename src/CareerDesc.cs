@@ -131,13 +131,13 @@ public class CareerDesc : MonoBehaviour
 
 			// Only the first workbench is built, unless the ElraTor DLC is active, in which case
 			// all are built.
+			bool workbenchBuilt = false;
 			foreach (BuildFurniture furn in slsys.furnitureSlots)
 			{
-				if (furn.m_furnitureId == "WORKBENCH")
+				if (furn.m_furnitureId == "WORKBENCH" && (createAllWorkbenches || !workbenchBuilt))
 				{
 					furn.DoBuild();
-					if (!createAllWorkbenches)
-						break;
+					workbenchBuilt = true;
 				}
 
 				if (GameController.IsITSupportDLC() && furn.m_furnitureId == "CUPBOARD")
