@@ -32,12 +32,12 @@ public class ComponentMeshMerger
         // Keep only fans and LEDs whose nearest ComponentPC or Case is this root, so parts nested
         // inside another component are left to that component's merger.
         m_fans = transform.GetComponentsInChildren<Fan> ().Where (x => 
-        	x.GetComponentInParent<ComponentPC> ().transform == transform 
-        	|| x.GetComponentInParent<Case> ().transform == transform).ToArray ();
+        	(x.GetComponentInParent<ComponentPC> () && x.GetComponentInParent<ComponentPC> ().transform == transform) 
+        	|| (x.GetComponentInParent<Case> () && x.GetComponentInParent<Case> ().transform == transform)).ToArray ();
         
         m_leds = transform.GetComponentsInChildren<LED> ().Where (x => 
-        	x.GetComponentInParent<ComponentPC> ().transform == transform 
-        	|| x.GetComponentInParent<Case> ().transform == transform).ToArray ();
+        	(x.GetComponentInParent<ComponentPC> () && x.GetComponentInParent<ComponentPC> ().transform == transform) 
+        	|| (x.GetComponentInParent<Case> () && x.GetComponentInParent<Case> ().transform == transform)).ToArray ();
 
         DoChildren(transform);
         BuildMeshAndRenderer();
@@ -170,7 +170,8 @@ public class ComponentMeshMerger
         for (int i = 0;  i < sharedMesh.vertexCount; i++)
         {
             m_vertices[prevLen + i] = m_rootTransform.InverseTransformPoint(meshRenderer.transform.TransformPoint(verts[i]));
-            m_normals[prevLen + i] = m_rootTransform.InverseTransformDirection(meshRenderer.transform.TransformDirection(norms[i]));
+            if (i < norms.Length)
+                m_normals[prevLen + i] = m_rootTransform.InverseTransformDirection(meshRenderer.transform.TransformDirection(norms[i]));
         }
         Color32[] clrs = sharedMesh.colors32;
         // Meshes without vertex colours copy nothing here and are filled with opaque white below.
