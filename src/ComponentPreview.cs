@@ -110,10 +110,10 @@ public class ComponentPreview : MonoBehaviour {
             do { } while (co.MoveNext());
         }
 
-        // Looks up by m_id alone, while requests are keyed with "/subPart" when a sub part is set,
-        // so sub parts are not found here and null is returned.
-        if (m_generated.ContainsKey(part.m_id)) {
-            return m_generated[part.m_id];
+        // Looks up with the same key as the request, including "/subPart" when a sub part is set.
+        string partId = part.m_subPart == null ? part.m_id : part.m_id + "/" + part.m_subPart;
+        if (m_generated.ContainsKey(partId)) {
+            return m_generated[partId];
         }
         return null;
     }
