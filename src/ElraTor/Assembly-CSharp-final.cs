@@ -1207,6 +1207,10 @@ namespace ElraTor
                     ParseDeskType(value, ref m_managementDesks);
                     return true;
 
+                case "Printer Desk":
+                    m_printerDesk = value.Trim();
+                    return true;
+
                 case "Score Category":
                     {
                         // TryParse leaves 0 on failure, and false is returned so the importer can
