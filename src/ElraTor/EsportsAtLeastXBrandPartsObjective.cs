@@ -80,7 +80,7 @@ namespace ElraTor
 				}
 
 				// did we find anything?
-				if(matchParts.Count() > 0)
+				if(m_numParts > 0 && matchParts.Count() > 0)
 				{
 					// yay, pick one randomly
 					PartDesc chosen				= matchParts.ChooseRandom();
@@ -98,7 +98,7 @@ namespace ElraTor
 			}
 
 			// couldn't find a single match. Not legit, throw away the job
-			if(m_numParts >= 0 && numReplaced == 0)
+			if(m_numParts > 0 && numReplaced == 0)
 			{
 				Debug.Log("EsportsAtLeastXBrandPartsObjective:Unable to replace any of the parts with the required manufacturer. Discarding job: " + job.GetDesc().m_id);
 				finish.MarkJobInvalid(this);
