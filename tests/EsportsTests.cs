@@ -149,7 +149,7 @@ namespace Tests
         [Fact]
         public void E3_StoryJobObjectivesAreCheckedHiddenOnesShowFromTheirDayAndABoughtKeyboardIsSwappedInOnStage()
         {
-            using Game game = Start("toggle OnObjectivesToggle");
+            using Game game = Start();
             PowerOfficePC(game);
             CareerTests.Buy(game, "Same Day", "KEYBOARD_2");
             Job job = StoryJob("MANAGER_C_1A1");

@@ -43,9 +43,9 @@ namespace ElraTor {
 
         public bool ShouldBeHiddenOnUI() {
             if (IsHiddenObjectiveType()) {
-                // A hidden objective shows only after its reveal day and when reveal is turned on,
-                // so both conditions must hold.
-                if (m_revealDayIsPast && ShouldShowHiddenObjectives()) {
+                // A hidden objective shows once its reveal day has passed or when reveal is turned on,
+                // so either condition is enough.
+                if (m_revealDayIsPast || ShouldShowHiddenObjectives()) {
                     return false;
                 }
 
