@@ -69,8 +69,8 @@ namespace ElraTor {
 				Ray ray = m_camera.GetComponent<Camera>().ScreenPointToRay(InputModule.GetLocalCursorPos());
 
 				RaycastHit hit;
-				// A ray that misses clears the highlight and the prompt. m_selected is not reset
-				// here, so a button that was selected can still be pressed.
+				// A ray that misses clears the selection, the highlight and the prompt, so a button
+				// that is no longer hovered cannot be pressed.
 				if(Physics.Raycast(ray, out hit, m_maxRaycastDistance, m_raycastLayerMask))
 				{
 					if(hit.collider)
@@ -115,6 +115,7 @@ namespace ElraTor {
 					if(m_selected != null)
 					{
 						m_selected.SetHighlighted(false);
+						m_selected = null;
 					}
 					CommonUI.ShowWorldInteractionInfo(null);
 				}
