@@ -37,7 +37,7 @@ namespace ElraTor
             ComputerSave cpuClone = save.Clone();
 
             //This loop is to try and prevent situations where choosing a part causes us to be missing another requirement.
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < 5 && partsToChooseFrom.Any(); i++)
             {
                 // Up to five random picks are tried; m_newPartID stays null when none fit.
                 var desc = partsToChooseFrom.ChooseRandom();
