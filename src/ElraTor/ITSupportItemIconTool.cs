@@ -186,7 +186,10 @@ namespace ElraTor
             // The capture runs in LateUpdate so it happens after this frame's Update work.
             if (m_takeScreenShot)
             {
-                TakeSingleScreenshot(m_currItem);
+                if (m_currItem != null)
+                {
+                    TakeSingleScreenshot(m_currItem);
+                }
                 m_takeScreenShot = false;
             }
         }
