@@ -94,7 +94,8 @@ namespace ElraTor
 				{
 					string dlc2DeadlineObName = dlc2deadline.ToString() + "WorkingDays";
 
-					Objective dlc2deadlineOb = CareerDesc.GetObjective( dlc2DeadlineObName ).Generate( j );
+					ObjectiveDesc dlc2DeadlineDesc = CareerDesc.GetObjective( dlc2DeadlineObName );
+					Objective dlc2deadlineOb = dlc2DeadlineDesc != null ? dlc2DeadlineDesc.Generate( j ) : null;
 
 					if( dlc2deadlineOb == null )
 					{
@@ -110,11 +111,10 @@ namespace ElraTor
 						{
 							Debug.Log( "ITSupportJob:AutoAccept column is not used in DLC2. Will disregard this setting on: " + _desc.m_id );
 						}
-					}
 
-					// This Add also runs when the lookup fails and dlc2deadlineOb is null, so a
-					// null can be added to m_objectives.
-					j.m_objectives.Add( dlc2deadlineOb );
+						// Only a generated objective is added to m_objectives.
+						j.m_objectives.Add( dlc2deadlineOb );
+					}
 				}
 				else
 				{
@@ -404,11 +404,15 @@ namespace ElraTor
 			// for each objective type count the number of times it is used in the job so we can cache the right localised string
 			int[] countByObjectiveType = new int[GetMaxObjectiveTypeIndex()];
 
+			// tag indices count every objective of a type, matching DLC2DoTag
+			int[] tagIndexByObjectiveType = new int[GetMaxObjectiveTypeIndex()];
+
 			List<string> texts = new List<string>();
 
 			for(int i=0;i<GetObjectives().Count();i++)
 			{
 				Objective objective = GetObjectives()[i];
+				int tagIndex = tagIndexByObjectiveType[(int)objective.GetType()]++;
 				ITSupportObjective.ITSupportObjectiveType objectiveType = objective.GetITSupportObjective().m_objectiveType;
 				if(_primary && objectiveType != ITSupportObjective.ITSupportObjectiveType.PRIMARY)
 				{
@@ -450,7 +454,7 @@ namespace ElraTor
 				// its own objective. For example, the second RUN_SCAN becomes "[RUN_SCAN1]".
 				if(text.Contains(queryForTypeTag))
 				{
-					string replaceByTypeTag = string.Format("[{0}{1}]", typeName, countByObjectiveType[(int)objective.GetType()]);
+					string replaceByTypeTag = string.Format("[{0}{1}]", typeName, tagIndex);
 
 					text = text.Replace(queryForTypeTag, replaceByTypeTag);
 				}
