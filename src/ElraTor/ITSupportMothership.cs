@@ -346,11 +346,10 @@ namespace ElraTor
 
             foreach (string key in SceneOnlySingleton<ITSupportStoryDLC>.Instance.Progression.GetMothershipData().m_ownedItems.Dictionary.Keys)
             {
-                // An owned ID with no description gives null here, and the SlotType read on the
-                // next line would then throw.
+                // An owned ID with no description gives null here and is skipped.
                 ITSupportMothershipItemDesc desc = GetItemFromID(key);
 
-                if (desc.SlotType == _type)
+                if (desc != null && desc.SlotType == _type)
                 {
                     items.Add(desc);
                 }

@@ -110,6 +110,10 @@ namespace ElraTor
 				// message below tell "all filtered out" apart from "nothing available".
 				flag2 = true;
 				ITSupportMothershipItemDesc desc = SceneOnlySingleton<ITSupportStoryDLC>.Instance.Mothership.GetItemFromID(current.Key, true);
+				if (desc == null)
+				{
+					continue;
+				}
 				// Search matches name or description, ignoring case in the current culture. An
 				// empty search matches everything.
 				if (!string.IsNullOrEmpty(text) && desc.GetNameLocalised().IndexOf(text, 0, StringComparison.CurrentCultureIgnoreCase) == -1 && desc.GetDescriptionLocalised().IndexOf(text, 0, StringComparison.CurrentCultureIgnoreCase) == -1)
