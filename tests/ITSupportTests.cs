@@ -245,6 +245,7 @@ namespace Tests
             using Game game = Start();
             game.Do("look HiddenCollectible", "wait 1", "press Action", "wait 1");
             Assert.Equal(new[] { "HIDDEN_1" }, Story.Progression.GetMothershipData().m_collectedObjects);
+            Assert.False(GameObject.Find("HiddenCollectible").GetComponent<Collider>().enabled);
             BuyPlant(game, "Poster");
             Tablet(game, false);
             game.Do("look MothershipBox", "press Action", "wait 1", "click PlaceAllFromManifest", "wait 1");

@@ -104,6 +104,8 @@ namespace ElraTor
             {
                 collectedObjectsThisWorkshop.Add(m_objectId);
             }
+
+            Show(false);
         }
 
         #region InteractionOverrides
