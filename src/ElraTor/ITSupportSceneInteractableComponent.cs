@@ -54,13 +54,14 @@ namespace ElraTor
                 m_interactableParent = GetComponentInParent<ITSupportSceneInteractable>();
             }
 
-            // The hash is computed only in the editor's OnValidate, so it must be set there before
-            // the scene is saved.
+            // The hash is computed here for the editor and again in Awake, since OnValidate does
+            // not run in builds.
             m_triggerHash = Animator.StringToHash(m_trigger);
         }
 
         private void Awake()
         {
+            m_triggerHash = Animator.StringToHash(m_trigger);
             if (m_meshRenderer != null)
             {                
                 // The outline is added at runtime, so the highlight methods throw if there is no
