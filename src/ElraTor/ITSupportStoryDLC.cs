@@ -1025,10 +1025,10 @@ namespace ElraTor
                     {
                         if (!string.IsNullOrEmpty(ownableItemID))
                         {
-                            // This is a direct indexer lookup, not TryGetValue. It relies on the
-                            // owned-items dictionary already holding every placed item ID, which
-                            // is why UpdateAfterDeserialization runs first in this method.
-                            MothershipData.OwnedItemData ownedItemData = m_mothershipData.m_ownedItems.Dictionary[ownableItemID];
+                            // Looked up with TryGetValue, so a placed item ID missing from the
+                            // owned-items dictionary yields null. UpdateAfterDeserialization runs
+                            // first in this method so the dictionary is populated.
+                            MothershipData.OwnedItemData ownedItemData = m_mothershipData.GetOwnedItem(ownableItemID);
                             if (ownedItemData == null)
                             {
                                 Debug.LogError("Progression:DoPostLoad:Unable to find a customisation item to match this ID. Will be ignored: " + ownableItemID);
