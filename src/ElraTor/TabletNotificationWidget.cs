@@ -138,7 +138,7 @@ namespace ElraTor
 			}
 			// Resets the TikkIT notification icon counter along with the list.
 			SceneOnlySingleton<ITSupportStoryDLC>.Instance.Progression.GetTikkITData().m_notificationIconCounter = 0;
-			SaveNotifications(null);
+			SceneOnlySingleton<ITSupportStoryDLC>.Instance.Progression.GetNotificationWidgetData().m_notifications.Clear();
 		}
 
 		/// <summary>
