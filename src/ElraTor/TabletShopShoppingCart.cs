@@ -220,6 +220,7 @@ namespace ElraTor
                         shoppingCartItem.RemoveItemFromStock();  // reduce stock on the front end - no visual side affects e.g. available balance.
 
                         int brokenPercentage = 0;
+                        int itemDelayDays = deliveyDelayDays;
 
                         // timing effects
 
@@ -230,9 +231,8 @@ namespace ElraTor
                                 break;
 
                             case BargainBasementFlawType.Late:
-                                // Late flaws are rolled per item, and the added days accumulate
-                                // into the shared delay, so later items in the cart inherit
-                                // earlier items' lateness.
+                                // Late flaws are rolled per item, and the added days apply only
+                                // to this item's delay.
                                 var hasFlaw = TabletShopBase.HasFlaw(ubuyItem.percentageFlaw);
                                 if (hasFlaw)
                                 {
@@ -240,16 +240,16 @@ namespace ElraTor
 
                                     // If a part is late, randomly choose between the min and max days late (range), then add that to the standard delivery period.
                                     int delayDaysBy = Random.Range(tabletShopBargainBasement.minimumDelayedDaysForLateDelivery, tabletShopBargainBasement.maximumDelayedDaysForLateDelivery);
-                                    deliveyDelayDays += delayDaysBy;
+                                    itemDelayDays += delayDaysBy;
                                 }
                                 break;
                         }
 
                         // Standard shipping? Schedule the order
-                        if (deliveyDelayDays > 0)
+                        if (itemDelayDays > 0)
                         {
                             string partsToAdd = string.Join(",", partIdList.ToArray());
-                            CareerStatus.Get().GetCalendar().ScheduleBargainBasementDelivery(deliveyDelayDays, partsToAdd, deliveryOption.m_cost, ubuyItem.flaw, ubuyItem.percentageFlaw);
+                            CareerStatus.Get().GetCalendar().ScheduleBargainBasementDelivery(itemDelayDays, partsToAdd, deliveryOption.m_cost, ubuyItem.flaw, ubuyItem.percentageFlaw);
                         }
                         else
                         {
