@@ -115,6 +115,7 @@ namespace ElraTor
             // The start list and sibling index are saved on every press, so a blocked hover during
             // a drag can put the placeholder back at its original slot.
             m_isDragged = false;
+            m_draggedDistance = 0.0f;
 
             m_listBeforeDrag = m_currentList;
             m_siblingIndexBeforeDrag = transform.GetSiblingIndex();
@@ -204,16 +205,21 @@ namespace ElraTor
                                 // We need to pick where the card will go, from the top or end
                                 if (list.transform.childCount > 0 && list.IsMouseHoveringOverY())
                                 {
+                                    bool placedAtCard = false;
                                     foreach (Transform cardTransform in list.cardContainer)
                                     {
                                         TabletTikkITCard card = cardTransform.GetComponent<TabletTikkITCard>();
                                         if (card.IsMouseHoveringOverY())
                                         {
                                             list.RegisterPlaceholderAt(card, false);
+                                            placedAtCard = true;
                                             break;
                                         }
                                     }
-                                    list.RegisterPlaceholderAtEnd();
+                                    if (!placedAtCard)
+                                    {
+                                        list.RegisterPlaceholderAtEnd();
+                                    }
                                 }
                                 else
                                 {
