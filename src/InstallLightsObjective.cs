@@ -119,6 +119,14 @@ public class InstallLightsObjective : Objective
                     continue;
                 }
             }
+            else
+            {
+                foreach (var config in save.m_software.m_LEDConfig.GetConfig(lightId))
+                {
+                    hasActiveConfig = true;
+                    break;
+                }
+            }
 
             // If we don't have any light configs at all, we'll count this as not having any lights installed at all
             if (hasActiveConfig == false)
