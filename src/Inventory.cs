@@ -355,7 +355,7 @@ public class Inventory : MonoBehaviour
 
         if (m_currentCategory != PartDesc.ShopCategory.All)
         {
-            if (m_currentCategory == PartDesc.ShopCategory.CaseParts && m_forCase.m_computer.m_status.jobID != 0)
+            if (m_currentCategory == PartDesc.ShopCategory.CaseParts && m_forCase != null && m_forCase.m_computer.m_status.jobID != 0)
                 parts = parts.Where(x => x.GetPart().m_shopCategory == m_currentCategory || x.GetJobId() == m_forCase.m_computer.m_status.jobID);
             else
                 if (s_peripheralCategories.Contains(m_currentCategory))
