@@ -46,7 +46,7 @@ public class MouseLook : MonoBehaviour
         }
         // The angles start from the current local rotation, so the first UpdateLook keeps the
         // existing view.
-        rotationY = transform.localEulerAngles.x;
+        rotationY = -Mathf.DeltaAngle(0f, transform.localEulerAngles.x);
         rotationX = transform.localEulerAngles.y;
 
         if (m_dlcScene)

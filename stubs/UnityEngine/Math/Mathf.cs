@@ -41,5 +41,6 @@ namespace UnityEngine
         public static float Cos(float _v) { return MathF.Cos(_v); }
         public static float Tan(float _v) { return MathF.Tan(_v); }
         public static float Atan2(float _y, float _x) { return MathF.Atan2(_y, _x); }
+        public static float DeltaAngle(float _current, float _target) { return ((_target - _current) % 360f + 540f) % 360f - 180f; }
     }
 }
