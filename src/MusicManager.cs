@@ -164,6 +164,11 @@ public class MusicManager : MonoBehaviour
     public void RefreshMusic()
     {
         SetEnabledSountracks();
+        UnityExt.Prefs_GetBoolArray(EnableTrack, m_enabledSoundTrack);
+        if (m_musicSource == MusicSource.SoundTrack)
+        {
+            m_enabled = m_enabledSoundTrack;
+        }
         SetInitialMusic();
     }
 
@@ -269,6 +274,10 @@ public class MusicManager : MonoBehaviour
         Array.Resize(ref m_enabledSoundTrack, m_enabledSoundTrack.Length + 1);
         m_enabledSoundTrack[index] = true;
         m_tunes[index] = clip;
+        if (m_musicSource == MusicSource.SoundTrack)
+        {
+            m_enabled = m_enabledSoundTrack;
+        }
 
         if (m_onTrackListChange != null)
         {
@@ -292,6 +301,11 @@ public class MusicManager : MonoBehaviour
         List<bool> newtrank = new List<bool>(m_enabledSoundTrack);
         newtrank.Insert(0, true);
         m_enabledSoundTrack = newtrank.ToArray();
+        if (m_musicSource == MusicSource.SoundTrack)
+        {
+            m_enabled = m_enabledSoundTrack;
+            m_playHead++;
+        }
 
         if (m_onTrackListChange != null)
         {
