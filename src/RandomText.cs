@@ -192,18 +192,22 @@ public class RandomText
 
         I2.Loc.LocalizationManager.CurrentLanguage = currentLanguage;
 
-        // No valid variant leaves validIndexes empty, and this index then throws.
+        // No valid variant leaves validIndexes empty, and the slot is then left unchosen.
+        if (validIndexes.Count == 0)
+        {
+            return;
+        }
         int selectedIndex = validIndexes[UnityEngine.Random.Range(0, validIndexes.Count)] + 1;
         
         if (GameController.IsITSupportDLC())
         {
             var shuffledLits = new List<int>(validIndexes.Count);
 
-            // The shuffle holds the numbers 1 to Count, which are the positions in the list rather
-            // than the values stored in validIndexes.
+            // The shuffle holds the valid variant numbers, each one above the value stored in
+            // validIndexes.
             for (int x = 1; x < validIndexes.Count + 1; x++)
             {
-                shuffledLits.Add(x);
+                shuffledLits.Add(validIndexes[x - 1] + 1);
             }
             shuffledLits.CTShuffleUnityRandom();
 
