@@ -37,7 +37,7 @@ public class SaveLoadMenu : MonoBehaviour
 		if (overwritePrompt.activeSelf)
 		{
 			overwritePrompt.SetActive(false);
-			overwriteState = OverwriteState.Waiting;
+			overwriteState = OverwriteState.Cancelled;
 		}
 		else if (GameController.Get() != null)
 			GameController.Get().GoToPreviousState();
@@ -115,8 +115,8 @@ public class SaveLoadMenu : MonoBehaviour
 		Open(m_gameMode, true);
 	}
     /// <summary>
-    /// Waits for the overwrite prompt; OnBack hides it and resets the state to Waiting, so the loop
-    /// keeps polling until a button sets Accepted or Cancelled.
+    /// Waits for the overwrite prompt; OnBack hides it and sets the state to Cancelled, so the loop
+    /// keeps polling until a button or OnBack sets Accepted or Cancelled.
     /// </summary>
     private IEnumerator OverwriteSaveGame(string name)
 	{

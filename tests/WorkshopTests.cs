@@ -82,6 +82,16 @@ namespace Tests
             Assert.NotEqual("Mine", SaveLoadSystem.GetHeader("Saves/save1.binary").m_saveName);
         }
 
+        [Fact]
+        public void BackingOutOfAnOverwriteLeavesThatSaveAlone()
+        {
+            using Game game = Start();
+            game.Do("press Exit", "click saveGameButton", "click NewSave(Clone)", "type enterSaveName One", "wait 1", "click SaveGame(Clone)", "wait 1", "press Exit", "wait 1");
+            game.Do("click NewSave(Clone)", "type enterSaveName Two", "wait 1", "click SaveGame(Clone)", "wait 1", "click AcceptOverwrite", "wait 2");
+            Assert.Equal("One", SaveLoadSystem.GetHeader("Saves/save1.binary").m_saveName);
+            Assert.NotEqual("Two", SaveLoadSystem.GetHeader("Saves/save2.binary").m_saveName);
+        }
+
         // A career with $2,000 saved as "Mine" from the pause menu, then back on the main menu.
         private static Game Saved()
         {
