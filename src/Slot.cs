@@ -1055,7 +1055,7 @@ public class Slot : CBlocker
                 pc.transform.localEulerAngles = GetUninstallRotation();
             else
             {
-                pc.transform.localPosition = GetUninstallPosition();
+                pc.transform.position = GetUninstallPosition();
             }
             pc.m_isPlaceholder = true;
         }
