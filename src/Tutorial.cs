@@ -343,7 +343,7 @@ public class Tutorial
     public static void OnAcceptObjective(Objective obj)
     {
         // Types that need no hint are listed explicitly so that only the listed types show one.
-        switch (obj.GetType())
+        switch (obj.GetObjectiveType())
         {
             case Objective.Type.BOOT_TO_OS:
             case Objective.Type.SPEND_LESS_THAN:
