@@ -169,6 +169,8 @@ public class EmailPane : UnityEngine.MonoBehaviour {
 			m_esportsAdditionalInfo.SetActive(showEsportsAdditionalInfo);
 		}
 
+		m_positiveButton.interactable = true;
+
 		if (GameController.IsITSupportDLC())
 		{
 			ElraTor.ITSupportJob itJob = m_email as ElraTor.ITSupportJob;
