@@ -88,15 +88,12 @@ namespace ElraTor
 			// effect at the end of the frame.
 			List<TabletNotificationData> notifications = SceneOnlySingleton<ITSupportStoryDLC>.Instance.Progression.GetNotificationWidgetData().m_notifications;
 			notifications.Clear();
-			int num = 0;
-			foreach (object obj in m_widgetElementContainer.transform)
+			foreach (Transform child in m_widgetElementContainer.transform)
 			{
-				Transform transform = (Transform)obj;
-				TabletNotificationWidgetElement component = transform.GetComponent<TabletNotificationWidgetElement>();
+				TabletNotificationWidgetElement component = child.GetComponent<TabletNotificationWidgetElement>();
 				if (component && component != _excludedElement)
 				{
 					notifications.Add(new TabletNotificationData(component.saveData.NotificationType, component.saveData.AdditionalText, component.saveData.Data));
-					num++;
 				}
 			}
 		}
@@ -106,11 +103,9 @@ namespace ElraTor
 		/// </summary>
 		public void LoadNotifications()
 		{
-			int num = 0;
 			foreach (TabletNotificationData tabletNotificationData in SceneOnlySingleton<ITSupportStoryDLC>.Instance.Progression.GetNotificationWidgetData().m_notifications)
 			{
 				CreateNewNotification(tabletNotificationData.NotificationType, tabletNotificationData.AdditionalText, tabletNotificationData.Data, false);
-				num++;
 			}
 		}
 
@@ -121,20 +116,18 @@ namespace ElraTor
 		{
 			// Elements are collected first and destroyed afterwards, so the container's children
 			// are not changed while they are being enumerated.
-			List<GameObject> list = new List<GameObject>();
-			foreach (object obj in m_widgetElementContainer.transform)
+			List<GameObject> elements = new List<GameObject>();
+			foreach (Transform child in m_widgetElementContainer.transform)
 			{
-				Transform transform = (Transform)obj;
-				TabletNotificationWidgetElement component = transform.GetComponent<TabletNotificationWidgetElement>();
+				TabletNotificationWidgetElement component = child.GetComponent<TabletNotificationWidgetElement>();
 				if (component != null)
 				{
-					list.Add(component.gameObject);
+					elements.Add(component.gameObject);
 				}
 			}
-			foreach (GameObject obj2 in list)
+			foreach (GameObject element in elements)
 			{
-				GameObject obj3 = obj2;
-				UnityEngine.Object.Destroy(obj3);
+				UnityEngine.Object.Destroy(element);
 			}
 			// Resets the TikkIT notification icon counter along with the list.
 			SceneOnlySingleton<ITSupportStoryDLC>.Instance.Progression.GetTikkITData().m_notificationIconCounter = 0;
@@ -148,10 +141,9 @@ namespace ElraTor
 		{
 			// Every child of the container is expected to carry an element component here, unlike
 			// in SaveNotifications.
-			foreach (object obj in m_widgetElementContainer.transform)
+			foreach (Transform child in m_widgetElementContainer.transform)
 			{
-				Transform transform = (Transform)obj;
-				TabletNotificationWidgetElement component = transform.GetComponent<TabletNotificationWidgetElement>();
+				TabletNotificationWidgetElement component = child.GetComponent<TabletNotificationWidgetElement>();
 				component.UpdateLocalisation();
 			}
 		}
