@@ -95,9 +95,9 @@ namespace ElraTor
 			gridLayoutGroup.cellSize = gridLayoutGroup.cellSize.WithY(m_itemHeight);
 			m_inventory.ClearItems();
 			ITSupportStoryDLC.ITSupportProgression.MothershipData.OwnedDictionary dictionary = SceneOnlySingleton<ITSupportStoryDLC>.Instance.Progression.GetMothershipData().m_ownedItems;
-			string text = m_inventory.searchBar.text;
-			bool flag = false;
-			bool flag2 = false;
+			string searchTerm = m_inventory.searchBar.text;
+			bool anyShown = false;
+			bool anyUnplaced = false;
 			foreach (KeyValuePair<string, ITSupportStoryDLC.ITSupportProgression.MothershipData.OwnedItemData> current in dictionary.Dictionary)
 			{
 				// Skips items that are all placed already. For example, owning 3 with 3 placed
@@ -106,9 +106,9 @@ namespace ElraTor
 				{
 					continue;
 				}
-				// flag2 records that some item was available before filtering. That lets the
+				// anyUnplaced records that some item was available before filtering. That lets the
 				// message below tell "all filtered out" apart from "nothing available".
-				flag2 = true;
+				anyUnplaced = true;
 				ITSupportMothershipItemDesc desc = SceneOnlySingleton<ITSupportStoryDLC>.Instance.Mothership.GetItemFromID(current.Key, true);
 				if (desc == null)
 				{
@@ -116,7 +116,7 @@ namespace ElraTor
 				}
 				// Search matches name or description, ignoring case in the current culture. An
 				// empty search matches everything.
-				if (!string.IsNullOrEmpty(text) && desc.GetNameLocalised().IndexOf(text, 0, StringComparison.CurrentCultureIgnoreCase) == -1 && desc.GetDescriptionLocalised().IndexOf(text, 0, StringComparison.CurrentCultureIgnoreCase) == -1)
+				if (!string.IsNullOrEmpty(searchTerm) && desc.GetNameLocalised().IndexOf(searchTerm, 0, StringComparison.CurrentCultureIgnoreCase) == -1 && desc.GetDescriptionLocalised().IndexOf(searchTerm, 0, StringComparison.CurrentCultureIgnoreCase) == -1)
 				{
 					continue;
 				}
@@ -125,21 +125,21 @@ namespace ElraTor
 					continue;
 				}
 				// One entry per unplaced copy. Owning 5 with 2 placed gives 3 entries.
-				int num = current.Value.m_totalOwned - current.Value.m_numPlacedInThisWorkshop;
-				for (int i = 0; i < num; i++)
+				int unplacedCount = current.Value.m_totalOwned - current.Value.m_numPlacedInThisWorkshop;
+				for (int i = 0; i < unplacedCount; i++)
 				{
 					m_itemPrefab.Instantiate(desc, m_inventory.m_itemList.content, delegate
 					{
 						OnSelect(desc);
 					});
-					flag = true;
+					anyShown = true;
 				}
 			}
-			if (flag)
+			if (anyShown)
 			{
 				m_inventory.message.text = string.Empty;
 			}
-			else if (flag2)
+			else if (anyUnplaced)
 			{
 				// Messages, in order: items shown; items exist but filters hide them all; nothing
 				// ever owned; everything owned is already placed.
