@@ -45,11 +45,11 @@ namespace ElraTor
 			case DeliveryBoxType.BargainBasement:
 			{
 				ITSupportBargainBasement bargainBasement = SceneOnlySingleton<ITSupportStoryDLC>.Instance.BargainBasement;
-				foreach (ITSupportBargainBasement.DeliveryBoxItem deliveryBoxItem2 in bargainBasement.DeliveryBoxItems)
+				foreach (ITSupportBargainBasement.DeliveryBoxItem deliveryBoxItem in bargainBasement.DeliveryBoxItems)
 				{
 					// Each delivery entry becomes a new part instance, keeping its broken flag.
-					PartInstance partInstance = new PartInstance(deliveryBoxItem2.m_id);
-					if (deliveryBoxItem2.m_isBroken)
+					PartInstance partInstance = new PartInstance(deliveryBoxItem.m_id);
+					if (deliveryBoxItem.m_isBroken)
 					{
 						partInstance.SetBroken();
 					}
@@ -79,7 +79,7 @@ namespace ElraTor
 					// Builds a separate preview list for the manifest UI. OnCollect then creates
 					// the real inventory parts.
 					Manifest manifest = WorkshopUI.m_manifest;
-					List<PartInstance> list3 = new List<PartInstance>();
+					List<PartInstance> previewParts = new List<PartInstance>();
 					foreach (ITSupportBargainBasement.DeliveryBoxItem deliveryBoxItem in SceneOnlySingleton<ITSupportStoryDLC>.Instance.BargainBasement.DeliveryBoxItems)
 					{
 						PartInstance partInstance = new PartInstance(deliveryBoxItem.m_id);
@@ -87,9 +87,9 @@ namespace ElraTor
 						{
 							partInstance.SetBroken();
 						}
-						list3.Add(partInstance);
+						previewParts.Add(partInstance);
 					}
-					manifest.Init(list3, true);
+					manifest.Init(previewParts, true);
 					GameController.Get().SetCurrentState(new UIState(manifest.gameObject, null));
 					break;
 				}
