@@ -45,13 +45,13 @@ namespace ElraTor
             }
             PartDescStorage origStorageDesc = partInstance.GetPart() as PartDescStorage;
             IEnumerable<PartDesc> allParts = PartsDatabase.GetAllParts();
-            IEnumerable<PartDesc> source1 = allParts.Where(x => x.m_type == PartDesc.Type.HDD || x.m_type == PartDesc.Type.SSD || x.m_type == PartDesc.Type.M2);
+            IEnumerable<PartDesc> allStorage = allParts.Where(x => x.m_type == PartDesc.Type.HDD || x.m_type == PartDesc.Type.SSD || x.m_type == PartDesc.Type.M2);
             // Only strictly faster drives qualify, of any storage type, so a faster SSD can be
             // chosen to replace an HDD.
-            IEnumerable<PartDescStorage> source2 = source1.OfType<PartDescStorage>().Where(x => x.m_speedMbs > origStorageDesc.m_speedMbs);
-            if (source2.Any())
+            IEnumerable<PartDescStorage> fasterDrives = allStorage.OfType<PartDescStorage>().Where(x => x.m_speedMbs > origStorageDesc.m_speedMbs);
+            if (fasterDrives.Any())
             {
-                var desc = source2.ChooseRandom();
+                var desc = fasterDrives.ChooseRandom();
                 // The new part goes into the slot type of the original drive, which may differ
                 // from the chosen drive's own type.
                 if (!finish.SetPart(origStorageDesc.m_type, new PartInstance(desc.m_id)))

@@ -38,13 +38,13 @@ namespace ElraTor
                     {
                         PSUSize minSize = originalPart.m_size;
                         PartDescCase caseDesc = (PartDescCase)(start.caseID.GetPart());
-                        IEnumerable<PartDesc> source = PartsDatabase.GetAllParts().Where(x => x.m_type == PartDesc.Type.PSU);
+                        IEnumerable<PartDesc> allPSUs = PartsDatabase.GetAllParts().Where(x => x.m_type == PartDesc.Type.PSU);
                         // A candidate must have more watts than the original, be no smaller a
                         // size, be a different part, and fit within the case's maximum PSU length.
-                        IEnumerable<PartDescPSU> source2 = source.OfType<PartDescPSU>().Where(x => x.m_wattage > originalPart.m_wattage && x.m_size >= minSize && x.m_id != originalPart.m_id && x.m_length <= caseDesc.m_maxPSULength);
-                        if (source2.Any())
+                        IEnumerable<PartDescPSU> strongerPSUs = allPSUs.OfType<PartDescPSU>().Where(x => x.m_wattage > originalPart.m_wattage && x.m_size >= minSize && x.m_id != originalPart.m_id && x.m_length <= caseDesc.m_maxPSULength);
+                        if (strongerPSUs.Any())
                         {
-                            var desc = source2.ChooseRandom();
+                            var desc = strongerPSUs.ChooseRandom();
                             m_targetWatts = desc.m_wattage;
                             if (!finish.SetPart(PartDesc.Type.PSU, new PartInstance(desc.m_id)))
                             {
