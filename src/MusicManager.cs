@@ -298,9 +298,9 @@ public class MusicManager : MonoBehaviour
         newTracks.Insert(0, _clip);
         m_tunes = newTracks.ToArray();
 
-        List<bool> newtrank = new List<bool>(m_enabledSoundTrack);
-        newtrank.Insert(0, true);
-        m_enabledSoundTrack = newtrank.ToArray();
+        List<bool> newEnabled = new List<bool>(m_enabledSoundTrack);
+        newEnabled.Insert(0, true);
+        m_enabledSoundTrack = newEnabled.ToArray();
         if (m_musicSource == MusicSource.SoundTrack)
         {
             m_enabled = m_enabledSoundTrack;

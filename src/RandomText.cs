@@ -203,7 +203,7 @@ public class RandomText
         {
             var shuffledLits = new List<int>(validIndexes.Count);
 
-            // The shuffle holds the valid variant numbers, each one above the value stored in
+            // The shuffle holds the valid variant numbers, each one more than its index in
             // validIndexes.
             for (int x = 1; x < validIndexes.Count + 1; x++)
             {
