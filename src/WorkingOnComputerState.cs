@@ -213,17 +213,17 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 			return;
 		}
 		Ray ray = Camera.main.ScreenPointToRay(InputModule.GetLocalCursorPos());
-		// 7864320 is a bitmask covering layers 19 to 22. The ray range is the 2-unit
+		// m_raycastLayerMask is a bitmask covering layers 19 to 22. The ray range is the 2-unit
 		// m_maxRaycastDistance.
-		int num = Physics.RaycastNonAlloc(ray, m_rchits, 2f, 7864320);
-		if (num > 1)
+		int hitCount = Physics.RaycastNonAlloc(ray, m_rchits, m_maxRaycastDistance, m_raycastLayerMask);
+		if (hitCount > 1)
 		{
 			// Hits are sorted so the loop below visits them in CompareRayHits order.
-			Array.Sort(m_rchits, 0, num, GameController.CompareRayHits);
+			Array.Sort(m_rchits, 0, hitCount, GameController.CompareRayHits);
 		}
 		ISelectable selectable = null;
 		IInteractable interactable = null;
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < hitCount; i++)
 		{
 			if (m_rchits[i].collider == null)
 			{
@@ -235,18 +235,18 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 			{
 				break;
 			}
-			ISelectable componentInParent = m_rchits[i].collider.GetComponentInParent<ISelectable>();
-			if (componentInParent != null && FilterSelectable(componentInParent))
+			ISelectable hitSelectable = m_rchits[i].collider.GetComponentInParent<ISelectable>();
+			if (hitSelectable != null && FilterSelectable(hitSelectable))
 			{
-				selectable = componentInParent;
+				selectable = hitSelectable;
 				break;
 			}
 			// An InteractableComputer only counts if it sits on the same workstation as this
 			// camera. The loop keeps going, so a selectable hit further along the ray still wins.
-			InteractableComputer componentInParent2 = m_rchits[i].collider.GetComponentInParent<InteractableComputer>();
-			if (componentInParent2 != null && m_rchits[i].collider.GetComponentInParent<WorkStation>() == m_camera.GetComponentInParent<WorkStation>())
+			InteractableComputer hitComputer = m_rchits[i].collider.GetComponentInParent<InteractableComputer>();
+			if (hitComputer != null && m_rchits[i].collider.GetComponentInParent<WorkStation>() == m_camera.GetComponentInParent<WorkStation>())
 			{
-				interactable = componentInParent2;
+				interactable = hitComputer;
 			}
 		}
 		SetInteractable(interactable);
@@ -386,13 +386,13 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 		{
 			return false;
 		}
-		ComponentPC componentInParent = pc.GetComponentInParent<ComponentPC>();
-		if ((bool)componentInParent)
+		ComponentPC part = pc.GetComponentInParent<ComponentPC>();
+		if ((bool)part)
 		{
-			type = componentInParent.GetPartInstance().GetPart().m_type;
+			type = part.GetPartInstance().GetPart().m_type;
 			if (type == PartDesc.Type.CASE_FAN || type == PartDesc.Type.RADIATOR)
 			{
-				if (componentInParent.IsPoweredFan())
+				if (part.IsPoweredFan())
 				{
 					return false;
 				}
@@ -443,10 +443,10 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 				{
 					return true;
 				}
-				Slot componentInParent = (selectable as ComponentPC).GetComponentInParent<Slot>();
+				Slot slot = (selectable as ComponentPC).GetComponentInParent<Slot>();
 				// With the case closed, only parts in CASE_PART_REQUIRED slots can be vacuumed.
 				// This assumes the part has a Slot parent.
-				return componentInParent.m_slotType == Slot.SlotType.CASE_PART_REQUIRED;
+				return slot.m_slotType == Slot.SlotType.CASE_PART_REQUIRED;
 			}
 			// With no selectable, returning true lets the vacuum still run on the case as a whole.
 			return selectable == null;
@@ -455,13 +455,13 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 		{
 			if (selectable != null && m_caseOpen)
 			{
-				CPU component = (selectable as MonoBehaviour).GetComponent<CPU>();
-				if ((bool)component)
+				CPU cpu = (selectable as MonoBehaviour).GetComponent<CPU>();
+				if ((bool)cpu)
 				{
-					Motherboard componentInParent2 = component.GetComponentInParent<Motherboard>();
+					Motherboard motherboard = cpu.GetComponentInParent<Motherboard>();
 					// Paste is refused while the cooler slot blocks the CPU.
-					bool flag = componentInParent2 != null && componentInParent2.cpuCoolerSlot != null && componentInParent2.cpuCoolerSlot.IsBlocking();
-					return !flag;
+					bool coolerBlocking = motherboard != null && motherboard.cpuCoolerSlot != null && motherboard.cpuCoolerSlot.IsBlocking();
+					return !coolerBlocking;
 				}
 			}
 			return false;
@@ -529,8 +529,8 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 				}
 				if (!m_caseOpen)
 				{
-					ComponentPC componentInParent3 = (selectable as CPin).GetComponentInParent<ComponentPC>();
-					if ((bool)componentInParent3 && componentInParent3.GetPartInstance().GetPart().m_subPart == null)
+					ComponentPC part = (selectable as CPin).GetComponentInParent<ComponentPC>();
+					if ((bool)part && part.GetPartInstance().GetPart().m_subPart == null)
 					{
 						return false;
 					}
@@ -538,8 +538,8 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 			}
 			else if (!m_caseOpen && (bool)(selectable as ComponentPC))
 			{
-				Slot componentInParent4 = (selectable as ComponentPC).GetComponentInParent<Slot>();
-				if (componentInParent4.m_slotType != Slot.SlotType.CASE_PART_REQUIRED && componentInParent4.m_slotType != Slot.SlotType.CASE_PART_OPTIONAL && componentInParent4.m_slotType != Slot.SlotType.USB)
+				Slot slot = (selectable as ComponentPC).GetComponentInParent<Slot>();
+				if (slot.m_slotType != Slot.SlotType.CASE_PART_REQUIRED && slot.m_slotType != Slot.SlotType.CASE_PART_OPTIONAL && slot.m_slotType != Slot.SlotType.USB)
 				{
 					return false;
 				}
@@ -575,36 +575,36 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 		if (m_selected != null)
 		{
 			ComponentPC componentPC = m_selected as ComponentPC;
-			CPU component = componentPC.GetComponent<CPU>();
-			Slot componentInParent = componentPC.GetComponentInParent<Slot>();
-			Motherboard componentInParent2 = componentPC.GetComponentInParent<Motherboard>();
-			bool flag = false;
-			if (componentInParent2.cpuCoolerSlot.IsBlocking())
+			CPU cpu = componentPC.GetComponent<CPU>();
+			Slot slot = componentPC.GetComponentInParent<Slot>();
+			Motherboard motherboard = componentPC.GetComponentInParent<Motherboard>();
+			bool blocked = false;
+			if (motherboard.cpuCoolerSlot.IsBlocking())
 			{
-				flag = true;
+				blocked = true;
 			}
 			else
 			{
-				foreach (CBlocker blockedBy in componentInParent.blockedBy)
+				foreach (CBlocker blockedBy in slot.blockedBy)
 				{
 					if (blockedBy as Slot != null && blockedBy.IsBlocking())
 					{
 						blockedBy.ShowBlocking();
-						flag = true;
+						blocked = true;
 					}
 				}
 			}
-			if (flag)
+			if (blocked)
 			{
-				CustomOutline[] componentsInChildren = componentPC.GetComponentsInChildren<CustomOutline>();
-				foreach (CustomOutline customOutline in componentsInChildren)
+				CustomOutline[] outlines = componentPC.GetComponentsInChildren<CustomOutline>();
+				foreach (CustomOutline customOutline in outlines)
 				{
 					customOutline.color = CustomOutline.NOT_REMOVABLE;
 				}
 			}
-			if (!flag && PCBSInput.m_action.IsDown())
+			if (!blocked && PCBSInput.m_action.IsDown())
 			{
-				component.SetThermalPasteState();
+				cpu.SetThermalPasteState();
 				m_case.UpdateGameStatus();
 			}
 		}
@@ -625,12 +625,12 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 		{
 			return false;
 		}
-		ComponentPC componentPC = m_case.psuSlot.GetComponent();
-		if (!componentPC)
+		ComponentPC psu = m_case.psuSlot.GetComponent();
+		if (!psu)
 		{
 			return false;
 		}
-		if (!componentPC.IsConnected())
+		if (!psu.IsConnected())
 		{
 			return false;
 		}
@@ -699,13 +699,12 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 		}
 		// Records whether anything was dirty before this frame, so the finish step at the end
 		// fires only on the frame the last dust is cleared.
-		bool flag = System.Linq.Enumerable.Any(m_allDust, (ComponentDust x) => x.GetPartInstance().GetFilth() > 0f);
+		bool wasDirty = System.Linq.Enumerable.Any(m_allDust, (ComponentDust x) => x.GetPartInstance().GetFilth() > 0f);
 		if (PCBSInput.m_action.IsHeld() && m_caseOpen)
 		{
-			bool flag2 = false;
-			bool flag3 = false;
-			ComponentDust[] allDust = m_allDust;
-			foreach (ComponentDust componentDust in allDust)
+			bool otherDustLeft = false;
+			bool caseDustLeft = false;
+			foreach (ComponentDust componentDust in m_allDust)
 			{
 				PartInstance partInstance = componentDust.GetPartInstance();
 				// At 0.05 per second, full filth of 1 takes 20 seconds of holding.
@@ -714,63 +713,62 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 				{
 					if (partInstance.GetPart().m_type == PartDesc.Type.CASE_PART)
 					{
-						flag3 = true;
+						caseDustLeft = true;
 					}
 					else
 					{
-						flag2 = true;
+						otherDustLeft = true;
 					}
 				}
 			}
 			// Once only case dust remains, all dust is cleared at once, so the player does not
 			// have to sweep the case panels.
-			if (flag3 && !flag2)
+			if (caseDustLeft && !otherDustLeft)
 			{
-				ComponentDust[] allDust2 = m_allDust;
-				foreach (ComponentDust componentDust2 in allDust2)
+				foreach (ComponentDust componentDust in m_allDust)
 				{
-					componentDust2.ReducePartInstanceDust(1f);
+					componentDust.ReducePartInstanceDust(1f);
 				}
 			}
 		}
 		// The selection is dropped every frame so that no part outline appears in clean mode.
-		ComponentDust componentDust3 = ((m_selected == null) ? m_case.GetComponentInChildren<ComponentDust>() : (m_selected as MonoBehaviour).GetComponentInChildren<ComponentDust>());
+		ComponentDust dust = ((m_selected == null) ? m_case.GetComponentInChildren<ComponentDust>() : (m_selected as MonoBehaviour).GetComponentInChildren<ComponentDust>());
 		SetSelected(null);
-		if ((bool)componentDust3)
+		if ((bool)dust)
 		{
-			bool flag4 = false;
-			while (componentDust3 != null)
+			bool pointingAtDust = false;
+			while (dust != null)
 			{
 				// Flips the plane normal so that it faces the incoming ray.
-				float d = ((!(Vector3.Dot(componentDust3.transform.right, mouseRay.direction) > 0f)) ? 1 : (-1));
-				Plane plane = new Plane(componentDust3.transform.right * d, componentDust3.transform.position);
+				float d = ((!(Vector3.Dot(dust.transform.right, mouseRay.direction) > 0f)) ? 1 : (-1));
+				Plane plane = new Plane(dust.transform.right * d, dust.transform.position);
 				float enter;
 				if (plane.Raycast(mouseRay, out enter))
 				{
 					Vector3 point = mouseRay.origin + mouseRay.direction * enter;
-					if (componentDust3.IsDusty(point, PCBSInput.m_action.IsHeld()))
+					if (dust.IsDusty(point, PCBSInput.m_action.IsHeld()))
 					{
-						flag4 = true;
+						pointingAtDust = true;
 					}
 				}
 				// Walks up to enclosing parts whose collider is disabled and tests their dust too.
 				// The loop stops when the same dust object is found again.
-				ComponentPC componentInParent = componentDust3.transform.parent.parent.GetComponentInParent<ComponentPC>();
-				if ((bool)componentInParent && !componentInParent.GetComponent<Collider>().enabled)
+				ComponentPC enclosingPart = dust.transform.parent.parent.GetComponentInParent<ComponentPC>();
+				if ((bool)enclosingPart && !enclosingPart.GetComponent<Collider>().enabled)
 				{
-					ComponentDust componentDust4 = componentDust3;
-					componentDust3 = componentInParent.GetComponentInChildren<ComponentDust>();
-					if (componentDust3 == componentDust4)
+					ComponentDust previousDust = dust;
+					dust = enclosingPart.GetComponentInChildren<ComponentDust>();
+					if (dust == previousDust)
 					{
-						componentDust3 = null;
+						dust = null;
 					}
 				}
 				else
 				{
-					componentDust3 = null;
+					dust = null;
 				}
 			}
-			if (flag4)
+			if (pointingAtDust)
 			{
 				ToolTips.Set(I2.Loc.ScriptLocalization.PartTypes.Vacuum_Function, m_case);
 			}
@@ -779,7 +777,7 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 				ToolTips.Clear(m_case);
 			}
 		}
-		if (flag && !System.Linq.Enumerable.Any(m_allDust, (ComponentDust x) => x.GetPartInstance().GetFilth() > 0f))
+		if (wasDirty && !System.Linq.Enumerable.Any(m_allDust, (ComponentDust x) => x.GetPartInstance().GetFilth() > 0f))
 		{
 			Tutorial.OnEnterWorkState(m_case);
 			m_case.UpdateGameStatus();
@@ -819,9 +817,9 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 					SetSelected(null);
 					m_case.OnChangePart(comp.gameObject);
 					PartInstance partInstance = comp.GetPartInstance();
-					Slot componentInParent = comp.GetComponentInParent<Slot>();
+					Slot slot = comp.GetComponentInParent<Slot>();
 					UnityEngine.Object.Destroy(comp.gameObject);
-					ctrl.SetCurrentState(new InstallingPartState(m_case, m_camera, partInstance, componentInParent));
+					ctrl.SetCurrentState(new InstallingPartState(m_case, m_camera, partInstance, slot));
 				});
 			}
 			else if (IsFullReservoir(comp))
@@ -848,9 +846,9 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 		{
 			return;
 		}
-		ComponentPC componentInParent2 = pipe.m_to.GetComponentInParent<ComponentPC>();
+		ComponentPC toPart = pipe.m_to.GetComponentInParent<ComponentPC>();
 		// Pipes feeding a full loop cannot be removed; the loop has to be emptied first.
-		if (!componentInParent2 || componentInParent2.m_loop == null || !componentInParent2.m_loop.IsFull())
+		if (!toPart || toPart.m_loop == null || !toPart.m_loop.IsFull())
 		{
 			ctrl.DoAfterLongPress(delegate
 			{
@@ -884,9 +882,9 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 		}
 		else
 		{
-			MonoBehaviour costsume = m_selected as MonoBehaviour;
+			MonoBehaviour selectedBehaviour = m_selected as MonoBehaviour;
 			// A placeholder's parent is its slot.
-			slot = ((!costsume) ? null : costsume.transform.parent.GetComponent<Slot>());
+			slot = ((!selectedBehaviour) ? null : selectedBehaviour.transform.parent.GetComponent<Slot>());
 			longPress = true;
 		}
 		if (!slot)
@@ -1128,10 +1126,10 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 		Tutorial.OnEnterWorkState(m_case);
 		if (GameController.IsITSupportDLC() && m_case != null)
 		{
-			BenchSlot componentInParent = m_case.GetComponentInParent<BenchSlot>();
-			if (componentInParent != null && componentInParent.m_status.jobID != 0)
+			BenchSlot benchSlot = m_case.GetComponentInParent<BenchSlot>();
+			if (benchSlot != null && benchSlot.m_status.jobID != 0)
 			{
-				Job job = CareerStatus.Get().GetJob(componentInParent.m_status.jobID);
+				Job job = CareerStatus.Get().GetJob(benchSlot.m_status.jobID);
 				if (job != null)
 				{
 					SceneOnlySingleton<ITSupportStoryDLC>.Instance.TikkitBoard.TryMoveJobCardToInProgress(job as ITSupportJob, TikkITListType.Nightshift);
@@ -1207,8 +1205,8 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 			}
 			if (!m_caseOpen)
 			{
-				Pin[] componentsInChildren = m_case.GetComponentsInChildren<Pin>();
-				foreach (Pin pin in componentsInChildren)
+				Pin[] pins = m_case.GetComponentsInChildren<Pin>();
+				foreach (Pin pin in pins)
 				{
 					if (pin.GetComponentInParent<Slot>() == null && pin.m_uiName == PinName.Panel && pin.IsOpen())
 					{
@@ -1226,27 +1224,27 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 		{
 			return;
 		}
-		PowerConnector[] componentsInChildren = m_case.GetComponentInParent<WorkStation>().GetComponentsInChildren<PowerConnector>();
-		foreach (PowerConnector powerConnector in componentsInChildren)
+		PowerConnector[] powerConnectors = m_case.GetComponentInParent<WorkStation>().GetComponentsInChildren<PowerConnector>();
+		foreach (PowerConnector powerConnector in powerConnectors)
 		{
 			powerConnector.SetCannotConnect(cannot: false);
-			bool flag = on;
+			bool highlight = on;
 			// A connector that fails the filter but is a candidate on an unconnected part is still
 			// highlighted, marked as cannot connect.
-			if (flag && !FilterSelectable(powerConnector))
+			if (highlight && !FilterSelectable(powerConnector))
 			{
-				flag = false;
+				highlight = false;
 				if (IsPowerConnectorCandidate(powerConnector))
 				{
-					ComponentPC componentInParent = powerConnector.GetComponentInParent<ComponentPC>();
-					if ((bool)componentInParent && !componentInParent.IsConnected())
+					ComponentPC part = powerConnector.GetComponentInParent<ComponentPC>();
+					if ((bool)part && !part.IsConnected())
 					{
-						flag = true;
+						highlight = true;
 						powerConnector.SetCannotConnect(cannot: true);
 					}
 				}
 			}
-			powerConnector.SetHighlighted(flag);
+			powerConnector.SetHighlighted(highlight);
 		}
 	}
 
@@ -1256,8 +1254,8 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 		{
 			return;
 		}
-		WaterConnector[] componentsInChildren = m_case.GetComponentsInChildren<WaterConnector>();
-		foreach (WaterConnector waterConnector in componentsInChildren)
+		WaterConnector[] waterConnectors = m_case.GetComponentsInChildren<WaterConnector>();
+		foreach (WaterConnector waterConnector in waterConnectors)
 		{
 			if (!waterConnector.IsConnected())
 			{
@@ -1293,31 +1291,31 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 		{
 			if ((bool)(selectable as Plug))
 			{
-				PartInstanceContainer componentInParent = (selectable as MonoBehaviour).GetComponentInParent<PartInstanceContainer>();
-				ToolTips.SetComponent(I2.Loc.ScriptLocalization.WorkingOnPC.Unplug, componentInParent);
+				PartInstanceContainer container = (selectable as MonoBehaviour).GetComponentInParent<PartInstanceContainer>();
+				ToolTips.SetComponent(I2.Loc.ScriptLocalization.WorkingOnPC.Unplug, container);
 				return;
 			}
 			if (m_mode == Mode.DISASSEMBLY)
 			{
-				ComponentPC componentPC2 = selectable as ComponentPC;
-				if ((bool)componentPC2)
+				ComponentPC componentPC = selectable as ComponentPC;
+				if ((bool)componentPC)
 				{
-					PartInstanceContainer component = componentPC2.GetComponent<PartInstanceContainer>();
-					string text = ((!componentPC2.m_isPlaceholder) ? ((!IsFullReservoir(componentPC2)) ? I2.Loc.ScriptLocalization.WorkingOnPC.Remove : I2.Loc.ScriptLocalization.WorkingOnPC.Empty) : I2.Loc.ScriptLocalization.WorkingOnPC.Install);
-					ToolTips.SetComponent(text, component);
+					PartInstanceContainer container = componentPC.GetComponent<PartInstanceContainer>();
+					string text = ((!componentPC.m_isPlaceholder) ? ((!IsFullReservoir(componentPC)) ? I2.Loc.ScriptLocalization.WorkingOnPC.Remove : I2.Loc.ScriptLocalization.WorkingOnPC.Empty) : I2.Loc.ScriptLocalization.WorkingOnPC.Install);
+					ToolTips.SetComponent(text, container);
 				}
 			}
 			else if (m_mode == Mode.ASSEMBLY || m_mode == Mode.COMBO_ASSEMBLY)
 			{
-				PartInstanceContainer component2 = (selectable as MonoBehaviour).GetComponent<PartInstanceContainer>();
-				ToolTips.SetComponent(I2.Loc.ScriptLocalization.WorkingOnPC.Install, component2);
+				PartInstanceContainer container = (selectable as MonoBehaviour).GetComponent<PartInstanceContainer>();
+				ToolTips.SetComponent(I2.Loc.ScriptLocalization.WorkingOnPC.Install, container);
 			}
 			else if (m_mode == Mode.CABLING)
 			{
-				PartInstanceContainer componentInParent2 = (selectable as MonoBehaviour).GetComponentInParent<PartInstanceContainer>();
-				if ((bool)componentInParent2)
+				PartInstanceContainer container = (selectable as MonoBehaviour).GetComponentInParent<PartInstanceContainer>();
+				if ((bool)container)
 				{
-					ToolTips.SetComponent(I2.Loc.ScriptLocalization.WorkingOnPC.Connect, componentInParent2);
+					ToolTips.SetComponent(I2.Loc.ScriptLocalization.WorkingOnPC.Connect, container);
 				}
 			}
 		}
@@ -1370,10 +1368,10 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 		{
 			Slot slot = m_pendingSlotsForPlaceholders[0];
 			m_pendingSlotsForPlaceholders.RemoveAt(0);
-			Pin componentInParent = slot.GetComponentInParent<Pin>();
+			Pin pin = slot.GetComponentInParent<Pin>();
 			// Slots under a pin that is still animating are skipped; OnPinChange queues them again
 			// once it settles.
-			if ((bool)componentInParent && componentInParent.IsAnimating())
+			if ((bool)pin && pin.IsAnimating())
 			{
 				continue;
 			}
@@ -1393,16 +1391,16 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 					ComponentPC component = prefab.GetComponent<ComponentPC>();
 					if ((bool)component)
 					{
-						bool flag = true;
+						bool canInstall = true;
 						if (desc.m_type == PartDesc.Type.GPU)
 						{
 							if (!slot.CanInstallGPU(component))
 							{
-								flag = false;
+								canInstall = false;
 							}
 							else if (System.Linq.Enumerable.Any(m_case.m_computer.pciSlots, (PartInstance x) => x != null) && m_case.m_computer.gpuSlotsInCase != (slot.GetComponentInParent<Motherboard>() == null))
 							{
-								flag = false;
+								canInstall = false;
 							}
 						}
 						if (desc.m_type == PartDesc.Type.RESERVOIR)
@@ -1410,10 +1408,10 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 							PartDescReservoir partDescReservoir = desc as PartDescReservoir;
 							if (partDescReservoir != null && !slot.CanInstallReservoir(partDescReservoir))
 							{
-								flag = false;
+								canInstall = false;
 							}
 						}
-						if (flag)
+						if (canInstall)
 						{
 							component = slot.InstantiatePlaceholderPart(new PartInstance(ctrl.selectedItem.GetPartId()));
 							if (desc.m_type == PartDesc.Type.USB_DRIVE)
@@ -1422,13 +1420,13 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 							}
 							else if (desc.m_type == PartDesc.Type.RADIATOR && ctrl.LastComponentInstalled != null && !string.IsNullOrEmpty(ctrl.LastComponentInstalled.NextPartIdInCombo))
 							{
-								Radiator component2 = component.GetComponent<Radiator>();
-								if (component2 != null)
+								Radiator radiator = component.GetComponent<Radiator>();
+								if (radiator != null)
 								{
 									component.PreviousComponentInCombo = ctrl.LastComponentInstalled;
-									component2.FindPumpInComboAndConnect();
-									Renderer[] componentsInChildren = component.GetComponentsInChildren<Renderer>();
-									foreach (Renderer renderer in componentsInChildren)
+									radiator.FindPumpInComboAndConnect();
+									Renderer[] renderers = component.GetComponentsInChildren<Renderer>();
+									foreach (Renderer renderer in renderers)
 									{
 										renderer.enabled = false;
 									}
@@ -1529,14 +1527,13 @@ public class WorkingOnComputerState : WorkingOnComputerStateBase
 	private void EsportsCleanDeskTick(Ray mouseRay)
 	{
 		// A 1-unit ray that ignores layers. The first hit carrying a ClickToCleanObject is used.
-		RaycastHit[] array = Physics.RaycastAll(mouseRay, 1f);
+		RaycastHit[] hits = Physics.RaycastAll(mouseRay, 1f);
 		ClickToCleanObject clickToCleanObject = null;
-		if (array.Length > 0)
+		if (hits.Length > 0)
 		{
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < hits.Length; i++)
 			{
-				RaycastHit raycastHit = array[i];
-				clickToCleanObject = raycastHit.collider.gameObject.GetComponent<ClickToCleanObject>();
+				clickToCleanObject = hits[i].collider.gameObject.GetComponent<ClickToCleanObject>();
 				if ((bool)clickToCleanObject)
 				{
 					break;
