@@ -989,8 +989,8 @@ public class Slot : CBlocker
             if (!FitsSlot(controller.selectedItem.GetPart()))
                 return false;
         }
-        // A PCI cover can't be filled behind a card: num is its cover index, checked against each
-        // card's span.
+        // A PCI cover can't be filled behind a card: coverIndex is its cover index, checked
+        // against each card's span.
         if (m_slotType == SlotType.PCI_COVER)
         {
             //Don't let pci covers be filled if the pci slot its behind is occupied 
@@ -998,12 +998,12 @@ public class Slot : CBlocker
             Motherboard mb = c.GetMotherboard();
             if (mb)
             {
-                int num = Array.IndexOf(c.pciCoverSlots, this);
+                int coverIndex = Array.IndexOf(c.pciCoverSlots, this);
                 foreach (Slot s in mb.GetComponentsInChildren<Slot>().Concat(m_case.gpuSlots))
                 {
                     if (s.m_slotType == SlotType.PCI && s.m_component && !s.m_component.m_isPlaceholder)
                     {
-                        if (num >= s.firstSlotOccupied && num < s.firstSlotOccupied + s.m_component.numberOfSlotsOccupied)
+                        if (coverIndex >= s.firstSlotOccupied && coverIndex < s.firstSlotOccupied + s.m_component.numberOfSlotsOccupied)
                             return false;
                     }
                 }
@@ -1142,10 +1142,10 @@ public class Slot : CBlocker
         // PCI cards mirror into the matching GPU proxy slot and cover the PCI brackets they span.
         if (m_slotType == SlotType.PCI)
         {
-            foreach (Slot s2 in m_case.gpuProxySlots)
+            foreach (Slot proxySlot in m_case.gpuProxySlots)
             {
-                if (s2.slotOrderNumber == slotOrderNumber)
-                    s2.SetProxy(pc);
+                if (proxySlot.slotOrderNumber == slotOrderNumber)
+                    proxySlot.SetProxy(pc);
             }
             SetPCIBlockers(pc.numberOfSlotsOccupied);
 
@@ -1396,16 +1396,16 @@ public class Slot : CBlocker
             //Only to the used PCI slots
             for (int i = comp.Slot.firstSlotOccupied; i < comp.Slot.firstSlotOccupied + comp.numberOfSlotsOccupied && i < caseC.pciCoverSlots.Length; i++)
             {
-                Transform obj = c.pciCoverSlots[i].transform.GetChild(0);
-                Transform obj2 = GameObject.Instantiate(obj, caseC.pciCoverSlots[i].transform);
-                Screw screw = obj2.GetComponentInChildren<Screw>();
+                Transform prefabCover = c.pciCoverSlots[i].transform.GetChild(0);
+                Transform coverCopy = GameObject.Instantiate(prefabCover, caseC.pciCoverSlots[i].transform);
+                Screw screw = coverCopy.GetComponentInChildren<Screw>();
                 if (screw == null)
                 {
-                    DestroyImmediate(obj2.gameObject);
+                    DestroyImmediate(coverCopy.gameObject);
                     break;
                 }
                 screw.transform.parent = comp.transform;
-                DestroyImmediate(obj2.gameObject);
+                DestroyImmediate(coverCopy.gameObject);
 
                 screwsFound = false;
             }
@@ -1490,11 +1490,11 @@ public class Slot : CBlocker
         // numberOfSlotsOccupied entries.
         for (int i = 1; i < radiatorComponent.numberOfSlotsOccupied; i++)
         {
-            Slot s2 = radiatorSlots[i];
+            Slot spannedSlot = radiatorSlots[i];
 
-            slots.Add(s2);
+            slots.Add(spannedSlot);
             if (!isPlaceholder)
-                s2.SetProxy(radiatorComponent);
+                spannedSlot.SetProxy(radiatorComponent);
         }
 
         // Only placeholders record wanted slots, used as blockers during an install check.
