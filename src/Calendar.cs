@@ -108,15 +108,14 @@ public class Calendar
 	{
 		// Move forward to the first sell day, then add a weekly event for 520 weeks, about ten
 		// years, so the list gains 520 entries per call.
-		int num = this.GetToday();
-		while (!ITSupportStoryDLC.IsSellDay(num))
+		int firstSellDay = this.GetToday();
+		while (!ITSupportStoryDLC.IsSellDay(firstSellDay))
 		{
-			num++;
+			firstSellDay++;
 		}
-		int num2 = num;
 		for (int i = 0; i < 520; i++)
 		{
-			this.m_events.Add(new CalendarEvent(num2 + i * 7, CalendarEvent.Type.DLC2_SELL_DAY, -1, string.Empty, false));
+			this.m_events.Add(new CalendarEvent(firstSellDay + i * 7, CalendarEvent.Type.DLC2_SELL_DAY, -1, string.Empty, false));
 		}
 		this.m_dirty = true;
 	}
@@ -191,7 +190,7 @@ public class Calendar
 		{
 			startDate = new DateTime(CareerConstants.s_startDateYear, CareerConstants.s_startDateMonth, CareerConstants.s_startDateDay);
 		}
-		return startDate.AddDays((double)day);
+		return startDate.AddDays(day);
 	}
 
 	public string GetDateString(int day, string format)
