@@ -64,10 +64,10 @@ public class CalendarEvent
 			DateTime date = cal.GetDate(day);
 			// Constructing the date throws if m_day is past the month's length, so recurring days
 			// must stay valid in every month, as 1, 10, 17, 20 and 25 are.
-			DateTime d = new DateTime(date.Year, date.Month, this.m_day);
-			int num = day + (d - date).Days;
-			num = cal.GetNextWorkingDay(num);
-			return num == day;
+			DateTime eventDate = new DateTime(date.Year, date.Month, this.m_day);
+			int eventDay = day + (eventDate - date).Days;
+			eventDay = cal.GetNextWorkingDay(eventDay);
+			return eventDay == day;
 		}
 		return day == this.m_day;
 	}
