@@ -502,13 +502,13 @@ public class OS : MonoBehaviour
     {
         // Counts the consecutive terms stem1, stem2, ... that have a translation, then picks one
         // of them. If stem1 has none, Random.Range(1, 1) returns 1.
-        int num = 1;
-        while (!string.IsNullOrEmpty((stem + num).Localized(false)))
+        int firstMissing = 1;
+        while (!string.IsNullOrEmpty((stem + firstMissing).Localized(false)))
         {
-            ++num;
+            ++firstMissing;
         }
 
-        return stem + Random.Range(1, num);
+        return stem + Random.Range(1, firstMissing);
     }
 
     public Sprite GetWallPaperSprite(string wallpaper)
