@@ -174,9 +174,9 @@ public class AchievementDesc : HTMLTableReadable
 
                             var job = CareerStatus.Get().GetJob(comp.m_status.jobID);
 
-                            foreach (var obj in job.GetObjectives())
+                            foreach (var objective in job.GetObjectives())
                             {
-                                if (obj.GetType() == Objective.Type.BENCHMARK_SCORE && comp.m_status.lastBenchMark == (obj as BenchmarkScoreObjective).GetTargetScore())
+                                if (objective.GetType() == Objective.Type.BENCHMARK_SCORE && comp.m_status.lastBenchMark == (objective as BenchmarkScoreObjective).GetTargetScore())
                                     return 1;
                             }
 
