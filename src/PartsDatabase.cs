@@ -136,28 +136,28 @@ public static class PartsDatabase
         {
             return null;
         }
-        GameObject obj = Object.Instantiate(prefab, _parent);
+        GameObject partObject = Object.Instantiate(prefab, _parent);
         if (swap)
         {
             if (desc.m_subPart == null)
             {
-                swap.ApplyObjectSwaps(obj);
+                swap.ApplyObjectSwaps(partObject);
             }
-            swap.ApplyMaterialSwaps(obj);
+            swap.ApplyMaterialSwaps(partObject);
         }
-        PartInstanceContainer holder = obj.GetComponent<PartInstanceContainer>();
+        PartInstanceContainer holder = partObject.GetComponent<PartInstanceContainer>();
         if (!holder)
         {
-            holder = obj.AddComponent<PartInstanceContainer>();
+            holder = partObject.AddComponent<PartInstanceContainer>();
         }
         holder.SetInstance(_part);
-        ComponentPC component = obj.GetComponent<ComponentPC>();
+        ComponentPC component = partObject.GetComponent<ComponentPC>();
         if (component)
         {
             component.PostSwap();
         }
-        obj.SetActive(true);
-        return obj;
+        partObject.SetActive(true);
+        return partObject;
     }
 
     // A drawn icon if one is registered, else a rendered preview (when the scene has a previewer).
