@@ -56,15 +56,15 @@ public class PeripheralSlot : MonoInteractable
         {
             career.RemoveItemFromInventory(part);
         }
-        GameObject obj = PartsDatabase.InstantiatePart(part, transform);
-        if (obj)
+        GameObject peripheralObject = PartsDatabase.InstantiatePart(part, transform);
+        if (peripheralObject)
         {
-            obj.transform.localPosition = Vector3.zero;
-            obj.transform.localRotation = Quaternion.identity;
-            Peripheral peripheral = obj.GetComponent<Peripheral>();
+            peripheralObject.transform.localPosition = Vector3.zero;
+            peripheralObject.transform.localRotation = Quaternion.identity;
+            Peripheral peripheral = peripheralObject.GetComponent<Peripheral>();
             if (!peripheral)
             {
-                peripheral = obj.AddComponent<Peripheral>();
+                peripheral = peripheralObject.AddComponent<Peripheral>();
             }
             peripheral.m_partId = part.GetPartId();
         }
