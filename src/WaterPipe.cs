@@ -86,8 +86,8 @@ public class WaterPipe : CBlocker, ISelectable
 
     private static WaterConnector Find(Case _case, GameObjectRelativePath _path)
     {
-        GameObject obj = _path != null ? _path.GetFor(_case.gameObject) : null;
-        return obj ? obj.GetComponent<WaterConnector>() : null;
+        GameObject connectorObject = _path != null ? _path.GetFor(_case.gameObject) : null;
+        return connectorObject ? connectorObject.GetComponent<WaterConnector>() : null;
     }
 
     public WaterPipeSave Save(Case _case)
