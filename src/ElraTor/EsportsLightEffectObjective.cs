@@ -47,31 +47,31 @@ namespace ElraTor {
         /// </summary>
         public override void ConditionRandomComputer(Job job, ComputerSave start, ComputerSave finish) {
             LEDDriverConfig lEDDriverConfig = LEDDriverConfig.CreateForComputer(start);
-            int num = 0;
+            int usableLights = 0;
             foreach (string light in lEDDriverConfig.GetLights()) {
                 foreach (LEDConfig item in lEDDriverConfig.GetConfig(light)) {
                     // Any light can show STATIC or count for ANY; other effects need lights whose
                     // effect can be changed.
                     if (m_targetEffect == LEDEffect.STATIC || m_anyType) {
-                        num++;
+                        usableLights++;
                     } else if (item.m_allowChangeEffect) {
-                        num++;
+                        usableLights++;
                     }
                 }
             }
 
             // With a positive target and no usable lights the job could never pass, so it is
             // discarded.
-            if (m_minLights >= 1 && num == 0) {
+            if (m_minLights >= 1 && usableLights == 0) {
                 Debug.Log("EsportsLightEffectObjective:No compatible lights on this PC. Will discard.");
                 finish.MarkJobInvalid(this);
                 return;
             }
 
             // Example: a target of 5 on a PC with 3 usable lights becomes 3.
-            if (m_minLights > num) {
+            if (m_minLights > usableLights) {
                 Debug.Log("EsportsLightEffectObjective:More lights required than this PC can handle. Dropping the target count.");
-                m_minLights = num;
+                m_minLights = usableLights;
             }
         }
 
@@ -114,26 +114,26 @@ namespace ElraTor {
                 return false;
             }
 
-            int num = 0;
-            bool flag = true;
+            int matchingLights = 0;
+            bool allMatch = true;
             foreach (string light in save.m_software.m_LEDConfig.GetLights()) {
                 foreach (LEDConfig item in save.m_software.m_LEDConfig.GetConfig(light)) {
                     // Every light entry counts, including ones whose effect cannot be changed, so
                     // in "all" mode a fixed light with another effect fails the check.
                     if (item.m_effect == m_targetEffect || m_anyType) {
-                        num++;
+                        matchingLights++;
                     } else {
-                        flag = false;
+                        allMatch = false;
                     }
                 }
             }
 
             // In "all" mode one mismatch fails the objective, whatever the count.
             if (m_minLights == -1) {
-                return flag;
+                return allMatch;
             }
 
-            if (num >= m_minLights) {
+            if (matchingLights >= m_minLights) {
                 return true;
             }
 
