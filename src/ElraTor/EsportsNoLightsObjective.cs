@@ -12,16 +12,16 @@ namespace ElraTor {
         /// </summary>
         public override void ConditionRandomComputer(Job job, ComputerSave start, ComputerSave finish) {
             LEDDriverConfig lEDDriverConfig = LEDDriverConfig.CreateForComputer(start);
-            int num = 0;
+            int compatibleLights = 0;
             foreach (string light in lEDDriverConfig.GetLights()) {
                 foreach (LEDConfig item in lEDDriverConfig.GetConfig(light)) {
                     if (item.m_allowChangeEffect && item.m_allowChangeColour) {
-                        num++;
+                        compatibleLights++;
                     }
                 }
             }
 
-            if (num <= 0) {
+            if (compatibleLights <= 0) {
                 Debug.Log("EsportsNoLightsObjective:No compatible lights on this PC. Will discard.");
                 finish.MarkJobInvalid(this);
             }
