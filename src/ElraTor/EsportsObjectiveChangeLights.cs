@@ -13,19 +13,19 @@ namespace ElraTor {
         /// </summary>
         public override void ConditionRandomComputer(Job job, ComputerSave start, ComputerSave finish) {
             LEDDriverConfig lEDDriverConfig = LEDDriverConfig.CreateForComputer(start);
-            int num = 0;
+            int compatibleLights = 0;
             foreach (string light in lEDDriverConfig.GetLights()) {
                 foreach (LEDConfig item in lEDDriverConfig.GetConfig(light)) {
                     if (item.m_allowChangeEffect && item.m_allowChangeColour) {
-                        num++;
+                        compatibleLights++;
                     }
                 }
             }
 
             // Example: a request for 4 on a PC with 2 such lights becomes 2.
-            if (num < m_number) {
+            if (compatibleLights < m_number) {
                 Debug.Log("EsportsObjectiveChangeLights:ConditionRandomComputer:PC does not have enough lightable components, dropping the requested count.");
-                m_number = num;
+                m_number = compatibleLights;
             }
         }
     }
