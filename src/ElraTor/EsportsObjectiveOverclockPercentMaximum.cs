@@ -27,14 +27,14 @@ namespace ElraTor {
 
             PartDescCPU partDescCPU = _computer.cpuID.GetPart() as PartDescCPU;
             int cPUSpeed = _computer.GetBiosConfig().GetCPUSpeed();
-            int num = partDescCPU.m_maxFreqMhz;
-            num -= cPUSpeed;
+            int headroom = partDescCPU.m_maxFreqMhz;
+            headroom -= cPUSpeed;
             // Clamped so a part already above its maximum is never given a target below its
             // current speed.
-            num = Mathf.Max(0, num);
-            int num2 = (int)((float)num * _targetMultiplier);
+            headroom = Mathf.Max(0, headroom);
+            int boost = (int)((float)headroom * _targetMultiplier);
             // The cast truncates, so the target rounds down.
-            return num2 += cPUSpeed;
+            return boost + cPUSpeed;
         }
 
         /// <summary>
@@ -44,11 +44,10 @@ namespace ElraTor {
             PartInstance gPU = _computer.GetGPU();
             if (gPU != null && gPU.GetPart() is PartDescGPU partDescGPU) {
                 int gpuClock = _computer.GetBiosConfig().m_gpuClock;
-                int num = partDescGPU.m_maxCoreClockFreq;
-                int num2 = num - gpuClock;
-                num2 = Mathf.Max(0, num2);
-                int num3 = (int)((float)num2 * _targetMultiplier);
-                return num3 += gpuClock;
+                int headroom = partDescGPU.m_maxCoreClockFreq - gpuClock;
+                headroom = Mathf.Max(0, headroom);
+                int boost = (int)((float)headroom * _targetMultiplier);
+                return boost + gpuClock;
             }
 
             Debug.LogError("EsportsObjectiveOverclockPercentMaximum:CalculateTargetGPUSpeed:Unable to find a GPU, is there a ReplaceGPU objective too? " + m_ownerJob.GetDesc().m_id);
