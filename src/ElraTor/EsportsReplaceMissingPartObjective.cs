@@ -108,13 +108,13 @@ namespace ElraTor {
 
         public override bool TestSatisifiedBy(Job job, ComputerSave save) {
             // Counts every matching part on the PC, not only new ones.
-            var enumerable = save.GetAllParts().Where(x => ReplacementSatisfiedBy(x.GetPart().m_type));
-            int num = 0;
-            foreach (var item in enumerable) {
-                num++;
+            var matchingParts = save.GetAllParts().Where(x => ReplacementSatisfiedBy(x.GetPart().m_type));
+            int matchingCount = 0;
+            foreach (var item in matchingParts) {
+                matchingCount++;
             }
 
-            if (num >= m_quantity) {
+            if (matchingCount >= m_quantity) {
                 return true;
             }
 
