@@ -17,18 +17,18 @@ namespace ElraTor {
 
         public EsportsReplacePeripheralObjective(ObjectiveDesc desc, Job forJob) : base(desc) {
             m_ownerJob = forJob;
-            bool flag = false;
+            bool matched = false;
             // The parameter is matched by its index in s_typeNames, so the enum order must follow
             // that array.
             for (int i = 0; i < PartDesc.s_typeNames.Length; i++) {
                 if (string.Equals(desc.m_params[0], PartDesc.s_typeNames[i], StringComparison.OrdinalIgnoreCase)) {
                     m_peripheralType = (PartDesc.Type)i;
-                    flag = true;
+                    matched = true;
                     break;
                 }
             }
 
-            if (!flag) {
+            if (!matched) {
                 Debug.LogWarningFormat("EsportsReplacePeripheralObjective:Unable to match peripheral [{0}] in [{1}]", new object[] {
                     desc.m_params[0],
                     desc.m_id
@@ -49,8 +49,8 @@ namespace ElraTor {
 
         public override string GetDescription(Job job) {
             string stringId = "Objectives/ESPORTS_DLC_REPLACE_PERIPHERAL";
-            string stringId2 = "PeripheralNames/" + m_peripheralType;
-            string result = string.Format(stringId.Localized(), stringId2.Localized());
+            string peripheralNameId = "PeripheralNames/" + m_peripheralType;
+            string result = string.Format(stringId.Localized(), peripheralNameId.Localized());
             return result;
         }
 
@@ -99,10 +99,10 @@ namespace ElraTor {
                     return;
                 }
 
-                bool monitorSwapped = m_monitorSwapped;
+                bool previouslySwapped = m_monitorSwapped;
                 m_monitorSwapped = m_monitorSlot.GetMonitorChangedFlag();
                 // The display is turned on only on the tick the flag first becomes true.
-                if (m_monitorSwapped && m_monitorSwapped != monitorSwapped && extendedWorkStationBase != null) {
+                if (m_monitorSwapped && m_monitorSwapped != previouslySwapped && extendedWorkStationBase != null) {
                     extendedWorkStationBase.ShowDisplayOnMonitor(true);
                 }
             }
