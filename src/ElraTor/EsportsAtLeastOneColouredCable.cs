@@ -41,9 +41,9 @@ namespace ElraTor
 		public override string GetDescription( Job job )
 		{
 			string key = "Objectives/ESPORTS_AT_LEAST_ONE_COLOURED_CABLE";
-			string num = m_quantity.ToString();
+			string quantity = m_quantity.ToString();
 			string localised = ("Cables/" + m_colour).Localized();
-			string desc = string.Format(key.Localized(), num, localised);
+			string desc = string.Format(key.Localized(), quantity, localised);
 			return desc;
 		}
 
