@@ -32,9 +32,9 @@ namespace ElraTor
         /// </summary>
         public static ITSupportScoring.HappinessLevel GetHappinessFromStarRating(float _stars)
         {
-            int num = (int) Mathf.Floor(_stars);
+            int wholeStars = (int) Mathf.Floor(_stars);
             ITSupportScoring.HappinessLevel happinessLevel = ITSupportScoring.HappinessLevel.UNSET;
-            switch (num)
+            switch (wholeStars)
             {
                 case 1:
                     happinessLevel = ITSupportScoring.HappinessLevel.UNHAPPY;
@@ -52,7 +52,7 @@ namespace ElraTor
                     happinessLevel = ITSupportScoring.HappinessLevel.ECSTATIC;
                     break;
                 default:
-                    Debug.LogError((object) ("ITSupportUIScoring:Unable to convert stars to happiness: " + (object) _stars));
+                    Debug.LogError("ITSupportUIScoring:Unable to convert stars to happiness: " + _stars);
                     break;
             }
             return happinessLevel;
@@ -69,11 +69,11 @@ namespace ElraTor
             if (m_careerStatus == null)
                 m_careerStatus = CareerStatus.Get();
 
-            int num1 = m_careerStatus.GetCash();
-            if (m_setCash != num1)
+            int cash = m_careerStatus.GetCash();
+            if (m_setCash != cash)
             {
-                m_setCash = num1;
-                m_moneyAmount.text = "$" + PlayerStatus.ToString(num1);
+                m_setCash = cash;
+                m_moneyAmount.text = "$" + PlayerStatus.ToString(cash);
             }
             // Writing the icon only on a level change keeps the sprite and texture from being
             // looked up every frame.
@@ -90,12 +90,12 @@ namespace ElraTor
                 // The bar shows progress inside the current level. With thresholds [100, 250] and
                 // 175 kudos, the zero-indexed level is 1, the floor is 100 and the fill is 75/150
                 // = 0.5.
-                int num2 = LevelProgression.GetZeroIndexedLevel(kudos);
-                int num3 = num2 <= 0 ? 0 : LevelProgression.s_levelKudosThreshold[num2 - 1];
+                int zeroIndexedLevel = LevelProgression.GetZeroIndexedLevel(kudos);
+                int levelFloor = zeroIndexedLevel <= 0 ? 0 : LevelProgression.s_levelKudosThreshold[zeroIndexedLevel - 1];
                 // The fill is clamped at 1 so it stays full if kudos pass the last threshold.
-                m_influencerBar.fillAmount = Mathf.Min(1f, (float) (kudos - num3) / (float) (LevelProgression.s_levelKudosThreshold[num2] - num3));
+                m_influencerBar.fillAmount = Mathf.Min(1f, (float) (kudos - levelFloor) / (float) (LevelProgression.s_levelKudosThreshold[zeroIndexedLevel] - levelFloor));
                 // The level is shown one-based, so the zero-indexed level 0 appears as "Level: 1".
-                m_influencerText.text = StringExt.Localized("HUD/LEVEL", true) + ": " + (num2 + 1).ToString();
+                m_influencerText.text = StringExt.Localized("HUD/LEVEL", true) + ": " + (zeroIndexedLevel + 1).ToString();
             }
             // The easy-mode indicator is refreshed every frame, not cached like the other values.
             m_easyIndicator.SetActive(SceneOnlySingleton<ITSupportStoryDLC>.Instance.Progression.EasyModeData.CashInjection);
