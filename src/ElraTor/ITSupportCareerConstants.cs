@@ -386,60 +386,60 @@ namespace ElraTor
             {
                 // For example, "ITSupportLevelNewJobsPerDay" and "Level_3" combine to the path
                 // "ITSupportLevelNewJobsPerDay.Level_3".
-                string str1 = htmlTableReader.GetColumn(1) + "." + htmlTableReader.GetColumn(2);
+                string fieldPath = htmlTableReader.GetColumn(1) + "." + htmlTableReader.GetColumn(2);
                 string column = htmlTableReader.GetColumn(3);
-                object obj1 = (object) null;
-                System.Reflection.FieldInfo fieldInfo = (System.Reflection.FieldInfo) null;
-                Type type = (Type) null;
+                object fieldOwner = null;
+                System.Reflection.FieldInfo fieldInfo = null;
+                Type type = null;
                 // The first segment resolves a type in the same namespace as
                 // ITSupportCareerConstants. Each later segment steps one field deeper into that
                 // type.
-                foreach (string str2 in str1.Split('.'))
+                foreach (string segment in fieldPath.Split('.'))
                 {
-                    if (type == (Type) null)
+                    if (type == null)
                     {
                         // Type.GetType with a bare name only searches the calling assembly and
                         // mscorlib, so the named type must live in this assembly.
-                        type = Type.GetType(typeof(ITSupportCareerConstants).Namespace + "." + str2);
-                        if (type == (Type) null)
+                        type = Type.GetType(typeof(ITSupportCareerConstants).Namespace + "." + segment);
+                        if (type == null)
                             break;
                     }
                     else
                     {
-                        // Walks down nested fields. obj1 stays null while the fields are static,
+                        // Walks down nested fields. fieldOwner stays null while the fields are static,
                         // and becomes the instance that owns the next field.
-                        obj1 = fieldInfo == (System.Reflection.FieldInfo) null ? (object) null : fieldInfo.GetValue(obj1);
-                        fieldInfo = obj1 != null ? obj1.GetType().GetField(str2) : type.GetField(str2);
-                        if (fieldInfo == (System.Reflection.FieldInfo) null)
+                        fieldOwner = fieldInfo == null ? null : fieldInfo.GetValue(fieldOwner);
+                        fieldInfo = fieldOwner != null ? fieldOwner.GetType().GetField(segment) : type.GetField(segment);
+                        if (fieldInfo == null)
                             break;
                     }
                 }
                 // An unknown type or field logs an error with the row's position and skips that
                 // row, so one bad row does not stop the load.
-                if (fieldInfo == (System.Reflection.FieldInfo) null)
+                if (fieldInfo == null)
                 {
                     Debug.LogErrorFormat("{0} is not a valid type path at {1} x", new object[2]
                     {
-            (object) str1,
-            (object) htmlTableReader.Describe()
+            fieldPath,
+            htmlTableReader.Describe()
                     });
                 }
                 else if (fieldInfo.FieldType == typeof(float))
-                    fieldInfo.SetValue(obj1, (object) HTMLTableReader.GetFloatFromString(new GetString(htmlTableReader.Describe), column));
+                    fieldInfo.SetValue(fieldOwner, HTMLTableReader.GetFloatFromString(new GetString(htmlTableReader.Describe), column));
                 else if (fieldInfo.FieldType == typeof(int))
-                    fieldInfo.SetValue(obj1, (object) HTMLTableReader.GetIntFromString(new GetString(htmlTableReader.Describe), column));
+                    fieldInfo.SetValue(fieldOwner, HTMLTableReader.GetIntFromString(new GetString(htmlTableReader.Describe), column));
                 else if (fieldInfo.FieldType == typeof(bool))
-                    fieldInfo.SetValue(obj1, (object) HTMLTableReader.GetBoolFromString(new GetString(htmlTableReader.Describe), column));
+                    fieldInfo.SetValue(fieldOwner, HTMLTableReader.GetBoolFromString(new GetString(htmlTableReader.Describe), column));
                 else if (fieldInfo.FieldType == typeof(LocalizedString))
                 {
                     // LocalizedString is fetched, changed and written back as a whole; if it is a
                     // struct, editing it in place would only change a copy.
-                    LocalizedString localizedString = (LocalizedString) fieldInfo.GetValue(obj1);
+                    LocalizedString localizedString = (LocalizedString) fieldInfo.GetValue(fieldOwner);
                     localizedString.mTerm = column;
-                    fieldInfo.SetValue(obj1, (object) localizedString);
+                    fieldInfo.SetValue(fieldOwner, localizedString);
                 }
                 else if (fieldInfo.FieldType == typeof(string))
-                    fieldInfo.SetValue(obj1, (object) column);
+                    fieldInfo.SetValue(fieldOwner, column);
             }
         }
     }
