@@ -85,19 +85,19 @@ namespace ElraTor
 		public override void ForceOpenItem(string _itemID)
 		{
 			base.ForceOpenItem(_itemID);
-			int num = -1;
-			if (!int.TryParse(_itemID, out num))
+			int parsedId = -1;
+			if (!int.TryParse(_itemID, out parsedId))
 			{
 				Debug.LogError("TabletAppOfficeEmail:ForceOpenItem:Unable to parse ID: " + _itemID);
 				return;
 			}
-			if (num < 0)
+			if (parsedId < 0)
 			{
-				this.m_emailApp.SetJobFocusFromID(-num);
+				this.m_emailApp.SetJobFocusFromID(-parsedId);
 			}
 			else
 			{
-				this.m_emailApp.SetEmailFocusFromID(num);
+				this.m_emailApp.SetEmailFocusFromID(parsedId);
 			}
 		}
 	}
