@@ -89,8 +89,8 @@ namespace ElraTor
 		{
 			// Adding an id already in stock merges the entries: the count is added, while
 			// availability and days on sale are overwritten.
-			bool flag = this.m_stock.Any((TabletShopItemBase item) => item.id == _itemDesc.id);
-			if (flag)
+			bool alreadyInStock = this.m_stock.Any((TabletShopItemBase item) => item.id == _itemDesc.id);
+			if (alreadyInStock)
 			{
 				TabletShopItemBase tabletShopItemBase = this.m_stock.Find((TabletShopItemBase item) => item.id == _itemDesc.id);
 				tabletShopItemBase.IncreaseStockCount(_count);
@@ -189,21 +189,21 @@ namespace ElraTor
 			this.m_termsAndConditions.SetActive(false);
 			// The InStore and OutOfStock filters show every item. Other filters show only items
 			// with matching availability. Out-of-stock items are hidden under every filter.
-			bool flag = this.m_filter == TabletShopStockAvailability.InStore || this.m_filter == TabletShopStockAvailability.OutOfStock;
+			bool showsAnyAvailability = this.m_filter == TabletShopStockAvailability.InStore || this.m_filter == TabletShopStockAvailability.OutOfStock;
 			foreach (TabletShopItemBase tabletShopItemBase in this.m_stock)
 			{
-				TabletShopItemBargainBasement component = tabletShopItemBase.GetComponent<TabletShopItemBargainBasement>();
-				if (!flag && component.stockAvailability != this.m_filter)
+				TabletShopItemBargainBasement bargainItem = tabletShopItemBase.GetComponent<TabletShopItemBargainBasement>();
+				if (!showsAnyAvailability && bargainItem.stockAvailability != this.m_filter)
 				{
-					component.gameObject.SetActive(false);
+					bargainItem.gameObject.SetActive(false);
 				}
-				else if (component.stockAvailability == TabletShopStockAvailability.OutOfStock)
+				else if (bargainItem.stockAvailability == TabletShopStockAvailability.OutOfStock)
 				{
-					component.gameObject.SetActive(false);
+					bargainItem.gameObject.SetActive(false);
 				}
 				else
 				{
-					component.gameObject.SetActive(true);
+					bargainItem.gameObject.SetActive(true);
 				}
 			}
 		}
