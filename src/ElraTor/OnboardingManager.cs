@@ -195,11 +195,11 @@ public class OnboardingManager : MonoBehaviour {
 
     case PCBS.GameState.UI: {
       bool check_ui = false;
-      var obj =
+      var state =
           GameController.Get().GetCurrentStateForOneSpecificInstanceWhereINeedItDontUseThisGenerically();
 
-      if (obj != null) {
-        UIState ui_state = obj as UIState;
+      if (state != null) {
+        UIState ui_state = state as UIState;
         if (ui_state != null) {
           GameObject go = ui_state.GetUIGameObject();
           if (go != null) {
