@@ -47,15 +47,19 @@ public class ComponentPreview : MonoBehaviour {
 
 	RenderTexture m_renderTarget;
 
-    static public Sprite GetPreview(PartDesc part, bool forceNew = false) {
-
-        string  partId;
+    // Requests and generated sprites are keyed by the part id, with "/subPart" when a sub part is set.
+    static string PreviewKey(PartDesc part) {
 
         if (part.m_subPart == null) {
-            partId = part.m_id;
+            return part.m_id;
         } else {
-            partId = part.m_id + "/" + part.m_subPart;
+            return part.m_id + "/" + part.m_subPart;
         }
+    }
+
+    static public Sprite GetPreview(PartDesc part, bool forceNew = false) {
+
+        string  partId = PreviewKey(part);
 
         // Lets previews be requested before this object's Awake has run, including outside play
         // mode.
@@ -110,8 +114,8 @@ public class ComponentPreview : MonoBehaviour {
             do { } while (co.MoveNext());
         }
 
-        // Looks up with the same key as the request, including "/subPart" when a sub part is set.
-        string partId = part.m_subPart == null ? part.m_id : part.m_id + "/" + part.m_subPart;
+        // Looks up with the same key as the request.
+        string partId = PreviewKey(part);
         if (m_generated.ContainsKey(partId)) {
             return m_generated[partId];
         }
