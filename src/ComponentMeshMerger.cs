@@ -31,13 +31,17 @@ public class ComponentMeshMerger
 
         // Keep only fans and LEDs whose nearest ComponentPC or Case is this root, so parts nested
         // inside another component are left to that component's merger.
-        m_fans = transform.GetComponentsInChildren<Fan> ().Where (x => 
-        	(x.GetComponentInParent<ComponentPC> () && x.GetComponentInParent<ComponentPC> ().transform == transform) 
-        	|| (x.GetComponentInParent<Case> () && x.GetComponentInParent<Case> ().transform == transform)).ToArray ();
+        // A fan or LED may have no ComponentPC or no Case above it; a missing one does not match.
+        bool OwnedByRoot(Component x)
+        {
+        	ComponentPC pc = x.GetComponentInParent<ComponentPC> ();
+        	Case caseC = x.GetComponentInParent<Case> ();
+        	return (pc && pc.transform == transform) || (caseC && caseC.transform == transform);
+        }
+
+        m_fans = transform.GetComponentsInChildren<Fan> ().Where (OwnedByRoot).ToArray ();
         
-        m_leds = transform.GetComponentsInChildren<LED> ().Where (x => 
-        	(x.GetComponentInParent<ComponentPC> () && x.GetComponentInParent<ComponentPC> ().transform == transform) 
-        	|| (x.GetComponentInParent<Case> () && x.GetComponentInParent<Case> ().transform == transform)).ToArray ();
+        m_leds = transform.GetComponentsInChildren<LED> ().Where (OwnedByRoot).ToArray ();
 
         DoChildren(transform);
         BuildMeshAndRenderer();
