@@ -194,10 +194,6 @@ public class EmailPane : UnityEngine.MonoBehaviour {
 				{
 					m_positiveButton.interactable = false;
 				}
-				else
-				{
-					m_positiveButton.interactable = true;
-				}
 			}
 		}
 	}
