@@ -121,11 +121,7 @@ public class InstallLightsObjective : Objective
             }
             else
             {
-                foreach (var config in save.m_software.m_LEDConfig.GetConfig(lightId))
-                {
-                    hasActiveConfig = true;
-                    break;
-                }
+                hasActiveConfig = save.m_software.m_LEDConfig.GetConfig(lightId).Count > 0;
             }
 
             // If we don't have any light configs at all, we'll count this as not having any lights installed at all
