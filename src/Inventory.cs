@@ -65,6 +65,7 @@ public class Inventory : MonoBehaviour
     /// order, because clicks map a button's sibling index into this array.
     /// </summary>
     static PartDesc.ShopCategory[] s_partCategories = {
+        PartDesc.ShopCategory.All,
         PartDesc.ShopCategory.Misc,
         PartDesc.ShopCategory.CPU,
         PartDesc.ShopCategory.Cooling,

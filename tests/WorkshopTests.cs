@@ -145,6 +145,8 @@ namespace Tests
             game.Do("click ResetFreebuild(Clone)", "click Yes", "wait 4s");
             Assert.Equal(GameMode.FREEBUILD, GameController.Get().m_gameMode);
             Assert.False(CareerStatus.Get().IsUpgradeActive("AutoConnect"));
+            // With no case chosen the parts open on All, the category that only free build shows.
+            Assert.Contains("[All] (disabled)", game.Do("press Inventory", "wait 2", "show Categories"));
         }
 
         [Fact]
