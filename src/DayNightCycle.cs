@@ -76,15 +76,13 @@ public class DayNightCycle : MonoBehaviour
         m_skyboxMaterial = new Material(RenderSettings.skybox);
         RenderSettings.skybox = m_skyboxMaterial;
 
-        // Runs before the sun fallback, so the first ApplyTime may skip lighting if no sun was
-        // assigned.
-        TimeOfDay = m_defaultTimeOfDay;
-
         if (m_sun == null)
         {
             // if the sun isn't set, use the one specified in the render settings
             m_sun = RenderSettings.sun;
         }
+
+        TimeOfDay = m_defaultTimeOfDay;
     }
 
     private void ApplyTime()
