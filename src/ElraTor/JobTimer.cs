@@ -20,6 +20,7 @@ public class JobTimer : MonoBehaviour {
 
   public void Initialise(EsportsStoryDLC _owner) {
     m_owner = _owner;
+    m_progression = m_owner.Progression;
   }
 
   private void Awake() {
@@ -27,13 +28,15 @@ public class JobTimer : MonoBehaviour {
   }
 
   /// <summary>
-  /// Re-reads Progression from the owner every time, so Initialise must have run before Awake calls
-  /// this.
+  /// Re-reads Progression from the owner every time once Initialise has given one; Awake may run
+  /// before that.
   /// </summary>
   private void Show(bool _show) {
     m_uiRoot.SetActive(_show);
 
-    m_progression = m_owner.Progression;
+    if (m_owner != null) {
+      m_progression = m_owner.Progression;
+    }
   }
 
   private void UpdateTimeDisplay() {
