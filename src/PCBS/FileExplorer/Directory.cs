@@ -32,7 +32,16 @@ namespace PCBS.FileExplorer
             string[] allHiddenDirectories;
             
             string fullPath = GetFullPath();
-            string[] allDirectories = System.IO.Directory.GetDirectories(fullPath);
+            string[] allDirectories;
+            try
+            {
+                allDirectories = System.IO.Directory.GetDirectories(fullPath);
+            }
+            catch (System.UnauthorizedAccessException)
+            {
+                // A folder the user may not list shows as empty.
+                allDirectories = new string[0];
+            }
 
             if(IncludeHidden == false)
             {
@@ -63,16 +72,23 @@ namespace PCBS.FileExplorer
             {
                 // Each filter is a search pattern such as "*.png"; a file matching two patterns is
                 // listed twice, and an empty filter array lists every file.
-                if(filters.Length > 0)
+                try
                 {
-                    for (int i = 0; i < filters.Length; i++)
+                    if(filters.Length > 0)
                     {
-                        listOfPaths.AddRange(System.IO.Directory.GetFiles(fullPath, filters[i]));
+                        for (int i = 0; i < filters.Length; i++)
+                        {
+                            listOfPaths.AddRange(System.IO.Directory.GetFiles(fullPath, filters[i]));
+                        }
+                    }
+                    else
+                    {
+                        listOfPaths.AddRange(System.IO.Directory.GetFiles(fullPath));
                     }
                 }
-                else
+                catch (System.UnauthorizedAccessException)
                 {
-                    listOfPaths.AddRange(System.IO.Directory.GetFiles(fullPath));
+                    // As with folders, an unlistable folder shows no files.
                 }
             }
             return listOfPaths.ToArray();
