@@ -63,6 +63,12 @@ public class KeyBindingMenu : MonoBehaviour
         PCBSInput.m_suppressClearInputState = false;
     }
 
+    void OnDestroy()
+    {
+        ReInput.ControllerConnectedEvent -= OnControllerConnected;
+        ReInput.ControllerDisconnectedEvent -= OnControllerConnected;
+    }
+
     private void Populate()
     {
         // Destroy is deferred to frame end, so old rows still exist briefly alongside the new
