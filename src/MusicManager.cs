@@ -405,10 +405,17 @@ public class MusicManager : MonoBehaviour
     public void PlayMusicSourceTrack(AudioClip clip)
     {
         SetMusicSource(MusicSource.SoundTrack);
+        // The play head is the clip's index in the sound track; a clip outside it has none to
+        // save or report.
+        int index = Array.IndexOf(m_tunes, clip);
+        if (index != -1)
+        {
+            m_playHead = index;
+            PlayerPrefs.SetInt(PlayHead, m_playHead);
+        }
 
         m_playing = true;
 
-        PlayerPrefs.SetInt(PlayHead, m_playHead);
         m_source.Stop();
         m_player.Stop();
         MusicSource source = m_musicSource;
@@ -427,7 +434,7 @@ public class MusicManager : MonoBehaviour
         
           m_testDelay = m_musicSource == MusicSource.Internet ? 10f : 1f;
 
-          if (m_onPlay != null)
+          if (m_onPlay != null && index != -1)
           {
               m_onPlay(m_playHead, GetTrackName(m_musicSource, m_playHead));
           }
