@@ -32,16 +32,7 @@ namespace PCBS.FileExplorer
             string[] allHiddenDirectories;
             
             string fullPath = GetFullPath();
-            string[] allDirectories;
-            try
-            {
-                allDirectories = System.IO.Directory.GetDirectories(fullPath);
-            }
-            catch (System.UnauthorizedAccessException)
-            {
-                // A folder the user may not list shows as empty.
-                allDirectories = new string[0];
-            }
+            string[] allDirectories = System.IO.Directory.GetDirectories(fullPath);
 
             if(IncludeHidden == false)
             {
@@ -72,23 +63,16 @@ namespace PCBS.FileExplorer
             {
                 // Each filter is a search pattern such as "*.png"; a file matching two patterns is
                 // listed twice, and an empty filter array lists every file.
-                try
+                if(filters.Length > 0)
                 {
-                    if(filters.Length > 0)
+                    for (int i = 0; i < filters.Length; i++)
                     {
-                        for (int i = 0; i < filters.Length; i++)
-                        {
-                            listOfPaths.AddRange(System.IO.Directory.GetFiles(fullPath, filters[i]));
-                        }
-                    }
-                    else
-                    {
-                        listOfPaths.AddRange(System.IO.Directory.GetFiles(fullPath));
+                        listOfPaths.AddRange(System.IO.Directory.GetFiles(fullPath, filters[i]));
                     }
                 }
-                catch (System.UnauthorizedAccessException)
+                else
                 {
-                    // As with folders, an unlistable folder shows no files.
+                    listOfPaths.AddRange(System.IO.Directory.GetFiles(fullPath));
                 }
             }
             return listOfPaths.ToArray();

@@ -114,9 +114,16 @@ namespace PCBS.FileExplorer
             {
                 ClearRows();
                 List<InteractableRow> allRows = new List<InteractableRow>();
-                // Folders are listed before files, each in the order the file system returns.
-                allRows.AddRange(GetCurrentDirectories());
-                allRows.AddRange(GetCurrentFiles());
+                try
+                {
+                    // Folders are listed before files, each in the order the file system returns.
+                    allRows.AddRange(GetCurrentDirectories());
+                    allRows.AddRange(GetCurrentFiles());
+                }
+                catch (UnauthorizedAccessException)
+                {
+                    // A folder the user may not list shows as empty.
+                }
                 for(int i = 0; i < allRows.Count; i++)
                 {
                     m_rows.Add(InstantiateRow(allRows[i]));
